@@ -1,0 +1,31 @@
+using UnityEngine;
+using System.Collections;
+
+public class SetLayer : MonoBehaviour {
+
+	public int layerToSet;
+
+	// Use this for initialization
+	void Start () {
+
+		StartCoroutine(setLayer());
+
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+	public IEnumerator setLayer()
+	{
+		print ("Set Layers to" + layerToSet);
+
+		// Waits one second, likely so that children created during startup are also moved to the
+		// new layer.
+		yield return new WaitForSeconds(1.0f);
+
+		// Always uses layer 12; layerToSet is only printed above.
+		Utilities.SetLayerRecursively(transform, 12); 
+	}
+}
