@@ -1,4 +1,3 @@
-using Extensions;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -62,7 +61,7 @@ public class AnimatedSeedling : MonoBehaviour
 	{
 		PlayAnimation( SeedlingAnimation.Idle );
 		// A color set before Start is kept. Only an Invalid color gets a random one.
-		if( Color == SeedlingColor.Invalid )
+		if( Color == SeedlingColor.None )
 			SetColor( Utilities.RandomElement( RenraLiaUtilities.Colors ) );
 	}
 

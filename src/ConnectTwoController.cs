@@ -312,7 +312,7 @@ public class ConnectTwoController : MinigameControllerBase
                     if (!seedlingsSet.Contains(seedlingUp))
                         dropList.Add(seedlingUp);
 
-                    _seedlingGrid.Swap(seedling, seedlingUp);
+                    _seedlingGrid.Swap(seedling, seedlingUp, false);
                 }
             }
 

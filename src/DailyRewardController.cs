@@ -216,7 +216,7 @@ public class DailyRewardController : MonoBehaviour {
 					pManager.frontWearID = shopItem.uniqueID;
 					currentTree.GetComponent<TreeMaker>().frontwearID = shopItem.uniqueID;
 				}
-				if(pManager.GetTreePhase() != TreePhaseTypes.baby)
+				if(pManager.GetTreePhase() != TreePhase.Seedling)
 				StartCoroutine(currentTree.GetComponent<TreeMaker>().CheckVanityGrove(pManager.bodyWearID, pManager.faceWearID, pManager.headWearID, pManager.neckWearID, pManager.frontWearID, pManager.backWearID));
 				break;
 			case 2:
@@ -231,7 +231,7 @@ public class DailyRewardController : MonoBehaviour {
 					pManager.backWearID = shopItem.uniqueID;
 					currentTree.GetComponent<TreeMaker>().backwearID = shopItem.uniqueID;
 				}
-				if(pManager.GetTreePhase() != TreePhaseTypes.baby)
+				if(pManager.GetTreePhase() != TreePhase.Seedling)
 				StartCoroutine(currentTree.GetComponent<TreeMaker>().CheckVanityGrove(pManager.bodyWearID, pManager.faceWearID, pManager.headWearID, pManager.neckWearID, pManager.frontWearID, pManager.backWearID));
 				break;
 			case 3:
@@ -246,7 +246,7 @@ public class DailyRewardController : MonoBehaviour {
 					pManager.neckWearID = shopItem.uniqueID;
 					currentTree.GetComponent<TreeMaker>().neckwearID = shopItem.uniqueID;
 				}
-				if(pManager.GetTreePhase() != TreePhaseTypes.baby)
+				if(pManager.GetTreePhase() != TreePhase.Seedling)
 				StartCoroutine(currentTree.GetComponent<TreeMaker>().CheckVanityGrove(pManager.bodyWearID, pManager.faceWearID, pManager.headWearID, pManager.neckWearID, pManager.frontWearID, pManager.backWearID));
 				break;
 			case 4:
@@ -325,7 +325,7 @@ public class DailyRewardController : MonoBehaviour {
 					pManager.bodyWearID = shopItem.uniqueID;
 					currentTree.GetComponent<TreeMaker>().bodywearID = shopItem.uniqueID;
 				}
-				if(pManager.GetTreePhase() != TreePhaseTypes.baby)
+				if(pManager.GetTreePhase() != TreePhase.Seedling)
 				StartCoroutine(currentTree.GetComponent<TreeMaker>().CheckVanityGrove(pManager.bodyWearID, pManager.faceWearID, pManager.headWearID, pManager.neckWearID, pManager.frontWearID, pManager.backWearID));
 				break;
 			case 4:
@@ -340,7 +340,7 @@ public class DailyRewardController : MonoBehaviour {
 					pManager.faceWearID = shopItem.uniqueID;
 					currentTree.GetComponent<TreeMaker>().facewearID = shopItem.uniqueID;
 				}
-				if(pManager.GetTreePhase() != TreePhaseTypes.baby)
+				if(pManager.GetTreePhase() != TreePhase.Seedling)
 				StartCoroutine(currentTree.GetComponent<TreeMaker>().CheckVanityGrove(pManager.bodyWearID, pManager.faceWearID, pManager.headWearID, pManager.neckWearID, pManager.frontWearID, pManager.backWearID));
 				break;
 			case 5:
@@ -355,7 +355,7 @@ public class DailyRewardController : MonoBehaviour {
 					pManager.headWearID = shopItem.uniqueID;
 					currentTree.GetComponent<TreeMaker>().headwearID = shopItem.uniqueID;
 				}
-				if(pManager.GetTreePhase() != TreePhaseTypes.baby)
+				if(pManager.GetTreePhase() != TreePhase.Seedling)
 				StartCoroutine(currentTree.GetComponent<TreeMaker>().CheckVanityGrove(pManager.bodyWearID, pManager.faceWearID, pManager.headWearID, pManager.neckWearID, pManager.frontWearID, pManager.backWearID));
 				break;
 			case 6:
@@ -385,7 +385,7 @@ public class DailyRewardController : MonoBehaviour {
 			{
 				pManager.clipper = shopItem.uniqueID;
 				
-			}else if(shopItem.itemType == ItemTypes.WaterSpout){
+			}else if(shopItem.itemType == ItemTypes.WaterSpouts){
 				
 				pManager.waterSpout = shopItem.uniqueID;
 				

@@ -859,7 +859,7 @@ public class FlowfreeController : MinigameControllerBase
 			FlowPath flowB = GetFlowContainingSlot(flowBGivingSlot);
 
 			flowA.MergeSlotRemove(inGivingSlot, inReceivingSlot);
-			flowB.MergeSlotShift(flowBGivingSlot, inGivingSlot, (flowBGivingSlot == flowB.GetLastSlot()) ? FlowPath.ShiftDirection.ADISB : FlowPath.ShiftDirection.ASISB);
+			flowB.MergeSlotShift(flowBGivingSlot, inGivingSlot, (flowBGivingSlot == flowB.GetLastSlot()) ? FlowPath.ShiftDirection.Back : FlowPath.ShiftDirection.Front);
 		}
 	}
 

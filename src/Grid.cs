@@ -155,7 +155,7 @@ public class Grid<T> where T : class, new() {
 
 					// Add and remove hooks fire only for columns whose length changed, once per
 					// element the resize reports.
-					if(listResult.result != Utilities.ListResizeResult.Same && listResult.elements != null) {
+					if(listResult.result != Utilities.ListResizeResult.None && listResult.elements != null) {
 						foreach(T t in listResult.elements) {
 							if(listResult.result == Utilities.ListResizeResult.Grew){
 								OnElementAdded(t);

@@ -104,7 +104,7 @@ public class HoopsController : MinigameControllerBase
 		_movers.Add(_hoopMoverTemplate);
 		for (int i = 0; i < 2; i++)
 		{
-			HoopsHoopMover newMover = _hoopMoverTemplate.Instantiate(_hoopMoverRoot);
+			HoopsHoopMover newMover = Utilities.Instantiate(_hoopMoverTemplate, _hoopMoverRoot);
 			newMover.name = "Hoop_" + (i + 1);
 			// Multiplier 0.5/(i+1): copy 1 gets 0.5x, copy 2 gets 0.25x of the template speed.
 			newMover.Speed *= 0.5f / (i + 1);

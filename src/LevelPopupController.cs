@@ -131,7 +131,7 @@ public class LevelPopupController : MonoBehaviour
         {
             levelUpCam.gameObject.SetActive(true);
 
-            if(pManager.GetTreePhase() == TreePhase.Seed)
+            if(pManager.GetTreePhase() == TreePhase.Seedling)
             {
                 levelUpCam.orthographicSize = 1.2f;
                 levelUpCam.transform.localPosition = new Vector3(0, -200, 0);

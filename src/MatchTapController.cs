@@ -209,6 +209,36 @@ public partial class MatchTapController : MinigameControllerBase
 		StartCoroutine( ClearMatch_Coroutine( matches ));
 	}
 	
+	/// <summary>
+	/// Waits a moment, then scores the match: a point a seedling (two from the double-points
+	/// count up), its coins, and time; each seedling drops back in with a new colour.
+	/// </summary>
+	private IEnumerator ClearMatch_Coroutine( HashSet<SeedlingMatcher> matches )
+	{
+		_clearingMatch = true;
+		yield return new WaitForSeconds( _delayBeforeClearMatch );
+
+		_matchSpree = _spreeTimeRemaining > 0f ? _matchSpree + 1 : 1;
+		_spreeTimeRemaining = _spreeTimerDuration;
+		_timeRemainingUntilHint = _timeUntilHint;
+		int points = matches.Count >= matchCountThresholdForDoublePoints ? 2 : 1;
+		int coinsEarned = 0;
+		foreach( SeedlingMatcher seedling in matches )
+		{
+			Index toIndex = _seedlingGrid.GetIndex( seedling );
+			Index fromIndex = toIndex;
+			fromIndex.y += 4 + _seedlingGrid.Height;
+			IncrementCoins( seedling.GetCoinCount(), seedling.transform.position );
+			coinsEarned += seedling.GetCoinCount();
+			IncrementScore( points );
+			seedling.DisappearQuickly( GetGridPositionFromIndex( fromIndex ), GetGridPositionFromIndex( toIndex ), RenraLiaUtilities.Colors.RandomElement() );
+		}
+		if ( coinsEarned > 0 )
+			PlayCoinSFX();
+		AddTimer( matches.Count * _timeBonusPerMatchedSeedling );
+		_clearingMatch = false;
+	}
+	
 	private void ResetGrid( bool doShrinkFirst = true )
 	{
 		foreach( SeedlingMatcher seedlingMatcher in _seedlingGrid )
@@ -299,7 +329,7 @@ public partial class MatchTapController : MinigameControllerBase
 	/// </summary>
 	private HashSet<SeedlingMatcher> GetAdjacentMatchSetOf( int i, int j )
 	{
-		SeedlingMatcher core = _seedlingGrid.Get( i, j, allowWrap:false );
+		SeedlingMatcher core = _seedlingGrid.Get( i, j, inPermitOutOfBounds:false );
 		return GetAdjacentMatchSetOf( core );
 	}
 	

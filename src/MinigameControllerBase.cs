@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 using System.IO;
-using Stores;
 
 
 public class MinigameControllerBase : MonoBehaviour

@@ -1670,7 +1670,7 @@ public class PlayerDataController : MonoBehaviour {
 				}
 			}
 		}
-		else if(itemType == ItemTypes.Waterspouts) {
+		else if(itemType == ItemTypes.WaterSpouts) {
 			// update previously saved items
 			XmlNodeList itemList = xmlDoc.SelectNodes("player/inventory/waterspoutitems");
 			foreach(ItemData waterspout in waterSpouts) {
@@ -2410,7 +2410,7 @@ public class PlayerDataController : MonoBehaviour {
 					return true;
 				}
 			}
-		} else if(type == ItemTypes.Waterspouts) {
+		} else if(type == ItemTypes.WaterSpouts) {
 			for (int i = 0; i < waterSpouts.Count; i++) 
 			{
 				if(waterSpouts[i].itemID == itemID && waterSpouts[i].owned) {
@@ -2458,7 +2458,7 @@ public class PlayerDataController : MonoBehaviour {
 					return true;
 				}
 			}
-		} else if(type == ItemTypes.Waterspouts) {
+		} else if(type == ItemTypes.WaterSpouts) {
 			for (int i = 0; i < waterSpouts.Count; i++) 
 			{
 				if(waterSpouts[i].itemID == itemID && waterSpouts[i].unlocked) {
@@ -2534,7 +2534,7 @@ public class PlayerDataController : MonoBehaviour {
 			if(found == 0) {
 				sproutlings.Add (temp);
 			}
-		} else if(newItem.itemType == ItemTypes.Waterspouts) {
+		} else if(newItem.itemType == ItemTypes.WaterSpouts) {
 			int found = 0;
 			for(int i = 0; i < waterSpouts.Count; i++) {
 				if(waterSpouts[i].itemID == newItem.uniqueID) {
@@ -2673,7 +2673,7 @@ public class PlayerDataController : MonoBehaviour {
 			if(found == 0) {
 				sproutlings.Add (temp);
 			}
-		} else if(newItem.itemType == ItemTypes.Waterspouts) {
+		} else if(newItem.itemType == ItemTypes.WaterSpouts) {
 			int found = 0;
 			for(int i = 0; i < waterSpouts.Count; i++) {
 				if(waterSpouts[i].itemID == newItem.itemID) {
@@ -2925,7 +2925,7 @@ public class PlayerDataController : MonoBehaviour {
 				clippers.Add(temp);
 			}
 		}
-		else if(newItem.itemType == ItemTypes.Waterspouts)
+		else if(newItem.itemType == ItemTypes.WaterSpouts)
 		{
 			print("unlocking a waterspout");
 			int found = 0;
@@ -3305,6 +3305,10 @@ public class PlayerDataController : MonoBehaviour {
     }
 
   	public static void ScheduleTSNotification(string inMessage, double inSeconds) {
+		UnityEngine.iOS.LocalNotification notification = new UnityEngine.iOS.LocalNotification();
+		notification.fireDate = DateTime.Now.AddSeconds(inSeconds);
+		notification.alertBody = inMessage;
+		UnityEngine.iOS.NotificationServices.ScheduleLocalNotification(notification);
   	}
     
     

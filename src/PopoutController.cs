@@ -25,7 +25,7 @@ public class PopoutController : MonoBehaviour {
 		GetComponent<TweenPosition> ().from = new Vector3 (transform.localPosition.x-1100, transform.localPosition.y, transform.localPosition.z);
 		// Anchoring is cleared so NGUI does not snap the widget back over the off-screen position
 		// set next.
-		transform.GetComponent<UIWidget> ().SetAnchor(null);
+		transform.GetComponent<UIWidget> ().SetAnchor((Transform)null);
 		transform.localPosition = new Vector3 (transform.localPosition.x-1100, transform.localPosition.y, transform.localPosition.z);
 		GetComponent<UISprite> ().alpha = 1;
 	}

@@ -298,7 +298,7 @@ public class PopupController : MonoBehaviour {
 				{
 					potionShop.GenerateShopMenu();
 				}
-				else if(lockedItem.itemType == ItemTypes.Clippers || lockedItem.itemType == ItemTypes.Bath)
+				else if(lockedItem.itemType == ItemTypes.Clippers || lockedItem.itemType == ItemTypes.WaterSpouts)
 				{
 					bathShop.Unlock(lockedItem);
 					SwrveComponent.Instance.SDK.Purchase("unlock.bath."+lockedItem.name,"Coins", lockedItem.price, 1);

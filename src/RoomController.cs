@@ -409,7 +409,7 @@ public class RoomController : MonoBehaviour {
 		SetCorrectAudio();
 
 
-		if(pManager.GetTreePhase()==TreePhase.Seed){
+		if(pManager.GetTreePhase()==TreePhase.Seedling){
 			sheerCatIcon.isEnabled = false;
 			sheerIcon.color = new Color(0.25f,0.25f,0.25f,1f);
 		}
@@ -564,7 +564,7 @@ public class RoomController : MonoBehaviour {
 		}
 		else {
 			//Analytics - Launch
-			Swrve.SwrveSDK SDK = SwrveComponent.Instance.SDK;
+			SwrveSDK SDK = SwrveComponent.Instance.SDK;
 			string eName = "gameflow.coregame";
 			Dictionary<string, string> eValues = new Dictionary<string, string>();
 			eValues.Add("timefromlaunch", Time.realtimeSinceStartup.ToString());
@@ -583,7 +583,7 @@ public class RoomController : MonoBehaviour {
 		pManager.SetCheckLevelUp(true);
 		tController.WelcomeBack();
 
-		Swrve.SwrveSDK SDK2 = SwrveComponent.Instance.SDK;
+		SwrveSDK SDK2 = SwrveComponent.Instance.SDK;
 		Dictionary<string, string> uValues = new Dictionary<string, string>();
 		uValues.Add("adswatched_timetoken", CryptoPlayerPrefs.GetInt("adswatched_timetoken", 0).ToString());
 		uValues.Add("adswatched_potion", CryptoPlayerPrefs.GetInt("adswatched_potion", 0).ToString());
@@ -1220,7 +1220,7 @@ public class RoomController : MonoBehaviour {
 	}
 
 	public void CheckVanityShopAction(GameObject menuGOTrue, GameObject menuGOFalse) {
-		if(pManager.GetTreePhase() != TreePhase.Seed) {
+		if(pManager.GetTreePhase() != TreePhase.Seedling) {
 			LoadMenuScreen(menuGOTrue);
 		}
 		else {
@@ -2012,7 +2012,7 @@ public class RoomController : MonoBehaviour {
 			pManager.lastPassiveAdCheckpoint = DateTime.Now;
 			adswatched_timetoken++;
 
-			Swrve.SwrveSDK SDK = SwrveComponent.Instance.SDK;
+			SwrveSDK SDK = SwrveComponent.Instance.SDK;
 			Dictionary<string, string> uValues = new Dictionary<string, string>();
 			uValues.Add("adswatched_timetoken", adswatched_timetoken.ToString());
 			SDK.UserUpdate(uValues);
@@ -2524,7 +2524,7 @@ public class RoomController : MonoBehaviour {
 		case "Share_PhaseUp":
 			pManager.m_socController.Share_GrowTreeToAge(pManager.treeType,pManager.treePhase);
 			//Analytics - ShareLevelup
-			Swrve.SwrveSDK SDK = SwrveComponent.Instance.SDK;
+			SwrveSDK SDK = SwrveComponent.Instance.SDK;
 			string eName = "share.levelup";
 			Dictionary<string, string> eValues = new Dictionary<string, string>();
 			eValues.Add("levelnumber", pManager.GetLevel().ToString());

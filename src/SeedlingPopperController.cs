@@ -131,7 +131,7 @@ public class SeedlingPopperController : MinigameControllerBase
             else
             {
                 //generate propagating odd / even rows (count the bottom)
-                rowStart = rowStart.CreateAdjacency((j & 1) == 0 ? Adjacency.SouthWest : Adjacency.SouthEast);
+                rowStart = rowStart.CreateAdjacency((j & 1) == 0 ? Adjacency.Southwest : Adjacency.Southeast);
             }
 
             seedling = rowStart;

@@ -155,14 +155,14 @@ public class SeedlingPopperFlinger : MonoBehaviour
 
     void Awake()
     {
-        _firstLineRenderer = Utilities.Instantiate(_lineRendererTemplate, null);
+        _firstLineRenderer = Utilities.Instantiate(_lineRendererTemplate);
         _firstLineRenderer.ParentTo(this);
         _firstLineRenderer.DefaultLocals();
         _firstLineRenderer.name = "LineRendererWall";
         _firstLineRenderer.SetActive(true);
         _firstLineRenderer.enabled = false;
 
-        _secondLineRenderer = Utilities.Instantiate(_lineRendererTemplate, null);
+        _secondLineRenderer = Utilities.Instantiate(_lineRendererTemplate);
         _secondLineRenderer.ParentTo(this);
         _secondLineRenderer.DefaultLocals();
         _secondLineRenderer.name = "LineRendererSeedling";
@@ -323,7 +323,7 @@ public class SeedlingPopperFlinger : MonoBehaviour
                     hitSeedling = hit.collider.GetComponentInChildrenOrAncestors<SeedlingPopper>();
                     // Only anchored seedlings stop the flight; hits on seedlings in any other
                     // state are ignored and the seedling flies on.
-                    if(hitSeedling.State == PopperState.Anchor)
+                    if(hitSeedling.State == PopperState.Suspended)
                     {
                         HandleHitSeedlingWhileFlung(hitSeedling, inFlungSeedling, hit.point);
                         break;

@@ -66,7 +66,7 @@ public class SeedlingWater : SeedlingBase
         _dropsNeeded = Random.Range(_dropsNeededMin, _dropsNeededMax);
 
         // Instantiate widget
-        _waterFillUI = _waterFillUIPrefab.Instantiate<WaterFillIndicatorUI>(Controller.MinigameUIController);
+        _waterFillUI = Utilities.Instantiate(_waterFillUIPrefab, Controller.MinigameUIController);
         // The widget is made under Controller.MinigameUIController, so Controller must be set
         // before Start; the panel refresh makes NGUI draw it.
         _waterFillUI.DefaultLocals();

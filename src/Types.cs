@@ -22,7 +22,8 @@ public enum SeedlingAnimation {
 	Happy1,
 	Happy2,
 	Sad,
-	Happy
+	Happy,
+	Outro
 }
 
 public enum TreePhase {
@@ -41,7 +42,8 @@ public enum TreeType {
 	Balsam,
 	JapaneseMaple,
 	Dogwood,
-	Tulip
+	Tulip,
+	Seedling
 }
 
 public enum AnimalType {
@@ -99,7 +101,8 @@ public enum ColorChoice
     Pink,
     Indigo,
     Turquoise,
-    Black
+    Black,
+    none
 }
 
 public struct SwapMatch {

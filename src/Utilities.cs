@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using Component = UnityEngine.Component;
 using System.IO;
 using System.Linq;
 using UnityEngine;

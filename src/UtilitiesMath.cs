@@ -173,7 +173,7 @@ public static class UtilitiesMath
 	}
 	
 	//// Penner-style easing
-	public static float LerpUnclamped( float zeroValue, float oneValue, float t )
+	public static float LerpUnclamped( this float zeroValue, float oneValue, float t )
 	{
 		return ( ( ( oneValue - zeroValue ) * t ) + zeroValue );
 	}

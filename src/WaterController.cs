@@ -88,7 +88,7 @@ public class WaterController : MinigameControllerBase
 
 			if (_seedlings.Count < maxSeedlings)
 			{
-				var seedling = Utilities.Instantiate(_seedlingTemplate, null)
+				var seedling = Utilities.Instantiate(_seedlingTemplate)
 					.GetComponent<SeedlingWater>();
 				seedling.Controller = this;
 				seedling.InitializeCoins();

@@ -112,6 +112,7 @@ public class Z3PromoManager:MonoBehaviour {
 	/// </summary>
 	public void ShowPromo(GameObject listener) {
         m_onCloseListener=listener;
+        m_pManager=GameObject.Find("PlayerDataManager").GetComponent<PlayerDataController>();
         m_currentDuration=0.0f;
 		StartCoroutine (CheckInternetAndShowAd ());
 	}

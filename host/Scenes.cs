@@ -1,0 +1,303 @@
+// What each scene holds (the engine's scene files): the objects the scripts find by name or type, the prefabs they instantiate and the inspector values they read.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using SmoothMoves;
+using UnityEngine;
+
+public static class Scenes
+{
+	public static void Register()
+	{
+		EngineHost.RegisterScene("Loader", Loader);
+		EngineHost.RegisterScene("MyGrove", MyGrove);
+		EngineHost.RegisterScene("ForestSelect", ForestSelect);
+		EngineHost.RegisterScene("CoreGame", CoreGame);
+		EngineHost.RegisterScene("UIScene", UIScene);
+	}
+
+	// ---- helpers ----
+	static GameObject Go(string name, GameObject parent, params Type[] comps)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.SetParent(parent.transform, false);
+		foreach (Type t in comps) go.AddComponent(t);
+		return go;
+	}
+
+	static T Add<T>(string name, GameObject parent, params Type[] more) where T : Component
+	{
+		GameObject go = Go(name, parent, more);
+		return go.GetComponent<T>() ?? go.AddComponent<T>();
+	}
+
+	static readonly Type[] Widget = { typeof(UISprite), typeof(UIPanel), typeof(TweenAlpha), typeof(TweenPosition), typeof(TweenScale) };
+
+	// A screen object: a widget on its panel, with the fade/slide/scale tweens the scripts play on it.
+	static GameObject W(string name, GameObject parent, params Type[] more)
+	{
+		GameObject go = Go(name, parent, Widget);
+		foreach (Type t in more) go.AddComponent(t);
+		return go;
+	}
+
+	static UILabel Label(string name, GameObject parent, string text = "")
+	{
+		UILabel l = Add<UILabel>(name, parent, typeof(UILabel));
+		l.text = text;
+		return l;
+	}
+
+	static GameObject Button(string name, GameObject parent, string text, EventDelegate.Callback click)
+	{
+		GameObject go = W(name, parent, typeof(UIButton), typeof(BoxCollider));
+		if (text != null) Label(name + "Label", go, text);
+		if (click != null) go.GetComponent<UIButton>().onClick.Add(new EventDelegate(click));
+		return go;
+	}
+
+	static GameObject Prefab(GameObject go) { EngineHost.MakePrefab(go); return go; }
+
+	// Every still-unset UI reference of a script (a GameObject or a widget field) gets its own widget object under the script's object.
+	static void Ui(MonoBehaviour c)
+	{
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+		{
+			if (f.IsLiteral || f.IsInitOnly || f.GetValue(c) as UnityEngine.Object != null) continue;
+			Type t = f.FieldType;
+			if (t == typeof(GameObject)) f.SetValue(c, W(f.Name, c.gameObject));
+			else if (t.Namespace == null && (typeof(UIWidget).IsAssignableFrom(t) || t == typeof(UIPanel) || t == typeof(UIButton) || t == typeof(UIToggle)
+				|| t == typeof(UISlider) || t == typeof(UIInput)))
+				f.SetValue(c, W(f.Name, c.gameObject, t).GetComponent(t));
+		}
+	}
+
+	static Camera Cam(string name, GameObject parent = null, bool main = true)
+	{
+		GameObject go = Go(name, parent, typeof(Camera), typeof(UICamera));
+		if (main) go.tag = "MainCamera";
+		Camera cam = go.GetComponent<Camera>();
+		cam.orthographic = true;
+		return cam;
+	}
+
+	// The game's own pet tree (kept across scenes once started); only one may exist.
+	static void Tree()
+	{
+		if (GameObject.Find("Tree") != null) return;
+		GameObject go = Go("Tree", null, typeof(TreeAnimationController), typeof(BoxCollider));
+		TreeAnimationController t = go.GetComponent<TreeAnimationController>();
+		t.seedlingPrefab = TreePrefab("SeedAnim");
+		t.saplingPrefab = TreePrefab("SapAnim");
+		t.treelingPrefab = TreePrefab("TreeAnim");
+		GameObject bug = Prefab(Go("Bug", null, typeof(BugController), typeof(BoxCollider)));
+		t.bug = bug;
+	}
+
+	static GameObject TreePrefab(string name)
+	{
+		GameObject go = Go(name, null, typeof(BoneAnimation), typeof(TreeMaker), typeof(BoxCollider));
+		go.tag = "Tree";
+		return Prefab(go);
+	}
+
+	// The player's data (PlayerDataController + SocialController), handed to the fields that instantiate it when it does not exist yet.
+	static GameObject PlayerDataPrefab()
+	{
+		GameObject go = Go("PlayerDataManager", null, typeof(PlayerDataController), typeof(SocialController), typeof(AudioSource));
+		PlayerDataController p = go.GetComponent<PlayerDataController>();
+		p.m_socController = go.GetComponent<SocialController>();
+		string[] names = { "Elm", "Pine", "Magnolia", "Eucalyptus", "Cherry", "Jacaranda", "Balsam", "Japanese Maple", "Dogwood", "Tulip" };
+		p.trees = Array.ConvertAll(names, n => new PlayerDataController.Trees { name = n });
+		return Prefab(go);
+	}
+
+	static GameObject Popup<T>(string name, GameObject parent) where T : MonoBehaviour
+	{
+		GameObject go = W(name, parent, typeof(T));
+		go.GetComponent<UIPanel>().alpha = 0f;
+		Ui(go.GetComponent<T>());
+		return go;
+	}
+
+	// ---- Loader: the splash, the login button, and what is kept for the whole run ----
+	static void Loader()
+	{
+		GameObject z3 = Go("Z3Connector", null, typeof(Z3Manager), typeof(AssetBundleManager), typeof(AdExtras), typeof(TickerData), typeof(Z3PromoManager));
+		UnityEngine.Object.DontDestroyOnLoad(z3);
+		GameObject music = Go("CoreGameMusic", null, typeof(CoreGameMusic), typeof(AudioSource));
+		music.GetComponent<CoreGameMusic>().coreGameAudio = music.GetComponent<AudioSource>();
+		SwrveSDK.CustomButtonListener = new Z3SwrveButtonListener();
+		SwrveSDK.PushNotificationListener = new Z3SwrvePushManager();
+
+		Cam("Main Camera");
+		GameObject root = Go("Splash Root", null);
+		SplashManager s = Add<SplashManager>("SplashManager", root, typeof(SplashManager));
+		s.myABM = z3.GetComponent<AssetBundleManager>();
+		s.logoScreen = W("LogoScreen", root);
+		s.splashScreen = W("SplashScreen", root);
+		s.loadingPanel = W("LoadingPanel", root, typeof(LoadingPanelController));
+		s.loadingPanel.GetComponent<UIPanel>().alpha = 0f;
+		s.downloadProgressBar = Add<UISlider>("DownloadProgressBar", s.loadingPanel, typeof(UISlider));
+		LoadingPanelController lp = s.loadingPanel.GetComponent<LoadingPanelController>();
+		lp.progress = s.downloadProgressBar;
+		lp.loadingText = Label("LoadingText", s.loadingPanel);
+		s.m_Z3LoginButton = Button("Z3LoginButton", root, "Play!", s.OnZ3LoginButton);
+		Z3Manager z = z3.GetComponent<Z3Manager>();
+		z.loginListener = z.autoLoginListener = z.mainMenuListener = s.gameObject;
+	}
+
+	// ---- MyGrove: the grove, the new-plot seed carousel and naming ----
+	static void MyGrove()
+	{
+		GameObject grove = Go("TheGrove", null, typeof(GroveController), typeof(CarouselController));
+		GroveController g = grove.GetComponent<GroveController>();
+		CarouselController car = grove.GetComponent<CarouselController>();
+		g.playerDataManager = PlayerDataPrefab();
+		Tree();
+		Cam("Main Camera");
+		GameObject ui = Go("UI", null);
+
+		g.treeCam = Cam("TreeCam", null, false); g.fgCam = Cam("FgCam", null, false); g.mgCam = Cam("MgCam", null, false);
+		foreach (Camera c in new[] { g.treeCam, g.fgCam, g.mgCam }) c.gameObject.AddComponent<GroveCamController>();
+		g.menuCam = Cam("MenuCam", null, false); g.treeMenuCam = Cam("TreeMenuCam", null, false); g.screenShotCam = Cam("ScreenShotCam", null, false);
+		g.treeMenuCam.gameObject.SetActive(false);
+
+		g.myGrove = Add<MyForestItemController>("MyGroveData", grove, typeof(MyForestItemController));
+		g.myGrove.loadData = true;
+		g.HUD = W("HUD", ui, typeof(HudController));
+		Ui(g.HUD.GetComponent<HudController>());
+		g.sproutShopMenu = W("SproutShopMenu", ui);
+		W("SproutShop", g.sproutShopMenu, typeof(SproutShopController));
+		g.sproutShopMenu.SetActive(false);
+		g.sproutling = W("Sproutling", ui, typeof(GroveSproutlingController), typeof(UIButton), typeof(BoxCollider));
+		g.seedShop = W("SeedShop", ui, typeof(SeedShopController)); g.seedShop.SetActive(false);
+		g.vanityShop = Add<ShopMenuController>("VanityShop", ui, Widget); g.vanityShop.gameObject.SetActive(false);
+		g.groveTreeBanner = Add<ForestBannerController>("GroveTreeBanner", ui, Widget);
+		g.selectBtn = Prefab(Button("SelectBtn", null, "VISIT", null));
+		g.treelingPrefab = TreePrefab("TreeAnim"); g.saplingPrefab = TreePrefab("SapAnim"); g.seedlingPrefab = TreePrefab("SeedAnim");
+
+		// the seed carousel: the four base species, then the released ones
+		GameObject carousel = Go("SeedCarousel", null);
+		Func<string, BoneAnimation> seed = n => Add<BoneAnimation>(n, carousel, typeof(BoneAnimation), typeof(TweenPosition), typeof(TweenScale), typeof(BoxCollider));
+		g.elmAnim = seed("ElmAnim"); g.pineAnim = seed("PineAnim"); g.magnoliaAnim = seed("MagAnim"); g.eucalyptusAnim = seed("EucalyptusAnim");
+		car.Trees = new List<GameObject> { g.elmAnim.gameObject, g.pineAnim.gameObject, g.magnoliaAnim.gameObject, g.eucalyptusAnim.gameObject };
+		g.cherryAnim = seed("CherryAnim"); g.jacarandaAnim = seed("JacarandaAnim"); g.balsamAnim = seed("BalsamAnim");
+		g.japaneseMapleAnim = seed("JapaneseMapleAnim"); g.dogwoodAnim = seed("DogwoodAnim"); g.tulipAnim = seed("TulipAnim");
+		car.cherry = g.cherryAnim.gameObject; car.jacaranda = g.jacarandaAnim.gameObject; car.balsam = g.balsamAnim.gameObject;
+		car.japaneseMaple = g.japaneseMapleAnim.gameObject; car.dogwood = g.dogwoodAnim.gameObject; car.tulip = g.tulipAnim.gameObject;
+		car.treeName = Label("SeedTypeName", carousel); car.treeDescription = Label("SeedTypeDescription", carousel);
+
+		// naming the seed: the input, its label and the plant button
+		g.nameSeedMenu = W("NameSeedMenu", ui);
+		g.seedInput = Add<UIInput>("NameInput", g.nameSeedMenu, typeof(UIInput), typeof(BoxCollider));
+		g.seedName = Label("NameLabel", g.seedInput.gameObject);
+		g.seedInput.label = g.seedName;
+		Button("PlantButton", g.nameSeedMenu, "Plant!", null);
+		g.selectPlot = Button("SelectPlot", ui, null, g.ShowSeedSelect);
+		Ui(g); Ui(car);
+		g.groveTreeInfoMenu.SetActive(false); g.messageObj.SetActive(false);
+
+		Popup<QuitPopupController>("QuitPopup", ui);
+		GameObject ach = Popup<ChallengeController>("Achievements Menu", ui);
+		ach.AddComponent<AchievementMenuController>();
+		Ui(ach.GetComponent<AchievementMenuController>());
+		Popup<DailyRewardController>("DailyRewardPopup", ui);
+		Popup<PopupController>("Popup", ui);
+		Popup<PushPayloadPopupController>("PushPayloadPopup", ui);
+		Popup<IAMRewardPopupController>("IAMRewardPopup", ui);
+		Go("GameConfigData", null, typeof(GetGameConfigData));
+		Go("ForestParser", null, typeof(ParserForests));
+	}
+
+	// ---- ForestSelect: the birth certificate, then the seedling is made ----
+	static void ForestSelect()
+	{
+		GameObject root = Go("ForestSelectRoot", null);
+		SeedPlantingController s = Add<SeedPlantingController>("SeedPlanting", root, typeof(SeedPlantingController));
+		s.playerDataManager = PlayerDataPrefab();
+		Tree();
+		Cam("Main Camera");
+		s.birthCertificate = W("BirthCertificate", root);
+		s.nameLabel = Label("BirthCertificateName", s.birthCertificate);
+		s.treeInfo = Label("BirthCertificateInfo", s.birthCertificate);
+		s.bcTreeDescription = Label("BirthCertificateDescription", s.birthCertificate);
+		s.birthCertificateNextBtn = Button("BirthCertificateNext", s.birthCertificate, "Next", s.MakeSeedling);
+		s.birdMessageNextBtn = Button("BirdMessageNext", root, "Next", s.HideBirdMessage);
+		Ui(s);
+		Popup<QuitPopupController>("QuitPopup", root);
+		GameObject list = W("ForestList", root, typeof(ForestListController), typeof(ParserForests));
+		Ui(list.GetComponent<ForestListController>());
+	}
+
+	// ---- CoreGame: the room ----
+	static void CoreGame()
+	{
+		GameObject root = Go("UI Root", null, typeof(RoomController), typeof(UIPanel));
+		RoomController r = root.GetComponent<RoomController>();
+		r.playerDataManager = PlayerDataPrefab();
+		Tree();
+		Cam("Main Camera", root);
+		string[] rooms = { "Bedroom", "Bathroom", "Kitchen", "GameRoom", "Lab", "Hall" };
+		r.roomList = Array.ConvertAll(rooms, n => new RoomsObj { name = n, roomObj = W(n == "GameRoom" ? "GameRoom" : n, root), roomTitle = Label(n + "Title", root, n) });
+		foreach (RoomsObj o in r.roomList) o.roomObj.SetActive(false);
+
+		r.coinVisLabel = Label("CoinLabel", W("CoinVis", root));
+		r.coinVis = r.coinVisLabel.transform.parent.gameObject;
+		GameObject hud = W("HUD", root, typeof(HudController));
+		HudController h = hud.GetComponent<HudController>();
+		h.coins = r.coinVisLabel;
+		Ui(h);
+		r.shopBedroom = Popup<ShopMenuController>("Shop Bedroom", root);
+		r.vanityShop = r.shopBedroom.GetComponent<ShopMenuController>();
+		r.shopBathroom = Popup<BathShopController>("Shop Bathroom", root);
+		r.shopLab = Popup<PotionShopController>("Shop Lab", root);
+		r.shopKitchen = Popup<KitchenShopController>("Shop Kitchen", root);
+		r.shopGameRoom = Popup<BallShopController>("Shop Gameroom", root);
+		r.achievementMenu = Popup<ChallengeController>("Achievements Menu", root);
+		Ui(r.achievementMenu.AddComponent<AchievementMenuController>());
+		r.miniGameMenu = W("MiniGame Menu", root);
+		r.miniGameLauncher = W("MiniGame Launcher", root);
+		r.z3Menu = W("GARNEBEX Network Menu", root);
+		r.iapMenu = Popup<CoinPurchaseController>("CoinPurchaseInfo", root);
+		Popup<TreeInfoController>("TreeInfo", root);
+		r.myForestScroller = W("Forest Menu", root, typeof(MyForestController), typeof(SetLayer));
+		r.WaterSpout = W("WaterSpout", root, typeof(ToolController), typeof(BoxCollider));
+		r.Pruner = W("Pruner", root, typeof(ToolController), typeof(BoxCollider));
+		r.new_WateringCan = r.WaterSpout;
+		foreach (string n in new[] { "Wall", "RightWall", "LeftWall", "TopWall" }) Go(n, r.roomList[3].roomObj, typeof(BoxCollider));
+		foreach (string n in new[] { "GoldVFX", "GoldCount", "LoveMeter", "ForestSlot1", "ForestSlot2" }) W(n, root);
+		W("BlueMeter", W("LevelStarMeter", root));
+		W("LoadingPanel", root);
+		Ui(r);
+
+		foreach (string n in new[] { "Popup", "PopupMessage", "BugPopup" }) Popup<PopupController>(n, root);
+		Popup<QuitPopupController>("QuitPopup", root);
+		Popup<HowToPlayPopupController>("HowToPlayPopup", root);
+		Popup<HowToPlayPopupController>("UpgradePopup", root);
+		Popup<LevelPopupController>("LevelPopup", root);
+		Popup<PlantingPopupController>("PlantingPopup1", root);
+		r.cameraSPController = Popup<SharePhotoPopupController>("SharePhotoPopup", root).GetComponent<SharePhotoPopupController>();
+		r.plantingSPController = r.cameraSPController;
+		Popup<EnergyPopupController>("EnergyPopup", root);
+		Go("IAP", root, typeof(IAPProcessor));
+		Popup<AchievementPopupController>("AchievementPopup", root);
+		for (int i = 1; i <= 3; i++) Popup<TreePlantedMsgPopupController>("TreePlantedMessage" + i, root);
+		Popup<PushPayloadPopupController>("PushPayloadPopup", root);
+		Popup<IAMRewardPopupController>("IAMRewardPopup", root);
+		Go("MicManager", root, typeof(MicController), typeof(AudioSource));
+	}
+
+	// ---- UIScene: the minigame HUD, pause and results (loaded with every minigame) ----
+	static void UIScene()
+	{
+		GameObject root = Go("UIRoot (Minigame)", null);
+		Cam("Camera", root, false);
+		MinigameUIController m = Add<MinigameUIController>("MinigameUI", root, typeof(MinigameUIController));
+		m.HUD_NotificationCoinTemplate = W("HUD_NotificationCoinTemplate", m.gameObject);
+		W("CoinSprite", m.HUD_NotificationCoinTemplate);
+		m.Fade = Add<WidgetFade>("Fade", m.gameObject, Widget);
+		m.Results_CoinsLabel = Add<UILabel>("Results_CoinsLabel", m.gameObject, typeof(UILabel), typeof(CoinsCounter));
+		Ui(m);
+	}
+}
