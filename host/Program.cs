@@ -29,8 +29,34 @@ public static class HostSession
 	public static void Start(string firstScene = "Loader")
 	{
 		if (!registered) { Scenes.Register(); registered = true; }
+		RestartStatics();
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Ended = false;
 		EngineHost.Boot(firstScene);
+	}
+
+	// A new start is a new run of the app: the game's static fields get back the values they had at the first start.
+	static List<KeyValuePair<FieldInfo, object>> statics;
+
+	static void RestartStatics()
+	{
+		if (statics == null)
+		{
+			statics = new List<KeyValuePair<FieldInfo, object>>();
+			foreach (Type t in typeof(SplashManager).Assembly.GetTypes())
+				if (!t.ContainsGenericParameters)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (!f.IsLiteral && !f.IsInitOnly) statics.Add(new KeyValuePair<FieldInfo, object>(f, Copy(f.GetValue(null))));
+			return;
+		}
+		foreach (KeyValuePair<FieldInfo, object> kv in statics) kv.Key.SetValue(null, Copy(kv.Value));
+	}
+
+	static object Copy(object v)
+	{
+		if (v is Array a) return a.Clone();
+		if (v is System.Collections.ICollection && v.GetType().IsGenericType) return Activator.CreateInstance(v.GetType(), v);
+		return v;
 	}
 
 	public static void End()

@@ -1,25 +1,40 @@
 // What each scene holds (the engine's scene files): the objects the scripts find by name or type, the prefabs they instantiate and the inspector values they read.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using SmoothMoves;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
+	// More scenes (the minigames) and more objects of the scenes below come from the other Scenes*.cs files.
+	static partial void RegisterMinigames1(List<Action> scenes);
+	static partial void RegisterMinigames2(List<Action> scenes);
+	static partial void LoaderMore(GameObject z3);
+	static partial void MyGroveMore(GroveController g, GameObject ui);
+	static partial void ForestSelectMore(SeedPlantingController s, GameObject root);
+	static partial void CoreGameCare(RoomController r, GameObject root);
+	static partial void CoreGameMenus(RoomController r, GameObject root);
+	static partial void UISceneMore1(MinigameUIController m, GameObject root);
+	static partial void UISceneMore2(MinigameUIController m, GameObject root);
+
 	public static void Register()
 	{
-		EngineHost.RegisterScene("Loader", Loader);
-		EngineHost.RegisterScene("MyGrove", MyGrove);
-		EngineHost.RegisterScene("ForestSelect", ForestSelect);
-		EngineHost.RegisterScene("CoreGame", CoreGame);
-		EngineHost.RegisterScene("UIScene", UIScene);
+		List<Action> scenes = new List<Action> { Loader, MyGrove, ForestSelect, CoreGame, UIScene };
+		RegisterMinigames1(scenes);
+		RegisterMinigames2(scenes);
+		foreach (Action b in scenes)
+			EngineHost.RegisterScene(b.Method.Name, () => { made.Clear(); b(); Settle(); });
 	}
 
 	// ---- helpers ----
+	static readonly List<GameObject> made = new List<GameObject>();
+
 	static GameObject Go(string name, GameObject parent, params Type[] comps)
 	{
 		GameObject go = new GameObject(name);
+		made.Add(go);
 		if (parent != null) go.transform.SetParent(parent.transform, false);
 		foreach (Type t in comps) go.AddComponent(t);
 		return go;
@@ -72,6 +87,29 @@ public static class Scenes
 		}
 	}
 
+	// Unset references to the game's own scripts: the one such script in the scene, else a dormant (inactive) stand-in,
+	// so that no extra manager, room or tree wakes up (most are assigned at run time).
+	static void Settle()
+	{
+		Assembly game = typeof(SplashManager).Assembly;
+		foreach (GameObject go in made)
+			foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>())
+				if (c != null && c.GetType().Assembly == game)
+					foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+					{
+						Type t = f.FieldType;
+						if (t.Assembly != game || !typeof(MonoBehaviour).IsAssignableFrom(t) || f.IsNotSerialized || f.IsDefined(typeof(HideInInspector), true)
+							|| f.GetValue(c) as UnityEngine.Object != null) continue;
+						UnityEngine.Object[] all = UnityEngine.Object.FindObjectsOfType(t);
+						if (all.Length == 1 && !EngineHost.IsPrefab(go)) { f.SetValue(c, all[0]); continue; }
+						GameObject d = new GameObject(f.Name);
+						d.SetActive(false);
+						d.transform.SetParent(go.transform, false);
+						f.SetValue(c, d.AddComponent(t));
+					}
+		made.Clear();
+	}
+
 	static Camera Cam(string name, GameObject parent = null, bool main = true)
 	{
 		GameObject go = Go(name, parent, typeof(Camera), typeof(UICamera));
@@ -120,6 +158,46 @@ public static class Scenes
 		return go;
 	}
 
+	// The achievements and daily-challenges menu; a challenge's coin reward is challenges[id] (ids 0..181).
+	static GameObject Achievements(GameObject parent)
+	{
+		GameObject go = Popup<ChallengeController>("Achievements Menu", parent);
+		go.GetComponent<ChallengeController>().challenges = Enumerable.Repeat(50, 182).ToArray();
+		AchievementMenuController a = go.AddComponent<AchievementMenuController>();
+		a.item = Prefab(W("AchievementItem", null, typeof(AchievementItemController)));
+		Ui(a);
+		return go;
+	}
+
+	// The shops' catalogues (inspector lists): one plain item of each kind, id 0 the starting one.
+	static InventoryItemBase Item(int id, string name, ItemTypes type, SubCat sub, int price)
+	{
+		return new InventoryItemBase { itemID = id, itemName = name, itemType = type, subCat = sub, price = price, description = name, itemAtlasName = "NewUI",
+			itemSpriteName = name, itemIconAtlasName = "NewUI", itemIconSpriteName = name, quantity = 1 };
+	}
+
+	static List<InventoryItemBase> Items(ItemTypes type, params string[] names)
+	{
+		List<InventoryItemBase> l = new List<InventoryItemBase>();
+		for (int i = 0; i < names.Length; i++) l.Add(Item(i, names[i], type, SubCat.Breakfast, i == 0 ? 0 : 100 * i));
+		return l;
+	}
+
+	static void Shops(RoomController r)
+	{
+		KitchenShopController k = r.shopKitchen.GetComponent<KitchenShopController>();
+		Func<int, string, SubCat, List<InventoryItemBase>> food = (id, n, c) => new List<InventoryItemBase> { Item(id, n, ItemTypes.Foods, c, 50) };
+		k.breakfast = food(0, "Pancakes", SubCat.Breakfast); k.meals = food(1, "Soup", SubCat.Meals); k.fruits = food(2, "Apple", SubCat.Fruits);
+		k.vegetables = food(3, "Carrot", SubCat.Vegetables); k.drinks = food(4, "Juice", SubCat.Drinks); k.desserts = food(5, "Cookie", SubCat.Desserts);
+		BathShopController b = r.shopBathroom.GetComponent<BathShopController>();
+		b.waterSpouts = Items(ItemTypes.WaterSpouts, "Watering Can", "Golden Can");
+		b.clippers = Items(ItemTypes.Clippers, "Shears", "Golden Shears");
+		b.waterSpoutObj = r.WaterSpout; b.clipperObj = r.Pruner;
+		b.clipperBackObj = W("PrunerBack", r.Pruner.transform.parent.gameObject, typeof(UIButton), typeof(BoxCollider));
+		r.shopLab.GetComponent<PotionShopController>().potions = Items(ItemTypes.Potions, "Sun Potion", "Water Potion", "Food Potion", "Love Potion");
+		r.shopGameRoom.GetComponent<BallShopController>().balls = Items(ItemTypes.Balls, "Ball", "Plush");
+	}
+
 	// ---- Loader: the splash, the login button, and what is kept for the whole run ----
 	static void Loader()
 	{
@@ -132,19 +210,20 @@ public static class Scenes
 
 		Cam("Main Camera");
 		GameObject root = Go("Splash Root", null);
-		SplashManager s = Add<SplashManager>("SplashManager", root, typeof(SplashManager));
+		SplashManager s = Add<SplashManager>("SplashManager", root);
 		s.myABM = z3.GetComponent<AssetBundleManager>();
 		s.logoScreen = W("LogoScreen", root);
 		s.splashScreen = W("SplashScreen", root);
 		s.loadingPanel = W("LoadingPanel", root, typeof(LoadingPanelController));
 		s.loadingPanel.GetComponent<UIPanel>().alpha = 0f;
-		s.downloadProgressBar = Add<UISlider>("DownloadProgressBar", s.loadingPanel, typeof(UISlider));
+		s.downloadProgressBar = Add<UISlider>("DownloadProgressBar", s.loadingPanel);
 		LoadingPanelController lp = s.loadingPanel.GetComponent<LoadingPanelController>();
 		lp.progress = s.downloadProgressBar;
 		lp.loadingText = Label("LoadingText", s.loadingPanel);
 		s.m_Z3LoginButton = Button("Z3LoginButton", root, "Play!", s.OnZ3LoginButton);
 		Z3Manager z = z3.GetComponent<Z3Manager>();
 		z.loginListener = z.autoLoginListener = z.mainMenuListener = s.gameObject;
+		LoaderMore(z3);
 	}
 
 	// ---- MyGrove: the grove, the new-plot seed carousel and naming ----
@@ -163,7 +242,7 @@ public static class Scenes
 		g.menuCam = Cam("MenuCam", null, false); g.treeMenuCam = Cam("TreeMenuCam", null, false); g.screenShotCam = Cam("ScreenShotCam", null, false);
 		g.treeMenuCam.gameObject.SetActive(false);
 
-		g.myGrove = Add<MyForestItemController>("MyGroveData", grove, typeof(MyForestItemController));
+		g.myGrove = Add<MyForestItemController>("MyGroveData", grove);
 		g.myGrove.loadData = true;
 		g.HUD = W("HUD", ui, typeof(HudController));
 		Ui(g.HUD.GetComponent<HudController>());
@@ -190,7 +269,7 @@ public static class Scenes
 
 		// naming the seed: the input, its label and the plant button
 		g.nameSeedMenu = W("NameSeedMenu", ui);
-		g.seedInput = Add<UIInput>("NameInput", g.nameSeedMenu, typeof(UIInput), typeof(BoxCollider));
+		g.seedInput = Add<UIInput>("NameInput", g.nameSeedMenu, typeof(BoxCollider));
 		g.seedName = Label("NameLabel", g.seedInput.gameObject);
 		g.seedInput.label = g.seedName;
 		Button("PlantButton", g.nameSeedMenu, "Plant!", null);
@@ -199,22 +278,21 @@ public static class Scenes
 		g.groveTreeInfoMenu.SetActive(false); g.messageObj.SetActive(false);
 
 		Popup<QuitPopupController>("QuitPopup", ui);
-		GameObject ach = Popup<ChallengeController>("Achievements Menu", ui);
-		ach.AddComponent<AchievementMenuController>();
-		Ui(ach.GetComponent<AchievementMenuController>());
+		Achievements(ui);
 		Popup<DailyRewardController>("DailyRewardPopup", ui);
 		Popup<PopupController>("Popup", ui);
 		Popup<PushPayloadPopupController>("PushPayloadPopup", ui);
 		Popup<IAMRewardPopupController>("IAMRewardPopup", ui);
 		Go("GameConfigData", null, typeof(GetGameConfigData));
 		Go("ForestParser", null, typeof(ParserForests));
+		MyGroveMore(g, ui);
 	}
 
 	// ---- ForestSelect: the birth certificate, then the seedling is made ----
 	static void ForestSelect()
 	{
 		GameObject root = Go("ForestSelectRoot", null);
-		SeedPlantingController s = Add<SeedPlantingController>("SeedPlanting", root, typeof(SeedPlantingController));
+		SeedPlantingController s = Add<SeedPlantingController>("SeedPlanting", root);
 		s.playerDataManager = PlayerDataPrefab();
 		Tree();
 		Cam("Main Camera");
@@ -228,6 +306,7 @@ public static class Scenes
 		Popup<QuitPopupController>("QuitPopup", root);
 		GameObject list = W("ForestList", root, typeof(ForestListController), typeof(ParserForests));
 		Ui(list.GetComponent<ForestListController>());
+		ForestSelectMore(s, root);
 	}
 
 	// ---- CoreGame: the room ----
@@ -248,22 +327,23 @@ public static class Scenes
 		HudController h = hud.GetComponent<HudController>();
 		h.coins = r.coinVisLabel;
 		Ui(h);
+		r.achievementMenu = Achievements(root);
+		r.WaterSpout = W("WaterSpout", root, typeof(ToolController), typeof(UIButton), typeof(BoxCollider));
+		r.Pruner = W("Pruner", root, typeof(ToolController), typeof(UIButton), typeof(BoxCollider));
 		r.shopBedroom = Popup<ShopMenuController>("Shop Bedroom", root);
 		r.vanityShop = r.shopBedroom.GetComponent<ShopMenuController>();
+		r.vanityShop.table = W("table", r.shopBedroom, typeof(UITable));
 		r.shopBathroom = Popup<BathShopController>("Shop Bathroom", root);
 		r.shopLab = Popup<PotionShopController>("Shop Lab", root);
 		r.shopKitchen = Popup<KitchenShopController>("Shop Kitchen", root);
 		r.shopGameRoom = Popup<BallShopController>("Shop Gameroom", root);
-		r.achievementMenu = Popup<ChallengeController>("Achievements Menu", root);
-		Ui(r.achievementMenu.AddComponent<AchievementMenuController>());
+		Shops(r);
 		r.miniGameMenu = W("MiniGame Menu", root);
 		r.miniGameLauncher = W("MiniGame Launcher", root);
 		r.z3Menu = W("GARNEBEX Network Menu", root);
 		r.iapMenu = Popup<CoinPurchaseController>("CoinPurchaseInfo", root);
 		Popup<TreeInfoController>("TreeInfo", root);
 		r.myForestScroller = W("Forest Menu", root, typeof(MyForestController), typeof(SetLayer));
-		r.WaterSpout = W("WaterSpout", root, typeof(ToolController), typeof(BoxCollider));
-		r.Pruner = W("Pruner", root, typeof(ToolController), typeof(BoxCollider));
 		r.new_WateringCan = r.WaterSpout;
 		foreach (string n in new[] { "Wall", "RightWall", "LeftWall", "TopWall" }) Go(n, r.roomList[3].roomObj, typeof(BoxCollider));
 		foreach (string n in new[] { "GoldVFX", "GoldCount", "LoveMeter", "ForestSlot1", "ForestSlot2" }) W(n, root);
@@ -286,6 +366,8 @@ public static class Scenes
 		Popup<PushPayloadPopupController>("PushPayloadPopup", root);
 		Popup<IAMRewardPopupController>("IAMRewardPopup", root);
 		Go("MicManager", root, typeof(MicController), typeof(AudioSource));
+		CoreGameCare(r, root);
+		CoreGameMenus(r, root);
 	}
 
 	// ---- UIScene: the minigame HUD, pause and results (loaded with every minigame) ----
@@ -293,11 +375,13 @@ public static class Scenes
 	{
 		GameObject root = Go("UIRoot (Minigame)", null);
 		Cam("Camera", root, false);
-		MinigameUIController m = Add<MinigameUIController>("MinigameUI", root, typeof(MinigameUIController));
+		MinigameUIController m = Add<MinigameUIController>("MinigameUI", root);
 		m.HUD_NotificationCoinTemplate = W("HUD_NotificationCoinTemplate", m.gameObject);
 		W("CoinSprite", m.HUD_NotificationCoinTemplate);
 		m.Fade = Add<WidgetFade>("Fade", m.gameObject, Widget);
-		m.Results_CoinsLabel = Add<UILabel>("Results_CoinsLabel", m.gameObject, typeof(UILabel), typeof(CoinsCounter));
+		m.Results_CoinsLabel = Add<UILabel>("Results_CoinsLabel", m.gameObject, typeof(CoinsCounter));
 		Ui(m);
+		UISceneMore1(m, root);
+		UISceneMore2(m, root);
 	}
 }

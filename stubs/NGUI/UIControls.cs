@@ -191,6 +191,13 @@ public class UIProgressBar : UIWidgetContainer
 
 	float mValue = 1f;
 
+	protected virtual void Awake()
+	{
+		if (foregroundWidget != null) return;
+		foregroundWidget = GetComponentInChildren<UIWidget>();
+		if (foregroundWidget == null) { GameObject fg = new GameObject("Foreground"); fg.transform.SetParent(transform, false); foregroundWidget = fg.AddComponent<UISprite>(); }
+	}
+
 	public float value
 	{
 		get { return numberOfSteps > 1 ? Mathf.Round(mValue * (numberOfSteps - 1)) / (numberOfSteps - 1) : mValue; }
@@ -247,9 +254,11 @@ public class UIInput : MonoBehaviour
 		if (mInit) return;
 		mInit = true;
 		if (label == null) label = GetComponentInChildren<UILabel>();
+		if (label == null) { GameObject g = new GameObject("Label"); g.transform.SetParent(transform, false); label = g.AddComponent<UILabel>(); }
 		if (string.IsNullOrEmpty(defaultText) && label != null) defaultText = label.text;
 	}
 
+	protected virtual void Awake() { Init(); }
 	protected virtual void Start() { Init(); UpdateLabel(); }
 
 	public string value

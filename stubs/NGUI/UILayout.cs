@@ -125,8 +125,8 @@ public class UIGrid : MonoBehaviour
 		foreach (Transform t in list)
 		{
 			Vector3 p = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * x, -cellHeight * y, t.localPosition.z)
-				: new Vector3(cellWidth * y, -cellHeight * x, t.localPosition.z);
+				? new Vector3(cellWidth * x, cellHeight * -y, t.localPosition.z)
+				: new Vector3(cellWidth * y, cellHeight * -x, t.localPosition.z);
 			t.localPosition = p;
 			maxX = Mathf.Max(maxX, x); maxY = Mathf.Max(maxY, y);
 			if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }

@@ -102,14 +102,17 @@ namespace UnityEngine
                     if (m.Name == name && !m.IsGenericMethodDefinition && !m.IsAbstract) list.Add(m);
             return s_Methods[(t, name)] = list.ToArray();
         }
+        static readonly Dictionary<(Type, string, Type), MethodInfo> s_Named = new Dictionary<(Type, string, Type), MethodInfo>();
         internal static MethodInfo Named(Type t, string name, Type arg = null)
         {
+            if (s_Named.TryGetValue((t, name, arg), out var hit)) return hit;
+            MethodInfo found = null;
             foreach (var m in Methods(t, name))
             {
                 var ps = m.GetParameters();
-                if (arg == null ? ps.Length == 0 : ps.Length == 1 && ps[0].ParameterType == arg) return m;
+                if (arg == null ? ps.Length == 0 : ps.Length == 1 && ps[0].ParameterType == arg) { found = m; break; }
             }
-            return null;
+            return s_Named[(t, name, arg)] = found;
         }
         internal static MethodInfo FindMessage(Type t, string name, object value, bool hasArg)
         {
@@ -141,7 +144,7 @@ namespace UnityEngine
             var st = (e.StackTrace ?? "").Split('\n');
             int n = 0;
             foreach (var l in st)
-                if (l.Trim().Length > 0 && !l.Contains(" System.Reflection.") && !l.Contains(" System.RuntimeMethodHandle.") && n++ < 4) sb.Append("\n  " + l.Trim());
+                if (l.Trim().Length > 0 && (n == 0 || !l.Trim().StartsWith("at System.")) && !l.Contains("InvokeStub_") && n++ < 5) sb.Append("\n  " + l.Trim());
             Debug.Write(sb.ToString());
         }
 

@@ -56,16 +56,16 @@ namespace UnityEngine
     public class AndroidJavaObject : IDisposable
     {
         protected readonly string className;
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; Log("new", args); }
-        protected void Log(string what, object[] args) => Debug.Log("AndroidJava " + className + "." + what + "(" + (args == null ? "" : string.Join(", ", args)) + ")");
+        public AndroidJavaObject(string className, params object[] args) { this.className = className; Log("new", args ?? new object[0]); }
+        protected void Log(string what, object[] args) => Debug.Log("AndroidJava " + className + "." + what + (args == null ? "" : "(" + string.Join(", ", args) + ")"));
         public void Call(string methodName, params object[] args) => Log(methodName, args);
         public T Call<T>(string methodName, params object[] args) { Log(methodName, args); return default(T); }
         public void CallStatic(string methodName, params object[] args) => Log(methodName, args);
         public T CallStatic<T>(string methodName, params object[] args) { Log(methodName, args); return default(T); }
         public T Get<T>(string fieldName) { Log(fieldName, null); return default(T); }
-        public void Set<T>(string fieldName, T val) => Log(fieldName, new object[] { val });
+        public void Set<T>(string fieldName, T val) => Log(fieldName + " =", new object[] { val });
         public T GetStatic<T>(string fieldName) { Log(fieldName, null); return default(T); }
-        public void SetStatic<T>(string fieldName, T val) => Log(fieldName, new object[] { val });
+        public void SetStatic<T>(string fieldName, T val) => Log(fieldName + " =", new object[] { val });
         public void Dispose() { }
     }
 

@@ -3,12 +3,15 @@ using Xunit;
 public class StartTests
 {
 	[Fact]
-	public void LoginFromTheSplashReachesTheGrove()
+	public void ANewPlayerGoesFromTheSplashThroughTheGroveToTheRoom()
 	{
 		using (Play p = new Play())
 		{
-			p.Lines("wait 120", "press SplashManager.OnZ3LoginButton", "wait 600");
+			p.ToGrove();
 			Assert.Equal("MyGrove", p.Scene);
+			p.Lines(Play.NewPlayerToRoom);
+			Assert.Equal("CoreGame", p.Scene);
+			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
 }
