@@ -134,7 +134,7 @@ public static partial class Scenes
 
 	static GameObject TreePrefab(string name)
 	{
-		GameObject go = Go(name, null, typeof(BoneAnimation), typeof(TreeMaker), typeof(BoxCollider));
+		GameObject go = Go(name, null, typeof(BoneAnimation), typeof(Animation), typeof(TreeMaker), typeof(BoxCollider));
 		go.tag = "Tree";
 		return Prefab(go);
 	}
@@ -165,6 +165,8 @@ public static partial class Scenes
 		go.GetComponent<ChallengeController>().challenges = Enumerable.Repeat(50, 182).ToArray();
 		AchievementMenuController a = go.AddComponent<AchievementMenuController>();
 		a.item = Prefab(W("AchievementItem", null, typeof(AchievementItemController)));
+		foreach (string n in new[] { "subcatScrollview", "unlockedScrollview", "challengeScrollview", "lockedScrollview", "completeScrollview" })
+			typeof(AchievementMenuController).GetField(n).SetValue(a, Go("Grid", Go(n, go, typeof(UIScrollView)), typeof(UIGrid)).transform.parent.GetComponent<UIScrollView>());
 		Ui(a);
 		return go;
 	}
@@ -223,6 +225,11 @@ public static partial class Scenes
 		s.m_Z3LoginButton = Button("Z3LoginButton", root, "Play!", s.OnZ3LoginButton);
 		Z3Manager z = z3.GetComponent<Z3Manager>();
 		z.loginListener = z.autoLoginListener = z.mainMenuListener = s.gameObject;
+		// the promo's border and input blocker, hidden until a promo shows
+		Z3PromoManager promo = z3.GetComponent<Z3PromoManager>();
+		promo.m_border = W("PromoBorder", z3); Label("PromoLabel", promo.m_border, "promo");
+		promo.m_collisionBlocker = W("PromoBlocker", z3, typeof(BoxCollider));
+		promo.m_border.SetActive(false); promo.m_collisionBlocker.SetActive(false);
 		LoaderMore(z3);
 	}
 
@@ -355,7 +362,7 @@ public static partial class Scenes
 		Popup<QuitPopupController>("QuitPopup", root);
 		Popup<HowToPlayPopupController>("HowToPlayPopup", root);
 		Popup<HowToPlayPopupController>("UpgradePopup", root);
-		Popup<LevelPopupController>("LevelPopup", root);
+		Popup<LevelPopupController>("LevelPopup", root).GetComponent<LevelPopupController>().campaignBanner.AddComponent<ForestBannerController>();
 		Popup<PlantingPopupController>("PlantingPopup1", root);
 		r.cameraSPController = Popup<SharePhotoPopupController>("SharePhotoPopup", root).GetComponent<SharePhotoPopupController>();
 		r.plantingSPController = r.cameraSPController;

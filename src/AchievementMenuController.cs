@@ -70,7 +70,7 @@ public class AchievementMenuController : MonoBehaviour {
 		if( !CryptoPlayerPrefs.HasKey("AchievementsExist") )
 		{
 			TextAsset t = (TextAsset)Resources.Load(backup, typeof(TextAsset));  
-			BinaryWriter writer = new BinaryWriter(File.OpenWrite(path)); 
+			BinaryWriter writer = new BinaryWriter(File.Create(path)); 
 			writer.Write(t.bytes);
 			writer.Flush();
 			writer.Close();

@@ -1021,10 +1021,11 @@ public class MinigameControllerBase : MonoBehaviour
     private string GetPrefPrefix() {
         string name = GetType().Name;
         // Strips the trailing "Controller" from the concrete type name, then title-cases the rest,
-        // so a FooBarController yields "Foobar". A subclass name must end in "Controller" and be
-        // longer than that suffix, or Remove throws. This prefix keys high scores, play counts and
-        // every analytics event, so renaming a subclass starts its stored stats afresh.
-        name = name.Remove(name.Length - "Controller".Length);
+        // so a FooBarController yields "Foobar" (BeetleAttackGameManager loses "GameManager": "Beetleattack", the key
+        // the room and achievements read). A subclass name must end in one of these and be longer than it, or Remove
+        // throws. This prefix keys high scores, play counts and every analytics event, so renaming a subclass starts
+        // its stored stats afresh.
+        name = name.Remove(name.Length - (name.EndsWith("GameManager") ? "GameManager" : "Controller").Length);
         return name.Substring(0,1).ToUpper()+name.Substring(1).ToLower();
     }
 

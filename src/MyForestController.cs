@@ -26,10 +26,14 @@ public class MyForestController : MonoBehaviour
 
 	void Start()
 	{
+		slot1 = GameObject.Find("ForestSlot1"); slot2 = GameObject.Find("ForestSlot2"); newObj = slot1;
+		MyForestItemController data = GameObject.Find("MyGroveData").GetComponent<MyForestItemController>();
+		data.LoadForestTrees(); plantedTree = data.plantedTree;
 	}
 
 	public void LoadCurrentTree()
 	{
+		numTrees = plantedTree.Count;
 		treeName.text = plantedTree[currentItemIndex].treeName;
 		// Month and day have no zero padding, so the label reads, for example, "2021-3-7".
 		dob.text = "Birthday: " + plantedTree[currentItemIndex].dob.Year.ToString() + "-" + plantedTree[currentItemIndex].dob.Month.ToString() +

@@ -33,7 +33,7 @@ public class PineballController : MinigameControllerBase {
 	JointMotor tempMotor;
 	JointSpring tempSpring;
 	
-	int rightFlipperID,leftFlipperID;
+	int rightFlipperID = -1, leftFlipperID = -1; // no finger yet (a release is matched against these)
 	int numTimers, numCoins;
 	
 	

@@ -246,8 +246,8 @@ public class ToolController : MonoBehaviour
 	
 	public void CheckClipperAction(GameObject prunerObj, GameObject menuGOFalse)
 	{
-		//clipper
-		if(pManager.GetTreePhase() != TreePhase.Sapling)
+		//clipper: locked for seedlings, as the shears' icon is (RoomController.Start)
+		if(pManager.GetTreePhase() != TreePhase.Seedling)
 		{
 			AttachPruner(prunerObj);
 		}

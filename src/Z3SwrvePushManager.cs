@@ -39,7 +39,8 @@ public class Z3SwrvePushManager : Swrve.ISwrvePushNotificationListener
 
             // The player data object is looked up on every notification, and debug coins are
             // skipped when it cannot be found.
-            pManager = GameObject.Find("PlayerDataManager").GetComponent<PlayerDataController>();
+            GameObject playerData = GameObject.Find("PlayerDataManager");
+            pManager = playerData != null ? playerData.GetComponent<PlayerDataController>() : null;
             foreach (KeyValuePair<string, object> pair in notificationJson) {
                 switch(pair.Key){
                     case "debug_coins":

@@ -59,12 +59,14 @@ namespace UnityEngine
         public AndroidJavaObject(string className, params object[] args) { this.className = className; Log("new", args ?? new object[0]); }
         protected void Log(string what, object[] args) => Debug.Log("AndroidJava " + className + "." + what + (args == null ? "" : "(" + string.Join(", ", args) + ")"));
         public void Call(string methodName, params object[] args) => Log(methodName, args);
-        public T Call<T>(string methodName, params object[] args) { Log(methodName, args); return default(T); }
+        public T Call<T>(string methodName, params object[] args) { Log(methodName, args); return Ret<T>(methodName); }
         public void CallStatic(string methodName, params object[] args) => Log(methodName, args);
-        public T CallStatic<T>(string methodName, params object[] args) { Log(methodName, args); return default(T); }
-        public T Get<T>(string fieldName) { Log(fieldName, null); return default(T); }
+        public T CallStatic<T>(string methodName, params object[] args) { Log(methodName, args); return Ret<T>(methodName); }
+        public T Get<T>(string fieldName) { Log(fieldName, null); return Ret<T>(fieldName); }
         public void Set<T>(string fieldName, T val) => Log(fieldName + " =", new object[] { val });
-        public T GetStatic<T>(string fieldName) { Log(fieldName, null); return default(T); }
+        public T GetStatic<T>(string fieldName) { Log(fieldName, null); return Ret<T>(fieldName); }
+        // A Java object asked for is a logging object too, so calls on it log instead of failing.
+        T Ret<T>(string name) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className + "." + name) : default(T);
         public void SetStatic<T>(string fieldName, T val) => Log(fieldName + " =", new object[] { val });
         public void Dispose() { }
     }

@@ -407,7 +407,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            contacts.Clear(); ignored.Clear();
+            contacts.Clear(); ignored.Clear(); emitted.Clear();
             Physics.gravity = new Vector3(0, -9.81f, 0); Physics2D.gravity = new Vector2(0, -9.81f);
             Physics.queriesHitTriggers = Physics2D.queriesHitTriggers = Physics2D.queriesStartInColliders = true;
             AudioStatics.Reset();
@@ -522,6 +522,7 @@ namespace UnityEngine
             var l2 = new List<Body>();
             foreach (var c in Live2D(-1)) { var rb = c.attachedRigidbody; l2.Add(new Body { col = c, rb = rb, trig = c.isTrigger, dyn = rb != null && !rb.isKinematic && rb.simulated, s = c.Shape(), vel = rb != null ? (Vector3)rb.velocity : Vector3.zero }); }
             Pairs(l2, true);
+            Particles(dt);
             var gone = new List<(int, int)>();
             foreach (var kv in contacts) if (!kv.Value.seen) gone.Add(kv.Key);
             foreach (var k in gone)
@@ -530,6 +531,58 @@ namespace UnityEngine
                 if (!StillLive(ct.a) || !StillLive(ct.b)) continue; // as the engine of the time: no Exit for disabled or destroyed colliders
                 Send(ct, "Exit", Vector3.zero, Vector3.zero);
             }
+        }
+
+        // Particle collisions: an emitting system's particles fly from it along its forward, projected on the view plane (a system
+        // facing along the view axis hits nothing), and stop at the first solid collider in range; both get OnParticleCollision.
+        static readonly Dictionary<int, float> emitted = new Dictionary<int, float>();
+        static void Particles(float dt)
+        {
+            foreach (var ps in Object.FindObjectsOfType<ParticleSystem>())
+            {
+                if (ps == null || !ps.gameObject.activeInHierarchy || !ps.enableEmission || !ps.isPlaying) continue;
+                int id = ps.GetInstanceID();
+                emitted.TryGetValue(id, out float acc); acc += ps.emissionRate * dt;
+                int n = (int)acc; emitted[id] = acc - n;
+                if (n == 0) continue;
+                Vector3 f = ps.transform.forward; Vector2 o = ps.transform.position, d = new Vector2(f.x, f.y);
+                if (d.sqrMagnitude < 1e-4f) continue;
+                float range = ps.startSpeed * ps.startLifetime, best = float.PositiveInfinity; Component hit = null;
+                var all = new List<Component>(); all.AddRange(Live3D(-1)); all.AddRange(Live2D(-1));
+                foreach (var c in all)
+                {
+                    if (c.gameObject == ps.gameObject || (c is Collider k ? k.isTrigger : ((Collider2D)c).isTrigger)) continue;
+                    Shape s = c is Collider k3 ? k3.Shape() : ((Collider2D)c).Shape();
+                    float t = RayDist(s, o, d.normalized);
+                    if (t <= range && t < best) { best = t; hit = c; }
+                }
+                if (hit == null) continue;
+                ParticlePhysicsExtensions.hits = n; ParticlePhysicsExtensions.hitAt = o + d.normalized * best;
+                try { hit.gameObject.SendMessage("OnParticleCollision", ps.gameObject, SendMessageOptions.DontRequireReceiver); ps.gameObject.SendMessage("OnParticleCollision", hit.gameObject, SendMessageOptions.DontRequireReceiver); }
+                catch (Exception e) { EngineHost.LogException(e); }
+                ParticlePhysicsExtensions.hits = 0;
+            }
+        }
+
+        // Distance along a 2D ray to a shape (0 from inside), infinity if missed.
+        static float RayDist(Shape s, Vector2 o, Vector2 d)
+        {
+            if (Contains2D(s, o)) return 0;
+            Vector2 sc = s.c;
+            if (s.sphere)
+            {
+                Vector2 m = o - sc; float b = Vector2.Dot(m, d), disc = b * b - (m.sqrMagnitude - s.r * s.r);
+                return b > 0 || disc < 0 ? float.PositiveInfinity : -b - (float)Math.Sqrt(disc);
+            }
+            float t0 = 0, t1 = float.PositiveInfinity;
+            for (int i = 0; i < 2; i++)
+            {
+                float lo = sc[i] - s.e[i], hi = sc[i] + s.e[i];
+                if (Math.Abs(d[i]) < 1e-9f) { if (o[i] < lo || o[i] > hi) return float.PositiveInfinity; continue; }
+                float u = (lo - o[i]) / d[i], v = (hi - o[i]) / d[i]; if (u > v) { var w = u; u = v; v = w; }
+                t0 = Math.Max(t0, u); t1 = Math.Min(t1, v); if (t0 > t1) return float.PositiveInfinity;
+            }
+            return t0;
         }
 
         static bool StillLive(Component c) => c is Collider k ? Live(k, k.enabled) : c is Collider2D k2 && Live(k2, k2.enabled);

@@ -247,9 +247,20 @@ namespace UnityEngine
 
     public static class ParticlePhysicsExtensions
     {
-        public static int GetSafeCollisionEventSize(this ParticleSystem ps) => 0;
-        public static int GetCollisionEvents(this ParticleSystem ps, GameObject go, ParticleCollisionEvent[] events) => 0;
-        public static int GetCollisionEvents(this ParticleSystem ps, GameObject go, List<ParticleCollisionEvent> events) { events?.Clear(); return 0; }
+        internal static int hits; internal static Vector3 hitAt; // the particles of the collision being reported (physics step)
+        public static int GetSafeCollisionEventSize(this ParticleSystem ps) => hits;
+        public static int GetCollisionEvents(this ParticleSystem ps, GameObject go, ParticleCollisionEvent[] events)
+        {
+            int n = Math.Min(hits, events == null ? 0 : events.Length);
+            for (int i = 0; i < n; i++) events[i] = new ParticleCollisionEvent { intersection = hitAt, velocity = ps.transform.forward * ps.startSpeed };
+            return n;
+        }
+        public static int GetCollisionEvents(this ParticleSystem ps, GameObject go, List<ParticleCollisionEvent> events)
+        {
+            events?.Clear();
+            for (int i = 0; i < hits && events != null; i++) events.Add(new ParticleCollisionEvent { intersection = hitAt, velocity = ps.transform.forward * ps.startSpeed });
+            return events == null ? 0 : hits;
+        }
     }
 
     // Plays for duration (looping until stopped); particles live startLifetime after emission ends. Play state is kept outside

@@ -46,14 +46,16 @@ namespace UnityEngine
 
         internal static void EndOfFrame()
         {
-            foreach (var r in s_Pending.ToArray())
+            // a load asked for while loading (UIScene from a minigame's Awake) is done in the same pass, before the next frame's Start
+            for (int k = 0; k < s_Pending.Count; k++)
             {
+                var r = s_Pending[k];
                 if (r.op != null)
                 {
                     if (r.op.m_Progress < 0.9f) { r.op.m_Progress = Math.Min(0.9f, r.op.m_Progress + 0.3f); break; }
                     if (!r.op.allowSceneActivation) break;
                 }
-                s_Pending.Remove(r);
+                s_Pending.RemoveAt(k--);
                 Load(r.index, r.additive);
                 if (r.op != null) { r.op.m_Progress = 1f; r.op.m_Done = true; }
             }
@@ -66,7 +68,7 @@ namespace UnityEngine
             {
                 var doomed = new List<GameObject>();
                 foreach (var go in Engine.Objects())
-                    if (go.m_Transform.m_Parent == null && !go.m_Keep && !go.m_Asset) doomed.Add(go);
+                    if (go.m_Transform.m_Parent == null && !go.m_Keep && !go.m_Asset && !go.m_PrefabRoot) doomed.Add(go); // prefabs are assets: kept while referenced
                 foreach (var go in doomed) Engine.DestroyNow(go);
                 LoadedName = Names[index]; LoadedIndex = index;
                 Engine.LevelStart = Engine.TimeD;

@@ -1,0 +1,160 @@
+// The grove's and forest select's further scene objects: shops, prompts, menus and the prefabs their scripts instantiate.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	// A GameObject field of a script that the code reads a label from gets a label object of that name.
+	static void LabelFields(MonoBehaviour c, GameObject parent, params string[] fields)
+	{
+		foreach (string f in fields) c.GetType().GetField(f).SetValue(c, Label(f, parent).gameObject);
+	}
+
+	static void Under(GameObject parent, params Component[] cs) { foreach (Component c in cs) c.transform.SetParent(parent.transform, false); }
+
+	// A shop row (ShopItemController) with the widgets the shops fill in.
+	static GameObject ShopRow(string name)
+	{
+		GameObject go = W(name, null, typeof(ShopItemController), typeof(UIButton), typeof(BoxCollider));
+		ShopItemController s = go.GetComponent<ShopItemController>();
+		s.icon = Add<UISprite>("Icon", go, typeof(UISprite));
+		s.button = Add<UIButton>("BuyButton", go, typeof(UIButton), typeof(BoxCollider));
+		s.titleTxt = Label("Title", go); s.priceTxt = Label("Price", go); s.descriptionTxt = Label("Description", go); s.quantityTxt = Label("Quantity", go);
+		s.Timer = W("Timer", go); s.TimerTxt = Label("TimerText", s.Timer); s.Timer.SetActive(false);
+		s.equippedIndicator = W("Equipped", go); s.equippedIndicator.SetActive(false);
+		s.moreColorsTag = W("MoreColors", go);
+		return Prefab(go);
+	}
+
+	static ClothingItem Cloth(int id, string name, SubCat sub, string sprite, int price, int lockLevel = 0)
+	{
+		return new ClothingItem { itemID = id, itemName = name, itemType = ItemTypes.Clothes, subCat = sub, price = price, levelLock = lockLevel, description = name, colorName = ColorChoice.Original, defaultColorID = id,
+			itemAtlasName = "VanityAtlas", itemSpriteName = sprite, itemIconAtlasName = "VanityAtlas", itemIconSpriteName = sprite, sortValue = id.ToString(), quantity = 1 };
+	}
+
+	// The closet on a planted grove tree: a plain catalogue, ids by category hundreds as the code reads them.
+	static void Closet(ShopMenuController v)
+	{
+		GameObject go = v.gameObject;
+		v.shopTitle = Label("ShopTitle", go); v.currentItemLabel = Label("CurrentItem", go); v.unequipperLabel = Label("UnequipperLabel", go);
+		v.lockedItemIcon = Label("LockedIcon", go); v.lockedItemDescription = Label("LockedDescription", go);
+		LabelFields(v, go, "selectedItemPrice", "lockedItemBtnLabel");
+		v.table = W("Table", go, typeof(UITable)); v.tableColors = W("TableColors", go, typeof(UITable));
+		v.item = ShopRow("ClosetItem"); v.itemColor = ShopRow("ClosetColor");
+		v.categoryMenu = W("Categories", go);
+		foreach (string c in new[] { "Bodywear", "Eyewear", "Headwear", "Neckwear", "Frontwear", "Backwear", "VanitySets" }) W(c, v.categoryMenu, typeof(UIButton), typeof(BoxCollider));
+		v.shirts = new List<ClothingItem> { Cloth(101, "Tshirt", SubCat.Bodywear, "shirt1", 100), Cloth(102, "Sweater", SubCat.Bodywear, "shirt2", 300), Cloth(103, "Tuxedo", SubCat.Bodywear, "shirt3", 900, 3) };
+		v.eyewear = new List<ClothingItem> { Cloth(201, "Glasses", SubCat.Facewear, "glasses1", 150) };
+		v.neckwear = new List<ClothingItem> { Cloth(401, "Scarf", SubCat.Neckwear, "scarf2", 120) };
+		v.backwear = new List<ClothingItem> { Cloth(501, "Cape", SubCat.Backwear, "cape1", 200) };
+		v.frontwear = new List<ClothingItem> { Cloth(601, "Balloon", SubCat.Frontwear, "balloon1", 80) };
+		v.hats = new List<ClothingItem> { Cloth(701, "Cap", SubCat.Headwear, "hat1", 90) };
+		v.setwear = new List<ClothingItem>();
+		Ui(v);
+		v.selectedItem.SetActive(false); v.lockedItemBtn.SetActive(false);
+	}
+
+	static KitchenShopController Kitchen(GameObject parent)
+	{
+		KitchenShopController k = Add<KitchenShopController>("KitchenStock", parent);
+		Func<int, string, SubCat, List<InventoryItemBase>> food = (id, n, c) => new List<InventoryItemBase> { Item(id, n, ItemTypes.Foods, c, 50) };
+		k.breakfast = food(0, "Pancakes", SubCat.Breakfast); k.meals = food(1, "Soup", SubCat.Meals); k.fruits = food(2, "Apple", SubCat.Fruits);
+		k.vegetables = food(3, "Carrot", SubCat.Vegetables); k.drinks = food(4, "Juice", SubCat.Drinks); k.desserts = food(5, "Cookie", SubCat.Desserts);
+		return k;
+	}
+
+	static partial void MyGroveMore(GroveController g, GameObject ui)
+	{
+		// labels and prompts sit inside the menus that show them; menus and prompts start hidden
+		Under(g.groveTreeInfoMenu, g.groveTreeName, g.groveTreeDob, g.groveTreeBanner);
+		Under(g.returnGrove, g.returnGroveTxt); Under(g.playBtn, g.playBtnTxt); g.playBtnTxt.text = "PLAY"; Under(g.loadingPanel, g.loadingTxt);
+		Under(g.messageObj, g.messageTitleTxt, g.messageDescriptionTxt); Under(g.photoProps, g.photoTreeName);
+		UIInput rename = g.groveTreeName.gameObject.AddComponent<UIInput>();
+		rename.label = g.groveTreeName;
+		rename.onChange.Add(new EventDelegate(g.UpdateTreeName));
+		foreach (GameObject go in new[] { g.renameMessagePopup, g.reclotheMessagePopup, g.confirmClotheMessagePopup, g.IAPMenu, g.seedSelectMenu, g.SettingDropdown,
+			g.SettingMenu, g.shadowMatte, g.socialPopup, g.selectSeedMessage, g.selectPlotMessage, g.returnGrove, g.playBtn })
+			go.SetActive(false);
+		g.muteUIToggle = Add<UIToggle>("MuteToggle", g.SettingDropdown, typeof(UIToggle), typeof(BoxCollider));
+		g.muteUIToggle.value = true;
+		Add<UIToggle>("VibrationToggle", g.SettingDropdown, typeof(UIToggle), typeof(BoxCollider)).value = true;
+		SettingsController set = g.SettingMenu.AddComponent<SettingsController>();
+		set.languageName = Label("LanguageName", g.SettingMenu);
+		set.notificationToggle = Add<UIToggle>("NotificationToggle", g.SettingMenu, typeof(UIToggle));
+		set.vibrateToggle = Add<UIToggle>("SettingsVibrateToggle", g.SettingMenu, typeof(UIToggle));
+
+		// the closet on the planted tree, and the stock the gifts draw from
+		Closet(g.vanityShop);
+		GameObject stock = Go("GiftStock", ui); stock.SetActive(false);
+		KitchenShopController kitchen = Kitchen(stock);
+		PotionShopController potions = Add<PotionShopController>("PotionStock", stock);
+		potions.potions = Items(ItemTypes.Potions, "Sun Potion", "Water Potion", "Food Potion", "Love Potion");
+		BathShopController bath = Add<BathShopController>("BathStock", stock);
+		bath.waterSpouts = Items(ItemTypes.WaterSpouts, "Watering Can", "Golden Can");
+		bath.clippers = Items(ItemTypes.Clippers, "Shears", "Golden Shears");
+		DailyRewardController daily = GameObject.Find("DailyRewardPopup").GetComponent<DailyRewardController>();
+		daily.vShopController = g.vanityShop.gameObject; daily.fShopController = kitchen.gameObject;
+		daily.pShopController = potions.gameObject; daily.bathShopController = bath.gameObject;
+
+		// the sproutling shop and the sproutling's timed gift (ids as GroveSproutlingController.ClaimPrize reads them, hours to wait)
+		SproutShopController shop = g.sproutShopMenu.GetComponentInChildren<SproutShopController>(true);
+		string[] kinds = { "SproutVeggie", "SproutSweet", "SproutTokens", "SproutCoins", "SproutPotion", "SproutBreakfast", "SproutSuper" };
+		shop.sproutlings = new List<InventoryItemBase>();
+		for (int i = 0; i < kinds.Length; i++)
+		{
+			InventoryItemBase s = Item(i + 1, kinds[i], ItemTypes.Sproutlings, SubCat.Breakfast, 200 + 100 * i);
+			s.duration = 4 + 2 * i; s.levelLock = i < 4 ? 0 : i - 2;
+			shop.sproutlings.Add(s);
+		}
+		shop.item = ShopRow("SproutItem");
+		shop.grid = W("SproutGrid", shop.gameObject, typeof(UIGrid));
+		shop.itemSelectIndicator = W("SproutSelected", shop.gameObject);
+		shop.saleTag = W("SproutSale", shop.gameObject);
+		GroveSproutlingController sprout = g.sproutling.GetComponent<GroveSproutlingController>();
+		shop.sproutling = sprout; sprout.sproutShop = shop;
+		sprout.fShopController = kitchen; sprout.pShopController = potions;
+		sprout.rewardObject = W("SproutReward", ui); sprout.rewardObject.SetActive(false);
+		sprout.rewardParticles = Add<ParticleSystem>("SproutParticles", ui, typeof(ParticleSystem));
+
+		// the achievements menu, the grove photo and its share popup
+		g.achievementMenu = GameObject.Find("Achievements Menu");
+		Ui(g.achievementMenu.GetComponent<AchievementMenuController>().item.GetComponent<AchievementItemController>());
+		Popup<SharePhotoPopupController>("SharePhotoPopup", ui).GetComponent<SharePhotoPopupController>().secondPhotoMenu.SetActive(false);
+		Ui(g.photoProps.AddComponent<SharePhotoPropsController>());
+		g.photoProps.SetActive(false); g.BGPanel.SetActive(false); g.flashSprite.gameObject.SetActive(false);
+
+		// coin packs and species through the store; the tree news panel
+		CoinPurchaseController coins = g.IAPMenu.AddComponent<CoinPurchaseController>();
+		LabelFields(coins, g.IAPMenu, "title99", "title199", "title499", "title1999");
+		Ui(coins);
+		Go("IAP", ui, typeof(IAPProcessor));
+		SeedShopController seeds = g.seedShop.GetComponent<SeedShopController>();
+		seeds.Grid = Add<UIGrid>("SeedGrid", g.seedShop, typeof(UIGrid));
+		Ui(seeds);
+		g.MOTD.transform.SetParent(W("NewsButtons", g.HUD).transform, false);
+		MOTDController news = g.MOTD.AddComponent<MOTDController>();
+		MOTD page = g.MOTD.AddComponent<MOTD>();
+		Ui(news); Ui(page);
+		news.rewardVisuals.SetActive(false); page.m_motdBorder.SetActive(false); page.m_collisionBlocker.SetActive(false);
+	}
+
+	static partial void ForestSelectMore(SeedPlantingController s, GameObject root)
+	{
+		ForestListController list = root.GetComponentInChildren<ForestListController>();
+		list.grid = Add<UIGrid>("ForestGrid", list.gameObject, typeof(UIGrid));
+		GameObject item = W("ForestItem", null, typeof(ForestItemObj), typeof(UIButton), typeof(BoxCollider));
+		ForestItemObj f = item.GetComponent<ForestItemObj>();
+		f.forestNameObj = Label("ForestName", item); f.forestLocationObj = Label("ForestLocation", item); f.forestGoalObj = Label("ForestGoal", item);
+		f.forestMeterObj = Add<UISlider>("ForestMeter", item, typeof(UISlider));
+		f.forestBanner = Add<UISprite>("ForestBanner", item, typeof(UISprite), typeof(UIButton));
+		f.completedObj = W("Completed", item); f.featuredObj = W("Featured", item); f.commEventObj = W("CommunityEvent", item);
+		foreach (GameObject go in new[] { f.completedObj, f.featuredObj, f.commEventObj }) go.SetActive(false);
+		list.forestItem = Prefab(item);
+		list.map_BackBlocker.SetActive(false);
+		CampaignPinController pin = Add<CampaignPinController>("CampaignPin", root);
+		pin.labelBG = W("PinLabelBG", pin.gameObject);
+		pin.label = Label("PinLabel", pin.labelBG, "Campaign");
+		s.birdMessage.SetActive(false); s.forestInfoWebPanel.SetActive(false);
+	}
+}

@@ -1,0 +1,348 @@
+// What the minigame scenes M11-M19 hold (the engine's scene files): controllers, helpers, prefabs with their colliders and tags, inspector values.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using SmoothMoves;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static partial void RegisterMinigames2(List<Action> scenes)
+	{
+		scenes.AddRange(new Action[] { MinigameSkyhop, MinigameWater, MinigameWindmill, MinigameBeetleattack, MinigameCloudpass, MinigameJet,
+			MinigameRaindrop, MinigamePineball, MinigameQuiz });
+	}
+
+	// The scene's main camera (orthographic, 10 units high, looking along +z) and its controller.
+	static T Mg2<T>(string name) where T : MinigameControllerBase
+	{
+		Cam("Main Camera").transform.position = new Vector3(0, 0, -10);
+		return Add<T>(name, null);
+	}
+
+	// A prefab (or scene object) with a tag and a trigger box of the given size.
+	static GameObject Box2(string name, GameObject parent, string tag, float w, float h, bool prefab, params Type[] comps)
+	{
+		GameObject go = Go(name, parent, comps);
+		go.tag = tag ?? "Untagged";
+		BoxCollider b = go.AddComponent<BoxCollider>();
+		b.size = new Vector3(w, h, 1); b.isTrigger = true;
+		return prefab ? Prefab(go) : go;
+	}
+
+	static GameObject Vfx2(string name) { return Prefab(Go(name, null, typeof(ParticleSystem))); }
+
+	// A 2D body: a trigger (or solid) box or circle, with a rigidbody that gravity leaves alone (kinematic unless it must collide).
+	static GameObject Body2(string name, GameObject parent, float w, float h, bool trigger, bool circle = false, bool kinematic = true, params Type[] comps)
+	{
+		GameObject go = Go(name, parent, comps);
+		Collider2D c;
+		if (circle) { CircleCollider2D cc = go.AddComponent<CircleCollider2D>(); cc.radius = w / 2; c = cc; }
+		else { BoxCollider2D b = go.AddComponent<BoxCollider2D>(); b.size = new Vector2(w, h); c = b; }
+		c.isTrigger = trigger;
+		Rigidbody2D rb = go.GetComponent<Rigidbody2D>() ?? go.AddComponent<Rigidbody2D>();
+		rb.gravityScale = 0; rb.isKinematic = kinematic;
+		return go;
+	}
+
+	// An inspector value of a private serialized field.
+	static void Set2(object o, string field, object v)
+	{
+		Type t = o.GetType();
+		while (t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) == null) t = t.BaseType;
+		t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, v);
+	}
+
+	static AudioSource Sfx2(string name, GameObject parent) { return Add<AudioSource>(name, parent); }
+
+	static JetPickup Pickup2(string name, int score, int coins, float time, float coinPart, float size)
+	{
+		JetPickup j = Body2(name, null, size, size, true, true, true, typeof(JetPickup)).GetComponent<JetPickup>();
+		j.scoreDelta = score; j.coinDelta = coins; j.timeDelta = time; j.coinPartDelta = coinPart;
+		return j;
+	}
+
+	// ---- M11 sky hop: blocks two or three wide, the bunny hops down a row to the tapped side ----
+	static void MinigameSkyhop()
+	{
+		SkyHopController c = Mg2<SkyHopController>("SkyHopController");
+		c.grassBlock = Box2("GrassBlock", null, "Ground", 1f, 0.5f, true);
+		c.cloudBlock = Box2("CloudBlock", null, "Die", 1f, 0.5f, true);
+		c.coin = Box2("Coin", null, "Coin", 0.3f, 0.3f, true);
+		c.clock = Box2("Clock", null, "Clock", 3f, 3f, true);
+		c._thumbArrows = new[] { Add<SpriteRenderer>("LeftArrow", c.gameObject), Add<SpriteRenderer>("RightArrow", c.gameObject) };
+		Go("bg", null);
+		GameObject ground = Go("Ground", null, typeof(BoxCollider));
+		ground.transform.position = new Vector3(0, -7, 0);
+		GameObject bunny = Box2("Bunny", null, null, 0.5f, 0.5f, false, typeof(Rigidbody), typeof(LingHopPlayerController));
+		bunny.GetComponent<BoxCollider>().isTrigger = false;
+		bunny.transform.position = new Vector3(0, -4, 0);
+		Rigidbody rb = bunny.GetComponent<Rigidbody>();
+		rb.isKinematic = true; rb.useGravity = false;
+		LingHopPlayerController p = bunny.GetComponent<LingHopPlayerController>();
+		p.gameController = c; p.groundGO = ground;
+		p.seedling = Go("Seedling", bunny, typeof(BoneAnimation), typeof(ColorizeSeedling));
+		p.tapVFX = Vfx2("TapVFX"); p.grassBurstVFX = Vfx2("GrassBurstVFX"); p.timeGrabVFX = Vfx2("TimeGrabVFX");
+	}
+
+	// ---- M19 quiz: a question panel with four options, a poll panel, skip and hint ----
+	static void MinigameQuiz()
+	{
+		QuizController q = Mg2<QuizController>("QuizController");
+		q.colorDefault = Color.white; q.colorRight = Color.green; q.colorWrong = Color.red;
+		GameObject ui = Go("QuizUI", null, typeof(UIPanel));
+		q.mainQPanel = QuizPanel2("QuestionPanel", ui, "Option", q.OnTapOption);
+		q.pollQPanel = QuizPanel2("PollPanel", ui, "PollOption", q.OnTapPollOption);
+		q.buttonSkip = Button("SkipButton", ui, null, q.SkipQuestion);
+		q.buttonHint = Button("HintButton", ui, null, q.GiveHintForQuestion);
+		q.buttonSkipLabel = Label("SkipLabel", q.buttonSkip); q.buttonHintLabel = Label("HintLabel", q.buttonHint);
+		q._seedling = Add<AnimatedSeedling>("Seedling", null, typeof(BoneAnimation));
+	}
+
+	// Options are named ...0 to ...3: the game reads the answer's index from the last letter of the tapped button's name.
+	static QuizPanelController QuizPanel2(string name, GameObject ui, string option, Action<GameObject> tap)
+	{
+		GameObject go = W(name, ui, typeof(QuizPanelController));
+		QuizPanelController p = go.GetComponent<QuizPanelController>();
+		p._tweenPos = go.GetComponent<TweenPosition>(); p._tweenAlpha = go.GetComponent<TweenAlpha>();
+		p._tweenPos.duration = 0.5f; p._tweenAlpha.duration = 0.5f;
+		p.questionLabel = Label(name + "Question", go);
+		p.AnswerOption = new List<QuizAnswer>();
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject b = null;
+			b = Button(option + i, go, null, () => tap(b));
+			p.AnswerOption.Add(new QuizAnswer { ansOptGO = b, answerLabel = Label(option + i + "Label", b) });
+		}
+		return p;
+	}
+
+	// ---- M13 windmill: drag round the hub or flick to spin the sails (a 2D body); a clock flies across now and then ----
+	static void MinigameWindmill()
+	{
+		WindmillController c = Mg2<WindmillController>("Windmill");
+		c.transform.position = new Vector3(0, 0.5f, 0);
+		c.gameObject.AddComponent<BoxCollider>().size = new Vector3(7, 7, 1);
+		GameObject sp = Go("Spinner", null, typeof(Rigidbody2D), typeof(WindmillSpinner));
+		sp.transform.position = c.transform.position;
+		Rigidbody2D rb = sp.GetComponent<Rigidbody2D>(); rb.gravityScale = 0; rb.angularDrag = 0.3f;
+		WindmillSpinner s = sp.GetComponent<WindmillSpinner>();
+		s.sfx_whoosh = Sfx2("Whoosh", sp);
+		Set2(s, "_spriteRenderer", Add<SpriteRenderer>("Sails", sp)); Set2(s, "_fastSpriteRenderer", Add<SpriteRenderer>("SailsBlur", sp));
+		Set2(c, "_spinner", s);
+		GameObject area = Go("ClockSpawnArea", null);
+		area.transform.position = new Vector3(0, 3.5f, 0);
+		BoxCollider ab = area.AddComponent<BoxCollider>(); ab.size = new Vector3(14, 2, 1); ab.isTrigger = true;
+		Set2(c, "_clockSpawnArea", ab);
+		c.clock = Box2("Clock", null, "Clock", 1.2f, 1.2f, true, typeof(WindmillClock));
+		Set2(c, "_vfxPop", Vfx2("PopVFX"));
+		Set2(c, "_fingerTrailTemplate", Add<TrailRenderer>("FingerTrail", null));
+		AnimatedSeedling seed = Add<AnimatedSeedling>("Seedling", null, typeof(BoneAnimation), typeof(BoxCollider));
+		Set2(c, "_seedling", seed);
+		Set2(c, "_spinTorqueFactor", 100f); Set2(c, "_flickTorqueFactor", 2000f); Set2(c, "_flickTorqueMax", 36000f);
+	}
+
+	// ---- M14 beetle blitz: beetles and ladybugs walk in from the edges; the touch (a 2D body) knocks them off ----
+	static void MinigameBeetleattack()
+	{
+		BeetleAttackGameManager m = Mg2<BeetleAttackGameManager>("BeetleAttackGameManager");
+		m.beetleTime = new Vector2(0.6f, 1.2f);
+		m.beetles = new[] { Bug2("Beetle", 1, 1, 1f), Bug2("Ladybug", -2, 0, -5f) };
+		m.beetleWeights = new[] { 3f, 1f };
+		m.topLeft = new Vector2(-8, 4.5f); m.bottomRight = new Vector2(8, -4.5f);
+		m.topLeftInternal = new Vector2(-4, 2.5f); m.bottomRightInternal = new Vector2(4, -2.5f);
+		m.clearSfx = Sfx2("ClearSfx", m.gameObject);
+		GameObject n = Body2("Ninja", null, 0.8f, 0.8f, false, true, false, typeof(BeetleAttackNinja));
+		m.myNinja = n.GetComponent<BeetleAttackNinja>();
+		m.myNinja.cameraToUse = Camera.main ?? UnityEngine.Object.FindObjectOfType<Camera>();
+		m.myNinja.toPlay = new[] { Sfx2("Swish", n) }; m.myNinja.onFlick = new[] { Sfx2("Flick", n) }; m.myNinja.onBadFlick = Sfx2("BadFlick", n);
+	}
+
+	static BeetleHandler Bug2(string name, int points, int coins, float time)
+	{
+		GameObject go = Body2(name, null, 0.8f, 0.8f, false, false, true, typeof(AudioSource), typeof(BeetleHandler));
+		BeetleHandler b = go.GetComponent<BeetleHandler>();
+		b.moveSpeed = 2; b.waitTime = new Vector2(1, 2); b.moveDistance = new Vector2(3, 4);
+		b.numPoints = points; b.numCoins = coins; b.amtTime = time;
+		b.animationObject = Prefab(Go(name + "Anim", null, typeof(Animation)));
+		GameObject fx = Go(name + "Poof", null, typeof(FadeAndScale));
+		fx.GetComponent<FadeAndScale>().time = 0.5f;
+		b.effect = Prefab(fx).GetComponent<FadeAndScale>();
+		return Prefab(go).GetComponent<BeetleHandler>();
+	}
+
+	// A seedling that flies: kinematic 2D body; obstacles and pickups are triggers.
+	static GameObject Flyer2(string name, params Type[] comps)
+	{
+		GameObject go = Body2(name, null, 0.6f, 0.6f, false, true, true, comps);
+		go.transform.position = new Vector3(-4, 0, 0);
+		Go("Seedling", go, typeof(BoneAnimation), typeof(ColorizeSeedling));
+		return go;
+	}
+
+	static Scroller Scroll2(string name)
+	{
+		Scroller s = Add<Scroller>(name, null);
+		s.next = s; s.cutoffX = -1000;
+		return s;
+	}
+
+	// ---- M15 cloud pass: hold to rise; clouds and acorn missiles kill, coin fields and pickups pay ----
+	static void MinigameCloudpass()
+	{
+		CloudPassController c = Mg2<CloudPassController>("CloudPassController");
+		c.startScrollSpeed = 3; c.scrollSpeedDeltaPerSecond = 0.05f; c.maxScrollSpeed = 5; c.pointsPerSecond = 2;
+		c.backgroundsToScroll = new[] { Scroll2("Background") };
+		c.pickups = new[] { Prefab(Pickup2("Clock", 5, 0, 5f, 0, 0.6f).gameObject) };
+		c.pickupWeights = new[] { 1f }; c.pickupChance = 0.3f; c.pickupYMinMax = new Vector2(-3, 3);
+		GameObject cloud = Body2("Cloud", null, 1.5f, 2.5f, true, false, true, typeof(CloudPassObstacle));
+		cloud.GetComponent<CloudPassObstacle>().minMaxYOffset = new Vector2(-3, 3);
+		GameObject field = Go("CoinField", null, typeof(CloudPassCoinField));
+		CloudPassCoinField f = field.GetComponent<CloudPassCoinField>();
+		f.minRows = 2; f.maxRows = 4; f.minCols = 2; f.maxCols = 4; f.minMaxYOffset = new Vector2(-3, 1);
+		f.coinPrefab = Prefab(Pickup2("Coin", 1, 0, 0, 0.5f, 0.5f).gameObject);
+		foreach (GameObject o in new[] { cloud, field }) o.transform.position = new Vector3(10, 0, 0);
+		c.obstacles = new[] { Prefab(cloud).GetComponent<CloudPassObstacle>(), Prefab(field).GetComponent<CloudPassObstacle>() };
+		c.maxTimeBetweenObstacles = 4;
+		CloudPassAlert al = Add<CloudPassAlert>("Alert", null);
+		al.maxSize = new Vector3(1.5f, 1.5f, 1); al.totalTime = 1.5f; al.numPulses = 3;
+		c.alert = Prefab(al.gameObject).GetComponent<CloudPassAlert>();
+		GameObject mi = Body2("AcornMissile", null, 0.6f, 0.6f, true, true, true, typeof(CloudPassAcornMissile));
+		mi.GetComponent<CloudPassAcornMissile>().speed = 8; mi.GetComponent<CloudPassAcornMissile>().killX = -12;
+		c.missile = Prefab(mi).GetComponent<CloudPassAcornMissile>();
+		c.minMaxMissileTime = new Vector2(15, 25); c.minMaxMissilePos = new Vector2(-3, 3); c.missleSpawnX = 12;
+		c.alertSfx = Sfx2("AlertSfx", c.gameObject); c.launchSfx = Sfx2("LaunchSfx", c.gameObject);
+		c.player = Flyer2("Bee", typeof(CloudPassPlayerController), typeof(Animation));
+		CloudPassPlayerController p = c.playerController = c.player.GetComponent<CloudPassPlayerController>();
+		p.tapForce = 0.3f; p.gravity = 0.3f; p.maxY = 4; p.minY = -3.5f; p.manager = c; p.flapSound = Sfx2("Flap", c.player);
+		p.anims = c.player.GetComponent<Animation>(); p.color = c.player.GetComponentInChildren<ColorizeSeedling>();
+		p.rotationMinMax = new Vector2(-30, 30); p.rotationMinMaxSpeed = new Vector2(-0.1f, 0.1f);
+		c.vfxTimeGrab = Vfx2("TimeGrabVFX"); c.vfxCoinGrab = Vfx2("CoinGrabVFX");
+		Body2("KillZone", null, 40, 1, true, false, true, typeof(CloudPassKillZone)).transform.position = new Vector3(0, -5.5f, 0);
+		UnityEngine.Object.FindObjectOfType<CloudPassKillZone>().manager = c;
+	}
+
+	// ---- M16 jet: tap to fly up through the gaps (JetObstacle.Set moves each pipe's inner edge to the gap's edge); a gate passed scores, pickups pay; a pipe or the ground ends it ----
+	static void MinigameJet()
+	{
+		JetController c = Mg2<JetController>("JetController");
+		c.obstacleWidth = 3; c.obstacleYRange = new Vector2(-2, 2);
+		c.startScrollSpeed = 3; c.startObstacleDelay = 2.5f; c.maxScrollSpeed = 5; c.scrollSpeedDeltaOnCross = 0.2f;
+		c.pickupChance = 0.5f; c.maxY = 5; c.minY = -5;
+		c.pickups = new[] { Prefab(Pickup2("Coin", 0, 1, 0, 0, 0.6f).gameObject), Prefab(Pickup2("Clock", 0, 0, 5f, 0, 0.6f).gameObject) };
+		c.pickupWeights = new[] { 3f, 1f };
+		GameObject o = Go("Pipes", null, typeof(JetObstacle));
+		JetObstacle jo = o.GetComponent<JetObstacle>();
+		jo.top = Body2("Top", o, 1, 10, true); jo.top.transform.localPosition = new Vector3(0, -10, 0);
+		jo.bottom = Body2("Bottom", o, 1, 10, true); jo.bottom.transform.localPosition = new Vector3(0, 10, 0);
+		jo.topBox = jo.top.GetComponent<BoxCollider2D>(); jo.topBox.offset = new Vector2(0, 5);
+		jo.bottomBox = jo.bottom.GetComponent<BoxCollider2D>(); jo.bottomBox.offset = new Vector2(0, -5);
+		GameObject gate = Body2("Gate", o, 0.2f, 30, true, false, true, typeof(JetCrossPoint), typeof(JetPickup));
+		gate.GetComponent<JetPickup>().scoreDelta = 1;
+		c.obstacles = new[] { Prefab(o).GetComponent<JetObstacle>() };
+		c.player = Flyer2("Seed", typeof(JetPlayerController), typeof(Animation));
+		JetPlayerController p = c.player.GetComponent<JetPlayerController>();
+		p.tapForce = 0.12f; p.gravity = 0.3f; p.manager = c; p.jet = Sfx2("JetSfx", c.player);
+		p.anims = c.player.GetComponent<Animation>(); p.colors = c.player.GetComponentInChildren<ColorizeSeedling>();
+		p.rotatationMinMax = new Vector2(-30, 30); p.rotationMinMaxSpeed = new Vector2(-0.1f, 0.1f);
+		c.vfxTimeGrab = Vfx2("TimeGrabVFX");
+		Scroll2("Background");
+		foreach (float y in new[] { -5.5f, 5.5f })
+			Body2("Killzone", null, 40, 1, true, false, true, typeof(JetKillzone)).transform.position = new Vector3(0, y, 0);
+		foreach (JetKillzone k in UnityEngine.Object.FindObjectsOfType<JetKillzone>()) k.manager = c;
+	}
+
+	// ---- M17 rain drop: drag the seedling under the falling drops; snails cost time ----
+	static void MinigameRaindrop()
+	{
+		RainDropController c = Mg2<RainDropController>("RainDropController");
+		c.background = Add<SpriteRenderer>("Background", null);
+		c.drops = new[] { Drop2("Drop", 1, 1, 0), Drop2("GoldenDrop", 2, 3, 1), Drop2("Snail", -5, 0, 0) };
+		c.dropWeights = new[] { 3f, 1f, 1f };
+		c.maxDropTime = 1.5f; c.minDropTime = 0.6f; c.dropTimeDecrementPerPickup = 0.05f; c.maxDropX = 6; c.dropY = 5.5f;
+		GameObject ch = Body2("Character", null, 1.6f, 1.6f, false, true, true, typeof(RainDropCharacterController));
+		ch.transform.position = new Vector3(0, -3.5f, 0);
+		Go("Seedling", ch, typeof(BoneAnimation), typeof(ColorizeSeedling));
+		c.character = ch.GetComponent<RainDropCharacterController>();
+		c.character.maxX = 7; c.character.splashAnim = Add<ParticleSystem>("Splash", ch);
+		c.rainDrops = new[] { Sfx2("DropSfx", c.gameObject) }; c.specialDrop = Sfx2("SpecialSfx", c.gameObject); c.hitSound = Sfx2("HitSfx", c.gameObject);
+	}
+
+	static RainDropPickup Drop2(string name, float time, int score, int coins)
+	{
+		GameObject go = Body2(name, null, 0.6f, 0.6f, false, true, false, typeof(RainDropPickup));
+		RainDropPickup d = go.GetComponent<RainDropPickup>();
+		d.timeDelta = time; d.scoreDelta = score; d.coinDelta = coins; d.fallSpeed = 3; d.minY = -6;
+		return Prefab(go).GetComponent<RainDropPickup>();
+	}
+
+	// ---- M18 pinball: a table 1/100 of the code's units; the ball drops from its lane onto the bumper below it or into the dead zone ----
+	static void MinigamePineball()
+	{
+		Cam("Main Camera").transform.position = new Vector3(0, 0, -10);
+		GameObject table = Go("Table", null);
+		table.transform.localScale = Vector3.one * 0.01f;
+		PineballController c = Add<PineballController>("GameController", table);
+		c.transform.localPosition = new Vector3(-235, 0, 0);
+		c.launchForce = 45; c.bumperForce = 35; c.ballMass = 10;
+		GameObject ball = c.ball = Go("Seedling", c.gameObject, typeof(Rigidbody), typeof(BoneAnimation), typeof(ColorizeSeedling), typeof(TweenScale), typeof(PineballBallController));
+		ball.AddComponent<SphereCollider>().radius = 20;
+		TweenScale ts = ball.GetComponent<TweenScale>(); ts.from = Vector3.zero; ts.to = Vector3.one; ts.duration = 0.5f;
+		ts.onFinished.Add(new EventDelegate(c.LaunchBall));
+		c.trail = Add<TrailRenderer>("Trail", ball);
+		c.rFlipper = Go("RightFlipper", table, typeof(Rigidbody), typeof(HingeJoint), typeof(BoxCollider));
+		c.lFlipper = Go("LeftFlipper", table, typeof(Rigidbody), typeof(HingeJoint), typeof(BoxCollider));
+		foreach (GameObject f in new[] { c.rFlipper, c.lFlipper }) { f.GetComponent<Rigidbody>().isKinematic = true; f.GetComponent<BoxCollider>().size = new Vector3(120, 20, 20); }
+		c.rFlipper.transform.localPosition = new Vector3(90, -420, 0); c.lFlipper.transform.localPosition = new Vector3(-90, -420, 0);
+		GameObject bumper = Go("Bumper", null, typeof(PinballBumperController));
+		bumper.AddComponent<SphereCollider>().radius = 40;
+		PinballBumperController bc = bumper.GetComponent<PinballBumperController>();
+		bc.bumper = W("BumperSprite", bumper, typeof(UI2DSprite));
+		c.bumper = Prefab(bumper);
+		c.coinPrefab = Pickup3("Coin"); c.timerPrefab = Pickup3("Timer");
+		GameObject dz = Go("DeadZone", table, typeof(BoxCollider));
+		dz.transform.localPosition = new Vector3(0, -560, 0);
+		BoxCollider db = dz.GetComponent<BoxCollider>(); db.size = new Vector3(1200, 40, 100); db.isTrigger = true;
+	}
+
+	static GameObject Pickup3(string name)
+	{
+		GameObject go = Go(name, null, typeof(PickupController), typeof(TweenAlpha));
+		SphereCollider s = go.AddComponent<SphereCollider>(); s.radius = 30; s.isTrigger = true;
+		go.GetComponent<TweenAlpha>().enabled = false;
+		go.GetComponent<PickupController>().vfxTimeGrab = Vfx2(name + "VFX");
+		return Prefab(go);
+	}
+
+	// The water meters are widgets under the minigame UI, which refreshes its panel.
+	static partial void UISceneMore2(MinigameUIController m, GameObject root)
+	{
+		if (m.GetComponent<UIPanel>() == null) m.gameObject.AddComponent<UIPanel>();
+	}
+
+	// ---- M12 thirsty seed: hold to move the rain cloud (its rain falls straight down) over the queue of seedlings ----
+	static void MinigameWater()
+	{
+		WaterController c = Mg2<WaterController>("WaterController");
+		c.sfx_watering = Sfx2("WateringSfx", c.gameObject);
+		GameObject cloud = Go("Cloud", null, typeof(SpriteRenderer), typeof(WaterCloud));
+		cloud.transform.position = new Vector3(0, 2, 0);
+		GameObject rain = Go("Rain", cloud, typeof(ParticleSystemRenderer), typeof(ParticleSystem));
+		rain.transform.localRotation = Quaternion.Euler(90, 0, 0);
+		ParticleSystem ps = rain.GetComponent<ParticleSystem>();
+		ps.playOnAwake = false; ps.emissionRate = 30; ps.startSpeed = 10; ps.startLifetime = 1;
+		Set2(cloud.GetComponent<WaterCloud>(), "_spriteRenderer", cloud.GetComponent<SpriteRenderer>());
+		Set2(cloud.GetComponent<WaterCloud>(), "_rainParticleSystem", ps);
+		Set2(c, "_cloud", cloud.GetComponent<WaterCloud>());
+		GameObject seed = Go("Seedling", null, typeof(BoneAnimation), typeof(BoxCollider), typeof(SeedlingWater));
+		seed.transform.position = new Vector3(-3, -3, 0);
+		seed.GetComponent<BoxCollider>().size = new Vector3(1.2f, 1.5f, 1);
+		SeedlingWater sw = seed.GetComponent<SeedlingWater>();
+		Set2(sw, "_vfxPop", Vfx2("PopVFX")); Set2(sw, "_controllerBase", c);
+		Set2(sw, "_dropsNeededMin", 20); Set2(sw, "_dropsNeededMax", 60);
+		WaterFillIndicatorUI meter = Add<WaterFillIndicatorUI>("WaterMeter", null);
+		foreach (string n in new[] { "_BGSprite", "_fillSprite", "_checkMark", "_xMark" }) Set2(meter, n, Add<UISprite>(n.Substring(1), meter.gameObject));
+		Set2(sw, "_waterFillUIPrefab", Prefab(meter.gameObject).GetComponent<WaterFillIndicatorUI>());
+		Set2(c, "_seedlingTemplate", Prefab(seed).GetComponent<SeedlingWater>());
+	}
+}

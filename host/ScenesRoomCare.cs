@@ -1,0 +1,185 @@
+// The room's care jobs (tools, food, potions, toys, bugs, shops, unlock popups, microphone, photo, level-up): the objects and inspector values they need.
+using System;
+using System.Collections.Generic;
+using SmoothMoves;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static partial void CoreGameCare(RoomController r, GameObject root)
+	{
+		// the rooms in the tutorial's order (water, food, sun, play, potions, grove); a room's slide ends in TweenComplete
+		string[] order = { "Bathroom", "Kitchen", "Bedroom", "GameRoom", "Lab", "Hall" };
+		r.roomList = Array.ConvertAll(order, n => Array.Find(r.roomList, o => o.name == n));
+		foreach (RoomsObj o in r.roomList)
+		{
+			EventDelegate done = new EventDelegate(r, "TweenComplete");
+			done.parameters[0].obj = o.roomObj;
+			o.roomObj.GetComponent<TweenPosition>().onFinished.Add(done);
+		}
+		Func<string, GameObject> room = n => Array.Find(r.roomList, o => o.name == n).roomObj;
+		// the watering can and the shears: their tilt tweens, the hit areas over the tree, the shears' blades
+		foreach (GameObject t in new[] { r.WaterSpout, r.Pruner })
+		{
+			t.AddComponent<TweenRotation>();
+			ToolController tc = t.GetComponent<ToolController>();
+			tc.hitbox = Go(t.name + "Hitbox", root, typeof(BoxCollider));
+			tc.hitbox2 = Go(t.name + "Hitbox2", root, typeof(BoxCollider));
+		}
+		ToolController pr = r.Pruner.GetComponent<ToolController>();
+		pr.PruneControl = Go("PruneControl", root, typeof(TweenRotation));
+		Go("PruneVFX", root);
+		pr.love = 2f;
+		r.sun = Button("Sun", root, null, null);
+		W("FX_SunPress", r.sun).SetActive(false);
+		foreach (GameObject g in new[] { r.shadowMatte, r.popupShadow })
+		{
+			g.GetComponent<UISprite>().alpha = 0f;
+			TweenAlpha ta = g.GetComponent<TweenAlpha>();
+			ta.from = 0f; ta.to = 0.6f; ta.enabled = false;
+		}
+
+		// the catalogues (inspector lists): meter values, prices; ids as the code's gifts use them
+		KitchenShopController k = r.shopKitchen.GetComponent<KitchenShopController>();
+		Func<int, string, SubCat, List<InventoryItemBase>> food = (id, n, c) => new List<InventoryItemBase> {
+			Meters(Item(id, n, ItemTypes.Foods, c, 50), 0.25f, 0f, 0f, 0.05f), Meters(Item(id + 10, n + " Deluxe", ItemTypes.Foods, c, 120), 0.5f, 0.1f, 0f, 0.1f) };
+		k.breakfast = food(0, "Pancakes", SubCat.Breakfast); k.meals = food(1, "Soup", SubCat.Meals); k.fruits = food(2, "Apple", SubCat.Fruits);
+		k.vegetables = food(3, "Carrot", SubCat.Vegetables); k.drinks = food(4, "Juice", SubCat.Drinks); k.desserts = food(5, "Cookie", SubCat.Desserts);
+		PotionShopController lab = r.shopLab.GetComponent<PotionShopController>();
+		lab.potions = new List<InventoryItemBase> {
+			Meters(Item(0, "aquapotion", ItemTypes.Potions, SubCat.Breakfast, 100), 0f, 0.5f, 0f, 0f), Meters(Item(1, "nutrientpotion", ItemTypes.Potions, SubCat.Breakfast, 100), 0.5f, 0f, 0f, 0f),
+			Meters(Item(2, "lovepotion", ItemTypes.Potions, SubCat.Breakfast, 100), 0f, 0f, 0f, 0.5f), Meters(Item(3, "Energy Potion", ItemTypes.Potions, SubCat.Breakfast, 150), 0f, 0f, 1f, 0f),
+			Meters(Item(4, "masterpill", ItemTypes.Potions, SubCat.Breakfast, 400), 1f, 1f, 1f, 1f), Meters(Item(5, "wondergrow", ItemTypes.Potions, SubCat.Breakfast, 250), 1f, 1f, 1f, 1f) };
+		lab.potions[5].phaseUp = true;
+		BallShopController balls = r.shopGameRoom.GetComponent<BallShopController>();
+		balls.balls = Items(ItemTypes.Balls, "Ball", "Plush", "Soccer Ball");
+		foreach (InventoryItemBase b in balls.balls) { b.love = 5f; b.coins = 5; }
+		BathShopController bath = r.shopBathroom.GetComponent<BathShopController>();
+		foreach (InventoryItemBase w in bath.waterSpouts) w.water = 0.1f;
+		foreach (InventoryItemBase c in bath.clippers) c.love = 2f;
+
+		// the shops' rows, grids and tabs
+		foreach (MonoBehaviour s in new MonoBehaviour[] { k, lab, balls, bath })
+		{
+			GameObject grid = Go("Grid", s.gameObject, typeof(UIGrid));
+			UIScrollView sv = Add<UIScrollView>("Scroll", s.gameObject, typeof(UIPanel));
+			GameObject row = ShopRow();
+			if (s is KitchenShopController) { k.grid = grid; k.scroll = sv; k.item = row; }
+			else if (s is PotionShopController) { lab.grid = grid; lab.scroll = sv; lab.item = row; }
+			else if (s is BallShopController) { balls.grid = grid; balls.scroll = sv; balls.item = row; }
+			else { bath.grid = grid; bath.scroll = sv; bath.item = row; }
+		}
+		foreach (string n in new[] { "Breakfast", "Meals", "Fruits", "Vegetables", "Drinks", "Desserts" }) W(n, r.shopKitchen, typeof(UIButton), typeof(BoxCollider));
+		k.selectionIndicator.transform.SetParent(r.shopKitchen.transform.Find("Breakfast"), false);
+		foreach (string n in new[] { "Watercans", "Clippers" }) W(n, r.shopBathroom, typeof(UIButton), typeof(BoxCollider));
+
+		// the lists in the rooms: food in the kitchen, potions in the lab, toys in the game room
+		ItemScroller fl = Scroller("FoodList", room("Kitchen"), ItemTypes.Foods, "AttachFood", r.FoodItem);
+		fl.foodShop = k; k.foodList = fl;
+		ItemScroller pl = Scroller("PotionList", room("Lab"), ItemTypes.Potions, "AttachPotion", r.PotionItem);
+		pl.potionShop = lab; lab.potionList = pl;
+		r.ballController.name = "PlayBall";
+		ItemScroller bl = Scroller("BallList", room("GameRoom"), ItemTypes.Balls, "AttachBall", r.ballController);
+		bl.ballShop = balls; balls.gameRoomBallList = bl;
+		foreach (ItemScroller l in new[] { fl, pl, bl }) l.playBall = r.ballController;
+		fl.foodItemGhost = W("FoodItemGhost", root); pl.potionItemGhost = W("PotionItemGhost", root);
+		fl.foodItemGhost.SetActive(false); pl.potionItemGhost.SetActive(false);
+
+		FoodItemController fi = r.FoodItem.AddComponent<FoodItemController>();
+		fi.scroller = fl; fi.shop = k; fi.consumeBox = r.consumeBoxFood; fi.foodItemGhost = fl.foodItemGhost;
+		PotionItemController pi = r.PotionItem.AddComponent<PotionItemController>();
+		pi.scroller = pl; pi.shop = lab; pi.consumeBox = r.consumeBoxPotion; pi.potionItemGhost = pl.potionItemGhost;
+		PlayBallController ball = r.ballController.AddComponent<PlayBallController>();
+		r.ballController.AddComponent<Rigidbody>(); r.ballController.AddComponent<BoxCollider>();
+		ball.scroller = bl;
+		// a dragged copy goes back to its list when its return (or eating) slide ends
+		r.FoodItem.GetComponent<TweenPosition>().onFinished.Add(new EventDelegate(fi, "HideShow"));
+		r.PotionItem.GetComponent<TweenPosition>().onFinished.Add(new EventDelegate(pi, "HideShow"));
+		r.ballController.GetComponent<TweenPosition>().onFinished.Add(new EventDelegate(ball, "HideShow"));
+		foreach (GameObject g in new[] { r.FoodItem, r.PotionItem, r.ballController, r.consumeBoxFood, r.consumeBoxPotion }) g.SetActive(false);
+
+		// the tree's rigs: the mouth bone the food flies to, the phase-change clips and their user triggers
+		TreeAnimationController tree = GameObject.Find("Tree").GetComponent<TreeAnimationController>();
+		foreach (GameObject g in new[] { tree.seedlingPrefab, tree.saplingPrefab, tree.treelingPrefab }) TreeRig(g);
+		foreach (BoneAnimation b in tree.GetComponentsInChildren<BoneAnimation>(true)) TreeRig(b.gameObject);
+
+		// the bugs' paths on the tree (start and end points)
+		BugController bug = tree.bug.GetComponent<BugController>();
+		GameObject paths = Go("BugPaths", root);
+		Func<int, Transform> at = i => { GameObject m = Go("BugPoint" + i, paths); m.transform.localPosition = new Vector3(60 * (i % 5) - 120, 150 + 40 * (i / 5), 0); return m.transform; };
+		bug.start1 = at(0); bug.start2 = at(1); bug.start3 = at(2); bug.start4 = at(3); bug.start5 = at(4);
+		bug.end1 = at(5); bug.end2 = at(6); bug.end3 = at(7); bug.end4 = at(8); bug.end5 = at(9);
+		if (tree.bug.GetComponent<Rigidbody>() == null) tree.bug.AddComponent<Rigidbody>().useGravity = false;
+
+		// the photo: its own camera, the flash, the props drawn over the picture, the share popup's pictures
+		r.screenShotCam = Cam("ScreenShotCam", root, false);
+		r.photoProps.AddComponent<SharePhotoPropsController>();
+		Ui(r.photoProps.GetComponent<SharePhotoPropsController>());
+		r.photoProps.SetActive(false); r.flashSprite.gameObject.SetActive(false);
+		SharePhotoPopupController sp = r.cameraSPController;
+		sp.mainWidth = 640; sp.mainHeight = 360; sp.secondWidth = 320; sp.secondHeight = 180;
+		sp.secondPhotoMenu.SetActive(false);
+		// the level-up popup's close-up camera; the microphone's play button
+		GameObject.Find("LevelPopup").GetComponent<LevelPopupController>().levelUpCam = Cam("LevelUpCam", root, false);
+		GameObject.Find("PlantingPopup1").GetComponent<PlantingPopupController>().levelUpCam = Cam("PlantingCam", root, false);
+		MicController mic = GameObject.Find("MicManager").GetComponent<MicController>();
+		mic._asource = mic.GetComponent<AudioSource>();
+		mic.playBtn = Add<UISprite>("PlayRecording", room("Hall"), Widget[0], typeof(UIButton), typeof(BoxCollider));
+		mic.spritePlay = "btnPlay"; mic.spriteStop = "btnStop";
+		Go("Mic", room("Hall"), typeof(BoxCollider));
+
+		// the effects whose particles the code tints keep their particle list (the effect art itself is missing)
+		foreach (string fx in new[] { "FX/FX_PotionMagic", "FX/FX_PhaseUp_Generic" })
+		{
+			GameObject g = Resources.Load(fx) as GameObject;
+			if (g != null && g.GetComponent<ObjectReference>() == null) g.AddComponent<ObjectReference>().referencedObjects = new List<ReferenceObject>();
+		}
+	}
+
+	static void TreeRig(GameObject g)
+	{
+		Transform t = g.transform;
+		foreach (string bone in new[] { "Root", "Body", "Face", "Mouth" }) t = t.Find(bone) ?? Go(bone, t.gameObject).transform;
+		BoneAnimation a = g.GetComponent<BoneAnimation>();
+		if (a == null || a.clips != null && a.clips.Count > 0) return;
+		a.SetClip("transitiontosap", 2f, (1f, "tosap"));
+		a.SetClip("transitiontotree", 2f, (1f, "totree"));
+		a.SetClip("transitionfromseed", 2f, (1.9f, "done"));
+		a.SetClip("transitionfromsap", 2f, (1.9f, "done"));
+	}
+
+	static InventoryItemBase Meters(InventoryItemBase i, float food, float water, float sun, float love)
+	{
+		i.food = food; i.water = water; i.sun = sun; i.love = love;
+		return i;
+	}
+
+	// A shop's row (prefab): title, description, stock and price labels, its icon and buy button.
+	static GameObject ShopRow()
+	{
+		GameObject row = W("ShopRow", null, typeof(ShopItemController), typeof(BoxCollider));
+		ShopItemController s = row.GetComponent<ShopItemController>();
+		s.button = Add<UIButton>("BuyMe", row, Widget);
+		Ui(s);
+		return Prefab(row);
+	}
+
+	// An inventory carousel: each entry (a tool) picks up the room's dragged copy when tapped.
+	static ItemScroller Scroller(string name, GameObject parent, ItemTypes type, string attach, GameObject dragged)
+	{
+		ItemScroller s = Add<ItemScroller>(name, parent, typeof(UIPanel));
+		s.type = type;
+		s.scroll = Add<UIScrollView>(name + "Scroll", s.gameObject, typeof(UIPanel));
+		s.itemLabel = Label(name + "Label", s.gameObject);
+		s.leftArrow = W(name + "Left", s.gameObject); s.rightArrow = W(name + "Right", s.gameObject);
+		GameObject e = W(name + "Entry", null, typeof(ToolController), typeof(TweenRotation), typeof(UIButton), typeof(BoxCollider));
+		ToolController tc = e.GetComponent<ToolController>();
+		tc.itemInfoTxt = s.itemLabel;
+		EventDelegate d = new EventDelegate(tc, attach);
+		d.parameters[0].obj = dragged;
+		e.GetComponent<UIButton>().onClick.Add(d);
+		e.GetComponent<TweenPosition>().onFinished.Add(new EventDelegate(s, "TweenComplete"));
+		s.itemObj = Prefab(e);
+		return s;
+	}
+}

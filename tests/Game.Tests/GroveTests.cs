@@ -1,0 +1,434 @@
+// Grove and forest-select jobs (G1-G18, F1-F3) through the host's boot, and the rules they rest on.
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+public class GroveTests
+{
+	static PlayerDataController Pd { get { return UnityEngine.Object.FindObjectOfType<PlayerDataController>(); } }
+
+	// The game's own planting: from the room the planting popup saves the tree, the new plot gets a new seed, back to the room.
+	static void PlantAndReplant(Play p, int n, string name)
+	{
+		p.Lines("press PlantingPopupController.SaveTree", "wait 300", "tap SelectPlot", "wait 120", "press CarouselController.NextSeed", "wait 30",
+			"press CarouselController.SelectSeed", "wait 60", "type NameInput " + name, "press GroveController.ShowForestCampaigns NameLabel PlantButtonLabel",
+			"wait 120", "press SeedPlantingController.MakeSeedling", "wait 300",
+			"press TreePlantedMsgPopupController@TreePlantedMessage" + n + ".Hide", "wait 90", "press AchievementPopupController.Hide", "wait 90");
+	}
+
+	// A player with planted grove trees, back in the grove with the current tree growing; rich: the room's coin button pressed first.
+	static Play Grove(int trees = 1, bool rich = false)
+	{
+		Play p = new Play();
+		p.ToRoom();
+		for (int i = 1; i <= trees; i++) PlantAndReplant(p, i, "Tree" + (i + 1));
+		if (rich) p.Lines("press RoomController.GetMoney", "wait 10");
+		p.Lines("press RoomController.LoadMyGrove", "wait 400");
+		return p;
+	}
+
+	static XmlNode SavedTree(int id)
+	{
+		XmlDocument x = Pd.GetSaveXml();
+		Pd.RemoveTempSaveData();
+		return x.SelectSingleNode("player/myforest/treeitems[@id='" + id + "']");
+	}
+
+	[Fact]
+	public void G1_TheGroveShowsEveryPlantedTreeWithAVisitButton()
+	{
+		using (Play p = Grove(2))
+		{
+			Assert.Equal("MyGrove", p.Scene);
+			Assert.Equal("2", p.Label("numTreesTxt"));
+			Assert.NotNull(GameObject.Find("TREE0")); Assert.NotNull(GameObject.Find("TREE1")); Assert.Null(GameObject.Find("TREE2"));
+			Assert.Equal("VISIT", GameObject.Find("TREE1").GetComponentInChildren<UILabel>().text);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void G2_DraggingScrollsTheGroveCamerasUpToTheLastTree()
+	{
+		using (Play p = Grove(3))
+		{
+			Transform cam = GameObject.Find("TreeCam").transform;
+			p.Lines("mouse down 700 300", "wait 2", "mouse move 600 300", "wait 2", "mouse move 550 300", "wait 2", "mouse up 550 300", "wait 5");
+			Assert.InRange(cam.localPosition.x, 100f, 200f);
+			p.Lines("mouse down 900 300", "wait 2", "mouse move 300 300", "wait 2", "mouse up 300 300", "wait 60");
+			Assert.Equal(200f, cam.localPosition.x); // (3 trees - 2) * 200
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void G3_PlayTakesTheGrowingTreeBackToTheRoom()
+	{
+		using (Play p = Grove())
+		{
+			p.Lines("press GroveController.ReturnToGame", "wait 30");
+			Assert.Equal("buttonLoading", p.Label("playBtnTxt"));
+			p.Lines("wait 200");
+			Assert.Equal("CoreGame", p.Scene);
+			Assert.Equal("Tree2", Pd.GetName());
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void G4_TheCarouselPicksASpeciesAndANameUnderTwoLettersIsRefused()
+	{
+		using (Play p = new Play())
+		{
+			p.ToGrove().Lines("tap SelectPlot", "wait 120", "press CarouselController.NextSeed", "wait 30", "press CarouselController.NextSeed", "wait 30",
+				"press CarouselController.PrevSeed", "wait 30", "press CarouselController.SelectSeed", "wait 60",
+				"type NameInput A", "press GroveController.ShowForestCampaigns NameLabel PlantButtonLabel", "wait 120");
+			Assert.Equal("MyGrove", p.Scene);
+			Assert.Equal(TreeType.Magnolia, Pd.GetTreeType());
+			p.Lines("type NameInput Fern", "press GroveController.ShowForestCampaigns NameLabel PlantButtonLabel", "wait 120");
+			Assert.Equal("ForestSelect", p.Scene);
+			Assert.Equal("Fern", p.Label("BirthCertificateName"));
+			Assert.Contains("Magnolia", p.Label("BirthCertificateInfo"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void G5_ALockedSpeciesStaysLockedWhenTheStoreDeclinesAndOpensOnlyWhenPaid()
+	{
+		using (Play p = new Play())
+		{
+			p.ToGrove().Lines("tap SelectPlot", "wait 120", "press GroveController.SeedSelector EucalyptusAnim", "wait 5");
+			Assert.True(GameObject.Find("SeedShop") != null);
+			p.Lines("press IAPProcessor.RequestIAPBundleUnlockEucalyptus SeedShop", "wait 5");
+			Assert.Contains(p.Log, l => l.Contains("OnPurchaseFailed") && l.Contains("PaymentDeclined"));
+			Assert.False(CryptoPlayerPrefs.HasKey("EucalyptusUnlocked"));
+			p.Lines("press GroveController.HideEucalyptusUnlock", "press GroveController.SeedSelector EucalyptusAnim");
+			Assert.NotEqual(TreeType.Eucalyptus, Pd.GetTreeType());
+			Assert.Equal(PurchaseProcessingResult.Complete, UnityPurchasing.TestPay("unlockeucalyptus"));
+			Assert.Equal(1, CryptoPlayerPrefs.GetInt("EucalyptusUnlocked"));
+			Assert.Null(GameObject.Find("SeedShop"));
+			p.Lines("press GroveController.SeedSelector EucalyptusAnim", "wait 5");
+			Assert.Equal(TreeType.Eucalyptus, Pd.GetTreeType());
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void G6_G7_VisitingAGroveTreeShowsItAndRenamingCosts500AndIsSaved()
+	{
+		using (Play p = Grove(1, true))
+		{
+			int coins = Pd.GetCoins();
+			p.Lines("press GroveController.ShowMessageWith 0", "wait 5");
+			Assert.Equal("Sprout", p.Label("groveTreeName"));
+			Assert.StartsWith("Birthdate: " + DateTime.Now.Year + "-", p.Label("groveTreeDob"));
+			p.Lines("press GroveController.ShowRenamePrompt", "press GroveController.ProcessRenaming", "type groveTreeName Oakley", "press GroveController.CloseGroveTreeMenu");
+			Assert.Equal(coins - 500, Pd.GetCoins());
+			Assert.Equal("Oakley", SavedTree(1).Attributes["name"].Value);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void G7_G8_WithTooFewCoinsRenamingAndRedressingOpenTheCoinShopAndChargeNothing()
+	{
+		using (Play p = Grove())
+		{
+			p.Lines("press GroveController.ShowMessageWith 0", "press GroveController.ShowRenamePrompt", "press GroveController.ProcessRenaming", "type groveTreeName Ash");
+			int coins = Pd.GetCoins();
+			Assert.InRange(coins, 1, 499);
+			p.Lines("press GroveController.ShowRenamePrompt", "press GroveController.ProcessRenaming");
+			Assert.True(GameObject.Find("IAPMenu") != null);
+			p.Lines("press GroveController.HideCoinPurchase", "press GroveController.HideRenamePrompt", "press GroveController.ShowReclothePrompt",
+				"press GroveController.ProcessReclothing");
+			Assert.True(GameObject.Find("IAPMenu") != null);
+			Assert.Null(GameObject.Find("VanityShop"));
+			Assert.Equal(coins, Pd.GetCoins());
+			p.Lines("press GroveController.HideCoinPurchase", "press GroveController.HideReclothePrompt", "press GroveController.CloseGroveTreeMenu");
+			Assert.Equal("Ash", SavedTree(1).Attributes["name"].Value);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void G8_RedressingAGroveTreeCosts500PlusTheItemAndSavesWhatItWears()
+	{
+		using (Play p = Grove(1, true))
+		{
+			int coins = Pd.GetCoins();
+			p.Lines("press GroveController.ShowMessageWith 0", "press GroveController.ShowReclothePrompt", "press GroveController.ProcessReclothing", "wait 10",
+				"press ShopMenuController.MoveIndicator Bodywear", "wait 5");
+			Assert.Equal("vanityCatShirts", p.Label("ShopTitle"));
+			p.Lines("press ShopMenuController.ItemClicked 102Sweater", "press ShopMenuController.ItemPurchased", "wait 5",
+				"press GroveController.ShowConfirmClothePrompt", "press GroveController.SaveVanityItems", "press GroveController.HideVanityShop");
+			Assert.Equal(coins - 500 - 300, Pd.GetCoins());
+			Assert.Equal("102", SavedTree(1).Attributes["bodywearID"].Value);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void G9_F2_BringingAnOldTreeBackMakesItTheTreelingInTheRoom()
+	{
+		using (Play p = Grove())
+		{
+			p.Lines("press GroveController.ShowMessageWith 0", "press GroveController.ReturnToGameWith", "wait 300");
+			Assert.Equal("CoreGame", p.Scene);
+			Assert.Equal("Sprout", Pd.GetName());
+			Assert.Equal(TreePhase.Treeling, Pd.GetTreePhase());
+			Assert.Equal(2, Pd.GetLevel());
+			Assert.Equal("False", SavedTree(1).Attributes["active"].Value);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void G10_BuyingASproutlingTakesItsPriceAndALockedOneShowsTheLockPopup()
+	{
+		using (Play p = Grove(1, true))
+		{
+			int coins = Pd.GetCoins();
+			p.Lines("press GroveController.ShowSproutShop", "wait 5", "press SproutShopController.ItemClicked SproutCoins", "wait 5");
+			Assert.Equal(coins - 500, Pd.GetCoins());
+			Assert.Equal(4, Pd.currentSproutling);
+			Assert.Contains("label Price: buttonSelected", p.Show());
+			p.Lines("press SproutShopController.ItemClicked SproutSuper", "wait 30");
+			Assert.Equal(coins - 500, Pd.GetCoins());
+			Assert.Equal(1f, GameObject.Find("Popup").GetComponent<UIPanel>().alpha);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void G11_TheSproutlingGiftPaysOnlyOnceItsTimerHasRunOut()
+	{
+		using (Play p = Grove(1, true))
+		{
+			p.Lines("press GroveController.ShowSproutShop", "wait 5", "press SproutShopController.ItemClicked SproutCoins", "press GroveController.HideSproutShop", "wait 60");
+			int coins = Pd.GetCoins();
+			p.Lines("press GroveSproutlingController.ClaimPrize", "wait 5");
+			Assert.Equal(coins, Pd.GetCoins());
+			// its 10 hours have passed: the start time as the game stores it, then the grove again
+			CryptoPlayerPrefs.SetString("SproutlingTime", DateTime.Now.AddHours(-10).AddMinutes(-1).ToString());
+			p.Lines("press GroveController.ReturnToGame", "wait 200", "press RoomController.LoadMyGrove", "wait 400");
+			Assert.True(GameObject.Find("Sproutling").GetComponent<BoxCollider>().enabled);
+			coins = Pd.GetCoins();
+			p.Lines("press GroveSproutlingController.ClaimPrize", "wait 5");
+			Assert.Equal(coins + 50, Pd.GetCoins());
+			Assert.False(GameObject.Find("Sproutling").GetComponent<BoxCollider>().enabled);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	// A second launch of the app on the same data, the last login stored as the game stores it, daysAgo days back.
+	static Play Relaunch(Play first, int daysAgo)
+	{
+		CryptoPlayerPrefs.SetString("today", DateTime.Today.AddDays(-daysAgo).ToString());
+		first.Dispose();
+		return new Play(first.DataPath).ToGrove();
+	}
+
+	[Fact]
+	public void G12_TheDailyRewardCountsConsecutiveDaysAndRestartsAfterAMissedDay()
+	{
+		Play p = new Play().ToGrove();
+		Assert.Equal(30, Pd.GetCoins());
+		Assert.Equal(1, CryptoPlayerPrefs.GetInt("dayslogged"));
+		p = Relaunch(p, 0);
+		Assert.Equal(30, Pd.GetCoins());
+		p = Relaunch(p, 1);
+		Assert.Equal(2, CryptoPlayerPrefs.GetInt("dayslogged"));
+		Assert.Equal(90, Pd.GetCoins());
+		Assert.Equal(60, CryptoPlayerPrefs.GetInt("CoinValue"));
+		p = Relaunch(p, 1);
+		Assert.Equal(3, CryptoPlayerPrefs.GetInt("dayslogged"));
+		Assert.Equal(0, CryptoPlayerPrefs.GetInt("CoinValue"));
+		p = Relaunch(p, 3);
+		Assert.Equal(1, CryptoPlayerPrefs.GetInt("dayslogged"));
+		Assert.Equal(30, CryptoPlayerPrefs.GetInt("CoinValue"));
+		Assert.True(p.Exceptions == 0, p.Errors);
+		p.Dispose();
+	}
+
+	[Fact]
+	public void G12_TheFifthDayGivesTheGoldAwardAndTheSixthStartsOver()
+	{
+		Play p = new Play().ToGrove();
+		for (int day = 2; day <= 5; day++) p = Relaunch(p, 1);
+		Assert.Equal(5, CryptoPlayerPrefs.GetInt("dayslogged"));
+		Assert.Equal(0, CryptoPlayerPrefs.GetInt("CoinValue"));
+		p = Relaunch(p, 1);
+		Assert.Equal(1, CryptoPlayerPrefs.GetInt("dayslogged"));
+		Assert.Equal(30, CryptoPlayerPrefs.GetInt("CoinValue"));
+		Assert.True(p.Exceptions == 0, p.Errors);
+		p.Dispose();
+	}
+
+	// A web root like the game's servers plus the ping page, so the game is online.
+	static string OnlineWebRoot()
+	{
+		string web = null;
+		for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null && web == null; d = d.Parent)
+			if (Directory.Exists(Path.Combine(d.FullName, "stubs", "web"))) web = Path.Combine(d.FullName, "stubs", "web");
+		string root = Path.Combine(Path.GetTempPath(), "game-web-" + Guid.NewGuid().ToString("N"));
+		foreach (string f in Directory.GetFiles(web, "*", SearchOption.AllDirectories))
+		{
+			string to = Path.Combine(root, Path.GetRelativePath(web, f));
+			Directory.CreateDirectory(Path.GetDirectoryName(to));
+			File.Copy(f, to);
+		}
+		Directory.CreateDirectory(Path.Combine(root, "web.gamehost.example", "tp"));
+		File.WriteAllText(Path.Combine(root, "web.gamehost.example", "tp", "pingResponse.html"), "ok");
+		return root;
+	}
+
+	[Fact]
+	public void G13_TreeNewsPays250OncePerDayAndNothingOffline()
+	{
+		using (Play p = Grove())
+		{
+			int coins = Pd.GetCoins();
+			p.Lines("press MOTDController.ShowMOTD", "wait 5");
+			Assert.Equal(coins, Pd.GetCoins());
+		}
+		try
+		{
+			Environment.SetEnvironmentVariable("GAME_WEB_ROOT", OnlineWebRoot());
+			using (Play p = Grove())
+			{
+				int coins = Pd.GetCoins();
+				p.Lines("press MOTDController.ShowMOTD", "wait 5");
+				Assert.Equal(coins + 250, Pd.GetCoins());
+				Assert.True(GameObject.Find("m_motdBorder") != null);
+				p.Lines("press MOTD.CloseMOTD", "press MOTDController.ShowMOTD", "wait 5");
+				Assert.Equal(coins + 250, Pd.GetCoins());
+				Assert.Equal(1, CryptoPlayerPrefs.GetInt("DailyCollected"));
+				Assert.True(p.Exceptions == 0, p.Errors);
+			}
+		}
+		finally { Environment.SetEnvironmentVariable("GAME_WEB_ROOT", null); }
+	}
+
+	[Fact]
+	public void G14_CoinsAndTheGamePassAreDeclinedUnpaidAndGrantedOnlyWhenPaid()
+	{
+		using (Play p = Grove())
+		{
+			int coins = Pd.GetCoins();
+			p.Lines("press GroveController.ShowCoinPurchase", "press IAPProcessor.RequestIAPBundle2500 IAPMenu", "press IAPProcessor.RequestIAPBundleGamePass IAPMenu",
+				"press IAPProcessor.RestorePurchases", "press GroveController.HideCoinPurchase");
+			Assert.Equal(2, p.Log.Count(l => l.Contains("OnPurchaseFailed")));
+			Assert.Equal(coins, Pd.GetCoins());
+			UnityPurchasing.TestPay("coins2500");
+			Assert.Equal(coins + 2500, Pd.GetCoins());
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void G15_TheGroveAchievementsMenuListsThePlantingReward()
+	{
+		using (Play p = Grove())
+		{
+			p.Lines("press GroveController.ShowAchievementsMenu", "wait 30");
+			Assert.Contains("grove_plant1stTree", p.Show());
+			p.Lines("press GroveController.HideAchievementsMenu", "wait 30");
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void G16_AGroveTreePhotoIsWrittenAndOfferedForSharing()
+	{
+		using (Play p = Grove())
+		{
+			p.Lines("press GroveController.ShowMessageWith 0", "press GroveController.CapturePhotoInGrove", "wait 600");
+			Assert.Equal(1f, GameObject.Find("SharePhotoPopup").GetComponent<UIPanel>().alpha);
+			p.Lines("press SharePhotoPopupController.ScreenToShare");
+			string png = Directory.GetFiles(Path.Combine(p.DataPath, "Tree Story"), "*.png").Single();
+			Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(png).Take(4).ToArray());
+			Assert.Contains(p.Log, l => l.Contains("ts_ShareImage(" + png));
+			p.Lines("press SharePhotoPopupController.Hide", "wait 5");
+			Assert.Equal(0f, GameObject.Find("SharePhotoPopup").GetComponent<UIPanel>().alpha);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void G17_SettingsMuteTheAudioSwitchVibrationAndCycleTheLanguage()
+	{
+		using (Play p = Grove())
+		{
+			p.Lines("press GroveController.ToggleSettingDropdown", "tap MuteToggle", "tap VibrationToggle", "press GroveController.ToggleAudio", "press GroveController.ToggleVibrationSetting VibrationToggle", "press GroveController.ShowSettingMenu", "wait 5");
+			Assert.Equal(0f, AudioListener.volume);
+			Assert.False(Pd.isVibrationOn);
+			p.Lines("press SettingsController.SetupNextLanguage");
+			Assert.Equal("Spanish", CryptoPlayerPrefs.GetString("Language"));
+			p.Lines("press SettingsController.SetupPrevLanguage", "press SettingsController.SetupPrevLanguage");
+			Assert.Equal("Portuguese", CryptoPlayerPrefs.GetString("Language"));
+			p.Lines("press SettingsController.CloseMenu");
+			Assert.Null(GameObject.Find("SettingMenu"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void G18_TheNetworkMenuSignsInFirstThenOpens()
+	{
+		using (Play p = Grove())
+		{
+			p.Lines("press GroveController.ShowZ3Menu");
+			Assert.Contains("need to log in first before showing z3 menu", p.Log);
+			p.Lines("press GroveController.ShowZ3Menu");
+			Assert.Contains("showing z3 menu", p.Log);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void F1_TheBirthCertificatePlantsTheSeedlingInTheRoom()
+	{
+		using (Play p = new Play())
+		{
+			p.Lines(Play.NewPlayerToRoom.Take(9).ToArray()).Lines("wait 120");
+			Assert.Equal("Sprout", p.Label("BirthCertificateName"));
+			p.Lines("tap BirthCertificateNext", "wait 300");
+			Assert.Equal("CoreGame", p.Scene);
+			Assert.Equal("False", CryptoPlayerPrefs.GetString("SeedPlanting"));
+			Assert.Equal(TreePhase.Seedling, Pd.GetTreePhase());
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void F3_TheForestCampaignsComeFromTheRemoteConfig()
+	{
+		string cfg = Path.Combine(Path.GetTempPath(), "game-rc-" + Guid.NewGuid().ToString("N") + ".json");
+		File.WriteAllText(cfg, "{\"forests.campaign.0\": {\"valid\": \"1\", \"id\": \"7\", \"forestname\": \"Amazon Regrowth\", \"location\": \"Brazil\", \"forestdesc\": \"Replant\", \"progress\": \"45\"},"
+			+ "\"forests.campaign.1\": {\"valid\": \"1\", \"id\": \"8\", \"forestname\": \"COMMUNITYEVENTCity Park\", \"location\": \"Lisbon\", \"progress\": \"80\"},"
+			+ "\"forests.campaign.2\": {\"valid\": \"0\", \"id\": \"9\", \"forestname\": \"Closed\"}}");
+		try
+		{
+			Environment.SetEnvironmentVariable("GAME_REMOTE_CONFIG", cfg);
+			using (Play p = new Play())
+			{
+				p.Lines(Play.NewPlayerToRoom.Take(9).ToArray()).Lines("wait 120", "press ForestListController.LoadForestList", "wait 30");
+				Assert.NotNull(GameObject.Find("51Amazon Regrowth"));
+				Assert.True(GameObject.Find("50City Park").GetComponent<ForestItemObj>().commEventObj.activeSelf);
+				Assert.Null(GameObject.Find("52Closed"));
+				p.Lines("press ForestListController.LoadForestInfo \"51Amazon Regrowth\"", "press ForestListController.ToggleMap", "press CampaignPinController.ToggleLabel",
+					"press SeedPlantingController.ShowForestInfo \"50City Park\"", "press SeedPlantingController.CloseForestInfo");
+				Assert.Equal("Brazil", p.Label("infoLocation"));
+				Assert.Equal(0.45f, GameObject.Find("infoMeter").GetComponent<UISlider>().value, 3);
+				Assert.True(GameObject.Find("map_BackBlocker") != null);
+				Assert.True(p.Exceptions == 0, p.Errors);
+			}
+		}
+		finally { Environment.SetEnvironmentVariable("GAME_REMOTE_CONFIG", null); }
+	}
+}

@@ -1,0 +1,342 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using ZKWCryptoPlayerPrefs;
+
+public class Minigames2Tests
+{
+	// From the room: the minigame menu's button, the launcher's play button (a ticket or sun paid), then the click that starts ready-set-go.
+	static Play Start(string game)
+	{
+		Play p = new Play();
+		p.ToRoom();
+		return Launch(p, game);
+	}
+
+	static Play Launch(Play p, string game)
+	{
+		p.Lines("press RoomController.LoadMiniGame " + game + " \"MiniGame Launcher\"", "wait 30", "press RoomController.PlayMiniGame PlayButton", "wait 120");
+		Assert.Equal("Minigame" + game, p.Scene);
+		return p.Lines("mouse down 640 300", "wait 1", "mouse up 640 300", "wait 200");
+	}
+
+	// The results panel's quit button (enabled after its delay) back to the room.
+	static void Quit(Play p)
+	{
+		p.Lines("wait 200", "tap Results_QuitButton", "wait 300");
+		Assert.Equal("CoreGame", p.Scene);
+	}
+
+	static int Score(Play p) { return int.Parse(p.Label("HUD_Score") ?? p.Label("Results_ScoreNumeral")); }
+
+	static void Tap(Play p, float x, float y, int frames = 40) { p.Lines("mouse down " + x + " " + y, "wait 1", "mouse up " + x + " " + y, "wait " + frames); }
+
+	[Fact]
+	public void SkyHopScoresAHopOntoGrassAndEndsOnACloud()
+	{
+		using (Play p = Start("Skyhop"))
+		{
+			for (int i = 0; i < 3; i++) Tap(p, HopSide(true), 300);
+			Assert.Equal(3, Score(p));
+			Tap(p, HopSide(false), 300, 200);
+			Assert.NotNull(p.Label("Results_ScoreNumeral"));
+			Assert.Equal(4, int.Parse(p.Label("Results_ScoreNumeral")));
+			Quit(p);
+			Assert.Equal(4, CryptoPlayerPrefs.GetInt("SkyhopHighScore"));
+			Assert.Equal(1, CryptoPlayerPrefs.GetInt("SkyhopPlayCount"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	// The screen x of the side whose block on the next row is grass (or, with grass false, a cloud).
+	static float HopSide(bool grass)
+	{
+		Transform bunny = GameObject.Find("Bunny").transform;
+		Transform next = Object.FindObjectsOfType<Transform>().Where(t => t.name.StartsWith(grass ? "GrassBlock" : "CloudBlock")
+			&& t.position.y > bunny.position.y + 1 && t.position.y < bunny.position.y + 4 && Mathf.Abs(t.position.x - bunny.position.x) is > 0.5f and < 2f).First();
+		return next.position.x < bunny.position.x ? 300 : 900;
+	}
+
+	[Fact]
+	public void QuizRightAnswersScoreAWrongOneCostsTimeAndThePollEndsIt()
+	{
+		using (Play p = Start("Quiz"))
+		{
+			p.Lines("tap Option" + Option(p, false), "wait 30");
+			Assert.Equal(0, Score(p));
+			p.Lines("tap Option" + Option(p), "wait 120");
+			Assert.Equal(10, Score(p));
+			Assert.Equal("4", p.Label("HUD_Coins"));
+			p.Lines("tap Option" + Option(p), "wait 120");
+			Assert.Equal(20, Score(p));
+			p.Lines("tap HintButton", "tap SkipButton", "wait 120");
+			for (int i = 0; i < 2; i++) p.Lines("tap Option" + Option(p), "wait 120");
+			Assert.Equal("Which season do you like best for trees?", p.Label("PollPanelQuestion"));
+			p.Lines("tap PollOption2", "wait 500");
+			Assert.Equal("40", p.Label("Results_ScoreNumeral"));
+			Assert.Equal("71", p.Label("Results_CoinsLabel"));
+			Quit(p);
+			Assert.Equal(40, CryptoPlayerPrefs.GetInt("QuizHighScore"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	// The option showing the question's answer in the game's quiz file (or, with right false, one that does not).
+	static int Option(Play p, bool right = true, string file = "quizData.csv")
+	{
+		string[] row = File.ReadAllLines(Path.Combine(p.DataPath, file)).Select(l => l.Split(',')).First(r => r[0] == p.Label("QuestionPanelQuestion"));
+		return Enumerable.Range(0, 4).First(i => (p.Label("Option" + i + "Label") == row[1 + int.Parse(row[5])]) == right);
+	}
+
+	static Vector3 Screen(Vector3 world) { return Camera.main.WorldToScreenPoint(world); }
+	static T[] All<T>(string name) where T : Component { return Object.FindObjectsOfType<T>().Where(c => c.name.StartsWith(name)).ToArray(); }
+	static float Time<T>() where T : MinigameControllerBase { return Object.FindObjectOfType<T>().GetTime(); }
+
+	// Ends the game by its timer, then back to the room; the results' score is the saved high score.
+	static int Finish(Play p, string key)
+	{
+		p.Lines("wait 3000");
+		int score = int.Parse(p.Label("Results_ScoreNumeral"));
+		Quit(p);
+		Assert.Equal(score, CryptoPlayerPrefs.GetInt(key + "HighScore"));
+		Assert.True(p.Exceptions == 0, p.Errors);
+		return score;
+	}
+
+	[Fact]
+	public void WindmillSpinsByDragAndFlickAndTheClockAddsTime()
+	{
+		using (Play p = Start("Windmill"))
+		{
+			Tap(p, 1200, 80, 60);
+			Assert.Equal(0, Score(p));
+			string[] spin = { "mouse down 784 396", "wait 1", "mouse move 742 498", "wait 1", "mouse move 640 540", "wait 1", "mouse move 538 498", "wait 1", "mouse up 538 498", "wait 200" };
+			p.Lines(spin).Lines(spin);
+			Assert.True(Score(p) >= 4, p.Show());
+			Assert.True(int.Parse(p.Label("HUD_Coins")) >= 1);
+			while (All<WindmillClock>("Clock").Length == 0) p.Lines("wait 30");
+			float before = Time<WindmillController>();
+			p.Lines("wait 20");
+			Vector3 c = Screen(All<WindmillClock>("Clock")[0].transform.position);
+			Tap(p, c.x, c.y, 1);
+			Assert.True(Time<WindmillController>() > before + 5);
+			Assert.True(Finish(p, "Windmill") >= 4);
+		}
+	}
+
+	// A touch that swipes through what is at this point of the world.
+	static void Swipe(Play p, Vector3 world)
+	{
+		Vector3 s = Screen(world);
+		p.Lines("touch began " + s.x + " " + s.y, "wait 1", "touch moved " + (s.x + 8) + " " + s.y, "wait 1", "touch ended " + (s.x + 8) + " " + s.y, "wait 5");
+	}
+
+	static void SwipeBug(Play p, string name)
+	{
+		BeetleHandler b = null;
+		for (int i = 0; i < 100 && b == null; i++) { b = All<BeetleHandler>(name).FirstOrDefault(x => x.IsAlive() && Mathf.Abs(x.transform.position.x) < 7.5f && Mathf.Abs(x.transform.position.y) < 4); if (b == null) p.Lines("wait 10"); }
+		Swipe(p, b.transform.position);
+		Assert.False(b.IsAlive());
+	}
+
+	[Fact]
+	public void BeetleSwipesScoreALadybugCostsTimeAndTheScoreIsKeptUnderBeetleattack()
+	{
+		using (Play p = Start("Beetleattack"))
+		{
+			for (int i = 0; i < 3; i++) SwipeBug(p, "Beetle");
+			Assert.Equal(3, Score(p));
+			Assert.Equal("3", p.Label("HUD_Coins"));
+			float before = Time<BeetleAttackGameManager>();
+			SwipeBug(p, "Ladybug");
+			Assert.Equal(1, Score(p));
+			Assert.True(Time<BeetleAttackGameManager>() < before - 4);
+			Assert.Equal(1, Finish(p, "Beetleattack"));
+			Assert.Equal(1, CryptoPlayerPrefs.GetInt("BeetleattackPlayCount"));
+		}
+	}
+
+	// Taps whenever the seed is below the middle of the next gap, until the score reaches n; then it falls to the ground.
+	[Fact]
+	public void JetGatesPassedScoreAndTheGroundEndsTheFlight()
+	{
+		using (Play p = Start("Jet"))
+		{
+			Transform seed = GameObject.Find("Seed").transform;
+			for (int i = 0; i < 2000 && Score(p) < 3; i++)
+			{
+				JetObstacle next = All<JetObstacle>("Pipes").Where(o => o.transform.position.x > seed.position.x - 0.6f).OrderBy(o => o.transform.position.x).FirstOrDefault();
+				float target = next == null ? 0 : (next.top.transform.position.y + next.bottom.transform.position.y) / 2;
+				if (seed.position.y < target - 0.3f) p.Lines("touch began 640 360", "wait 1", "touch ended 640 360");
+				p.Lines("wait 4");
+			}
+			Assert.Equal(3, Score(p));
+			p.Lines("wait 300");
+			Assert.Equal("3", p.Label("Results_ScoreNumeral"));
+			Quit(p);
+			Assert.Equal(3, CryptoPlayerPrefs.GetInt("JetHighScore"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	// Holds the touch while the bee is below the target height (a coin field, then a cloud to die on).
+	[Fact]
+	public void CloudPassScoresDistanceAndCoinsAndACloudEndsIt()
+	{
+		using (Play p = Start("Cloudpass"))
+		{
+			Transform bee = GameObject.Find("Bee").transform;
+			bool holding = false;
+			for (int i = 0; i < 3000 && p.Label("Results_ScoreNumeral") == null; i++)
+			{
+				bool coins = int.Parse(p.Label("HUD_Coins")) < 1;
+				Transform t = Object.FindObjectsOfType<Transform>().Where(x => x.name.StartsWith(coins ? "Coin(" : "Cloud") && x.position.x > bee.position.x)
+					.OrderBy(x => x.position.x).FirstOrDefault();
+				bool up = t != null && bee.position.y < t.position.y;
+				if (up != holding) p.Lines(up ? "touch began 640 360" : "touch ended 640 360");
+				holding = up;
+				p.Lines("wait 3");
+			}
+			Assert.True(int.Parse(p.Label("Results_ScoreNumeral")) >= 4);
+			Quit(p);
+			Assert.True(CryptoPlayerPrefs.GetInt("CloudpassHighScore") >= 4);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	// Drags the seedling under the lowest drop of the kind wanted.
+	static void Catch(Play p, string kind)
+	{
+		Transform ch = GameObject.Find("Character").transform;
+		int caught = Object.FindObjectsOfType<RainDropPickup>().Length;
+		for (int i = 0; i < 400; i++)
+		{
+			RainDropPickup d = Object.FindObjectsOfType<RainDropPickup>().Where(x => x.name.StartsWith(kind) && x.transform.position.y > ch.position.y + 0.5f).OrderBy(x => x.transform.position.y).FirstOrDefault();
+			if (d != null && d.transform.position.y < ch.position.y + 1.5f)
+			{
+				Vector3 s = Screen(d.transform.position);
+				p.Lines("mouse move " + s.x + " 100", "touch began " + s.x + " 100", "wait 1", "touch moved " + s.x + " 100", "wait 60", "touch ended " + s.x + " 100", "wait 1");
+				return;
+			}
+			p.Lines("wait 3");
+		}
+	}
+
+	[Fact]
+	public void RainDropsCaughtScoreAndASnailCostsTime()
+	{
+		using (Play p = Start("Raindrop"))
+		{
+			for (int i = 0; i < 3; i++) Catch(p, "Drop");
+			Assert.Equal(3, Score(p));
+			float before = Time<RainDropController>();
+			Catch(p, "Snail");
+			Assert.True(Time<RainDropController>() < before - 4);
+			Assert.True(Finish(p, "Raindrop") >= 3);
+		}
+	}
+
+	[Fact]
+	public void PinballBumpersScoreALostBallCostsTimeAndTouchesWorkTheFlippers()
+	{
+		using (Play p = Start("Pineball"))
+		{
+			p.Lines("touch began 200 300", "wait 2");
+			Assert.Equal(50f, GameObject.Find("LeftFlipper").GetComponent<HingeJoint>().spring.targetPosition);
+			p.Lines("touch ended 200 300", "wait 2");
+			Assert.Equal(-10f, GameObject.Find("LeftFlipper").GetComponent<HingeJoint>().spring.targetPosition);
+			int lost = 0;
+			float last = Time<PineballController>();
+			for (int i = 0; i < 600 && (lost == 0 || Score(p) < 40); i++)
+			{
+				p.Lines("wait 5");
+				float now = Time<PineballController>();
+				if (now < last - 3) lost++;
+				last = now;
+			}
+			Assert.True(Score(p) >= 40 && lost > 0, p.Show());
+			Assert.True(Finish(p, "Pineball") >= 40);
+		}
+	}
+
+	// Rains on the first seedling of the queue until its water reaches the share wanted.
+	static void Water(Play p, float upTo)
+	{
+		SeedlingWater s = null;
+		for (int i = 0; i < 200 && s == null; i++) { s = All<SeedlingWater>("Seedling").FirstOrDefault(x => Mathf.Abs(x.transform.position.x + 3) < 0.1f && !x.IsInterpolatingPosition()); if (s == null) p.Lines("wait 10"); }
+		p.Lines("mouse down 424 600");
+		for (int i = 0; i < 600 && s.GetWateredPct() <= upTo; i++) p.Lines("wait 1");
+		p.Lines("mouse up 424 600", "wait 150");
+	}
+
+	[Fact]
+	public void WaterAPerfectlyWateredSeedlingScoresAndTooMuchWaterShrivelsIt()
+	{
+		using (Play p = Start("Water"))
+		{
+			Water(p, 0.85f);
+			Assert.Equal(1, Score(p));
+			Water(p, 0.85f);
+			Assert.Equal(2, Score(p));
+			Assert.Equal("2", p.Label("HUD_Coins"));
+			Water(p, 1f);
+			Assert.Equal(2, Score(p));
+			Water(p, 0.85f);
+			Assert.Equal(3, Score(p));
+			Assert.True(Finish(p, "Water") >= 3);
+		}
+	}
+
+	// The settings' language switch picks the quiz file: English, then Spanish, then Portuguese.
+	[Fact]
+	public void QuizAsksFromTheSpanishThenThePortugueseFile()
+	{
+		using (Play p = new Play())
+		{
+			p.ToRoom();
+			p.Lines("press SettingsController.SetupNextLanguage");
+			Launch(p, "Quiz");
+			Assert.Contains(p.Label("QuestionPanelQuestion"), File.ReadAllText(Path.Combine(p.DataPath, "quizDataSpanish.csv")));
+			p.Lines("tap Option" + Option(p, true, "quizDataSpanish.csv"), "wait 60");
+			Assert.Equal(10, Score(p));
+			p.Lines("tap HUD_PauseButton", "wait 5", "tap Pause_QuitButton", "wait 300", "press SettingsController.SetupNextLanguage");
+			Launch(p, "Quiz");
+			Assert.Contains(p.Label("QuestionPanelQuestion"), File.ReadAllText(Path.Combine(p.DataPath, "quizDataPortuguese.csv")));
+			p.Lines("tap Option" + Option(p, true, "quizDataPortuguese.csv"), "wait 60");
+			Assert.Equal(10, Score(p));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	// A pipe ends the flight long before the timer would.
+	[Fact]
+	public void JetAPipeEndsTheFlight()
+	{
+		using (Play p = Start("Jet"))
+		{
+			Transform seed = GameObject.Find("Seed").transform;
+			for (int i = 0; i < 600 && p.Label("Results_ScoreNumeral") == null; i++)
+				p.Lines(seed != null && seed.position.y < 3.5f ? "touch began 640 360" : "wait 1", "wait 1", "touch ended 640 360", "wait 2");
+			Assert.Equal("0", p.Label("Results_ScoreNumeral"));
+			Assert.True(Time<JetController>() > 30);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	// M20 has a menu entry but no scene: playing it pays and marks it played, then the engine cannot load the level and the room stays.
+	[Fact]
+	public void Twenty48HasNoSceneSoTheRoomStays()
+	{
+		using (Play p = new Play())
+		{
+			p.ToRoom();
+			int tickets = CryptoPlayerPrefs.GetInt("MiniGameTickets");
+			p.Lines("press RoomController.LoadMiniGameByName Twenty48 \"MiniGame Launcher\"", "wait 30", "press RoomController.PlayMiniGame PlayButton", "wait 120");
+			Assert.Equal("CoreGame", p.Scene);
+			Assert.Contains(p.Log, l => l.Contains("'MinigameTwenty48'") && l.Contains("couldn't be loaded"));
+			Assert.Equal(1, CryptoPlayerPrefs.GetInt("MinigameTwenty48Played"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+}

@@ -1,0 +1,349 @@
+// Room jobs, caring for the tree (C1-C19): each from the program's start through the host, then the rules they rest on.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class RoomCareTests
+{
+	static PlayerDataController P { get { return UnityEngine.Object.FindObjectOfType<PlayerDataController>(); } }
+	static int Step { get { return CryptoPlayerPrefs.GetInt("FirstTimeStep"); } }
+
+	// A new player in the room, the welcome popup closed.
+	static Play Room()
+	{
+		Play p = new Play();
+		p.ToRoom();
+		p.Lines("press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90");
+		return p;
+	}
+
+	static string[] Go(string room) { return new[] { "press RoomController.LoadRoomByName " + room, "wait 90", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90" }; }
+
+	static string[] Buy(string menu, string shop, params string[] rows)
+	{
+		return new[] { "press RoomController.LoadMenuScreen \"" + menu + "\"", "wait 30" }
+			.Concat(rows.Select(r => "press " + shop + ".ItemClicked \"Grid/" + r + "\"")).Concat(new[] { "wait 10", "press RoomController.unLoadMenuScreen", "wait 60" }).ToArray();
+	}
+
+	static readonly string[] Water = { "press ToolController@WaterSpout.Attach WaterSpout", "press ToolController@WaterSpout.Pour", "wait 300",
+		"press ToolController@WaterSpout.unPour", "press ToolController@WaterSpout.Detach", "wait 60" };
+
+	// The first feed and the first potion each earn an achievement, whose popup waits in the queue until closed.
+	static readonly string[] Achieved = { "press AchievementPopupController.Hide", "wait 90" };
+
+	static string[] Give(string kind, string item)
+	{
+		return new[] { "tap \"" + kind + "ListScroll/" + item + "\"", "wait 2", "press " + kind + "ItemController.ConsumeReady", "press " + kind + "ItemController.Consume", "wait 60" };
+	}
+
+	// The wondergrow potion from the lab: the tree grows to level 3, the level popup pays its reward, the seedling turns sapling.
+	static void ToSapling(Play p)
+	{
+		p.Lines(Go("Lab")).Lines(Buy("Shop Lab", "PotionShopController", "wondergrow")).Lines(Give("Potion", "wondergrow"))
+			.Lines("press HowToPlayPopupController@UpgradePopup.Hide", "wait 90", "press LevelPopupController.Hide", "wait 300");
+	}
+
+	[Fact]
+	public void C1_AFirstLaunchGetsCoinsAndTheTutorialRunsItsStepsToTheEnd()
+	{
+		using (Play p = new Play())
+		{
+			p.ToRoom();
+			Assert.True(P.GetCoins() >= 500);
+			Assert.Equal(0, Step);
+			p.Lines("press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90").Lines(Water).Lines("press LevelPopupController.Hide", "wait 90");
+			Assert.Equal(1, Step);
+			p.Lines("press RoomController.NextRoom next", "wait 120", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90")
+				.Lines(Buy("Shop Kitchen", "KitchenShopController", "Pancakes")).Lines(Give("Food", "Pancakes")).Lines(Achieved);
+			Assert.Equal(4, Step);
+			p.Lines("press RoomController.NextRoom next", "wait 120", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90",
+				"press RoomController.Charge Sun", "wait 60", "press RoomController.Charge Sun", "wait 30");
+			Assert.Equal(5, Step);
+			p.Lines("press RoomController.NextRoom next", "wait 120", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90",
+				"press RoomController.LoadMenuScreen \"MiniGame Menu\"", "wait 60", "press RoomController.unLoadMenuScreen", "wait 60");
+			Assert.Equal(6, Step);
+			p.Lines("press RoomController.NextRoom next", "wait 120", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90")
+				.Lines(Buy("Shop Lab", "PotionShopController", "nutrientpotion")).Lines(Give("Potion", "nutrientpotion")).Lines(Achieved);
+			Assert.Equal(8, Step);
+			p.Lines("press RoomController.NextRoom next", "wait 120", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90",
+				"press RoomController.CapturePhoto", "wait 200", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90");
+			Assert.Equal(9, Step);
+			Assert.True(PlayerDataController.swipeEnabled);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void C2_RoomsChangeByArrowsByNameAndBySwipeOnceTheTutorialIsDone()
+	{
+		using (Play p = new Play())
+		{
+			CryptoPlayerPrefs.SetString("FirstPlay", "False");
+			CryptoPlayerPrefs.SetInt("FirstTimeStep", 9);
+			p.ToRoom().Lines("press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90", "press RoomController.NextRoom next", "wait 90");
+			Assert.Equal(1, P.GetCurrentRoom());
+			p.Lines("press RoomController.PrevRoom prev", "wait 90", "press RoomController.PrevRoom prev", "wait 90");
+			Assert.Equal(5, P.GetCurrentRoom());
+			Assert.True(GameObject.Find("Hall").activeSelf);
+			p.Lines("press RoomController.LoadRoomByName Lab", "wait 90", "mouse down 900 300", "wait 10", "mouse move 600 300", "wait 5", "mouse up 600 300", "wait 90");
+			Assert.Equal(5, P.GetCurrentRoom());
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void C3_SunshineRisesWhileChargingAndGivesXpOnStop()
+	{
+		using (Play p = Room())
+		{
+			float sun = P.GetSunLevel();
+			p.Lines(Go("Bedroom")).Lines("press RoomController.Charge Sun", "wait 730");
+			Assert.Equal("True", CryptoPlayerPrefs.GetString("Charging"));
+			Assert.Equal(sun + 2 * P.sunChargeRate / 10f, P.GetSunLevel(), 3);
+			p.Lines("press RoomController.Charge Sun", "wait 30");
+			Assert.Equal("False", CryptoPlayerPrefs.GetString("Charging"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void C4_WateringFillsTheWaterMeterAndGivesXp()
+	{
+		using (Play p = Room())
+		{
+			float water = P.GetWaterLevel();
+			int xp = P.GetExp(), level = P.GetLevel();
+			p.Lines(Water);
+			Assert.True(P.GetWaterLevel() > water + 0.2f);
+			Assert.True(P.GetExp() > xp || P.GetLevel() > level);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void C5_PruningPaysACoinPerGrowingIntervalAndCountsAPrune_ASeedlingIsRefused()
+	{
+		using (Play p = Room())
+		{
+			p.Lines("press ToolController@Pruner.CheckClipperAction Pruner Popup");
+			Assert.False(GameObject.Find("Pruner").GetComponent<ToolController>().IsAttached());
+			p.Lines("press PopupController@Popup.Hide", "wait 90");
+			ToSapling(p);
+			int coins = P.GetCoins();
+			p.Lines(Go("Bathroom")).Lines("press ToolController@Pruner.CheckClipperAction Pruner Popup", "press ToolController@Pruner.Prune", "wait 1200",
+				"press ToolController@Pruner.DetachPruner", "wait 30");
+			Assert.Equal(coins + 3, P.GetCoins());
+			Assert.Equal(1, CryptoPlayerPrefs.GetInt("PruneCount"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void C6_C11_FoodBoughtInTheKitchenFeedsTheTreeAndTheSameFoodIsRefusedTheFourthTime()
+	{
+		using (Play p = Room())
+		{
+			int coins = P.GetCoins();
+			p.Lines(Go("Kitchen")).Lines(Buy("Shop Kitchen", "KitchenShopController", "Pancakes", "Pancakes", "Pancakes", "Pancakes", "Pancakes"));
+			Assert.Equal(coins - 250, P.GetCoins());
+			Assert.Equal(5, P.GetQuantity(0, ItemTypes.Foods));
+			P.SetHungerLevel(0.1f);
+			for (int i = 0; i < 4; i++) p.Lines(Give("Food", "Pancakes"));
+			Assert.Equal(2, P.GetQuantity(0, ItemTypes.Foods));
+			Assert.Equal(0.85f, P.GetHungerLevel(), 2);
+			Assert.Equal("Pancakes (x2)", p.Label("FoodListLabel"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void C7_APotionFillsItsMeterUpToFull()
+	{
+		using (Play p = Room())
+		{
+			p.Lines(Go("Lab")).Lines(Buy("Shop Lab", "PotionShopController", "aquapotion", "aquapotion")).Lines(Give("Potion", "aquapotion"));
+			Assert.Equal(1f, P.GetWaterLevel(), 2);
+			Assert.Equal(1, P.GetQuantity(0, ItemTypes.Potions));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void C8_C13_AToyBoughtAndPickedPaysItsCoinsEveryFifthTap()
+	{
+		using (Play p = Room())
+		{
+			int coins = P.GetCoins();
+			p.Lines(Go("GameRoom")).Lines(Buy("Shop Gameroom", "BallShopController", "Plush", "Ball"));
+			Assert.Equal(coins - 100, P.GetCoins());
+			Assert.Equal(0, P.currentBall);
+			p.Lines("tap \"BallListScroll/BallListEntry(Clone)\"", "wait 2");
+			coins = P.GetCoins();
+			for (int i = 0; i < 4; i++) p.Lines("press PlayBallController.Boost");
+			Assert.Equal(coins, P.GetCoins());
+			p.Lines("press PlayBallController.Boost", "press PlayBallController.Detach", "wait 60");
+			Assert.Equal(coins + 5, P.GetCoins());
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void C9_ATickleRaisesLove()
+	{
+		using (Play p = Room())
+		{
+			P.SetLoveLevel(0.5f);
+			p.Lines("press TreeAnimationController.TickleReady", "press TreeAnimationController.Tickle", "wait 10");
+			Assert.Equal(0.52f, P.GetLoveLevel(), 2);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void C10_BugsComeWhenEveryMeterIsEmptyAndWaterWashesThemAway()
+	{
+		using (Play p = Room())
+		{
+			ToSapling(p);
+			p.Lines("press RoomController.ResetMeters", "pause", "resume", "wait 30");
+			Assert.Equal(5, CryptoPlayerPrefs.GetInt("bugCount"));
+			Assert.NotNull(GameObject.Find("bug5"));
+			p.Lines(Go("Bathroom")).Lines(Water).Lines(Water).Lines(Water).Lines(Water).Lines("wait 120");
+			Assert.Equal(0, CryptoPlayerPrefs.GetInt("bugCount"));
+			Assert.Equal(1, CryptoPlayerPrefs.GetInt("RemoveBugCount"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void C11_TooFewCoinsBuyNothingAndShowTheNoCoinsPopup()
+	{
+		using (Play p = Room())
+		{
+			P.SetCoins(40);
+			p.Lines(Go("Kitchen")).Lines(Buy("Shop Kitchen", "KitchenShopController", "Pancakes"));
+			Assert.Equal(40, P.GetCoins());
+			Assert.Equal(0, P.GetQuantity(0, ItemTypes.Foods));
+			Assert.Equal("popUp_notEnoughCoins_description", p.Label("descriptionNoIcon"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void C11_RemoteConfigSalesLowerTheShopPrices()
+	{
+		string cfg = Path.Combine(Path.GetTempPath(), "rc-sales-" + Guid.NewGuid().ToString("N") + ".json");
+		File.WriteAllText(cfg, "{\"sales\": {\"shop.food\": \"50\", \"shop.toys\": \"25\"}}");
+		Environment.SetEnvironmentVariable("GAME_REMOTE_CONFIG", cfg);
+		try
+		{
+			using (Play p = Room())
+			{
+				int coins = P.GetCoins();
+				p.Lines(Go("Kitchen")).Lines(Buy("Shop Kitchen", "KitchenShopController", "Pancakes Deluxe"));
+				Assert.Equal(coins - 60, P.GetCoins());
+				p.Lines(Go("GameRoom")).Lines(Buy("Shop Gameroom", "BallShopController", "Soccer Ball"));
+				Assert.Equal(coins - 60 - 150, P.GetCoins());
+				Assert.True(p.Exceptions == 0, p.Errors);
+			}
+		}
+		finally { Environment.SetEnvironmentVariable("GAME_REMOTE_CONFIG", null); }
+	}
+
+	[Fact]
+	public void C12_AWatchedAdGivesAPotion()
+	{
+		using (Play p = Room())
+		{
+			int coins = P.GetCoins();
+			p.Lines(Go("Lab")).Lines("press RoomController.LoadMenuScreen \"Shop Lab\"", "wait 30", "press PotionShopController.ShowAd", "wait 30");
+			Assert.Equal(1, CryptoPlayerPrefs.GetInt("adswatched_potion"));
+			Assert.Equal(1, P.potions.Sum(i => i.quantity));
+			Assert.Equal(coins, P.GetCoins());
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void C14_AWateringCanAndShearsBoughtInTheBathroomAreEquipped()
+	{
+		using (Play p = Room())
+		{
+			int coins = P.GetCoins();
+			p.Lines(Go("Bathroom")).Lines("press RoomController.LoadMenuScreen \"Shop Bathroom\"", "wait 30", "press BathShopController.ItemClicked \"Grid/Golden Can\"",
+				"press BathShopController.MoveIndicator Clippers", "wait 10", "press BathShopController.ItemClicked \"Grid/Golden Shears\"", "wait 30");
+			Assert.Equal(1, P.waterSpout);
+			Assert.Equal(1, P.clipper);
+			Assert.Equal(coins - 200, P.GetCoins());
+			Assert.Equal(0.1f, GameObject.Find("WaterSpout").GetComponent<ToolController>().water);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void C16_AMinigameUnlocksFor500CoinsALevel_WithTooFewTheNoCoinsPopupShows()
+	{
+		using (Play p = Room())
+		{
+			p.Lines("press RoomController.LoadMenuScreen \"MiniGame Menu\"", "wait 30");
+			int coins = P.GetCoins(), lockLevel = CryptoPlayerPrefs.GetInt("GoalLevelLock");
+			p.Lines("press MiniGameLockController@Goal.UnlockMiniGame", "press PopupController@Popup.OnClick2", "wait 30");
+			Assert.Equal(0, CryptoPlayerPrefs.GetInt("GoalLevelLock"));
+			Assert.Equal(coins - 500 * lockLevel, P.GetCoins());
+			p.Lines("press MiniGameLockController@Pipes.UnlockMiniGame", "press PopupController@Popup.OnClick2", "wait 30");
+			Assert.NotEqual(0, CryptoPlayerPrefs.GetInt("PipesLevelLock"));
+			Assert.Equal("popUp_notEnoughCoins_description", p.Label("descriptionNoIcon"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void C17_TheMicrophoneRecordsAndTheSilenceIsTrimmedAway()
+	{
+		using (Play p = Room())
+		{
+			p.Lines(Go("Hall")).Lines("press MicController.Record Mic Mic", "wait 120");
+			Assert.True(Microphone.IsRecording(null));
+			p.Lines("press MicController.StopRecording", "wait 60");
+			Assert.False(Microphone.IsRecording(null));
+			Assert.Null(PlayerDataController.recordedClip);
+			Assert.False(GameObject.Find("MicManager").GetComponent<MicController>().playBtn.gameObject.activeSelf);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void C18_APhotoIsTakenAndSharedAsAScreenSizedPng()
+	{
+		using (Play p = Room())
+		{
+			p.Lines(Go("Hall")).Lines("press RoomController.CapturePhoto", "wait 200", "press SharePhotoPopupController.ScreenToShare", "wait 10");
+			string png = Directory.GetFiles(Path.Combine(p.DataPath, "Tree Story"), "Sprout_*.png").Single();
+			byte[] b = File.ReadAllBytes(png);
+			Assert.Equal(1280, (b[16] << 24) | (b[17] << 16) | (b[18] << 8) | b[19]);
+			Assert.Equal(720, (b[20] << 24) | (b[21] << 16) | (b[22] << 8) | b[23]);
+			Assert.Contains(p.Log, l => l.Contains("ts_ShareImage(" + png));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void C19_ALevelUpPaysItsRewardAndTheSeedlingGrowsIntoASapling()
+	{
+		using (Play p = Room())
+		{
+			p.Lines(Go("Lab")).Lines(Buy("Shop Lab", "PotionShopController", "wondergrow")).Lines(Give("Potion", "wondergrow"))
+				.Lines("press HowToPlayPopupController@UpgradePopup.Hide", "wait 90");
+			int coins = P.GetCoins();
+			p.Lines("press LevelPopupController.Hide");
+			Assert.Equal(coins + 80, P.GetCoins());
+			p.Lines("wait 300");
+			Assert.Equal(3, P.GetLevel());
+			Assert.Equal(TreePhase.Sapling, P.GetTreePhase());
+			Assert.Equal(2, p.Log.Count(l => l.Contains("tree.evolutionanim.finish")));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+}

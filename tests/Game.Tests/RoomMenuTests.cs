@@ -1,0 +1,421 @@
+// The room's menus and remaining jobs (JOBS.md C20-C38), each run from the program's start through the host.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class RoomMenuTests
+{
+	static PlayerDataController Pd { get { return UnityEngine.Object.FindObjectOfType<PlayerDataController>(); } }
+
+	// A new player in the room with the tutorial finished and its popups closed.
+	static Play Room()
+	{
+		Play p = new Play();
+		p.ToRoom();
+		p.Lines("press RoomController.AllInstructionsFinished", "wait 60", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 60",
+			"press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 60");
+		return p;
+	}
+
+	static void Menu(Play p, string menu) { p.Lines("press \"RoomController@UI Root.LoadMenuScreen\" \"" + menu + "\"", "wait 30"); }
+
+	static bool Shown(string name) { return HostSession.Find(name).GetComponent<UIPanel>().alpha > 0.99f; }
+
+	static T On<T>(string name) where T : Component { return HostSession.Find(name).GetComponent<T>(); }
+
+	// Level 10 in the save, the planting popup, the letter and the tree saved into the forest: back in the grove with a new plot.
+	static void PlantTree(Play p)
+	{
+		p.Lines("press PlayerDataController.SetLevel 10", "press PlayerDataController.StartupCheck", "wait 300",
+			"press PlantingPopupController.HideFirstTimer", "press PlantingPopupController.WriteLetter", "wait 30",
+			"press PlantingPopupController.SaveTree", "wait 300");
+	}
+
+	[Fact]
+	public void CollectingAnUnlockedAchievementPaysItsCoinsAndXp()
+	{
+		using (Play p = Room())
+		{
+			p.Lines("press PlayerDataController.AddBugRemoval", "wait 60");
+			Menu(p, "Achievements Menu");
+			int coins = Pd.GetCoins(), xp = Pd.GetExp();
+			Assert.Equal("buttonReward\n:C 20", HostSession.Find("unlockedScrollview/Grid/AchievementItem(Clone)").GetComponent<AchievementItemController>().buttonText.text);
+			p.Lines("press AchievementMenuController.AwardAndRemove \"unlockedScrollview/Grid/AchievementItem(Clone)\"", "wait 10");
+			Assert.Equal(coins + 20, Pd.GetCoins());
+			Assert.True(Pd.GetExp() > xp);
+			Assert.Null(HostSession.Find("unlockedScrollview/Grid/AchievementItem(Clone)"));
+			string file = File.ReadAllText(p.DataPath + "achievements.txt").Replace("\r", "");
+			Assert.Contains("<value>1</value>\n    <rewardValue>20</rewardValue>\n    <complete>true</complete>\n    <collected>true</collected>", file);
+			Assert.Single(file.Split("<collected>true").Skip(1));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void AchievementTiersCompleteOnlyWhenTheCounterReachesTheirValue()
+	{
+		using (Play p = Room())
+		{
+			Assert.Contains("<GameAchievement>", File.ReadAllText(p.DataPath + "achievements.txt"));
+			p.Lines("press PlayerDataController.AddBugRemoval", "wait 60");
+			Menu(p, "Achievements Menu");
+			p.Lines("press AchievementMenuController.ShowLocked", "press AchievementMenuController.MoveIndicator Bugs", "wait 10");
+			Assert.Equal("1/100", p.Label("progressLabel"));
+			Assert.Equal("Step:\n2/2", p.Label("steps"));
+			p.Lines("press AchievementMenuController.ShowComplete", "wait 10");
+			Assert.Null(p.Label("progressLabel"));
+			p.Lines("press AchievementMenuController.ShowUnlocked", "wait 10", "press AchievementMenuController.AwardAndRemove \"unlockedScrollview/Grid/AchievementItem(Clone)\"",
+				"wait 10", "press AchievementMenuController.ShowComplete", "wait 10");
+			Assert.Equal("1/1", p.Label("progressLabel"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void ADoneChallengePaysItsRewardAndIsReplaced()
+	{
+		using (Play p = Room())
+		{
+			Menu(p, "Achievements Menu");
+			int id = CryptoPlayerPrefs.GetInt("Challenge2"), coins = Pd.GetCoins(), xp = Pd.GetExp();
+			p.Lines("press ChallengeController.CheckForChallenge " + id, "wait 10");
+			Assert.Equal("CHALLENGE COMPLETE:\nchallenge" + id, On<PopoutController>("ChallengePopout").description.text);
+			Assert.NotEqual(id, CryptoPlayerPrefs.GetInt("Challenge2"));
+			p.Lines("wait 310");
+			Assert.Equal(coins + 50, Pd.GetCoins());
+			Assert.Equal(xp + 20, Pd.GetExp());
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void ChallengesAreKeptFor12HoursThenAllThreeAreDrawnAgain()
+	{
+		string data;
+		using (Play p = Room())
+		{
+			data = p.DataPath;
+			CryptoPlayerPrefs.SetString("ChallengeTime", DateTime.Now.AddHours(-11).ToString());
+			foreach (int i in new[] { 1, 2, 3 }) CryptoPlayerPrefs.SetInt("Challenge" + i, 180 + i - 2);
+		}
+		using (Play p = new Play(data))
+		{
+			p.ToGrove();
+			Assert.Equal(180, CryptoPlayerPrefs.GetInt("Challenge2"));
+			Assert.StartsWith("resets in 00:59:", p.Label("remainingTime"));
+			CryptoPlayerPrefs.SetString("ChallengeTime", DateTime.Now.AddHours(-13).ToString());
+		}
+		using (Play p = new Play(data))
+		{
+			p.ToGrove();
+			int[] ids = { CryptoPlayerPrefs.GetInt("Challenge1"), CryptoPlayerPrefs.GetInt("Challenge2"), CryptoPlayerPrefs.GetInt("Challenge3") };
+			Assert.NotEqual(new[] { 179, 180, 181 }, ids);
+			Assert.Equal(3, ids.Distinct().Count());
+			Assert.True((DateTime.Now - DateTime.Parse(CryptoPlayerPrefs.GetString("ChallengeTime"))).TotalMinutes < 5);
+			Assert.StartsWith("resets in 11:5", p.Label("remainingTime"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void PlantingATreeAtLevel10SavesItToTheForestAndOpensANewPlot()
+	{
+		using (Play p = Room())
+		{
+			PlantTree(p);
+			Assert.Equal("MyGrove", p.Scene);
+			Assert.Equal(1, Pd.numTreesInMyForest);
+			Assert.Equal(1, CryptoPlayerPrefs.GetInt("PinePlanted"));
+			Assert.Equal("True", CryptoPlayerPrefs.GetString("SeedPlanting"));
+			Assert.Equal("1", p.Label("numTreesTxt"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void TheForestMenuShowsThePlantedTreeAndTheFirstTreeMessageIsQueuedOnce()
+	{
+		using (Play p = Room())
+		{
+			PlantTree(p);
+			p.Lines("tap SelectPlot", "wait 120", "press CarouselController.SelectSeed", "wait 60", "type NameInput Oakley",
+				"press GroveController.ShowForestCampaigns NameLabel PlantButtonLabel", "wait 120", "press SeedPlantingController.MakeSeedling", "wait 300");
+			Assert.Equal("CoreGame", p.Scene);
+			Assert.Equal(1, CryptoPlayerPrefs.GetInt("OneTreeMsg"));
+			Menu(p, "Forest Menu");
+			MyForestController f = On<MyForestController>("Forest Menu");
+			Assert.Equal("Sprout", f.treeName.text);
+			Assert.StartsWith("Birthday: " + DateTime.Now.Year + "-", f.dob.text);
+			p.Lines("press MyForestController.NextTree ForestSlot1", "wait 30");
+			Assert.Equal("Sprout", f.treeName.text);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void TreeInfoShowsAgeLevelAndMeters()
+	{
+		using (Play p = Room())
+		{
+			Menu(p, "TreeInfo");
+			TreeInfoController t = On<TreeInfoController>("TreeInfo");
+			Assert.StartsWith("treeInfo_ageSeedling\ntreeInfo_level1\ntreeInfo_nextPhase2\n", t.treeInfo.text);
+			Assert.Equal("Sprout", t.treeName.text);
+			Assert.Equal("treeInfo_energy50%", t.sun.text);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void TheGroveButtonLeavesTheRoomForTheGrove()
+	{
+		using (Play p = Room())
+		{
+			p.Lines("press RoomController.LoadMyGrove", "wait 120");
+			Assert.Equal("MyGrove", p.Scene);
+			Assert.Equal("False", CryptoPlayerPrefs.GetString("Charging"));
+			p.Lines("press GroveController.ReturnToGame", "wait 300", "press RoomController.CheckForestAction null null", "wait 120");
+			Assert.Equal("MyGrove", p.Scene);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void StartingAMinigameCostsSunAndATokenAndLoadsItsScene()
+	{
+		using (Play p = Room())
+		{
+			Menu(p, "MiniGame Menu");
+			p.Lines("press RoomController.LoadMiniGame Skyhop \"MiniGame Launcher\"", "wait 30");
+			Assert.Equal("miniGames_bunnyHop", p.Label("Title"));
+			Assert.Equal("miniGames_highScore: 0", p.Label("HighScore"));
+			p.Lines("press RoomController.AddTimeBoost 2", "press RoomController.ToggleTimeBoostTokenEquip");
+			Assert.Equal("1", p.Label("timeBoostsCountLabel"));
+			float sun = Pd.GetSunLevel();
+			p.Lines("press RoomController.PlayMiniGame PlayButton", "wait 10");
+			Assert.Equal(sun - Pd.miniGameCost, Pd.GetSunLevel(), 3);
+			Assert.Equal(1, Pd.timeBoosts);
+			p.Lines("wait 70");
+			Assert.Equal(1, CryptoPlayerPrefs.GetInt("MinigameSkyhopPlayed"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void WithoutSunOrTicketsAMinigameDoesNotStartAndTheEnergyPopupShows()
+	{
+		using (Play p = Room())
+		{
+			p.Lines("press RoomController.ResetMeters", "press RoomController.LoadMiniGame Skyhop \"MiniGame Launcher\"", "wait 30",
+				"press RoomController.PlayMiniGame PlayButton", "wait 120");
+			Assert.Equal("CoreGame", p.Scene);
+			Assert.True(Shown("EnergyPopup"));
+			Assert.False(CryptoPlayerPrefs.HasKey("MinigameSkyhopPlayed"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void MinigamesStayLockedUntilTreesArePlantedOrCoinsPaid()
+	{
+		using (Play p = Room())
+		{
+			Menu(p, "MiniGame Menu");
+			Func<string, bool> locked = n => HostSession.Find(n + "/LockCover") != null;
+			Assert.False(locked("Skyhop"));
+			Assert.True(locked("Pipes"));
+			Assert.Equal(":L3", HostSession.Find("Fire/LockCover/LockLabel").GetComponent<UILabel>().text);
+			int coins = Pd.GetCoins();
+			p.Lines("press MiniGameLockController@Fire.UnlockMiniGame", "press PopupController@Popup.OnClick2", "wait 30");
+			Assert.True(locked("Fire"));
+			Assert.Equal(coins, Pd.GetCoins());
+			Assert.Equal(3, CryptoPlayerPrefs.GetInt("FireLevelLock"));
+			p.Lines("press PopupController@Popup.Hide", "wait 30", "press MiniGameLockController@Pipes.UnlockMiniGame", "press PopupController@Popup.OnClick2", "wait 30");
+			Assert.False(locked("Pipes"));
+			Assert.Equal(coins - 500, Pd.GetCoins());
+			Assert.Equal(0, CryptoPlayerPrefs.GetInt("PipesLevelLock"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void WatchingAnAdGivesTimeBoostTokens()
+	{
+		using (Play p = Room())
+		{
+			p.Lines("press RoomController.ShowAdForTimeBoost", "wait 10");
+			Assert.InRange(Pd.timeBoosts, 1, 10);
+			Assert.Equal(Pd.timeBoosts.ToString(), p.Label("timeBoostsOutsideLabel"));
+			Assert.Equal(1, CryptoPlayerPrefs.GetInt("adswatched_timetoken"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void OutOfEnergyRefillsCostCoinsAndTooFewCoinsAreRefused()
+	{
+		using (Play p = Room())
+		{
+			p.Lines("press RoomController.ResetMeters", "press EnergyPopupController.Show", "wait 10");
+			int coins = Pd.GetCoins();
+			Assert.True(coins < 599);
+			p.Lines("press EnergyPopupController.PurchaseOnlyEnergy", "wait 30");
+			Assert.Equal(coins, Pd.GetCoins());
+			Assert.Equal(0f, Pd.GetSunLevel());
+			Assert.Equal("popUp_notEnoughCoins_title", On<PopupController>("Popup").title.text);
+			p.Lines("press PopupController@Popup.Hide", "press RoomController.GetMoney", "press EnergyPopupController.Show");
+			coins = Pd.GetCoins();
+			p.Lines("press EnergyPopupController.PurchaseOnlyEnergy");
+			Assert.Equal(coins - 599, Pd.GetCoins());
+			Assert.Equal(1f, Pd.GetSunLevel());
+			Assert.Equal(0f, Pd.GetWaterLevel());
+			p.Lines("press EnergyPopupController.Show", "press EnergyPopupController.PurchaseAllMeters");
+			Assert.Equal(coins - 599 - 2499, Pd.GetCoins());
+			Assert.Equal(1f, Pd.GetWaterLevel());
+			Assert.Equal(1f, Pd.GetHungerLevel());
+			p.Lines("press EnergyPopupController.Show", "press EnergyPopupController.PurchaseFeaturedGamePass PlayButton", "press EnergyPopupController.OpenCoinShop", "wait 30");
+			Assert.Contains("Purchasing: purchase of gamepass declined", p.Log);
+			Assert.True(HostSession.Find("CoinPurchaseInfo").activeSelf);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void CoinsBoughtInTheRoomArriveOnlyWhenTheStorePays()
+	{
+		using (Play p = Room())
+		{
+			p.Lines("press RoomController.CoinMenuFromHud", "wait 1");
+			Menu(p, "CoinPurchaseInfo");
+			int coins = Pd.GetCoins();
+			p.Lines("press IAPProcessor.RequestIAPBundle2500 PlayButton", "wait 10");
+			Assert.Equal(coins, Pd.GetCoins());
+			Assert.Equal(UnityEngine.Purchasing.PurchaseProcessingResult.Complete, UnityEngine.Purchasing.UnityPurchasing.TestPay("coins2500"));
+			Assert.Equal(coins + 2500, Pd.GetCoins());
+			Assert.Equal(0, CryptoPlayerPrefs.GetInt("MiniGameTickets"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void TheTutorialRunsFromStepZeroToFinishedAndTheHowToPlayPagesTurn()
+	{
+		using (Play p = new Play())
+		{
+			p.ToRoom();
+			Assert.Equal(0, CryptoPlayerPrefs.GetInt("FirstTimeStep"));
+			Assert.Equal("nue_howtoPlay_title", On<HowToPlayPopupController>("HowToPlayPopup").title.text);
+			p.Lines("press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 30", "press RoomController.LoadTutorial", "wait 30",
+				"press HowToPlayMenuController.NextScreen", "press HowToPlayMenuController.NextScreen", "press HowToPlayMenuController.PrevScreen", "wait 30");
+			Assert.True(HostSession.Find("prevArrow").activeSelf && HostSession.Find("nextArrow").activeSelf);
+			p.Lines("press HowToPlayMenuController.GotoScreen indicator3", "wait 30");
+			Assert.Null(HostSession.Find("nextArrow"));
+			p.Lines("press RoomController.AllInstructionsFinished", "wait 60");
+			Assert.Equal(9, CryptoPlayerPrefs.GetInt("FirstTimeStep"));
+			Assert.Equal("nue_howtoPlay_finish", On<HowToPlayPopupController>("HowToPlayPopup").description.text);
+			Assert.True(PlayerDataController.swipeEnabled);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void RoomSettingsAreSavedWithTheTree()
+	{
+		string data;
+		using (Play p = Room())
+		{
+			data = p.DataPath;
+			p.Lines("press RoomController.ToggleSettingDropdown");
+			Assert.True(HostSession.Find("SettingDropdown") != null);
+			Menu(p, "Settings Menu");
+			p.Lines("press SettingsController.SetupNextLanguage");
+			HostSession.Find("vibrateToggle").GetComponent<UIToggle>().value = false;
+			HostSession.Find("muteUIToggle").GetComponent<UIToggle>().value = false;
+			p.Lines("press RoomController.ToggleVibrationSetting vibrateToggle", "press RoomController.ToggleAudio", "press QuitPopupController.QuitGame");
+			Assert.False(Pd.isAudioOn);
+			Assert.Equal(0f, AudioListener.volume);
+		}
+		using (Play p = new Play(data))
+		{
+			p.ToGrove();
+			Assert.False(Pd.isVibrationOn);
+			Assert.True(Pd.isNotificationOn);
+			Assert.Equal("Spanish", CryptoPlayerPrefs.GetString("Language"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void ResetAllStartsOverWithANewPlot()
+	{
+		using (Play p = Room())
+		{
+			p.Lines("press RoomController.GetMoney", "press RoomController.ResetAll", "wait 300");
+			Assert.Equal("MyGrove", p.Scene);
+			Assert.Equal("True", CryptoPlayerPrefs.GetString("SeedPlanting"));
+			Assert.Equal(0, Pd.numTreesInMyForest);
+			Assert.True(Pd.GetCoins() < 200000);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void TheNetworkMenuSignsInFirstThenOpens()
+	{
+		using (Play p = Room())
+		{
+			Menu(p, "GARNEBEX Network Menu");
+			Assert.Contains("Z3: auto-login as guest TS0000", p.Log);
+			Assert.DoesNotContain("Z3: main menu opened", p.Log);
+			Menu(p, "GARNEBEX Network Menu");
+			Assert.Contains("Z3: main menu opened", p.Log);
+			Assert.Contains("Main Menu closed. Info = closed", p.Log);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void RateTheAppOpensTheStorePage()
+	{
+		using (Play p = Room())
+		{
+			p.Lines("press PopupController@Popup.RateAppPlease");
+			Assert.Equal("popUp_rateMe_title", On<PopupController>("Popup").title.text);
+			p.Lines("press PopupController@Popup.OnClick2", "wait 10");
+			Assert.Contains("Application.OpenURL: market://details?id=com.TalmeRio.TreeStory", p.Log);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void EscapeClosesTheOpenPopupThenAsksToQuitAndQuittingSavesAndEndsTheHost()
+	{
+		using (Play p = Room())
+		{
+			p.Lines("key Escape", "wait 10");
+			Assert.False(Shown("QuitPopup"));
+			p.Lines("key Escape", "wait 10");
+			Assert.True(Shown("QuitPopup"));
+			p.Lines("press QuitPopupController.QuitGame");
+			Assert.True(HostSession.Ended);
+			Assert.True(CryptoPlayerPrefs.HasKey("TimeOnExit"));
+			Assert.True(File.Exists(p.DataPath + "savedata.xml"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void TheCoinButtonAdds200000Coins()
+	{
+		using (Play p = Room())
+		{
+			int coins = Pd.GetCoins();
+			p.Lines("press RoomController.GetMoney", "wait 1");
+			Assert.Equal(coins + 200000, Pd.GetCoins());
+			Assert.Equal((coins + 200000).ToString(), p.Label("CoinLabel"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+}
