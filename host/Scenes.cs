@@ -11,11 +11,14 @@ public static partial class Scenes
 	// More scenes (the minigames) and more objects of the scenes below come from the other Scenes*.cs files.
 	static partial void RegisterMinigames1(List<Action> scenes);
 	static partial void RegisterMinigames2(List<Action> scenes);
+	static partial void RegisterMinigames4(List<Action> scenes);
+	static partial void RegisterMinigames3(List<Action> scenes);
 	static partial void LoaderMore(GameObject z3);
 	static partial void MyGroveMore(GroveController g, GameObject ui);
 	static partial void ForestSelectMore(SeedPlantingController s, GameObject root);
 	static partial void CoreGameCare(RoomController r, GameObject root);
 	static partial void CoreGameMenus(RoomController r, GameObject root);
+	static partial void CoreGameCloset(RoomController r, GameObject root);
 	static partial void UISceneMore1(MinigameUIController m, GameObject root);
 	static partial void UISceneMore2(MinigameUIController m, GameObject root);
 
@@ -24,6 +27,8 @@ public static partial class Scenes
 		List<Action> scenes = new List<Action> { Loader, MyGrove, ForestSelect, CoreGame, UIScene };
 		RegisterMinigames1(scenes);
 		RegisterMinigames2(scenes);
+		RegisterMinigames4(scenes);
+		RegisterMinigames3(scenes);
 		foreach (Action b in scenes)
 			EngineHost.RegisterScene(b.Method.Name, () => { made.Clear(); b(); Settle(); });
 	}
@@ -163,6 +168,9 @@ public static partial class Scenes
 	{
 		GameObject go = Popup<ChallengeController>("Achievements Menu", parent);
 		go.GetComponent<ChallengeController>().challenges = Enumerable.Repeat(50, 182).ToArray();
+		PopoutController popout = Add<PopoutController>("ChallengePopout", parent, Widget);
+		Ui(popout);
+		go.GetComponent<ChallengeController>().popout = popout;
 		AchievementMenuController a = go.AddComponent<AchievementMenuController>();
 		a.item = Prefab(W("AchievementItem", null, typeof(AchievementItemController)));
 		foreach (string n in new[] { "subcatScrollview", "unlockedScrollview", "challengeScrollview", "lockedScrollview", "completeScrollview" })
@@ -375,6 +383,7 @@ public static partial class Scenes
 		Go("MicManager", root, typeof(MicController), typeof(AudioSource));
 		CoreGameCare(r, root);
 		CoreGameMenus(r, root);
+		CoreGameCloset(r, root);
 	}
 
 	// ---- UIScene: the minigame HUD, pause and results (loaded with every minigame) ----

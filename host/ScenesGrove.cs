@@ -66,6 +66,8 @@ public static partial class Scenes
 
 	static partial void MyGroveMore(GroveController g, GameObject ui)
 	{
+		// the HUD's level meter and coin count, where a challenge's reward shows
+		W("BlueMeter", W("LevelStarMeter", ui)); W("GoldCount", ui);
 		// labels and prompts sit inside the menus that show them; menus and prompts start hidden
 		Under(g.groveTreeInfoMenu, g.groveTreeName, g.groveTreeDob, g.groveTreeBanner);
 		Under(g.returnGrove, g.returnGroveTxt); Under(g.playBtn, g.playBtnTxt); g.playBtnTxt.text = "PLAY"; Under(g.loadingPanel, g.loadingTxt);

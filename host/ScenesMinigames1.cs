@@ -232,7 +232,7 @@ public static partial class Scenes
 		Set(c, "_spriteStartValve", Add<SpriteRenderer>("StartValve", c.gameObject));
 		Set(c, "_spriteEndHose", Add<SpriteRenderer>("EndHose", c.gameObject));
 		Set(c, "_waterFlowLineRendererTemplate", Add<LineRenderer>("WaterFlow", c.gameObject));
-		Set(c, "_waterWidth", 0.3f);
+		Set(c, "_waterWidth", 0.3f); Set(c, "_waterFlowSpeed", 6f);
 		c.sfx_water = Add<AudioSource>("WaterSfx", c.gameObject);
 		SettlePrivate();
 	}

@@ -7,7 +7,7 @@ public static partial class Scenes
 {
 	// Minigame buttons, named as the scenes (Minigame<Name>) and their lock keys (<Name>LevelLock).
 	static readonly string[] RmMinigames = { "Connecttwo", "Fire", "Flowfree", "Goal", "Hoops", "Matchtap", "Pipes", "Seedlingpopper", "Seedlingswap",
-		"Skyhop", "Water", "Windmill", "Beetleattack", "Cloudpass", "Colortap", "Jet", "Raindrop", "Pineball", "Quiz" };
+		"Skyhop", "Water", "Windmill", "Beetleattack", "Cloudpass", "Colortap", "Jet", "Raindrop", "Pineball", "Quiz", "Twenty48" };
 
 	static T RmFind<T>(GameObject root, string name) where T : Component
 	{
@@ -55,8 +55,6 @@ public static partial class Scenes
 			return it;
 		};
 		c.challengeItem1 = challenge(1); c.challengeItem2 = challenge(2); c.challengeItem3 = challenge(3);
-		c.popout = Add<PopoutController>("ChallengePopout", root, Widget);
-		Ui(c.popout);
 
 		// the forest in the room: the planted trees read from the save, shown in two slots
 		Add<MyForestItemController>("MyGroveData", root).loadData = true;

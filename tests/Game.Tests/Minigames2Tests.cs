@@ -324,7 +324,7 @@ public class Minigames2Tests
 		}
 	}
 
-	// M20 has a menu entry but no scene: playing it pays and marks it played, then the engine cannot load the level and the room stays.
+	// M20 has a menu button but no scene: playing it pays and marks it played, then the engine cannot load the level and the room stays.
 	[Fact]
 	public void Twenty48HasNoSceneSoTheRoomStays()
 	{
@@ -332,7 +332,7 @@ public class Minigames2Tests
 		{
 			p.ToRoom();
 			int tickets = CryptoPlayerPrefs.GetInt("MiniGameTickets");
-			p.Lines("press RoomController.LoadMiniGameByName Twenty48 \"MiniGame Launcher\"", "wait 30", "press RoomController.PlayMiniGame PlayButton", "wait 120");
+			p.Lines("press RoomController.LoadMiniGame Twenty48 \"MiniGame Launcher\"", "wait 30", "press RoomController.PlayMiniGame PlayButton", "wait 120");
 			Assert.Equal("CoreGame", p.Scene);
 			Assert.Contains(p.Log, l => l.Contains("'MinigameTwenty48'") && l.Contains("couldn't be loaded"));
 			Assert.Equal(1, CryptoPlayerPrefs.GetInt("MinigameTwenty48Played"));

@@ -50,7 +50,7 @@ public class ServiceTests
 			Assert.True(Has(Data.sproutlings, Named(Data.shopSproutlings.sproutlings, 1)));
 			Assert.Contains("Application.OpenURL: http://promo.example/p", p.Log);
 			OnToRoom(p);
-			foreach (string a in new[] { "food\":\"3", "potion\":\"1", "wateringcan\":\"1", "shears\":\"1", "plush\":\"1", "timeboosts\":\"2" })
+			foreach (string a in new[] { "food\":\"3", "potion\":\"1", "wateringcan\":\"1", "shears\":\"1", "plush\":\"1", "timeboosts\":\"2", "vanityitem\":\"501" })
 				p.Lines("remote action {\"" + a + "\"}");
 			PlayerDataController d = Data;
 			BathShopController bath = Room.shopBathroom.GetComponent<BathShopController>();
@@ -58,6 +58,7 @@ public class ServiceTests
 			Assert.True(Has(d.waterSpouts, Named(bath.waterSpouts, 1)) && Has(d.clippers, Named(bath.clippers, 1)));
 			Assert.True(Has(d.balls, Named(Room.shopGameRoom.GetComponent<BallShopController>().balls, 1)));
 			Assert.Equal("2", p.Label("timeBoostsCountLabel"));
+			Assert.True(Has(d.clothes, Room.vanityShop.backwear.First(i => i.itemID == 501).itemName));
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}

@@ -1,0 +1,205 @@
+// Minigames part 1, M3 fire, M5 goal and M6 hoops: each played from the room with pointer input, and the rules their scores rest on.
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class Minigames3Tests
+{
+	// From the room: the game chosen in the minigame menu, paid, loaded, and the click that passes ready-set-go.
+	static Play StartGame(string game)
+	{
+		Play p = new Play();
+		p.ToRoom();
+		p.Lines("press RoomController.LoadMiniGame " + game + " \"MiniGame Launcher\"", "press RoomController.PlayMiniGame PlayButton", "wait 120");
+		Assert.Equal("Minigame" + game, p.Scene);
+		p.Lines("mouse down 640 360", "wait 1", "mouse up 640 360", "wait 200");
+		return p;
+	}
+
+	static object Get(object o, string field)
+	{
+		return o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
+	}
+
+	static string Px(Vector3 world)
+	{
+		Vector3 s = Camera.main.WorldToScreenPoint(world);
+		return s.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + s.y.ToString(System.Globalization.CultureInfo.InvariantCulture);
+	}
+
+	// A press on the first point, a frame at each next one, the release on the last.
+	static void Drag(Play p, params Vector3[] points)
+	{
+		p.Lines("mouse down " + Px(points[0]), "wait 1");
+		foreach (Vector3 w in points.Skip(1)) p.Lines("mouse move " + Px(w), "wait 1");
+		p.Lines("mouse up " + Px(points.Last()), "wait 1");
+	}
+
+	// The timer runs out, the results show, Quit goes back to the room: score, high score and play count saved under the game's key.
+	static void FinishAndQuit(Play p, string game, int score)
+	{
+		p.Lines("wait 3000");
+		Assert.Equal(score.ToString(), p.Label("Results_ScoreNumeral"));
+		Assert.Equal(score, CryptoPlayerPrefs.GetInt(game + "HighScore"));
+		Assert.Equal(1, CryptoPlayerPrefs.GetInt(game + "PlayCount"));
+		p.Lines("wait 200", "tap Results_QuitButton", "wait 300");
+		Assert.Equal("CoreGame", p.Scene);
+		Assert.True(p.Exceptions == 0, p.Errors);
+	}
+
+	// M3: the hose sprays while the pointer is held, aimed a unit above it; held on a burning tree until its fires are out.
+	static void PutOut(Play p, FireController c, FieryTree t)
+	{
+		int score = c.GetScore();
+		float time = c.GetTime();
+		p.Lines("mouse down " + Px(t.transform.position - Vector3.up));
+		for (int k = 0; k < 100 && c.GetScore() < score + 2; k++) { time = c.GetTime(); p.Lines("wait 5"); }
+		p.Lines("mouse up " + Px(t.transform.position - Vector3.up), "wait 1");
+		Assert.True(c.GetScore() >= score + 2, p.Show());
+		Assert.True(c.GetTime() > Mathf.Min(time + 4f, 44.5f), "a tree put out adds 5 s (up to the 45 s the game started with)");
+	}
+
+	static List<FieryTree> Burning() { return Object.FindObjectsOfType<FieryTree>().Where(t => t.IsOnFire).OrderBy(t => t.transform.position.y).ToList(); }
+
+	[Fact]
+	public void HotHeadsPutsOutBurningTreesForScoreCoinsAndTimeAndWaterOnACalmTreeDoesNothing()
+	{
+		using (Play p = StartGame("Fire"))
+		{
+			FireController c = Object.FindObjectOfType<FireController>();
+			Vector3 hose = Object.FindObjectOfType<WaterHose>().transform.position;
+			// a calm tree lets the water through (its collider is off while it does not burn): nothing scores
+			FieryTree calm = Object.FindObjectsOfType<FieryTree>().First(t => !t.IsOnFire && Burning().All(b =>
+				Vector3.Cross((t.transform.position - hose).normalized, b.transform.position - hose).magnitude > 1.6f));
+			p.Lines("mouse down " + Px(calm.transform.position - Vector3.up), "wait 90", "mouse up " + Px(calm.transform.position - Vector3.up), "wait 1");
+			Assert.Equal(0, c.GetScore());
+			PutOut(p, c, Burning()[0]);
+			PutOut(p, c, Burning()[0]);
+			Assert.True(int.Parse(p.Label("HUD_Coins")) >= 4, p.Show());
+			FinishAndQuit(p, "Fire", c.GetScore());
+		}
+	}
+
+	[Fact]
+	public void HotHeadsBuildsANewGridWithOneMoreFireAndThirtySecondsWhenAllTreesAreOut()
+	{
+		using (Play p = StartGame("Fire"))
+		{
+			FireController c = Object.FindObjectOfType<FireController>();
+			Assert.Equal(4, Burning().Count);
+			for (int k = 0; k < 12 && Burning().Count > 0; k++) PutOut(p, c, Burning()[0]);
+			Assert.True(c.IsResetting);
+			// the grid slides out, gets 30 s (up to the 45 s the game started with) and slides back with one more tree burning
+			float before = 0f, after = 0f;
+			for (int k = 0; k < 30; k++)
+			{
+				float t = c.GetTime();
+				p.Lines("wait 5");
+				if (c.GetTime() - t > after - before) { before = t; after = c.GetTime(); }
+			}
+			Assert.False(c.IsResetting);
+			Assert.Equal(5, Burning().Count);
+			Assert.True(after >= Mathf.Min(before + 29f, 45f) - 0.2f, before + " -> " + after);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	// M5: a flick starts on the ball; its bend point aims the shot along the pitch and its length gives the lift.
+	static GoalBall ReadyBall(Play p, GoalController c)
+	{
+		for (int k = 0; k < 20; k++)
+		{
+			GoalBall b = c.GetActiveFlingTarget();
+			if (b != null && !b.IsDead && !b.IsInterpolating()) return b;
+			p.Lines("wait 30");
+		}
+		throw new Xunit.Sdk.XunitException("no ball at the spot");
+	}
+
+	static void Kick(Play p, GoalBall b, float x, float lift)
+	{
+		Vector3 o = b.transform.position;
+		Drag(p, o, o + new Vector3(x, lift, 0f), o + new Vector3(2f * x + 0.05f, 2f * lift, 0f));
+		p.Lines("wait 150");
+	}
+
+	[Fact]
+	public void BeetleBallScoresShotsPastTheGoalieAndAWideShotIsAMiss()
+	{
+		using (Play p = StartGame("Goal"))
+		{
+			GoalController c = Object.FindObjectOfType<GoalController>();
+			GoalGoalie g = Object.FindObjectOfType<GoalGoalie>();
+			for (int i = 1; i <= 2; i++)
+			{
+				GoalBall b = ReadyBall(p, c);
+				// the goalie's place when the ball gets there (about 1.7 s): shoot at the other post
+				float gx = g.transform.position.x + (float)Get(g, "_direction") * g.Speed * 1.7f;
+				Kick(p, b, gx > 0f ? -2.2f : 2.2f, 0.35f);
+				Assert.True(b.GoneThroughGoal, p.Show());
+				Assert.Equal(i, c.GetScore());
+				Assert.Equal(i, (int)Get(c, "_streak"));
+			}
+			Assert.True(int.Parse(p.Label("HUD_Coins")) >= 2);
+			GoalBall wide = ReadyBall(p, c);
+			Kick(p, wide, 4.5f, 0.35f);
+			Assert.True(wide == null || wide.IsDead);
+			Assert.False(wide != null && wide.GoneThroughGoal);
+			Assert.Equal(2, c.GetScore());
+			Assert.Equal(0, (int)Get(c, "_streak"));
+			FinishAndQuit(p, "Goal", 2);
+		}
+	}
+
+	// M6: the bird is picked up at the flinger, dragged (below the fling line it follows the pointer) and flicked up past the line.
+	static SeedlingHoops ReadyBird(Play p, HoopsController c)
+	{
+		for (int k = 0; k < 20; k++)
+		{
+			SeedlingHoops b = c.GetActiveFlingTarget();
+			if (b != null && !b.IsInterpolatingAny() && !b.IsMovingInToPlace) return b;
+			p.Lines("wait 20");
+		}
+		throw new Xunit.Sdk.XunitException("no bird at the flinger");
+	}
+
+	static void Throw(Play p, SeedlingHoops b, float x)
+	{
+		Vector3 o = b.transform.position;
+		List<Vector3> path = new List<Vector3> { o };
+		for (int i = 1; i <= 4 && x != 0f; i++) path.Add(new Vector3(x * i / 4f, o.y, 0f));
+		for (int i = 0; i < 3 && x != 0f; i++) path.Add(new Vector3(x, o.y, 0f));
+		for (int i = 1; i <= 6; i++) path.Add(new Vector3(x, o.y + 0.5f * i, 0f));
+		Drag(p, path.ToArray());
+		p.Lines("wait 120");
+	}
+
+	[Fact]
+	public void BasketBirdScoresEachHoopFallenThroughTimesTheHoopsAndAMissBreaksTheStreak()
+	{
+		using (Play p = StartGame("Hoops"))
+		{
+			HoopsController c = Object.FindObjectOfType<HoopsController>();
+			// the three hoops still stand in a column: the bird falls through all three, levels 3 + 2 + 1, times 3 hoops
+			Throw(p, ReadyBird(p, c), 0f);
+			Assert.Equal(18, c.GetScore());
+			Assert.Equal(3, c._inARow);
+			Assert.Equal("3", p.Label("HUD_Coins"));
+			// the lowest hoop, where it will be when the bird comes down (about 1.6 s)
+			HoopsHoopMover low = Object.FindObjectsOfType<HoopsHoopMover>().OrderBy(m => m.transform.position.y).First();
+			SeedlingHoops bird = ReadyBird(p, c);
+			Throw(p, bird, low.transform.position.x + (float)Get(low, "_direction") * low.Speed * 1.6f);
+			Assert.True(c.GetScore() > 18, p.Show());
+			Assert.True(c._inARow > 3);
+			int score = c.GetScore();
+			// far right of every hoop: nothing scores and the streak is gone
+			Throw(p, ReadyBird(p, c), 8f);
+			Assert.Equal(score, c.GetScore());
+			Assert.Equal(0, c._inARow);
+			Assert.DoesNotContain(c.streakMeter.meterLevels, l => l.activeSelf);
+			FinishAndQuit(p, "Hoops", score);
+		}
+	}
+}

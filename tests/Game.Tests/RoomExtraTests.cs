@@ -1,0 +1,147 @@
+// Room jobs: back from a minigame (C1), the closet (C15), the tree-planted messages (C22), browsing the forest (C24), from the program's start.
+using System.Linq;
+using System.Reflection;
+using System.Xml;
+using UnityEngine;
+using Xunit;
+
+public class RoomExtraTests
+{
+	static PlayerDataController Pd { get { return UnityEngine.Object.FindObjectOfType<PlayerDataController>(); } }
+
+	static Play Room()
+	{
+		Play p = new Play();
+		p.ToRoom();
+		p.Lines("press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90");
+		return p;
+	}
+
+	// The current tree saved into the forest from the room, a new seed named in the grove, back in the room.
+	static void PlantAndReplant(Play p, string name)
+	{
+		p.Lines("press PlantingPopupController.SaveTree", "wait 300", "tap SelectPlot", "wait 120", "press CarouselController.NextSeed", "wait 30",
+			"press CarouselController.SelectSeed", "wait 60", "type NameInput " + name, "press GroveController.ShowForestCampaigns NameLabel PlantButtonLabel",
+			"wait 120", "press SeedPlantingController.MakeSeedling", "wait 300");
+	}
+
+	static float Shown(string popup) { return GameObject.Find(popup).GetComponent<UIPanel>().alpha; }
+
+	static string Px(Vector3 world)
+	{
+		Vector3 s = Camera.main.WorldToScreenPoint(world);
+		return s.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + s.y.ToString(System.Globalization.CultureInfo.InvariantCulture);
+	}
+
+	[Fact]
+	public void C1_BackFromAMinigameTheTreeGetsTheLoveBonusAndTheCoinsWon()
+	{
+		using (Play p = Room())
+		{
+			p.Lines("press PlayerDataController.SetLoveLevel 0.5", "press RoomController.LoadMiniGame Colortap \"MiniGame Launcher\"",
+				"press RoomController.PlayMiniGame PlayButton", "wait 120", "mouse down 640 360", "wait 1", "mouse up 640 360", "wait 200");
+			ColorTapController c = Object.FindObjectOfType<ColorTapController>();
+			FieldInfo colour = typeof(TapColorChange).GetField("_currentColor", BindingFlags.Instance | BindingFlags.NonPublic);
+			for (int i = 0; i < 4; i++)
+			{
+				TapColorChange odd = Object.FindObjectsOfType<TapColorChange>().Where(t => t.transform.parent != c.transform)
+					.GroupBy(t => (int)colour.GetValue(t)).OrderBy(g => g.Count()).First().First();
+				p.Lines("touch began " + Px(odd.transform.position), "wait 1", "touch ended " + Px(odd.transform.position), "wait 40");
+			}
+			p.Lines("wait 3200");
+			int carried = CryptoPlayerPrefs.GetInt("Coins"), coins = Pd.GetCoins();
+			float love = Pd.GetLoveLevel();
+			Assert.True(carried > 0 && love < 0.6f, carried + " " + love);
+			p.Lines("tap Results_QuitButton", "wait 300");
+			Assert.Equal("CoreGame", p.Scene);
+			Assert.Equal(coins + carried, Pd.GetCoins());
+			Assert.Equal(0, CryptoPlayerPrefs.GetInt("Coins"));
+			Assert.Equal(love + Pd.miniGameReward, Pd.GetLoveLevel(), 2);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	// The seedling's closet stays locked; the wondergrow potion makes it a sapling, then the closet sells, wears, removes and returns clothes.
+	[Fact]
+	public void C15_TheClosetSellsWearsRemovesAndReturnsClothesAndTheSaveKeepsThem()
+	{
+		using (Play p = Room())
+		{
+			p.Lines("press RoomController.CheckVanityShopAction \"Shop Bedroom\" Popup", "wait 60");
+			Assert.Equal("popUp_locked_clothes", HostSession.Find("Popup/descriptionNoIcon").GetComponent<UILabel>().text);
+			p.Lines("press PopupController@Popup.Hide", "wait 60", "press RoomController.LoadRoomByName Lab", "wait 90", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90",
+				"press RoomController.LoadMenuScreen \"Shop Lab\"", "wait 30", "press PotionShopController.ItemClicked \"Grid/wondergrow\"", "wait 10",
+				"press RoomController.unLoadMenuScreen", "wait 60", "tap \"PotionListScroll/wondergrow\"", "wait 2", "press PotionItemController.ConsumeReady",
+				"press PotionItemController.Consume", "wait 60", "press HowToPlayPopupController@UpgradePopup.Hide", "wait 90", "press LevelPopupController.Hide", "wait 300",
+				"press RoomController.CheckVanityShopAction \"Shop Bedroom\" Popup", "wait 60", "press ShopMenuController.MoveIndicator Bodywear", "wait 5");
+			Assert.Equal("vanityCatShirts", p.Label("ShopTitle"));
+			int coins = Pd.GetCoins();
+			p.Lines("press ShopMenuController.ItemClicked 102Sweater", "press ShopMenuController.ItemPurchased", "wait 5");
+			Assert.Equal(coins - 300, Pd.GetCoins());
+			Assert.Equal(102, Pd.bodyWearID);
+			Assert.Contains(Pd.clothes, c => c.itemID == 102 && c.owned);
+			Assert.Equal("buttonRemove", p.Label("UnequipperLabel"));
+			p.Lines("press ShopMenuController.ItemClicked 101Tshirt", "press ShopMenuController.ItemPurchased", "wait 60");
+			Assert.Equal(coins - 300, Pd.GetCoins());
+			Assert.Equal("popUp_notEnoughCoins_title", HostSession.Find("Popup/title").GetComponent<UILabel>().text);
+			p.Lines("press PopupController@Popup.Hide", "wait 60", "press ShopMenuController.ItemClicked 102Sweater", "press ShopMenuController.EquipOrUnequip");
+			Assert.Equal(-1, Pd.bodyWearID);
+			Assert.Equal(1, Pd.GetQuantity(102, ItemTypes.Clothes));
+			Assert.Equal("buttonWear", p.Label("UnequipperLabel"));
+			p.Lines("press ShopMenuController.EquipOrUnequip");
+			Assert.Equal(102, Pd.bodyWearID);
+			Assert.Equal(0, Pd.GetQuantity(102, ItemTypes.Clothes));
+			p.Lines("press ShopMenuController.ReturnItemsToInventory", "quit");
+			XmlDocument x = Pd.GetSaveXml();
+			Pd.RemoveTempSaveData();
+			Assert.Equal("102", x.SelectSingleNode("player/profile/bodywearID").InnerText);
+			Assert.Equal("1", x.SelectSingleNode("player/inventory/clothesitems[@id='102']").Attributes["quantity"].Value);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	// Back in the room after planting the 1st, 2nd and 3rd tree its message fades in first; closing it shows what waits behind it.
+	[Fact]
+	public void C22_TheTreePlantedMessageShowsAtOneTwoAndThreeTrees()
+	{
+		using (Play p = Room())
+		{
+			for (int n = 1; n <= 3; n++)
+			{
+				PlantAndReplant(p, "Tree" + n);
+				Assert.Equal(1f, Shown("TreePlantedMessage" + n));
+				Assert.Equal(0f, Shown("TreePlantedMessage" + (n % 3 + 1)));
+				p.Lines("press TreePlantedMsgPopupController@TreePlantedMessage" + n + ".Hide", "wait 90");
+				Assert.Equal(0f, Shown("TreePlantedMessage" + n));
+				Assert.Equal(n < 3 ? 1 : 0, Pd.queuedPopups.Count);
+				if (n < 3) p.Lines("press AchievementPopupController.Hide", "wait 90");
+			}
+			Assert.Equal(1, CryptoPlayerPrefs.GetInt("ThreeTreeMsg"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	// With two planted trees the forest menu steps through them both ways and wraps around.
+	[Fact]
+	public void C24_TheForestMenuStepsThroughThePlantedTreesBothWays()
+	{
+		using (Play p = Room())
+		{
+			PlantAndReplant(p, "Ash");
+			PlantAndReplant(p, "Birch");
+			p.Lines("press \"RoomController@UI Root.LoadMenuScreen\" \"Forest Menu\"", "wait 30");
+			MyForestController f = HostSession.Find("Forest Menu").GetComponent<MyForestController>();
+			Assert.Equal("Sprout", f.treeName.text);
+			p.Lines("press MyForestController.NextTree ForestSlot1", "wait 30");
+			Assert.Equal("Ash", f.treeName.text);
+			p.Lines("press MyForestController.NextTree ForestSlot1", "wait 30");
+			Assert.Equal("Sprout", f.treeName.text);
+			p.Lines("press MyForestController.PrevTree ForestSlot1", "wait 30");
+			Assert.Equal("Ash", f.treeName.text);
+			// a second press within the slide's 0.25 s is ignored
+			p.Lines("press MyForestController.PrevTree ForestSlot1", "press MyForestController.PrevTree ForestSlot1", "wait 30");
+			Assert.Equal("Sprout", f.treeName.text);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+}
