@@ -10,96 +10,55 @@ public class Minigames1Tests
 {
 	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-	// From the room: the game chosen in the minigame menu, paid, loaded, and the click that passes ready-set-go.
-	static Play StartGame(string game, bool boost = false)
-	{
-		Play p = new Play();
-		p.ToRoom();
-		p.Lines("press RoomController.LoadMiniGame " + game + " \"MiniGame Launcher\"");
-		if (boost) p.Lines("press RoomController.AddTimeBoost 1", "press RoomController.ToggleTimeBoostTokenEquip");
-		p.Lines("press RoomController.PlayMiniGame PlayButton", "wait 120");
-		Assert.Equal("Minigame" + game, p.Scene);
-		p.Lines("mouse down 640 360", "wait 1", "mouse up 640 360", "wait 200");
-		return p;
-	}
-
-	static object Get(object o, string field)
-	{
-		for (System.Type t = o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, Any | BindingFlags.DeclaredOnly);
-			if (f != null) return f.GetValue(o);
-		}
-		return null;
-	}
-
 	static object Call(object o, string method, params object[] args)
 	{
 		return o.GetType().GetMethods(Any).First(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(o, args);
 	}
 
-	static string Px(Vector3 world)
-	{
-		Vector3 s = Camera.main.WorldToScreenPoint(world);
-		return s.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + s.y.ToString(System.Globalization.CultureInfo.InvariantCulture);
-	}
-
-	static void Tap(Play p, Component c) { p.Lines("mouse down " + Px(c.transform.position), "wait 2", "mouse up " + Px(c.transform.position), "wait 2"); }
+	static void Tap(Play p, Component c) { p.Lines("mouse down " + Play.Px(c.transform.position), "wait 2", "mouse up " + Play.Px(c.transform.position), "wait 2"); }
 
 	static void Drag(Play p, IEnumerable<Component> chain)
 	{
 		List<Component> l = chain.ToList();
-		p.Lines("mouse down " + Px(l[0].transform.position), "wait 2");
-		foreach (Component c in l.Skip(1)) p.Lines("mouse move " + Px(c.transform.position), "wait 2");
-		p.Lines("mouse up " + Px(l.Last().transform.position), "wait 2");
+		p.Lines("mouse down " + Play.Px(l[0].transform.position), "wait 2");
+		foreach (Component c in l.Skip(1)) p.Lines("mouse move " + Play.Px(c.transform.position), "wait 2");
+		p.Lines("mouse up " + Play.Px(l.Last().transform.position), "wait 2");
 	}
 
 	static int Score(Play p) { return int.Parse(p.Label("HUD_Score")); }
 
-	// The timer runs out, the results show, Quit goes back to the room: the score and high score are saved under the game's key.
-	static void FinishAndQuit(Play p, string game, int score)
-	{
-		p.Lines("wait 3000");
-		Assert.Equal(score.ToString(), p.Label("Results_ScoreNumeral"));
-		Assert.Equal(score, CryptoPlayerPrefs.GetInt(game + "HighScore"));
-		Assert.Equal(1, CryptoPlayerPrefs.GetInt(game + "PlayCount"));
-		p.Lines("wait 200", "tap Results_QuitButton", "wait 300");
-		Assert.Equal("CoreGame", p.Scene);
-		Assert.True(p.Exceptions == 0, p.Errors);
-	}
-
 	[Fact]
 	public void ColorTapClearsBoardsOfOneColourForCoinsAndTime()
 	{
-		using (Play p = StartGame("Colortap"))
+		using (Play p = Play.StartMinigame("Colortap"))
 		{
 			ColorTapController c = Object.FindObjectOfType<ColorTapController>();
 			for (int boards = 0; boards < 2; )
 			{
 				List<TapColorChange> tiles = Object.FindObjectsOfType<TapColorChange>().Where(t => t.transform.parent != c.transform).ToList();
-				TapColorChange odd = tiles.GroupBy(t => (int)Get(t, "_currentColor")).OrderBy(g => g.Count()).First().First();
+				TapColorChange odd = tiles.GroupBy(t => (int)Play.Field(t, "_currentColor")).OrderBy(g => g.Count()).First().First();
 				int before = c.GetScore(); float time = c.GetTime();
-				p.Lines("touch began " + Px(odd.transform.position), "wait 1", "touch ended " + Px(odd.transform.position), "wait 40");
+				p.Lines("touch began " + Play.Px(odd.transform.position), "wait 1", "touch ended " + Play.Px(odd.transform.position), "wait 40");
 				Assert.True(c.GetScore() >= before);
-				if ((int)Get(c, "_poolIndex") % 4 == 0 && c.GetTime() > time) boards++;
+				if ((int)Play.Field(c, "_poolIndex") % 4 == 0 && c.GetTime() > time) boards++;
 				if (boards == 0 && c.GetScore() > 1)
 				{
 					// a tile that already scored on this board scores no more
 					int s = c.GetScore();
-					p.Lines("touch began " + Px(odd.transform.position), "wait 1", "touch ended " + Px(odd.transform.position), "wait 40");
-					if ((int)Get(c, "_poolIndex") % 4 != 0) Assert.Equal(s, c.GetScore());
+					p.Lines("touch began " + Play.Px(odd.transform.position), "wait 1", "touch ended " + Play.Px(odd.transform.position), "wait 40");
+					if ((int)Play.Field(c, "_poolIndex") % 4 != 0) Assert.Equal(s, c.GetScore());
 				}
 			}
 			int score = c.GetScore();
 			Assert.True(score >= 2 && int.Parse(p.Label("HUD_Coins")) >= 4, p.Show());
-			FinishAndQuit(p, "Colortap", score);
+			p.FinishMinigameAndQuit("Colortap", score);
 		}
 	}
 
 	[Fact]
 	public void SeedLinkClearsADraggedChainAndRefusesAnotherColour()
 	{
-		using (Play p = StartGame("Connecttwo"))
+		using (Play p = Play.StartMinigame("Connecttwo"))
 		{
 			ConnectTwoController c = Object.FindObjectOfType<ConnectTwoController>();
 			int score = 0;
@@ -115,20 +74,20 @@ public class Minigames1Tests
 				Assert.Equal(score, Score(p));
 			}
 			// a neighbour of another colour is not linked: releasing a one-seedling chain clears nothing
-			var grid = (Grid<SeedlingConnector>)Get(c, "_seedlingGrid");
+			var grid = (Grid<SeedlingConnector>)Play.Field(c, "_seedlingGrid");
 			SeedlingConnector a = grid.Get(0, 0), b = grid.GetCardinalAdjacent(a).FirstOrDefault(x => x.Color != a.Color);
 			if (b != null) { Drag(p, new Component[] { a, b }); p.Lines("wait 60"); Assert.Equal(score, Score(p)); }
-			FinishAndQuit(p, "Connecttwo", c.GetScore());
+			p.FinishMinigameAndQuit("Connecttwo", c.GetScore());
 		}
 	}
 
 	[Fact]
 	public void GrowFreeJoinsEachColourPairAndScoresTwiceTheCoins()
 	{
-		using (Play p = StartGame("Flowfree"))
+		using (Play p = Play.StartMinigame("Flowfree"))
 		{
 			FlowfreeController c = Object.FindObjectOfType<FlowfreeController>();
-			var grid = (Grid<FlowSlot>)Get(c, "_grid");
+			var grid = (Grid<FlowSlot>)Play.Field(c, "_grid");
 			// a path may not cross a seedling of another colour
 			Drag(p, new Component[] { grid.Get(0, 0), grid.Get(0, 1) });
 			Assert.Equal(0, Score(p));
@@ -137,17 +96,17 @@ public class Minigames1Tests
 			int coins = int.Parse(p.Label("HUD_Coins"));
 			Assert.True(coins > 0);
 			Assert.Equal(2 * coins, Score(p));
-			FinishAndQuit(p, "Flowfree", c.GetScore());
+			p.FinishMinigameAndQuit("Flowfree", c.GetScore());
 		}
 	}
 
 	[Fact]
 	public void MatchABirdClearsGroupsOfThreeAndAWrongTapCostsThreeSeconds()
 	{
-		using (Play p = StartGame("Matchtap"))
+		using (Play p = Play.StartMinigame("Matchtap"))
 		{
 			MatchTapController c = Object.FindObjectOfType<MatchTapController>();
-			var grid = (Grid<SeedlingMatcher>)Get(c, "_seedlingGrid");
+			var grid = (Grid<SeedlingMatcher>)Play.Field(c, "_seedlingGrid");
 			SeedlingMatcher lone = grid.GetWhere(s => ((HashSet<SeedlingMatcher>)Call(c, "GetAdjacentMatchSetOf", s)).Count < 3).First();
 			float t = c.GetTime();
 			Tap(p, lone);
@@ -160,17 +119,17 @@ public class Minigames1Tests
 				p.Lines("wait 60");
 				Assert.True(Score(p) >= before + 3, p.Show());
 			}
-			FinishAndQuit(p, "Matchtap", c.GetScore());
+			p.FinishMinigameAndQuit("Matchtap", c.GetScore());
 		}
 	}
 
 	[Fact]
 	public void SwapABeeClearsLinesMadeByASwapAndSwapsBackOtherwise()
 	{
-		using (Play p = StartGame("Seedlingswap"))
+		using (Play p = Play.StartMinigame("Seedlingswap"))
 		{
 			SeedlingSwapController c = Object.FindObjectOfType<SeedlingSwapController>();
-			var grid = (Grid<SeedlingSwapper>)Get(c, "_seedlingGrid");
+			var grid = (Grid<SeedlingSwapper>)Play.Field(c, "_seedlingGrid");
 			// a swap that makes no line of three is undone
 			SeedlingSwapper a = grid.Get(0, 0), b = grid.Get(1, 0);
 			if (a.Color == b.Color || c.GetMatches(a).Count > 0) { a = grid.Get(0, 5); b = grid.Get(1, 5); }
@@ -186,14 +145,14 @@ public class Minigames1Tests
 				p.Lines("wait 150");
 				Assert.True(Score(p) >= before + 3, p.Show());
 			}
-			FinishAndQuit(p, "Seedlingswap", c.GetScore());
+			p.FinishMinigameAndQuit("Seedlingswap", c.GetScore());
 		}
 	}
 
 	[Fact]
 	public void TheTimeBoostAddsThirtyPercentOnceWhenTheTimeRunsOut()
 	{
-		using (Play p = StartGame("Colortap", true))
+		using (Play p = Play.StartMinigame("Colortap", true))
 		{
 			ColorTapController c = Object.FindObjectOfType<ColorTapController>();
 			Assert.InRange(c.GetTime(), 40f, 45f);
@@ -211,17 +170,17 @@ public class Minigames1Tests
 	[Fact]
 	public void TheResultsAdMultipliesTheCoinsByAWeightedDraw()
 	{
-		using (Play p = StartGame("Connecttwo"))
+		using (Play p = Play.StartMinigame("Connecttwo"))
 		{
 			ConnectTwoController c = Object.FindObjectOfType<ConnectTwoController>();
 			for (int i = 0; i < 6; i++) { HashSet<SeedlingConnector> m = (HashSet<SeedlingConnector>)Call(c, "FindMatch"); Drag(p, m.Take(1).Concat(m.Skip(1).Where(s => Vector3.Distance(s.transform.position, m.First().transform.position) < 1.3f).Take(1)).Cast<Component>()); p.Lines("wait 60"); }
 			p.Lines("wait 3000");
-			int coins = (int)Get(c, "coins");
+			int coins = (int)Play.Field(c, "coins");
 			Assert.True(coins > 0);
 			p.Lines("tap Results_AdButton", "wait 30");
 			float mult = float.Parse(p.Label("Reward_Label").TrimEnd('x'), System.Globalization.CultureInfo.InvariantCulture);
 			Assert.Contains(mult, new[] { 1.5f, 2f, 3f, 5f, 10f });
-			Assert.Equal(coins + Mathf.FloorToInt((mult - 1) * coins), (int)Get(c, "coins"));
+			Assert.Equal(coins + Mathf.FloorToInt((mult - 1) * coins), (int)Play.Field(c, "coins"));
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}

@@ -7,46 +7,12 @@ using Xunit;
 
 public class Minigames3Tests
 {
-	// From the room: the game chosen in the minigame menu, paid, loaded, and the click that passes ready-set-go.
-	static Play StartGame(string game)
-	{
-		Play p = new Play();
-		p.ToRoom();
-		p.Lines("press RoomController.LoadMiniGame " + game + " \"MiniGame Launcher\"", "press RoomController.PlayMiniGame PlayButton", "wait 120");
-		Assert.Equal("Minigame" + game, p.Scene);
-		p.Lines("mouse down 640 360", "wait 1", "mouse up 640 360", "wait 200");
-		return p;
-	}
-
-	static object Get(object o, string field)
-	{
-		return o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
-	}
-
-	static string Px(Vector3 world)
-	{
-		Vector3 s = Camera.main.WorldToScreenPoint(world);
-		return s.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + s.y.ToString(System.Globalization.CultureInfo.InvariantCulture);
-	}
-
 	// A press on the first point, a frame at each next one, the release on the last.
 	static void Drag(Play p, params Vector3[] points)
 	{
-		p.Lines("mouse down " + Px(points[0]), "wait 1");
-		foreach (Vector3 w in points.Skip(1)) p.Lines("mouse move " + Px(w), "wait 1");
-		p.Lines("mouse up " + Px(points.Last()), "wait 1");
-	}
-
-	// The timer runs out, the results show, Quit goes back to the room: score, high score and play count saved under the game's key.
-	static void FinishAndQuit(Play p, string game, int score)
-	{
-		p.Lines("wait 3000");
-		Assert.Equal(score.ToString(), p.Label("Results_ScoreNumeral"));
-		Assert.Equal(score, CryptoPlayerPrefs.GetInt(game + "HighScore"));
-		Assert.Equal(1, CryptoPlayerPrefs.GetInt(game + "PlayCount"));
-		p.Lines("wait 200", "tap Results_QuitButton", "wait 300");
-		Assert.Equal("CoreGame", p.Scene);
-		Assert.True(p.Exceptions == 0, p.Errors);
+		p.Lines("mouse down " + Play.Px(points[0]), "wait 1");
+		foreach (Vector3 w in points.Skip(1)) p.Lines("mouse move " + Play.Px(w), "wait 1");
+		p.Lines("mouse up " + Play.Px(points.Last()), "wait 1");
 	}
 
 	// M3: the hose sprays while the pointer is held, aimed a unit above it; held on a burning tree until its fires are out.
@@ -54,9 +20,9 @@ public class Minigames3Tests
 	{
 		int score = c.GetScore();
 		float time = c.GetTime();
-		p.Lines("mouse down " + Px(t.transform.position - Vector3.up));
+		p.Lines("mouse down " + Play.Px(t.transform.position - Vector3.up));
 		for (int k = 0; k < 100 && c.GetScore() < score + 2; k++) { time = c.GetTime(); p.Lines("wait 5"); }
-		p.Lines("mouse up " + Px(t.transform.position - Vector3.up), "wait 1");
+		p.Lines("mouse up " + Play.Px(t.transform.position - Vector3.up), "wait 1");
 		Assert.True(c.GetScore() >= score + 2, p.Show());
 		Assert.True(c.GetTime() > Mathf.Min(time + 4f, 44.5f), "a tree put out adds 5 s (up to the 45 s the game started with)");
 	}
@@ -66,26 +32,26 @@ public class Minigames3Tests
 	[Fact]
 	public void HotHeadsPutsOutBurningTreesForScoreCoinsAndTimeAndWaterOnACalmTreeDoesNothing()
 	{
-		using (Play p = StartGame("Fire"))
+		using (Play p = Play.StartMinigame("Fire"))
 		{
 			FireController c = Object.FindObjectOfType<FireController>();
 			Vector3 hose = Object.FindObjectOfType<WaterHose>().transform.position;
 			// a calm tree lets the water through (its collider is off while it does not burn): nothing scores
 			FieryTree calm = Object.FindObjectsOfType<FieryTree>().First(t => !t.IsOnFire && Burning().All(b =>
 				Vector3.Cross((t.transform.position - hose).normalized, b.transform.position - hose).magnitude > 1.6f));
-			p.Lines("mouse down " + Px(calm.transform.position - Vector3.up), "wait 90", "mouse up " + Px(calm.transform.position - Vector3.up), "wait 1");
+			p.Lines("mouse down " + Play.Px(calm.transform.position - Vector3.up), "wait 90", "mouse up " + Play.Px(calm.transform.position - Vector3.up), "wait 1");
 			Assert.Equal(0, c.GetScore());
 			PutOut(p, c, Burning()[0]);
 			PutOut(p, c, Burning()[0]);
 			Assert.True(int.Parse(p.Label("HUD_Coins")) >= 4, p.Show());
-			FinishAndQuit(p, "Fire", c.GetScore());
+			p.FinishMinigameAndQuit("Fire", c.GetScore());
 		}
 	}
 
 	[Fact]
 	public void HotHeadsBuildsANewGridWithOneMoreFireAndThirtySecondsWhenAllTreesAreOut()
 	{
-		using (Play p = StartGame("Fire"))
+		using (Play p = Play.StartMinigame("Fire"))
 		{
 			FireController c = Object.FindObjectOfType<FireController>();
 			Assert.Equal(4, Burning().Count);
@@ -128,7 +94,7 @@ public class Minigames3Tests
 	[Fact]
 	public void BeetleBallScoresShotsPastTheGoalieAndAWideShotIsAMiss()
 	{
-		using (Play p = StartGame("Goal"))
+		using (Play p = Play.StartMinigame("Goal"))
 		{
 			GoalController c = Object.FindObjectOfType<GoalController>();
 			GoalGoalie g = Object.FindObjectOfType<GoalGoalie>();
@@ -136,11 +102,11 @@ public class Minigames3Tests
 			{
 				GoalBall b = ReadyBall(p, c);
 				// the goalie's place when the ball gets there (about 1.7 s): shoot at the other post
-				float gx = g.transform.position.x + (float)Get(g, "_direction") * g.Speed * 1.7f;
+				float gx = g.transform.position.x + (float)Play.Field(g, "_direction") * g.Speed * 1.7f;
 				Kick(p, b, gx > 0f ? -2.2f : 2.2f, 0.35f);
 				Assert.True(b.GoneThroughGoal, p.Show());
 				Assert.Equal(i, c.GetScore());
-				Assert.Equal(i, (int)Get(c, "_streak"));
+				Assert.Equal(i, (int)Play.Field(c, "_streak"));
 			}
 			Assert.True(int.Parse(p.Label("HUD_Coins")) >= 2);
 			GoalBall wide = ReadyBall(p, c);
@@ -148,8 +114,8 @@ public class Minigames3Tests
 			Assert.True(wide == null || wide.IsDead);
 			Assert.False(wide != null && wide.GoneThroughGoal);
 			Assert.Equal(2, c.GetScore());
-			Assert.Equal(0, (int)Get(c, "_streak"));
-			FinishAndQuit(p, "Goal", 2);
+			Assert.Equal(0, (int)Play.Field(c, "_streak"));
+			p.FinishMinigameAndQuit("Goal", 2);
 		}
 	}
 
@@ -179,7 +145,7 @@ public class Minigames3Tests
 	[Fact]
 	public void BasketBirdScoresEachHoopFallenThroughTimesTheHoopsAndAMissBreaksTheStreak()
 	{
-		using (Play p = StartGame("Hoops"))
+		using (Play p = Play.StartMinigame("Hoops"))
 		{
 			HoopsController c = Object.FindObjectOfType<HoopsController>();
 			// the three hoops still stand in a column: the bird falls through all three, levels 3 + 2 + 1, times 3 hoops
@@ -190,7 +156,7 @@ public class Minigames3Tests
 			// the lowest hoop, where it will be when the bird comes down (about 1.6 s)
 			HoopsHoopMover low = Object.FindObjectsOfType<HoopsHoopMover>().OrderBy(m => m.transform.position.y).First();
 			SeedlingHoops bird = ReadyBird(p, c);
-			Throw(p, bird, low.transform.position.x + (float)Get(low, "_direction") * low.Speed * 1.6f);
+			Throw(p, bird, low.transform.position.x + (float)Play.Field(low, "_direction") * low.Speed * 1.6f);
 			Assert.True(c.GetScore() > 18, p.Show());
 			Assert.True(c._inARow > 3);
 			int score = c.GetScore();
@@ -199,7 +165,7 @@ public class Minigames3Tests
 			Assert.Equal(score, c.GetScore());
 			Assert.Equal(0, c._inARow);
 			Assert.DoesNotContain(c.streakMeter.meterLevels, l => l.activeSelf);
-			FinishAndQuit(p, "Hoops", score);
+			p.FinishMinigameAndQuit("Hoops", score);
 		}
 	}
 }

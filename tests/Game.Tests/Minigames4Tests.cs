@@ -9,42 +9,15 @@ public class Minigames4Tests
 {
 	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-	// From the room: the game chosen in the minigame menu, paid, loaded, and the click that passes ready-set-go.
-	static Play StartGame(string game)
-	{
-		Play p = new Play();
-		p.ToRoom();
-		p.Lines("press RoomController.LoadMiniGame " + game + " \"MiniGame Launcher\"", "press RoomController.PlayMiniGame PlayButton", "wait 120");
-		Assert.Equal("Minigame" + game, p.Scene);
-		p.Lines("mouse down 640 360", "wait 1", "mouse up 640 360", "wait 200");
-		return p;
-	}
-
-	static object Get(object o, string field)
-	{
-		for (System.Type t = o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, Any | BindingFlags.DeclaredOnly);
-			if (f != null) return f.GetValue(o);
-		}
-		return null;
-	}
-
-	static string Px(Vector3 world)
-	{
-		Vector3 s = Camera.main.WorldToScreenPoint(world);
-		return s.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + s.y.ToString(System.Globalization.CultureInfo.InvariantCulture);
-	}
-
-	static void Tap(Play p, Vector3 at, int wait) { p.Lines("mouse down " + Px(at), "wait 2", "mouse up " + Px(at), "wait " + wait); }
+	static void Tap(Play p, Vector3 at, int wait) { p.Lines("mouse down " + Play.Px(at), "wait 2", "mouse up " + Play.Px(at), "wait " + wait); }
 
 	static int Score(Play p) { return int.Parse(p.Label("HUD_Score")); }
 
 	// The openings each slot of the maze's solvable path needs: towards its neighbours on the path, the border at either end.
 	static List<KeyValuePair<PipeSlot, GridDirection>> Needs(PipesController c)
 	{
-		var grid = (Grid<PipeSlot>)Get(c, "_grid");
-		List<PipeSlot> path = ((Stack<PipeSlot>)Get(c, "_solvablePath")).ToList();
+		var grid = (Grid<PipeSlot>)Play.Field(c, "_grid");
+		List<PipeSlot> path = ((Stack<PipeSlot>)Play.Field(c, "_solvablePath")).ToList();
 		MethodInfo border = typeof(PipesController).GetMethod("GetBorderDirection", Any, null, new[] { typeof(PipeSlot) }, null);
 		System.Func<int, int, GridDirection> side = (i, j) => j < 0 || j == path.Count ? (GridDirection)border.Invoke(c, new object[] { path[i] }) : grid.GetDirectionalRelationship(path[i], path[j]);
 		return path.Select((s, i) => new KeyValuePair<PipeSlot, GridDirection>(s, side(i, i - 1) | side(i, i + 1))).ToList();
@@ -53,7 +26,7 @@ public class Minigames4Tests
 	[Fact]
 	public void BambooBlockadeRunsWaterOnceThePathIsTurnedAndRefusesTheValvePiece()
 	{
-		using (Play p = StartGame("Pipes"))
+		using (Play p = Play.StartMinigame("Pipes"))
 		{
 			PipesController c = Object.FindObjectOfType<PipesController>();
 			for (int board = 0; board < 2; board++)
@@ -64,7 +37,7 @@ public class Minigames4Tests
 				float angle = start.EffectiveAngle;
 				Tap(p, start.transform.position, 20);
 				Assert.Equal(angle, start.EffectiveAngle);
-				int before = Score(p), coins = ((Grid<PipeSlot>)Get(c, "_grid")).Height;
+				int before = Score(p), coins = ((Grid<PipeSlot>)Play.Field(c, "_grid")).Height;
 				int taps = 0;
 				foreach (var n in needs)
 					for (; taps < 40 && (c.GetDirections(n.Key) & n.Value) != n.Value; taps++) Tap(p, n.Key.transform.position, 15);
@@ -87,11 +60,11 @@ public class Minigames4Tests
 	[Fact]
 	public void WaterJoinsOnlyWhenEveryPieceOnThePathOpensToItsNeighbours()
 	{
-		using (Play p = StartGame("Pipes"))
+		using (Play p = Play.StartMinigame("Pipes"))
 		{
 			PipesController c = Object.FindObjectOfType<PipesController>();
 			var needs = Needs(c);
-			var flow = (Stack<PipeSlot>)Get(c, "_waterFlowPath");
+			var flow = (Stack<PipeSlot>)Play.Field(c, "_waterFlowPath");
 			// each piece set to the first angle whose openings (turned a quarter counterclockwise per 90 degrees) face its neighbours
 			foreach (var n in needs)
 				n.Key.SetAngle(new[] { 0f, 90f, 180f, 270f }.First(a => { n.Key.SetAngle(a); return (c.GetDirections(n.Key) & n.Value) == n.Value; }));
@@ -102,7 +75,7 @@ public class Minigames4Tests
 			if (straight.Key != null)
 			{
 				Sprite was = straight.Key.SpritePipe.sprite;
-				straight.Key.SpritePipe.sprite = ((PipesController.SpriteToDirection[])Get(c, "_spriteToDirections")).First(d => d.pipeType == PipesController.PipeType.Cross).sprite;
+				straight.Key.SpritePipe.sprite = ((PipesController.SpriteToDirection[])Play.Field(c, "_spriteToDirections")).First(d => d.pipeType == PipesController.PipeType.Cross).sprite;
 				Assert.True(Flows(c));
 				straight.Key.SpritePipe.sprite = was;
 			}
@@ -116,7 +89,7 @@ public class Minigames4Tests
 	}
 
 	// Aim the sling at a point (a press held for a few frames), release, and let the bird fly and the pops play out.
-	static void Fling(Play p, Vector3 at) { p.Lines("mouse down " + Px(at), "wait 3", "mouse up " + Px(at), "wait 150"); }
+	static void Fling(Play p, Vector3 at) { p.Lines("mouse down " + Play.Px(at), "wait 3", "mouse up " + Play.Px(at), "wait 150"); }
 
 	// A bottom-row bird the sling sees straight on (nothing in the way) whose colour and whose side neighbours' colours pass the check.
 	static SeedlingPopper Target(SeedlingPopperController c, System.Func<SeedlingPopper, bool> ok)
@@ -130,7 +103,7 @@ public class Minigames4Tests
 	[Fact]
 	public void ThreeJoinedBirdsOfAColourPopForAPointEachAndTimeButTwoDoNot()
 	{
-		using (Play p = StartGame("Seedlingpopper"))
+		using (Play p = Play.StartMinigame("Seedlingpopper"))
 		{
 			SeedlingPopperController c = Object.FindObjectOfType<SeedlingPopperController>();
 			List<SeedlingPopper> board = c.Seedlings.Where(s => s.State == PopperState.Suspended).ToList();
@@ -144,7 +117,7 @@ public class Minigames4Tests
 			d.SetColor(SeedlingColor.Blue);
 			Assert.True(c.EvaluateSeedlingPairsForPopping(a));
 			Assert.Equal(score + 3, c.GetScore());
-			Assert.Equal(Mathf.Min(t + 5f, (float)Get(c, "maxTime")), c.GetTime(), 3);
+			Assert.Equal(Mathf.Min(t + 5f, (float)Play.Field(c, "maxTime")), c.GetTime(), 3);
 			Assert.All(new[] { a, b, d }, s => Assert.Equal(PopperState.Popping, s.State));
 			Assert.Equal(board.Count - 3, c.Seedlings.Count(s => s.State == PopperState.Suspended));
 			p.Lines("wait 60");
@@ -155,7 +128,7 @@ public class Minigames4Tests
 	[Fact]
 	public void BirdBurstPopsAClusterOfThreeAndKeepsAMismatchedBird()
 	{
-		using (Play p = StartGame("Seedlingpopper"))
+		using (Play p = Play.StartMinigame("Seedlingpopper"))
 		{
 			SeedlingPopperController c = Object.FindObjectOfType<SeedlingPopperController>();
 			System.Func<SeedlingPopper, SeedlingColor, bool> near = (s, k) => s.Color == k || s.GetAdjacentSeedlingPopper(Adjacency.East)?.Color == k || s.GetAdjacentSeedlingPopper(Adjacency.West)?.Color == k;

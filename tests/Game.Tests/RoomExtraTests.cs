@@ -27,12 +27,6 @@ public class RoomExtraTests
 
 	static float Shown(string popup) { return GameObject.Find(popup).GetComponent<UIPanel>().alpha; }
 
-	static string Px(Vector3 world)
-	{
-		Vector3 s = Camera.main.WorldToScreenPoint(world);
-		return s.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + s.y.ToString(System.Globalization.CultureInfo.InvariantCulture);
-	}
-
 	[Fact]
 	public void C1_BackFromAMinigameTheTreeGetsTheLoveBonusAndTheCoinsWon()
 	{
@@ -46,7 +40,7 @@ public class RoomExtraTests
 			{
 				TapColorChange odd = Object.FindObjectsOfType<TapColorChange>().Where(t => t.transform.parent != c.transform)
 					.GroupBy(t => (int)colour.GetValue(t)).OrderBy(g => g.Count()).First().First();
-				p.Lines("touch began " + Px(odd.transform.position), "wait 1", "touch ended " + Px(odd.transform.position), "wait 40");
+				p.Lines("touch began " + Play.Px(odd.transform.position), "wait 1", "touch ended " + Play.Px(odd.transform.position), "wait 40");
 			}
 			p.Lines("wait 3200");
 			int carried = CryptoPlayerPrefs.GetInt("Coins"), coins = Pd.GetCoins();
