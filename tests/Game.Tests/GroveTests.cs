@@ -269,24 +269,6 @@ public class GroveTests
 		p.Dispose();
 	}
 
-	// A web root like the game's servers plus the ping page, so the game is online.
-	static string OnlineWebRoot()
-	{
-		string web = null;
-		for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null && web == null; d = d.Parent)
-			if (Directory.Exists(Path.Combine(d.FullName, "stubs", "web"))) web = Path.Combine(d.FullName, "stubs", "web");
-		string root = Path.Combine(Path.GetTempPath(), "game-web-" + Guid.NewGuid().ToString("N"));
-		foreach (string f in Directory.GetFiles(web, "*", SearchOption.AllDirectories))
-		{
-			string to = Path.Combine(root, Path.GetRelativePath(web, f));
-			Directory.CreateDirectory(Path.GetDirectoryName(to));
-			File.Copy(f, to);
-		}
-		Directory.CreateDirectory(Path.Combine(root, "web.gamehost.example", "tp"));
-		File.WriteAllText(Path.Combine(root, "web.gamehost.example", "tp", "pingResponse.html"), "ok");
-		return root;
-	}
-
 	[Fact]
 	public void G13_TreeNewsPays250OncePerDayAndNothingOffline()
 	{
@@ -298,7 +280,7 @@ public class GroveTests
 		}
 		try
 		{
-			Environment.SetEnvironmentVariable("GAME_WEB_ROOT", OnlineWebRoot());
+			Environment.SetEnvironmentVariable("GAME_WEB_ROOT", Play.WebRoot("web.gamehost.example"));
 			using (Play p = Grove())
 			{
 				int coins = Pd.GetCoins();

@@ -101,20 +101,7 @@ public class ServiceTests
 	static void InGrove(bool online, Action<Play> body)
 	{
 		string old = Environment.GetEnvironmentVariable("GAME_WEB_ROOT");
-		DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory);
-		while (!Directory.Exists(Path.Combine(d.FullName, "stubs", "web"))) d = d.Parent;
-		string web = Path.Combine(d.FullName, "stubs", "web"), root = Path.Combine(Path.GetTempPath(), "game-web-" + Guid.NewGuid().ToString("N"));
-		foreach (string f in Directory.GetFiles(web, "*", SearchOption.AllDirectories))
-		{
-			string t = Path.Combine(root, Path.GetRelativePath(web, f));
-			Directory.CreateDirectory(Path.GetDirectoryName(t));
-			File.Copy(f, t);
-		}
-		if (online)
-		{
-			Directory.CreateDirectory(Path.Combine(root, "ping.example", "tp"));
-			File.WriteAllText(Path.Combine(root, "ping.example", "tp", "pingResponse.html"), "ok");
-		}
+		string root = online ? Play.WebRoot("ping.example") : Play.WebRoot();
 		Environment.SetEnvironmentVariable("GAME_WEB_ROOT", root);
 		try { using (Play p = new Play()) { p.ToGrove(); body(p); Assert.True(p.Exceptions == 0, p.Errors); } }
 		finally { Environment.SetEnvironmentVariable("GAME_WEB_ROOT", old); }
