@@ -138,7 +138,16 @@ public static class HostSession
 
 	public static IEnumerable<UILabel> Labels()
 	{
-		return UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.enabled && l.gameObject.activeInHierarchy && !string.IsNullOrEmpty(l.text));
+		return UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.enabled && l.gameObject.activeInHierarchy && !string.IsNullOrEmpty(l.text) && Visible(l.transform));
+	}
+
+	// A label under a panel or widget at alpha 0 (a hidden popup) is not seen.
+	static bool Visible(Transform t)
+	{
+		for (; t != null; t = t.parent)
+			foreach (UIRect r in t.GetComponents<UIRect>())
+				if (r.enabled && r.alpha <= 0f) return false;
+		return true;
 	}
 
 	public static string Label(string name)

@@ -1,4 +1,5 @@
-// Stand-in for NGUI's UICamera: turns the engine's mouse/touch input into OnPress/OnDrag/OnClick/OnSelect messages to the collider under the pointer; Tap() is the host's tap.
+// Stand-in for NGUI's UICamera: turns the engine's mouse/touch input into OnPress/OnDrag/OnClick/OnSelect messages to the collider under the pointer,
+// and a drag's OnDragStart, OnDragOver/OnDragOut (to what it passes over), OnDrop (to what it is let go over) and OnDragEnd; Tap() is the host's tap.
 using UnityEngine;
 
 [RequireComponent(typeof(Camera))]
@@ -14,7 +15,8 @@ public class UICamera : MonoBehaviour
 	public static float touchDragThreshold = 40f;
 
 	static UICamera mHandler;
-	static GameObject mSelected, mPressed;
+	static GameObject mSelected, mPressed, mOver;
+	static bool mDragStarted;
 	static float mTotalDelta;
 	static bool mMouseDown, mTouchDown;
 	static Vector2 mLastMouse;
@@ -101,7 +103,8 @@ public class UICamera : MonoBehaviour
 	{
 		lastTouchPosition = pos;
 		mTotalDelta = 0f;
-		isDragging = false;
+		isDragging = mDragStarted = false;
+		mOver = null;
 		mPressed = Raycast(pos);
 		hoveredObject = mPressed;
 		Notify(mPressed, "OnPress", true);
@@ -114,6 +117,14 @@ public class UICamera : MonoBehaviour
 		lastTouchPosition += delta;
 		if (mPressed == null) return;
 		isDragging = true;
+		if (!mDragStarted) { mDragStarted = true; Notify(mPressed, "OnDragStart", null); }
+		GameObject over = Raycast(lastTouchPosition, mPressed);
+		if (over != mOver)
+		{
+			Notify(mOver, "OnDragOut", mPressed);
+			mOver = over;
+			Notify(over, "OnDragOver", mPressed);
+		}
 		Notify(mPressed, "OnDrag", delta);
 	}
 
@@ -124,11 +135,21 @@ public class UICamera : MonoBehaviour
 		mPressed = null;
 		isDragging = false;
 		if (pressed == null) return;
+		if (mDragStarted)
+		{
+			mDragStarted = false;
+			mOver = null;
+			Notify(Raycast(pos, pressed), "OnDrop", pressed);
+			Notify(pressed, "OnDragEnd", null);
+		}
 		Notify(pressed, "OnPress", false);
 		if (allowClick && mTotalDelta < threshold && Raycast(pos) == pressed) Notify(pressed, "OnClick", null);
 	}
 
-	public static GameObject Raycast(Vector3 screenPos)
+	public static GameObject Raycast(Vector3 screenPos) { return Raycast(screenPos, null); }
+
+	// The top collider under a screen point, leaving out a dragged object and its children.
+	static GameObject Raycast(Vector3 screenPos, GameObject dragged)
 	{
 		Camera cam = mainCamera;
 		if (cam == null) return null;
@@ -139,12 +160,13 @@ public class UICamera : MonoBehaviour
 		{
 			if (h.collider == null || !h.collider.enabled) continue;
 			GameObject go = h.collider.gameObject;
+			if (dragged != null && go.transform.IsChildOf(dragged.transform)) continue;
 			int d = Depth(go);
 			if (d > bestDepth || (d == bestDepth && h.distance < bestDist)) { best = go; bestDepth = d; bestDist = h.distance; lastHit = h; }
 		}
 		if (best != null) return best;
 		Collider2D c2 = Physics2D.OverlapPoint(cam.ScreenToWorldPoint(screenPos));
-		return c2 != null ? c2.gameObject : null;
+		return c2 != null && (dragged == null || !c2.transform.IsChildOf(dragged.transform)) ? c2.gameObject : null;
 	}
 
 	static int Depth(GameObject go)
