@@ -133,7 +133,9 @@ public class TweenAlpha : UITweener
 	{
 		if (mCached) return;
 		mCached = true;
-		mRect = GetComponent<UIRect>();
+		// a screen object here may hold a widget and a panel; a fade drives the panel, as on a popup
+		mRect = GetComponent<UIPanel>();
+		if (mRect == null) mRect = GetComponent<UIRect>();
 		if (mRect == null) mSr = GetComponent<SpriteRenderer>();
 		if (mRect == null && mSr == null) mRect = GetComponentInChildren<UIRect>();
 	}
