@@ -160,6 +160,8 @@ public static partial class Scenes
 		GameObject go = W(name, parent, typeof(T));
 		go.GetComponent<UIPanel>().alpha = 0f;
 		Ui(go.GetComponent<T>());
+		if (go.GetComponent<T>() is PopupController pc)
+		{ pc.button1.onClick.Add(new EventDelegate(pc.OnClick1)); pc.button2.onClick.Add(new EventDelegate(pc.OnClick2)); }
 		return go;
 	}
 

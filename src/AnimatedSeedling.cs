@@ -60,7 +60,7 @@ public class AnimatedSeedling : MonoBehaviour
 	protected virtual void Start()
 	{
 		PlayAnimation( SeedlingAnimation.Idle );
-		// A color set before Start is kept. Only an Invalid color gets a random one.
+		// A color set before Start is kept. Only a None color gets a random one.
 		if( Color == SeedlingColor.None )
 			SetColor( Utilities.RandomElement( RenraLiaUtilities.Colors ) );
 	}

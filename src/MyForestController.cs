@@ -26,9 +26,12 @@ public class MyForestController : MonoBehaviour
 
 	void Start()
 	{
-		slot1 = GameObject.Find("ForestSlot1"); slot2 = GameObject.Find("ForestSlot2"); newObj = slot1;
+		slot1 = GameObject.Find("ForestSlot1");
+		slot2 = GameObject.Find("ForestSlot2");
+		newObj = slot1;
 		MyForestItemController data = GameObject.Find("MyGroveData").GetComponent<MyForestItemController>();
-		data.LoadForestTrees(); plantedTree = data.plantedTree;
+		data.LoadForestTrees();
+		plantedTree = data.plantedTree;
 	}
 
 	public void LoadCurrentTree()

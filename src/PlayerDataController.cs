@@ -516,7 +516,7 @@ public class PlayerDataController : MonoBehaviour {
         #region Alert Popups
     public void CheckForRatePrompt() {
         TimeSpan ts4 = DateTime.Now.Subtract(lastRatePromptDate);
-        if((ts4.Minutes > minutesToWaitForRatePrompt) || (numberOfLaunchesTowardsRatePrompt >= launchesToWaitForRatePrompt)) {
+        if((ts4.TotalMinutes > minutesToWaitForRatePrompt) || (numberOfLaunchesTowardsRatePrompt >= launchesToWaitForRatePrompt)) {
              AddToPopupsQueue(delegate() {
 				GameObject.Find("Popup").GetComponent<PopupController>().RateAppPlease();
 			});

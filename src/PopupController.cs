@@ -326,8 +326,12 @@ public class PopupController : MonoBehaviour {
 		}
 		else if(trigger == "NOCOINS")
 		{
-			rController.CoinMenuFromPopup();
-			rController.LoadMenuScreen(purchaseGoldMenu);
+			if(Application.loadedLevelName == "CoreGame"){
+				rController.CoinMenuFromPopup();
+				rController.LoadMenuScreen(purchaseGoldMenu);
+			}
+			else
+				UnityEngine.GameObject.Find("TheGrove").GetComponent<GroveController>().ShowCoinPurchase();
 		}
 		else if(trigger == "MINIGAMELOCKED")
 		{

@@ -119,5 +119,8 @@ public class Z3PromoManager:MonoBehaviour {
 
 	IEnumerator CloseAfterSeconds(float t) {
 		yield return new WaitForSeconds(t);
+		StartCoroutine(m_pManager.HideAndShowNextInQueue());
+		m_collisionBlocker.SetActive(false);
+		m_border.SetActive(false);
     }
 }

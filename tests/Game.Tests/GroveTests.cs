@@ -205,6 +205,23 @@ public class GroveTests
 	}
 
 	[Fact]
+	public void G10_WithTooFewCoinsTheNoCoinsPopupOpensTheGroveCoinPurchase()
+	{
+		using (Play p = new Play())
+		{
+			p.ToRoom();
+			p.Lines("press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90", "press RoomController.LoadMyGrove", "wait 400",
+				"press GroveController.ShowSproutShop", "wait 5", "press SproutShopController.ItemClicked SproutCoins", "wait 5");
+			Assert.Equal(31, Pd.GetCoins());
+			p.Lines("press SproutShopController.ItemClicked SproutTokens", "wait 30");
+			Assert.Equal("popUp_notEnoughCoins_title", p.Label("title"));
+			p.Lines("tap Popup/button2", "wait 10");
+			Assert.True(GameObject.Find("TheGrove").GetComponent<GroveController>().IAPMenu.activeSelf);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
 	public void G11_TheSproutlingGiftPaysOnlyOnceItsTimerHasRunOut()
 	{
 		using (Play p = Grove(1, true))

@@ -390,6 +390,24 @@ public class RoomMenuTests
 	}
 
 	[Fact]
+	public void ADayAfterTheFirstStartTheRoomShowsTheRatePrompt()
+	{
+		string data;
+		using (Play p = Room())
+		{
+			data = p.DataPath;
+			Assert.Null(p.Label("action2NoIcon"));
+			CryptoPlayerPrefs.SetString("lastRatePromptDate", DateTime.Now.AddHours(-26).ToString());
+		}
+		using (Play p = new Play(data))
+		{
+			p.ToGrove().Lines("press GroveController.ReturnToGame", "wait 300");
+			Assert.Equal("buttonRateNow", p.Label("action2NoIcon"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
 	public void EscapeClosesTheOpenPopupThenAsksToQuitAndQuittingSavesAndEndsTheHost()
 	{
 		using (Play p = Room())

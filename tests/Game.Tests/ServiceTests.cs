@@ -128,6 +128,19 @@ public class ServiceTests
 	}
 
 	[Fact]
+	public void APromoWithADurationClosesWhenItRunsOut()
+	{
+		InGrove(true, p =>
+		{
+			p.Lines("press Z3PromoManager.AddInventory promo.png 1 1 http://example.org/", "press Z3PromoManager.ShowPromo Z3Connector", "wait 10");
+			Assert.Equal("promo", p.Label("PromoLabel"));
+			p.Lines("wait 180");
+			Assert.Null(p.Label("PromoLabel"));
+			Assert.False(Promos.m_collisionBlocker.activeSelf);
+		});
+	}
+
+	[Fact]
 	public void ThePromoIsPickedByWeightAndNoneWhenAllWeightsAreZero()
 	{
 		InGrove(true, p =>
