@@ -53,10 +53,11 @@ public static partial class Scenes
 
 	static readonly Type[] Widget = { typeof(UISprite), typeof(UIPanel), typeof(TweenAlpha), typeof(TweenPosition), typeof(TweenScale) };
 
-	// A screen object: a widget on its panel, with the fade/slide/scale tweens the scripts play on it.
+	// A screen object: a widget on its panel, with the fade/slide/scale tweens the scripts play on it (still until played).
 	static GameObject W(string name, GameObject parent, params Type[] more)
 	{
 		GameObject go = Go(name, parent, Widget);
+		foreach (UITweener t in go.GetComponents<UITweener>()) t.enabled = false;
 		foreach (Type t in more) go.AddComponent(t);
 		return go;
 	}
@@ -159,6 +160,7 @@ public static partial class Scenes
 	{
 		GameObject go = W(name, parent, typeof(T));
 		go.GetComponent<UIPanel>().alpha = 0f;
+		go.GetComponent<TweenAlpha>().from = 0f;
 		Ui(go.GetComponent<T>());
 		if (go.GetComponent<T>() is PopupController pc)
 		{ pc.button1.onClick.Add(new EventDelegate(pc.OnClick1)); pc.button2.onClick.Add(new EventDelegate(pc.OnClick2)); }
