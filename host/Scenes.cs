@@ -269,6 +269,7 @@ public static partial class Scenes
 		g.vanityShop = Add<ShopMenuController>("VanityShop", ui, Widget); g.vanityShop.gameObject.SetActive(false);
 		g.groveTreeBanner = Add<ForestBannerController>("GroveTreeBanner", ui, Widget);
 		g.selectBtn = Prefab(Button("SelectBtn", null, "VISIT", null));
+		GroveClick(g.selectBtn, g, "ShowMessageWith", g.selectBtn);
 		g.treelingPrefab = TreePrefab("TreeAnim"); g.saplingPrefab = TreePrefab("SapAnim"); g.seedlingPrefab = TreePrefab("SeedAnim");
 
 		// the seed carousel: the four base species, then the released ones
@@ -287,7 +288,8 @@ public static partial class Scenes
 		g.seedInput = Add<UIInput>("NameInput", g.nameSeedMenu, typeof(BoxCollider));
 		g.seedName = Label("NameLabel", g.seedInput.gameObject);
 		g.seedInput.label = g.seedName;
-		Button("PlantButton", g.nameSeedMenu, "Plant!", null);
+		GameObject plant = Button("PlantButton", g.nameSeedMenu, "Plant!", null);
+		GroveClick(plant, g, "ShowForestCampaigns", g.seedName.gameObject, plant.transform.Find("PlantButtonLabel").gameObject);
 		g.selectPlot = Button("SelectPlot", ui, null, g.ShowSeedSelect);
 		Ui(g); Ui(car);
 		g.groveTreeInfoMenu.SetActive(false); g.messageObj.SetActive(false);

@@ -14,13 +14,12 @@ public class GroveTests
 	// The game's own planting: from the room the planting popup saves the tree, the new plot gets a new seed, back to the room.
 	static void PlantAndReplant(Play p, int n, string name)
 	{
-		p.Lines("press PlantingPopupController.SaveTree", "wait 300", "tap SelectPlot", "wait 120", "press CarouselController.NextSeed", "wait 30",
-			"press CarouselController.SelectSeed", "wait 60", "type NameInput " + name, "press GroveController.ShowForestCampaigns NameLabel PlantButtonLabel",
-			"wait 120", "press SeedPlantingController.MakeSeedling", "wait 300",
+		p.Lines("press PlantingPopupController.SaveTree", "wait 300", "tap SelectPlot", "wait 120", "tap NextSeed", "wait 30",
+			"tap SelectSeed", "wait 60", "type NameInput " + name, "tap PlantButton", "wait 120", "tap BirthCertificateNext", "wait 300",
 			"press TreePlantedMsgPopupController@TreePlantedMessage" + n + ".Hide", "wait 90", "press AchievementPopupController.Hide", "wait 90");
 	}
 
-	// A player with planted grove trees, back in the grove with the current tree growing; rich: the room's coin button pressed first.
+	// A player with planted grove trees, back in the grove with the current tree growing; rich: the room's debug coins first.
 	static Play Grove(int trees = 1, bool rich = false)
 	{
 		Play p = new Play();
@@ -59,7 +58,7 @@ public class GroveTests
 			Transform cam = GameObject.Find("TreeCam").transform;
 			p.Lines("mouse down 700 300", "wait 2", "mouse move 600 300", "wait 2", "mouse move 550 300", "wait 2", "mouse up 550 300", "wait 5");
 			Assert.InRange(cam.localPosition.x, 100f, 200f);
-			p.Lines("mouse down 900 300", "wait 2", "mouse move 300 300", "wait 2", "mouse up 300 300", "wait 60");
+			p.Lines("mouse down 700 300", "wait 2", "mouse move 100 300", "wait 2", "mouse up 100 300", "wait 60");
 			Assert.Equal(200f, cam.localPosition.x); // (3 trees - 2) * 200
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
@@ -70,7 +69,7 @@ public class GroveTests
 	{
 		using (Play p = Grove())
 		{
-			p.Lines("press GroveController.ReturnToGame", "wait 30");
+			p.Lines("tap playBtn", "wait 30");
 			Assert.Equal("buttonLoading", p.Label("playBtnTxt"));
 			p.Lines("wait 200");
 			Assert.Equal("CoreGame", p.Scene);
@@ -84,12 +83,11 @@ public class GroveTests
 	{
 		using (Play p = new Play())
 		{
-			p.ToGrove().Lines("tap SelectPlot", "wait 120", "press CarouselController.NextSeed", "wait 30", "press CarouselController.NextSeed", "wait 30",
-				"press CarouselController.PrevSeed", "wait 30", "press CarouselController.SelectSeed", "wait 60",
-				"type NameInput A", "press GroveController.ShowForestCampaigns NameLabel PlantButtonLabel", "wait 120");
+			p.ToGrove().Lines("tap SelectPlot", "wait 120", "tap NextSeed", "wait 30", "tap NextSeed", "wait 30",
+				"tap PrevSeed", "wait 30", "tap SelectSeed", "wait 60", "type NameInput A", "tap PlantButton", "wait 120");
 			Assert.Equal("MyGrove", p.Scene);
 			Assert.Equal(TreeType.Magnolia, Pd.GetTreeType());
-			p.Lines("type NameInput Fern", "press GroveController.ShowForestCampaigns NameLabel PlantButtonLabel", "wait 120");
+			p.Lines("type NameInput Fern", "tap PlantButton", "wait 120");
 			Assert.Equal("ForestSelect", p.Scene);
 			Assert.Equal("Fern", p.Label("BirthCertificateName"));
 			Assert.Contains("Magnolia", p.Label("BirthCertificateInfo"));
@@ -102,17 +100,17 @@ public class GroveTests
 	{
 		using (Play p = new Play())
 		{
-			p.ToGrove().Lines("tap SelectPlot", "wait 120", "press GroveController.SeedSelector EucalyptusAnim", "wait 5");
+			p.ToGrove().Lines("tap SelectPlot", "wait 120", "tap EucalyptusAnim", "wait 5");
 			Assert.True(GameObject.Find("SeedShop") != null);
-			p.Lines("press IAPProcessor.RequestIAPBundleUnlockEucalyptus SeedShop", "wait 5");
+			p.Lines("tap BuyUnlockEucalyptus", "wait 5");
 			Assert.Contains(p.Log, l => l.Contains("OnPurchaseFailed") && l.Contains("PaymentDeclined"));
 			Assert.False(CryptoPlayerPrefs.HasKey("EucalyptusUnlocked"));
-			p.Lines("press GroveController.HideEucalyptusUnlock", "press GroveController.SeedSelector EucalyptusAnim");
+			p.Lines("tap SeedShopClose", "tap EucalyptusAnim");
 			Assert.NotEqual(TreeType.Eucalyptus, Pd.GetTreeType());
 			Assert.Equal(PurchaseProcessingResult.Complete, UnityPurchasing.TestPay("unlockeucalyptus"));
 			Assert.Equal(1, CryptoPlayerPrefs.GetInt("EucalyptusUnlocked"));
 			Assert.Null(GameObject.Find("SeedShop"));
-			p.Lines("press GroveController.SeedSelector EucalyptusAnim", "wait 5");
+			p.Lines("tap EucalyptusAnim", "wait 5");
 			Assert.Equal(TreeType.Eucalyptus, Pd.GetTreeType());
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
@@ -124,10 +122,10 @@ public class GroveTests
 		using (Play p = Grove(1, true))
 		{
 			int coins = Pd.GetCoins();
-			p.Lines("press GroveController.ShowMessageWith 0", "wait 5");
+			p.Lines("tap TREE0/0", "wait 5");
 			Assert.Equal("Sprout", p.Label("groveTreeName"));
 			Assert.StartsWith("Birthdate: " + DateTime.Now.Year + "-", p.Label("groveTreeDob"));
-			p.Lines("press GroveController.ShowRenamePrompt", "press GroveController.ProcessRenaming", "type groveTreeName Oakley", "press GroveController.CloseGroveTreeMenu");
+			p.Lines("tap RenameButton", "tap RenameYes", "type groveTreeName Oakley", "tap CloseTreeMenu");
 			Assert.Equal(coins - 500, Pd.GetCoins());
 			Assert.Equal("Oakley", SavedTree(1).Attributes["name"].Value);
 			Assert.True(p.Exceptions == 0, p.Errors);
@@ -139,17 +137,16 @@ public class GroveTests
 	{
 		using (Play p = Grove())
 		{
-			p.Lines("press GroveController.ShowMessageWith 0", "press GroveController.ShowRenamePrompt", "press GroveController.ProcessRenaming", "type groveTreeName Ash");
+			p.Lines("tap TREE0/0", "tap RenameButton", "tap RenameYes", "type groveTreeName Ash");
 			int coins = Pd.GetCoins();
 			Assert.InRange(coins, 1, 499);
-			p.Lines("press GroveController.ShowRenamePrompt", "press GroveController.ProcessRenaming");
+			p.Lines("tap RenameButton", "tap RenameYes");
 			Assert.True(GameObject.Find("IAPMenu") != null);
-			p.Lines("press GroveController.HideCoinPurchase", "press GroveController.HideRenamePrompt", "press GroveController.ShowReclothePrompt",
-				"press GroveController.ProcessReclothing");
+			p.Lines("tap CoinsClose", "tap RenameNo", "tap RedressButton", "tap RedressYes");
 			Assert.True(GameObject.Find("IAPMenu") != null);
 			Assert.Null(GameObject.Find("VanityShop"));
 			Assert.Equal(coins, Pd.GetCoins());
-			p.Lines("press GroveController.HideCoinPurchase", "press GroveController.HideReclothePrompt", "press GroveController.CloseGroveTreeMenu");
+			p.Lines("tap CoinsClose", "tap RedressNo", "tap CloseTreeMenu");
 			Assert.Equal("Ash", SavedTree(1).Attributes["name"].Value);
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
@@ -161,11 +158,9 @@ public class GroveTests
 		using (Play p = Grove(1, true))
 		{
 			int coins = Pd.GetCoins();
-			p.Lines("press GroveController.ShowMessageWith 0", "press GroveController.ShowReclothePrompt", "press GroveController.ProcessReclothing", "wait 10",
-				"press ShopMenuController.MoveIndicator Bodywear", "wait 5");
+			p.Lines("tap TREE0/0", "tap RedressButton", "tap RedressYes", "wait 10", "tap Bodywear", "wait 5");
 			Assert.Equal("vanityCatShirts", p.Label("ShopTitle"));
-			p.Lines("press ShopMenuController.ItemClicked 102Sweater", "press ShopMenuController.ItemPurchased", "wait 5",
-				"press GroveController.ShowConfirmClothePrompt", "press GroveController.SaveVanityItems", "press GroveController.HideVanityShop");
+			p.Lines("tap 102Sweater/BuyButton", "tap selectedItem", "wait 5", "tap VanityDone", "tap ConfirmYes");
 			Assert.Equal(coins - 500 - 300, Pd.GetCoins());
 			Assert.Equal("102", SavedTree(1).Attributes["bodywearID"].Value);
 			Assert.True(p.Exceptions == 0, p.Errors);
@@ -177,7 +172,7 @@ public class GroveTests
 	{
 		using (Play p = Grove())
 		{
-			p.Lines("press GroveController.ShowMessageWith 0", "press GroveController.ReturnToGameWith", "wait 300");
+			p.Lines("tap TREE0/0", "tap BringBackButton", "wait 300");
 			Assert.Equal("CoreGame", p.Scene);
 			Assert.Equal("Sprout", Pd.GetName());
 			Assert.Equal(TreePhase.Treeling, Pd.GetTreePhase());
@@ -193,11 +188,11 @@ public class GroveTests
 		using (Play p = Grove(1, true))
 		{
 			int coins = Pd.GetCoins();
-			p.Lines("press GroveController.ShowSproutShop", "wait 5", "press SproutShopController.ItemClicked SproutCoins", "wait 5");
+			p.Lines("tap sproutShopBtn", "wait 5", "tap SproutCoins/BuyButton", "wait 5");
 			Assert.Equal(coins - 500, Pd.GetCoins());
 			Assert.Equal(4, Pd.currentSproutling);
 			Assert.Contains("label Price: buttonSelected", p.Show());
-			p.Lines("press SproutShopController.ItemClicked SproutSuper", "wait 30");
+			p.Lines("tap SproutSuper/BuyButton", "wait 30");
 			Assert.Equal(coins - 500, Pd.GetCoins());
 			Assert.Equal(1f, GameObject.Find("Popup").GetComponent<UIPanel>().alpha);
 			Assert.True(p.Exceptions == 0, p.Errors);
@@ -209,16 +204,16 @@ public class GroveTests
 	{
 		using (Play p = Grove(1, true))
 		{
-			p.Lines("press GroveController.ShowSproutShop", "wait 5", "press SproutShopController.ItemClicked SproutCoins", "press GroveController.HideSproutShop", "wait 60");
+			p.Lines("tap sproutShopBtn", "wait 5", "tap SproutCoins/BuyButton", "tap SproutShopClose", "wait 60");
 			int coins = Pd.GetCoins();
-			p.Lines("press GroveSproutlingController.ClaimPrize", "wait 5");
+			p.Lines("tap Sproutling", "wait 5");
 			Assert.Equal(coins, Pd.GetCoins());
 			// its 10 hours have passed: the start time as the game stores it, then the grove again
 			CryptoPlayerPrefs.SetString("SproutlingTime", DateTime.Now.AddHours(-10).AddMinutes(-1).ToString());
-			p.Lines("press GroveController.ReturnToGame", "wait 200", "press RoomController.LoadMyGrove", "wait 400");
+			p.Lines("tap playBtn", "wait 200", "press RoomController.LoadMyGrove", "wait 400");
 			Assert.True(GameObject.Find("Sproutling").GetComponent<BoxCollider>().enabled);
 			coins = Pd.GetCoins();
-			p.Lines("press GroveSproutlingController.ClaimPrize", "wait 5");
+			p.Lines("tap Sproutling", "wait 5");
 			Assert.Equal(coins + 50, Pd.GetCoins());
 			Assert.False(GameObject.Find("Sproutling").GetComponent<BoxCollider>().enabled);
 			Assert.True(p.Exceptions == 0, p.Errors);
@@ -275,7 +270,7 @@ public class GroveTests
 		using (Play p = Grove())
 		{
 			int coins = Pd.GetCoins();
-			p.Lines("press MOTDController.ShowMOTD", "wait 5");
+			p.Lines("tap MOTD", "wait 5");
 			Assert.Equal(coins, Pd.GetCoins());
 		}
 		try
@@ -284,10 +279,10 @@ public class GroveTests
 			using (Play p = Grove())
 			{
 				int coins = Pd.GetCoins();
-				p.Lines("press MOTDController.ShowMOTD", "wait 5");
+				p.Lines("tap MOTD", "wait 5");
 				Assert.Equal(coins + 250, Pd.GetCoins());
 				Assert.True(GameObject.Find("m_motdBorder") != null);
-				p.Lines("press MOTD.CloseMOTD", "press MOTDController.ShowMOTD", "wait 5");
+				p.Lines("tap NewsClose", "tap MOTD", "wait 5");
 				Assert.Equal(coins + 250, Pd.GetCoins());
 				Assert.Equal(1, CryptoPlayerPrefs.GetInt("DailyCollected"));
 				Assert.True(p.Exceptions == 0, p.Errors);
@@ -302,8 +297,7 @@ public class GroveTests
 		using (Play p = Grove())
 		{
 			int coins = Pd.GetCoins();
-			p.Lines("press GroveController.ShowCoinPurchase", "press IAPProcessor.RequestIAPBundle2500 IAPMenu", "press IAPProcessor.RequestIAPBundleGamePass IAPMenu",
-				"press IAPProcessor.RestorePurchases", "press GroveController.HideCoinPurchase");
+			p.Lines("tap CoinsButton", "tap Buy2500", "tap BuyGamePass", "tap RestorePurchases", "tap CoinsClose");
 			Assert.Equal(2, p.Log.Count(l => l.Contains("OnPurchaseFailed")));
 			Assert.Equal(coins, Pd.GetCoins());
 			UnityPurchasing.TestPay("coins2500");
@@ -317,9 +311,9 @@ public class GroveTests
 	{
 		using (Play p = Grove())
 		{
-			p.Lines("press GroveController.ShowAchievementsMenu", "wait 30");
+			p.Lines("tap achievementBtn", "wait 30");
 			Assert.Contains("grove_plant1stTree", p.Show());
-			p.Lines("press GroveController.HideAchievementsMenu", "wait 30");
+			p.Lines("tap AchievementsClose", "wait 30");
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
@@ -329,9 +323,9 @@ public class GroveTests
 	{
 		using (Play p = Grove())
 		{
-			p.Lines("press GroveController.ShowMessageWith 0", "press GroveController.CapturePhotoInGrove", "wait 600");
+			p.Lines("tap TREE0/0", "tap PhotoButton", "wait 600");
 			Assert.Equal(1f, GameObject.Find("SharePhotoPopup").GetComponent<UIPanel>().alpha);
-			p.Lines("press SharePhotoPopupController.ScreenToShare");
+			p.Lines("tap ShareButton");
 			string png = Directory.GetFiles(Path.Combine(p.DataPath, "Tree Story"), "*.png").Single();
 			Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(png).Take(4).ToArray());
 			Assert.Contains(p.Log, l => l.Contains("ts_ShareImage(" + png));
@@ -346,14 +340,14 @@ public class GroveTests
 	{
 		using (Play p = Grove())
 		{
-			p.Lines("press GroveController.ToggleSettingDropdown", "tap MuteToggle", "tap VibrationToggle", "press GroveController.ToggleAudio", "press GroveController.ToggleVibrationSetting VibrationToggle", "press GroveController.ShowSettingMenu", "wait 5");
+			p.Lines("tap SettingsButton", "wait 1", "tap MuteToggle", "tap VibrationToggle", "tap SettingsMenuButton", "wait 5");
 			Assert.Equal(0f, AudioListener.volume);
 			Assert.False(Pd.isVibrationOn);
-			p.Lines("press SettingsController.SetupNextLanguage");
+			p.Lines("tap LanguageNext");
 			Assert.Equal("Spanish", CryptoPlayerPrefs.GetString("Language"));
-			p.Lines("press SettingsController.SetupPrevLanguage", "press SettingsController.SetupPrevLanguage");
+			p.Lines("tap LanguagePrev", "tap LanguagePrev");
 			Assert.Equal("Portuguese", CryptoPlayerPrefs.GetString("Language"));
-			p.Lines("press SettingsController.CloseMenu");
+			p.Lines("tap SettingsClose");
 			Assert.Null(GameObject.Find("SettingMenu"));
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
@@ -364,9 +358,9 @@ public class GroveTests
 	{
 		using (Play p = Grove())
 		{
-			p.Lines("press GroveController.ShowZ3Menu");
+			p.Lines("tap SettingsButton", "tap NetworkButton");
 			Assert.Contains("need to log in first before showing z3 menu", p.Log);
-			p.Lines("press GroveController.ShowZ3Menu");
+			p.Lines("tap NetworkButton");
 			Assert.Contains("showing z3 menu", p.Log);
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
@@ -403,10 +397,11 @@ public class GroveTests
 				Assert.NotNull(GameObject.Find("51Amazon Regrowth"));
 				Assert.True(GameObject.Find("50City Park").GetComponent<ForestItemObj>().commEventObj.activeSelf);
 				Assert.Null(GameObject.Find("52Closed"));
-				p.Lines("press ForestListController.LoadForestInfo \"51Amazon Regrowth\"", "press ForestListController.ToggleMap", "press CampaignPinController.ToggleLabel",
-					"press SeedPlantingController.ShowForestInfo \"50City Park\"", "press SeedPlantingController.CloseForestInfo");
+				p.Lines("tap \"51Amazon Regrowth\"");
 				Assert.Equal("Brazil", p.Label("infoLocation"));
 				Assert.Equal(0.45f, GameObject.Find("infoMeter").GetComponent<UISlider>().value, 3);
+				p.Lines("tap ForestInfoClose", "tap map_BarArrow", "tap CampaignPin", "tap \"50City Park\"");
+				Assert.Equal("Lisbon", p.Label("infoLocation"));
 				Assert.True(GameObject.Find("map_BackBlocker") != null);
 				Assert.True(p.Exceptions == 0, p.Errors);
 			}

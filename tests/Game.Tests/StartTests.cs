@@ -31,12 +31,12 @@ public class StartTests
 			Assert.Equal("MyGrove", p.Scene);
 			Assert.Equal("Sprout", UnityEngine.Object.FindObjectOfType<PlayerDataController>().GetName());
 			Assert.Equal("False", CryptoPlayerPrefs.GetString("SeedPlanting"));
-			p.Lines("press GroveController.ReturnToGame", "wait 300");
+			p.Lines("tap playBtn", "wait 300");
 			Assert.Equal("CoreGame", p.Scene);
 			Assert.True(int.Parse(p.Label("CoinLabel")) >= int.Parse(coins));
 			Assert.Equal("LV.1", p.Label("level"));
 			p.Lines("press RoomController.LoadMenuScreen TreeInfo", "wait 60");
-			Assert.Equal("Sprout", p.Label("treeName"));
+			Assert.Equal("Sprout", UnityEngine.GameObject.Find("treeName").GetComponent<UILabel>().text);
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
