@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 public class StartTests
@@ -9,7 +10,7 @@ public class StartTests
 		{
 			p.ToGrove();
 			Assert.Equal("MyGrove", p.Scene);
-			p.Lines(Play.NewPlayerToRoom);
+			p.Lines(Play.NewPlayerToRoom.Skip(3).ToArray());
 			Assert.Equal("CoreGame", p.Scene);
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
