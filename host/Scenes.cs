@@ -159,14 +159,17 @@ public static partial class Scenes
 	{
 		GameObject go = W(name, parent, typeof(T));
 		go.GetComponent<UIPanel>().alpha = 0f;
+		// the popup's close button: its Hide
+		if (typeof(T).GetMethod("Hide", Type.EmptyTypes) != null) Button("CloseButton", go, null, null).GetComponent<UIButton>().onClick.Add(new EventDelegate(go.GetComponent<T>(), "Hide"));
 		Ui(go.GetComponent<T>());
 		return go;
 	}
 
-	// The achievements and daily-challenges menu; a challenge's coin reward is challenges[id] (ids 0..181).
+	// The achievements and daily-challenges menu (a menu that slides in, seen when open); a challenge's coin reward is challenges[id] (ids 0..181).
 	static GameObject Achievements(GameObject parent)
 	{
-		GameObject go = Popup<ChallengeController>("Achievements Menu", parent);
+		GameObject go = W("Achievements Menu", parent, typeof(ChallengeController));
+		Ui(go.GetComponent<ChallengeController>());
 		go.GetComponent<ChallengeController>().challenges = Enumerable.Repeat(50, 182).ToArray();
 		PopoutController popout = Add<PopoutController>("ChallengePopout", parent, Widget);
 		Ui(popout);
@@ -176,6 +179,9 @@ public static partial class Scenes
 		foreach (string n in new[] { "subcatScrollview", "unlockedScrollview", "challengeScrollview", "lockedScrollview", "completeScrollview" })
 			typeof(AchievementMenuController).GetField(n).SetValue(a, Go("Grid", Go(n, go, typeof(UIScrollView)), typeof(UIGrid)).transform.parent.GetComponent<UIScrollView>());
 		Ui(a);
+		// the tabs, and a tap on the challenge popout collects its reward
+		RmClick(a.unlockedBtn.gameObject, a, "ShowUnlocked"); RmClick(a.lockedBtn.gameObject, a, "ShowLocked"); RmClick(a.completeBtn.gameObject, a, "ShowComplete");
+		RmClick(popout.gameObject, popout, "GiveReward");
 		return go;
 	}
 

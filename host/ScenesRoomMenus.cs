@@ -29,6 +29,17 @@ public static partial class Scenes
 		return go;
 	}
 
+	// A button's On Click: a tap on the object calls the target's method with the given objects as its parameters.
+	static GameObject RmClick(GameObject go, MonoBehaviour target, string method, params GameObject[] args)
+	{
+		UIButton b = go.GetComponent<UIButton>() ?? go.AddComponent<UIButton>();
+		if (go.GetComponent<Collider>() == null) go.AddComponent<BoxCollider>();
+		EventDelegate d = new EventDelegate(target, method);
+		for (int i = 0; i < args.Length; i++) d.parameters[i].obj = args[i];
+		b.onClick.Add(d);
+		return go;
+	}
+
 	static partial void CoreGameMenus(RoomController r, GameObject root)
 	{
 		// achievements and the daily challenges
@@ -39,7 +50,14 @@ public static partial class Scenes
 		a.lockedItem = a.completeItem = Prefab(W("AchievementProgressItem", null, typeof(AchievementCompleteController)));
 		Ui(a.lockedItem.GetComponent<AchievementCompleteController>());
 		a.lockedItem.GetComponent<AchievementCompleteController>().progressBar = Add<UIProgressBar>("progressBar", a.lockedItem);
-		foreach (string n in new[] { "Tree", "Food", "Pruning", "Bugs", "Potions", "Games" }) W("Sprite", W(n, a.subcatScrollview.gameObject), typeof(UISprite));
+		foreach (string n in new[] { "Tree", "Food", "Pruning", "Bugs", "Potions", "Games" })
+		{
+			GameObject sub = W(n, a.subcatScrollview.gameObject);
+			W("Sprite", sub, typeof(UISprite));
+			RmClick(sub, a, "MoveIndicator", sub);
+		}
+		GameObject item = a.item.GetComponent<AchievementItemController>().button.gameObject;
+		RmClick(item, a, "AwardAndRemove", a.item);
 		GameObject popup = root.transform.Find("AchievementPopup").gameObject;
 		a.popup = popup;
 		AchievementPopupController ap = popup.GetComponent<AchievementPopupController>();
@@ -47,6 +65,14 @@ public static partial class Scenes
 		ap.grid = ap.scrollview.GetComponentInChildren<UIGrid>();
 		ap.item = Prefab(W("AchievementPopupItem", null, typeof(AchievementItemController)));
 		Ui(ap.item.GetComponent<AchievementItemController>());
+		RmClick(ap.item.GetComponent<AchievementItemController>().button.gameObject, ap, "AwardAndRemove", ap.item);
+		// the popup fades its own panel in and out (its fade's end sets whether level-ups may show)
+		UnityEngine.Object.DestroyImmediate(popup.GetComponent<UISprite>());
+		TweenAlpha fade = popup.GetComponent<TweenAlpha>();
+		fade.from = 0f; fade.to = 1f; fade.enabled = false;
+		EventDelegate check = new EventDelegate(ap, "SetCheckLevelUp");
+		check.parameters[0].obj = popup;
+		fade.onFinished.Add(check);
 		ChallengeController c = am.GetComponent<ChallengeController>();
 		Func<int, AchievementItemController> challenge = i =>
 		{
@@ -63,6 +89,15 @@ public static partial class Scenes
 		f.campaignBanner = RmBanner("ForestBanner", r.myForestScroller);
 		TreeInfoController ti = RmFind<TreeInfoController>(root, "TreeInfo");
 		ti.campaignBanner = RmBanner("TreeInfoBanner", ti.gameObject);
+		RmClick(f.rightArrow, f, "NextTree", f.rightArrow); RmClick(f.leftArrow, f, "PrevTree", f.leftArrow);
+		// the HUD's menu buttons, and the one that closes the open menu
+		RmClick(W("AchievementsButton", root), r, "LoadMenuScreen", r.achievementMenu);
+		RmClick(W("TreeInfoButton", root), r, "LoadMenuScreen", ti.gameObject);
+		RmClick(r.forestButton1.gameObject, r, "LoadMenuScreen", r.myForestScroller);
+		RmClick(W("GroveButton", root), r, "LoadMyGrove"); RmClick(W("ForestButton", root), r, "CheckForestAction");
+		RmClick(RmClick(W("CoinButton", root), r, "CoinMenuFromHud"), r, "LoadMenuScreen", r.iapMenu);
+		RmClick(r.new_Joystick, r, "LoadMenuScreen", r.miniGameMenu);
+		RmClick(W("CloseMenuButton", root), r, "unLoadMenuScreen");
 
 		// minigame menu: one button per game with its lock cover; the launcher shows the chosen one
 		foreach (string n in RmMinigames)
@@ -70,11 +105,16 @@ public static partial class Scenes
 			GameObject b = W(n, r.miniGameMenu, typeof(MiniGameLockController), typeof(UIButton), typeof(BoxCollider));
 			MiniGameLockController l = b.GetComponent<MiniGameLockController>();
 			l.LockCover = W("LockCover", b); l.newTag = W("NewTag", b); l.LockLabel = Label("LockLabel", l.LockCover);
+			RmClick(b, r, "LoadMiniGame", b, r.miniGameLauncher);
+			RmClick(l.LockCover, l, "UnlockMiniGame");
 		}
 		GameObject launcher = r.miniGameLauncher;
 		W("Thumb", launcher);
 		foreach (string n in new[] { "Title", "HighScore", "Description" }) Label(n, launcher);
 		r.playBtnLabel = Label("PlayLabel", Button("PlayButton", launcher, null, null), "Play");
+		RmClick(r.playBtnLabel.transform.parent.gameObject, r, "PlayMiniGame", r.playBtnLabel.transform.parent.gameObject);
+		RmClick(W("TimeBoostButton", launcher), r, "ToggleTimeBoostTokenEquip");
+		RmClick(r.timeBoostsVideoBtn, r, "ShowAdForTimeBoost");
 		r.minigameInstructionImg = RmMinigames.Select(n => W("Img_" + n, launcher)).ToArray();
 
 		// coins, game pass, out of energy
@@ -83,17 +123,56 @@ public static partial class Scenes
 		root.transform.Find("IAP").GetComponent<IAPProcessor>().gamePassPanel = pass.GetComponent<GamePassInfoController>();
 		RmFind<EnergyPopupController>(root, "EnergyPopup").coinMenu = r.iapMenu;
 		foreach (PopupController p in root.GetComponentsInChildren<PopupController>(true)) p.purchaseGoldMenu = r.iapMenu;
+		IAPProcessor iap = root.transform.Find("IAP").GetComponent<IAPProcessor>();
+		CoinPurchaseController cp = r.iapMenu.GetComponent<CoinPurchaseController>();
+		RmClick(cp.button99, iap, "RequestIAPBundle2500", cp.button99); RmClick(cp.button199, iap, "RequestIAPBundle8000", cp.button199);
+		RmClick(cp.button499, iap, "RequestIAPBundle30000", cp.button499); RmClick(cp.button1999, iap, "RequestIAPBundle200000", cp.button1999);
+		RmClick(pass.GetComponent<GamePassInfoController>().gamePass, iap, "RequestIAPBundleGamePass", pass.GetComponent<GamePassInfoController>().gamePass);
+		EnergyPopupController energy = RmFind<EnergyPopupController>(root, "EnergyPopup");
+		RmClick(W("EnergyButton", energy.gameObject), energy, "PurchaseOnlyEnergy");
+		RmClick(W("AllMetersButton", energy.gameObject), energy, "PurchaseAllMeters");
+		GameObject featured = W("GamePassButton", energy.gameObject);
+		RmClick(featured, energy, "PurchaseFeaturedGamePass", featured);
+		RmClick(W("CoinShopButton", energy.gameObject), energy, "OpenCoinShop");
 
 		// settings, the how-to-play pages
 		W("Settings Menu", root, typeof(SettingsController));
-		Ui(RmFind<SettingsController>(root, "Settings Menu"));
+		SettingsController st = RmFind<SettingsController>(root, "Settings Menu");
+		Ui(st);
+		RmClick(r.new_SettingsButton.gameObject, r, "ToggleSettingDropdown");
+		RmClick(W("SettingsButton", r.SettingDropdown), r, "LoadMenuScreen", st.gameObject);
+		RmClick(W("HowToPlayButton", r.SettingDropdown), r, "LoadTutorial");
+		RmClick(W("NetworkButton", r.SettingDropdown), r, "LoadMenuScreen", r.z3Menu);
 		r.SettingDropdown.SetActive(false);
+		RmClick(W("NextLanguage", st.gameObject), st, "SetupNextLanguage"); RmClick(W("PrevLanguage", st.gameObject), st, "SetupPrevLanguage");
+		RmClick(W("ResetButton", st.gameObject), r, "ResetAll");
+		EventDelegate vibrate = new EventDelegate(r, "ToggleVibrationSetting"), notify = new EventDelegate(r, "ToggleNotificationSetting");
+		vibrate.parameters[0].obj = st.vibrateToggle.gameObject; notify.parameters[0].obj = st.notificationToggle.gameObject;
+		st.vibrateToggle.onChange.Add(vibrate); st.notificationToggle.onChange.Add(notify);
+		r.muteUIToggle.onChange.Add(new EventDelegate(r, "ToggleAudio"));
+		QuitPopupController quit = RmFind<QuitPopupController>(root, "QuitPopup");
+		RmClick(W("QuitButton", quit.gameObject), quit, "QuitGame");
 		r.tutorialMenu = W("HowToPlay Menu", root, typeof(HowToPlayMenuController));
 		HowToPlayMenuController h = r.tutorialMenu.GetComponent<HowToPlayMenuController>();
 		h.screens = Enumerable.Range(1, 4).Select(i => W("HowToPlayScreen" + i, r.tutorialMenu)).ToArray();
 		GameObject dots = Go("Dots", r.tutorialMenu, typeof(UIGrid));
 		h.grid = dots.GetComponent<UIGrid>();
 		h.indicatorDot = W("indicator", dots);
+		RmClick(h.indicatorDot, h, "GotoScreen", h.indicatorDot);
 		Ui(h);
+		RmClick(h.nextArrow, h, "NextScreen"); RmClick(h.prevArrow, h, "PrevScreen");
+
+		// the level and planting popups: their share buttons (switched on by tag), the planting letter and its steps
+		GameObject share = W("ShareButton", root.transform.Find("LevelPopup").gameObject);
+		share.tag = "Share_PhaseUp";
+		RmClick(share, r, "Room_ShareLevelupOrPlanting", share);
+		PlantingPopupController pp = RmFind<PlantingPopupController>(root, "PlantingPopup1");
+		share = W("ShareButton", pp.gameObject);
+		share.tag = "Share_Planting";
+		RmClick(share, r, "Room_ShareLevelupOrPlanting", share);
+		Add<UIInput>("LetterInput", pp.gameObject, typeof(BoxCollider)).label = pp.message;
+		RmClick(pp.firstTimer, pp, "HideFirstTimer");
+		RmClick(W("WriteLetterButton", pp.gameObject), pp, "WriteLetter");
+		RmClick(W("SaveTreeButton", r.cameraSPController.gameObject), pp, "SaveTree");
 	}
 }

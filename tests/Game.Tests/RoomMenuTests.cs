@@ -14,12 +14,17 @@ public class RoomMenuTests
 	{
 		Play p = new Play();
 		p.ToRoom();
-		p.Lines("press RoomController.AllInstructionsFinished", "wait 60", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 60",
-			"press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 60");
+		p.Lines("press RoomController.AllInstructionsFinished", "wait 60", "tap HowToPlayPopup/CloseButton", "wait 60",
+			"tap HowToPlayPopup/CloseButton", "wait 60");
 		return p;
 	}
 
-	static void Menu(Play p, string menu) { p.Lines("press \"RoomController@UI Root.LoadMenuScreen\" \"" + menu + "\"", "wait 30"); }
+	// A menu opened by its button (a settings-dropdown entry after the settings button).
+	static void Menu(Play p, params string[] buttons)
+	{
+		foreach (string b in buttons) p.Lines("tap " + b);
+		p.Lines("wait 30");
+	}
 
 	static bool Shown(string name) { return HostSession.Find(name).GetComponent<UIPanel>().alpha > 0.99f; }
 
@@ -29,8 +34,7 @@ public class RoomMenuTests
 	static void PlantTree(Play p)
 	{
 		p.Lines("press PlayerDataController.SetLevel 10", "press PlayerDataController.StartupCheck", "wait 300",
-			"press PlantingPopupController.HideFirstTimer", "press PlantingPopupController.WriteLetter", "wait 30",
-			"press PlantingPopupController.SaveTree", "wait 300");
+			"tap PlantingPopup1/ShareButton", "tap PlantingPopup1/firstTimer", "type LetterInput Grow tall", "tap WriteLetterButton", "wait 30", "tap SaveTreeButton", "wait 300");
 	}
 
 	[Fact]
@@ -39,10 +43,10 @@ public class RoomMenuTests
 		using (Play p = Room())
 		{
 			p.Lines("press PlayerDataController.AddBugRemoval", "wait 60");
-			Menu(p, "Achievements Menu");
+			Menu(p, "AchievementsButton");
 			int coins = Pd.GetCoins(), xp = Pd.GetExp();
 			Assert.Equal("buttonReward\n:C 20", HostSession.Find("unlockedScrollview/Grid/AchievementItem(Clone)").GetComponent<AchievementItemController>().buttonText.text);
-			p.Lines("press AchievementMenuController.AwardAndRemove \"unlockedScrollview/Grid/AchievementItem(Clone)\"", "wait 10");
+			p.Lines("tap unlockedScrollview/Grid/AchievementItem(Clone)/button", "wait 10");
 			Assert.Equal(coins + 20, Pd.GetCoins());
 			Assert.True(Pd.GetExp() > xp);
 			Assert.Null(HostSession.Find("unlockedScrollview/Grid/AchievementItem(Clone)"));
@@ -54,20 +58,38 @@ public class RoomMenuTests
 	}
 
 	[Fact]
+	public void ALevelUpWaitsForTheAchievementPopupToCloseAndItsShareButtonShares()
+	{
+		using (Play p = Room())
+		{
+			p.Lines("press PlayerDataController.AddBugRemoval", "wait 120");
+			Assert.True(Shown("AchievementPopup"));
+			int level = Pd.GetLevel();
+			p.Lines("tap PopupScroll/PopupScrollGrid/AchievementPopupItem(Clone)/button", "press PlayerDataController.AddExp 500", "wait 10");
+			Assert.Equal(level, Pd.GetLevel());
+			p.Lines("tap AchievementPopup/CloseButton", "wait 120");
+			Assert.Equal(level + 1, Pd.GetLevel());
+			Assert.Equal((level + 1).ToString(), On<LevelPopupController>("LevelPopup").numberTxt.text);
+			p.Lines("tap LevelPopup/ShareButton", "tap LevelPopup/CloseButton", "wait 60");
+			Assert.Contains(p.Log, l => l.StartsWith("Swrve event: share.levelup"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
 	public void AchievementTiersCompleteOnlyWhenTheCounterReachesTheirValue()
 	{
 		using (Play p = Room())
 		{
 			Assert.Contains("<GameAchievement>", File.ReadAllText(p.DataPath + "achievements.txt"));
 			p.Lines("press PlayerDataController.AddBugRemoval", "wait 60");
-			Menu(p, "Achievements Menu");
-			p.Lines("press AchievementMenuController.ShowLocked", "press AchievementMenuController.MoveIndicator Bugs", "wait 10");
+			Menu(p, "AchievementsButton");
+			p.Lines("tap lockedBtn", "tap subcatScrollview/Bugs", "wait 10");
 			Assert.Equal("1/100", p.Label("progressLabel"));
 			Assert.Equal("Step:\n2/2", p.Label("steps"));
-			p.Lines("press AchievementMenuController.ShowComplete", "wait 10");
+			p.Lines("tap completeBtn", "wait 10");
 			Assert.Null(p.Label("progressLabel"));
-			p.Lines("press AchievementMenuController.ShowUnlocked", "wait 10", "press AchievementMenuController.AwardAndRemove \"unlockedScrollview/Grid/AchievementItem(Clone)\"",
-				"wait 10", "press AchievementMenuController.ShowComplete", "wait 10");
+			p.Lines("tap unlockedBtn", "wait 10", "tap unlockedScrollview/Grid/AchievementItem(Clone)/button", "wait 10", "tap completeBtn", "wait 10");
 			Assert.Equal("1/1", p.Label("progressLabel"));
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
@@ -78,12 +100,12 @@ public class RoomMenuTests
 	{
 		using (Play p = Room())
 		{
-			Menu(p, "Achievements Menu");
+			Menu(p, "AchievementsButton");
 			int id = CryptoPlayerPrefs.GetInt("Challenge2"), coins = Pd.GetCoins(), xp = Pd.GetExp();
 			p.Lines("press ChallengeController.CheckForChallenge " + id, "wait 10");
 			Assert.Equal("CHALLENGE COMPLETE:\nchallenge" + id, On<PopoutController>("ChallengePopout").description.text);
 			Assert.NotEqual(id, CryptoPlayerPrefs.GetInt("Challenge2"));
-			p.Lines("wait 310");
+			p.Lines("tap ChallengePopout", "wait 1");
 			Assert.Equal(coins + 50, Pd.GetCoins());
 			Assert.Equal(xp + 20, Pd.GetExp());
 			Assert.True(p.Exceptions == 0, p.Errors);
@@ -130,6 +152,7 @@ public class RoomMenuTests
 			Assert.Equal(1, CryptoPlayerPrefs.GetInt("PinePlanted"));
 			Assert.Equal("True", CryptoPlayerPrefs.GetString("SeedPlanting"));
 			Assert.Equal("1", p.Label("numTreesTxt"));
+			Assert.Equal("Grow tall", Pd.treeForestLetter);
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
@@ -144,11 +167,11 @@ public class RoomMenuTests
 				"press GroveController.ShowForestCampaigns NameLabel PlantButtonLabel", "wait 120", "press SeedPlantingController.MakeSeedling", "wait 300");
 			Assert.Equal("CoreGame", p.Scene);
 			Assert.Equal(1, CryptoPlayerPrefs.GetInt("OneTreeMsg"));
-			Menu(p, "Forest Menu");
+			Menu(p, "forestButton1");
 			MyForestController f = On<MyForestController>("Forest Menu");
 			Assert.Equal("Sprout", f.treeName.text);
 			Assert.StartsWith("Birthday: " + DateTime.Now.Year + "-", f.dob.text);
-			p.Lines("press MyForestController.NextTree ForestSlot1", "wait 30");
+			p.Lines("tap rightArrow", "wait 30");
 			Assert.Equal("Sprout", f.treeName.text);
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
@@ -159,7 +182,7 @@ public class RoomMenuTests
 	{
 		using (Play p = Room())
 		{
-			Menu(p, "TreeInfo");
+			Menu(p, "TreeInfoButton");
 			TreeInfoController t = On<TreeInfoController>("TreeInfo");
 			Assert.StartsWith("treeInfo_ageSeedling\ntreeInfo_level1\ntreeInfo_nextPhase2\n", t.treeInfo.text);
 			Assert.Equal("Sprout", t.treeName.text);
@@ -173,10 +196,10 @@ public class RoomMenuTests
 	{
 		using (Play p = Room())
 		{
-			p.Lines("press RoomController.LoadMyGrove", "wait 120");
+			p.Lines("tap GroveButton", "wait 120");
 			Assert.Equal("MyGrove", p.Scene);
 			Assert.Equal("False", CryptoPlayerPrefs.GetString("Charging"));
-			p.Lines("press GroveController.ReturnToGame", "wait 300", "press RoomController.CheckForestAction null null", "wait 120");
+			p.Lines("press GroveController.ReturnToGame", "wait 300", "tap ForestButton", "wait 120");
 			Assert.Equal("MyGrove", p.Scene);
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
@@ -187,14 +210,14 @@ public class RoomMenuTests
 	{
 		using (Play p = Room())
 		{
-			Menu(p, "MiniGame Menu");
-			p.Lines("press RoomController.LoadMiniGame Skyhop \"MiniGame Launcher\"", "wait 30");
+			Menu(p, "new_Joystick");
+			p.Lines("tap Skyhop", "wait 30");
 			Assert.Equal("miniGames_bunnyHop", p.Label("Title"));
 			Assert.Equal("miniGames_highScore: 0", p.Label("HighScore"));
-			p.Lines("press RoomController.AddTimeBoost 2", "press RoomController.ToggleTimeBoostTokenEquip");
+			p.Lines("press RoomController.AddTimeBoost 2", "tap TimeBoostButton");
 			Assert.Equal("1", p.Label("timeBoostsCountLabel"));
 			float sun = Pd.GetSunLevel();
-			p.Lines("press RoomController.PlayMiniGame PlayButton", "wait 10");
+			p.Lines("tap PlayButton", "wait 10");
 			Assert.Equal(sun - Pd.miniGameCost, Pd.GetSunLevel(), 3);
 			Assert.Equal(1, Pd.timeBoosts);
 			p.Lines("wait 70");
@@ -208,8 +231,8 @@ public class RoomMenuTests
 	{
 		using (Play p = Room())
 		{
-			p.Lines("press RoomController.ResetMeters", "press RoomController.LoadMiniGame Skyhop \"MiniGame Launcher\"", "wait 30",
-				"press RoomController.PlayMiniGame PlayButton", "wait 120");
+			Menu(p, "new_Joystick", "Skyhop");
+			p.Lines("press RoomController.ResetMeters", "tap PlayButton", "wait 120");
 			Assert.Equal("CoreGame", p.Scene);
 			Assert.True(Shown("EnergyPopup"));
 			Assert.False(CryptoPlayerPrefs.HasKey("MinigameSkyhopPlayed"));
@@ -222,17 +245,17 @@ public class RoomMenuTests
 	{
 		using (Play p = Room())
 		{
-			Menu(p, "MiniGame Menu");
+			Menu(p, "new_Joystick");
 			Func<string, bool> locked = n => HostSession.Find(n + "/LockCover") != null;
 			Assert.False(locked("Skyhop"));
 			Assert.True(locked("Pipes"));
 			Assert.Equal(":L3", HostSession.Find("Fire/LockCover/LockLabel").GetComponent<UILabel>().text);
 			int coins = Pd.GetCoins();
-			p.Lines("press MiniGameLockController@Fire.UnlockMiniGame", "press PopupController@Popup.OnClick2", "wait 30");
+			p.Lines("tap Fire/LockCover", "press PopupController@Popup.OnClick2", "wait 30");
 			Assert.True(locked("Fire"));
 			Assert.Equal(coins, Pd.GetCoins());
 			Assert.Equal(3, CryptoPlayerPrefs.GetInt("FireLevelLock"));
-			p.Lines("press PopupController@Popup.Hide", "wait 30", "press MiniGameLockController@Pipes.UnlockMiniGame", "press PopupController@Popup.OnClick2", "wait 30");
+			p.Lines("tap Popup/CloseButton", "wait 30", "tap Pipes/LockCover", "press PopupController@Popup.OnClick2", "wait 30");
 			Assert.False(locked("Pipes"));
 			Assert.Equal(coins - 500, Pd.GetCoins());
 			Assert.Equal(0, CryptoPlayerPrefs.GetInt("PipesLevelLock"));
@@ -245,7 +268,8 @@ public class RoomMenuTests
 	{
 		using (Play p = Room())
 		{
-			p.Lines("press RoomController.ShowAdForTimeBoost", "wait 10");
+			Menu(p, "new_Joystick", "timeBoostsVideoBtn");
+			p.Lines("wait 10");
 			Assert.InRange(Pd.timeBoosts, 1, 10);
 			Assert.Equal(Pd.timeBoosts.ToString(), p.Label("timeBoostsOutsideLabel"));
 			Assert.Equal(1, CryptoPlayerPrefs.GetInt("adswatched_timetoken"));
@@ -258,24 +282,25 @@ public class RoomMenuTests
 	{
 		using (Play p = Room())
 		{
-			p.Lines("press RoomController.ResetMeters", "press EnergyPopupController.Show", "wait 10");
+			p.Lines("press RoomController.ResetMeters", "tap new_Joystick", "wait 10");
+			Assert.True(Shown("EnergyPopup"));
 			int coins = Pd.GetCoins();
 			Assert.True(coins < 599);
-			p.Lines("press EnergyPopupController.PurchaseOnlyEnergy", "wait 30");
+			p.Lines("tap EnergyButton", "wait 90");
 			Assert.Equal(coins, Pd.GetCoins());
 			Assert.Equal(0f, Pd.GetSunLevel());
 			Assert.Equal("popUp_notEnoughCoins_title", On<PopupController>("Popup").title.text);
-			p.Lines("press PopupController@Popup.Hide", "press RoomController.GetMoney", "press EnergyPopupController.Show");
+			p.Lines("tap Popup/CloseButton", "press RoomController.GetMoney");
 			coins = Pd.GetCoins();
-			p.Lines("press EnergyPopupController.PurchaseOnlyEnergy");
+			p.Lines("tap EnergyButton");
 			Assert.Equal(coins - 599, Pd.GetCoins());
 			Assert.Equal(1f, Pd.GetSunLevel());
 			Assert.Equal(0f, Pd.GetWaterLevel());
-			p.Lines("press EnergyPopupController.Show", "press EnergyPopupController.PurchaseAllMeters");
+			p.Lines("tap AllMetersButton");
 			Assert.Equal(coins - 599 - 2499, Pd.GetCoins());
 			Assert.Equal(1f, Pd.GetWaterLevel());
 			Assert.Equal(1f, Pd.GetHungerLevel());
-			p.Lines("press EnergyPopupController.Show", "press EnergyPopupController.PurchaseFeaturedGamePass PlayButton", "press EnergyPopupController.OpenCoinShop", "wait 30");
+			p.Lines("tap GamePassButton", "tap CoinShopButton", "wait 30");
 			Assert.Contains("Purchasing: purchase of gamepass declined", p.Log);
 			Assert.True(HostSession.Find("CoinPurchaseInfo").activeSelf);
 			Assert.True(p.Exceptions == 0, p.Errors);
@@ -287,10 +312,9 @@ public class RoomMenuTests
 	{
 		using (Play p = Room())
 		{
-			p.Lines("press RoomController.CoinMenuFromHud", "wait 1");
-			Menu(p, "CoinPurchaseInfo");
+			Menu(p, "CoinButton");
 			int coins = Pd.GetCoins();
-			p.Lines("press IAPProcessor.RequestIAPBundle2500 PlayButton", "wait 10");
+			p.Lines("tap button99", "wait 10");
 			Assert.Equal(coins, Pd.GetCoins());
 			Assert.Equal(UnityEngine.Purchasing.PurchaseProcessingResult.Complete, UnityEngine.Purchasing.UnityPurchasing.TestPay("coins2500"));
 			Assert.Equal(coins + 2500, Pd.GetCoins());
@@ -307,15 +331,16 @@ public class RoomMenuTests
 			p.ToRoom();
 			Assert.Equal(0, CryptoPlayerPrefs.GetInt("FirstTimeStep"));
 			Assert.Equal("nue_howtoPlay_title", On<HowToPlayPopupController>("HowToPlayPopup").title.text);
-			p.Lines("press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 30", "press RoomController.LoadTutorial", "wait 30",
-				"press HowToPlayMenuController.NextScreen", "press HowToPlayMenuController.NextScreen", "press HowToPlayMenuController.PrevScreen", "wait 30");
-			Assert.True(HostSession.Find("prevArrow").activeSelf && HostSession.Find("nextArrow").activeSelf);
-			p.Lines("press HowToPlayMenuController.GotoScreen indicator3", "wait 30");
-			Assert.Null(HostSession.Find("nextArrow"));
-			p.Lines("press RoomController.AllInstructionsFinished", "wait 60");
+			p.Lines("tap HowToPlayPopup/CloseButton", "wait 30", "press RoomController.AllInstructionsFinished", "wait 60");
 			Assert.Equal(9, CryptoPlayerPrefs.GetInt("FirstTimeStep"));
 			Assert.Equal("nue_howtoPlay_finish", On<HowToPlayPopupController>("HowToPlayPopup").description.text);
 			Assert.True(PlayerDataController.swipeEnabled);
+			p.Lines("tap HowToPlayPopup/CloseButton");
+			Menu(p, "new_SettingsButton", "HowToPlayButton");
+			p.Lines("tap nextArrow", "tap nextArrow", "tap prevArrow", "wait 30");
+			Assert.True(HostSession.Find("prevArrow").activeSelf && HostSession.Find("nextArrow").activeSelf);
+			p.Lines("tap indicator3", "wait 30");
+			Assert.Null(HostSession.Find("nextArrow"));
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
@@ -327,13 +352,10 @@ public class RoomMenuTests
 		using (Play p = Room())
 		{
 			data = p.DataPath;
-			p.Lines("press RoomController.ToggleSettingDropdown");
+			p.Lines("tap new_SettingsButton");
 			Assert.True(HostSession.Find("SettingDropdown") != null);
-			Menu(p, "Settings Menu");
-			p.Lines("press SettingsController.SetupNextLanguage");
-			HostSession.Find("vibrateToggle").GetComponent<UIToggle>().value = false;
-			HostSession.Find("muteUIToggle").GetComponent<UIToggle>().value = false;
-			p.Lines("press RoomController.ToggleVibrationSetting vibrateToggle", "press RoomController.ToggleAudio", "press QuitPopupController.QuitGame");
+			Menu(p, "SettingsButton");
+			p.Lines("tap NextLanguage", "tap vibrateToggle", "tap muteUIToggle", "tap QuitPopup/QuitButton");
 			Assert.False(Pd.isAudioOn);
 			Assert.Equal(0f, AudioListener.volume);
 		}
@@ -352,7 +374,9 @@ public class RoomMenuTests
 	{
 		using (Play p = Room())
 		{
-			p.Lines("press RoomController.GetMoney", "press RoomController.ResetAll", "wait 300");
+			p.Lines("press RoomController.GetMoney");
+			Menu(p, "new_SettingsButton", "SettingsButton");
+			p.Lines("tap ResetButton", "wait 300");
 			Assert.Equal("MyGrove", p.Scene);
 			Assert.Equal("True", CryptoPlayerPrefs.GetString("SeedPlanting"));
 			Assert.Equal(0, Pd.numTreesInMyForest);
@@ -366,10 +390,10 @@ public class RoomMenuTests
 	{
 		using (Play p = Room())
 		{
-			Menu(p, "GARNEBEX Network Menu");
+			Menu(p, "new_SettingsButton", "NetworkButton");
 			Assert.Contains("Z3: auto-login as guest TS0000", p.Log);
 			Assert.DoesNotContain("Z3: main menu opened", p.Log);
-			Menu(p, "GARNEBEX Network Menu");
+			Menu(p, "NetworkButton");
 			Assert.Contains("Z3: main menu opened", p.Log);
 			Assert.Contains("Main Menu closed. Info = closed", p.Log);
 			Assert.True(p.Exceptions == 0, p.Errors);
@@ -398,7 +422,7 @@ public class RoomMenuTests
 			Assert.False(Shown("QuitPopup"));
 			p.Lines("key Escape", "wait 10");
 			Assert.True(Shown("QuitPopup"));
-			p.Lines("press QuitPopupController.QuitGame");
+			p.Lines("tap QuitPopup/QuitButton");
 			Assert.True(HostSession.Ended);
 			Assert.True(CryptoPlayerPrefs.HasKey("TimeOnExit"));
 			Assert.True(File.Exists(p.DataPath + "savedata.xml"));
