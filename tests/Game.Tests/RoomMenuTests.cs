@@ -153,6 +153,7 @@ public class RoomMenuTests
 			Assert.Equal("True", CryptoPlayerPrefs.GetString("SeedPlanting"));
 			Assert.Equal("1", p.Label("numTreesTxt"));
 			Assert.Equal("Grow tall", Pd.treeForestLetter);
+			Assert.Contains("ts_ShareImage", p.Log);
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
