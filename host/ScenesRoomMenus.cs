@@ -120,15 +120,15 @@ public static partial class Scenes
 		// coins, game pass, out of energy
 		GameObject pass = W("GamePassInfo", r.iapMenu, typeof(GamePassInfoController));
 		Ui(pass.GetComponent<GamePassInfoController>());
-		root.transform.Find("IAP").GetComponent<IAPProcessor>().gamePassPanel = pass.GetComponent<GamePassInfoController>();
-		RmFind<EnergyPopupController>(root, "EnergyPopup").coinMenu = r.iapMenu;
-		foreach (PopupController p in root.GetComponentsInChildren<PopupController>(true)) p.purchaseGoldMenu = r.iapMenu;
 		IAPProcessor iap = root.transform.Find("IAP").GetComponent<IAPProcessor>();
+		iap.gamePassPanel = pass.GetComponent<GamePassInfoController>();
+		EnergyPopupController energy = RmFind<EnergyPopupController>(root, "EnergyPopup");
+		energy.coinMenu = r.iapMenu;
+		foreach (PopupController p in root.GetComponentsInChildren<PopupController>(true)) p.purchaseGoldMenu = r.iapMenu;
 		CoinPurchaseController cp = r.iapMenu.GetComponent<CoinPurchaseController>();
 		RmClick(cp.button99, iap, "RequestIAPBundle2500", cp.button99); RmClick(cp.button199, iap, "RequestIAPBundle8000", cp.button199);
 		RmClick(cp.button499, iap, "RequestIAPBundle30000", cp.button499); RmClick(cp.button1999, iap, "RequestIAPBundle200000", cp.button1999);
 		RmClick(pass.GetComponent<GamePassInfoController>().gamePass, iap, "RequestIAPBundleGamePass", pass.GetComponent<GamePassInfoController>().gamePass);
-		EnergyPopupController energy = RmFind<EnergyPopupController>(root, "EnergyPopup");
 		RmClick(W("EnergyButton", energy.gameObject), energy, "PurchaseOnlyEnergy");
 		RmClick(W("AllMetersButton", energy.gameObject), energy, "PurchaseAllMeters");
 		GameObject featured = W("GamePassButton", energy.gameObject);
