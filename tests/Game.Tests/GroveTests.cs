@@ -14,9 +14,9 @@ public class GroveTests
 	// The game's own planting: from the room the planting popup saves the tree, the new plot gets a new seed, back to the room.
 	static void PlantAndReplant(Play p, int n, string name)
 	{
-		p.Lines("press PlantingPopupController.SaveTree", "wait 300", "tap SelectPlot", "wait 120", "tap NextSeed", "wait 30",
+		p.Lines("tap SaveTreeButton", "wait 300", "tap SelectPlot", "wait 120", "tap NextSeed", "wait 30",
 			"tap SelectSeed", "wait 60", "type NameInput " + name, "tap PlantButton", "wait 120", "tap BirthCertificateNext", "wait 300",
-			"press TreePlantedMsgPopupController@TreePlantedMessage" + n + ".Hide", "wait 90", "press AchievementPopupController.Hide", "wait 90");
+			"tap TreePlantedMessage" + n + "/CloseButton", "wait 90", "tap AchievementPopup/CloseButton", "wait 90");
 	}
 
 	// A player with planted grove trees, back in the grove with the current tree growing; rich: the room's debug coins first.
@@ -26,7 +26,7 @@ public class GroveTests
 		p.ToRoom();
 		for (int i = 1; i <= trees; i++) PlantAndReplant(p, i, "Tree" + (i + 1));
 		if (rich) p.Lines("press RoomController.GetMoney", "wait 10");
-		p.Lines("press RoomController.LoadMyGrove", "wait 400");
+		p.Lines("tap GroveButton", "wait 400");
 		return p;
 	}
 
@@ -205,10 +205,9 @@ public class GroveTests
 		using (Play p = new Play())
 		{
 			p.ToRoom();
-			p.Lines("press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90", "press RoomController.LoadMyGrove", "wait 400",
-				"press GroveController.ShowSproutShop", "wait 5", "press SproutShopController.ItemClicked SproutCoins", "wait 5");
+			p.Lines("tap HowToPlayPopup/CloseButton", "wait 90", "tap GroveButton", "wait 400", "tap sproutShopBtn", "wait 5", "tap SproutCoins/BuyButton", "wait 5");
 			Assert.Equal(31, Pd.GetCoins());
-			p.Lines("press SproutShopController.ItemClicked SproutTokens", "wait 30");
+			p.Lines("tap SproutTokens/BuyButton", "wait 30");
 			Assert.Equal("popUp_notEnoughCoins_title", p.Label("title"));
 			p.Lines("tap Popup/button2", "wait 10");
 			Assert.True(GameObject.Find("TheGrove").GetComponent<GroveController>().IAPMenu.activeSelf);
@@ -227,7 +226,7 @@ public class GroveTests
 			Assert.Equal(coins, Pd.GetCoins());
 			// its 10 hours have passed: the start time as the game stores it, then the grove again
 			CryptoPlayerPrefs.SetString("SproutlingTime", DateTime.Now.AddHours(-10).AddMinutes(-1).ToString());
-			p.Lines("tap playBtn", "wait 200", "press RoomController.LoadMyGrove", "wait 400");
+			p.Lines("tap playBtn", "wait 200", "tap GroveButton", "wait 400");
 			Assert.True(GameObject.Find("Sproutling").GetComponent<BoxCollider>().enabled);
 			coins = Pd.GetCoins();
 			p.Lines("tap Sproutling", "wait 5");
@@ -346,7 +345,7 @@ public class GroveTests
 			string png = Directory.GetFiles(Path.Combine(p.DataPath, "Tree Story"), "*.png").Single();
 			Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(png).Take(4).ToArray());
 			Assert.Contains(p.Log, l => l.Contains("ts_ShareImage(" + png));
-			p.Lines("press SharePhotoPopupController.Hide", "wait 5");
+			p.Lines("tap SharePhotoPopup/CloseButton", "wait 5");
 			Assert.Equal(0f, GameObject.Find("SharePhotoPopup").GetComponent<UIPanel>().alpha);
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}

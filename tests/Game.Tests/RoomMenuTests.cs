@@ -426,7 +426,7 @@ public class RoomMenuTests
 		}
 		using (Play p = new Play(data))
 		{
-			p.ToGrove().Lines("press GroveController.ReturnToGame", "wait 300");
+			p.ToGrove().Lines("tap playBtn", "wait 300");
 			Assert.Equal("buttonRateNow", p.Label("action2NoIcon"));
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}

@@ -29,7 +29,7 @@ public class ServiceTests
 			p.Lines("remote action {\"coins\":\"250\",\"title\":\"Gift!\"}", "remote action {\"food\":\"3\"}", "remote action hello there");
 			Assert.Equal(coins + 250, Coins(p));
 			Assert.True(Has(Data.foods, Named(Kitchen.vegetables, 3)));
-			p.Lines("press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90");
+			p.Lines("tap HowToPlayPopup/CloseButton", "wait 90");
 			Assert.Equal("250 coinShop_coins", p.Label("shortdesc"));
 			Assert.Equal("Gift!", GameObject.Find("IAMRewardPopup").GetComponent<IAMRewardPopupController>().title.text);
 			RoomController r = Room;
