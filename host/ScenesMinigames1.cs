@@ -23,14 +23,16 @@ public static partial class Scenes
 			if (panel != null && go != null && go.transform.parent == m.transform) go.transform.SetParent(panel.transform, false);
 		}
 		m.ReadySetGoGO.text = "Tap to start";
-		// the UI camera sees what the game's camera sees (10 units high); the mattes are the HUD's top and bottom bands (1 unit each)
+		// the UI camera sees what the game's camera sees (10 units high); the mattes are the HUD's top and bottom bands, the screen's
+		// width and 128 pixels (1 unit) high, in UI pixels (1280 to the screen's height)
 		Camera ui = root.GetComponentInChildren<Camera>();
 		ui.orthographicSize = 5f;
 		m.topMatte.transform.position = new Vector3(0f, 4.5f, 0f); m.bottomMatte.transform.position = new Vector3(0f, -4.5f, 0f);
 		foreach (UIWidget mw in new[] { m.topMatte, m.bottomMatte })
 		{
-			foreach (UIWidget w in mw.GetComponents<UIWidget>()) { w.width = 18; w.height = 1; }
-			mw.GetComponent<TweenPosition>().enabled = false;
+			foreach (UIWidget w in mw.GetComponents<UIWidget>()) { w.width = 1280 * Screen.width / Screen.height; w.height = 128; }
+			mw.transform.localScale = Vector3.one / 128f;
+			mw.GetComponent<TweenPosition>().enabled = false; mw.GetComponent<TweenScale>().enabled = false;
 		}
 		m.Results_CoinsLabel.GetComponent<CoinsCounter>().thisLabel = m.Results_CoinsLabel;
 		m.Results_CoinsLabel.GetComponent<CoinsCounter>().countRate = 60f;
@@ -146,32 +148,33 @@ public static partial class Scenes
 		SettlePrivate();
 	}
 
-	// ---- M2 seed link: drag a chain of same-coloured neighbours on a 6x6 board ----
+	// ---- M2 seed link: drag a chain of same-coloured neighbours on a 6x6 board (0.9 units a cell) ----
 	static void MinigameConnecttwo()
 	{
 		ConnectTwoController c = Minigame<ConnectTwoController>();
-		SeedlingConnector s = Seedling<SeedlingConnector>("SeedTemplate", 1.1f);
+		SeedlingConnector s = Seedling<SeedlingConnector>("SeedTemplate", 0.9f);
 		Set(s, "_pulseScale", Curve(0f, 1f, 0.2f, 1.2f, 0.4f, 1f));
 		Set(s, "_disappearScaleFast", Curve(0f, 1f, 0.15f, 0f));
 		Set(s, "_disappearScaleSlow", Curve(0f, 1f, 0.4f, 0f));
 		Set(c, "_seedlingTemplate", s);
 		BoxCollider area = Add<BoxCollider>("GridArea", c.gameObject);
-		area.center = new Vector3(0f, -0.5f, 0f); area.size = new Vector3(6f, 6f, 1f);
+		area.center = new Vector3(0f, -0.5f, 0f); area.size = new Vector3(4.5f, 4.5f, 1f);
 		Set(c, "_gridArea", area);
 		Set(c, "_lineRendererTemplate", Add<LineRenderer>("LineTemplate", c.gameObject));
 		SettlePrivate();
 	}
 
-	// The 6x6 board games: a seedling template and the board's area (centred below the HUD, 1.2 units a cell).
-	static T Board<T>(MinigameControllerBase c, float pulse, float shrink) where T : SeedlingBase
+	// The board games: a seedling template as big as a cell and the board's area (centred below the HUD, the cells' centres 4.5 units
+	// apart from the first to the last, so that the board lies on the upright screen's 5.6 units of width).
+	static T Board<T>(MinigameControllerBase c, float pulse, float shrink, float cell) where T : SeedlingBase
 	{
-		T s = Seedling<T>("SeedTemplate", 1.1f);
+		T s = Seedling<T>("SeedTemplate", cell);
 		foreach (string f in new[] { "_pulseScale", "_disappearScale", "_disappearScaleFast", "_disappearScaleSlow", "_popInScale", "_absorbedScaleCurve" })
 			if (s.GetType().GetField(f, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic) != null)
 				Set(s, f, f == "_pulseScale" ? Curve(0f, 1f, pulse / 2, 1.2f, pulse, 1f) : f == "_popInScale" ? Curve(0f, 0f, shrink, 1f) : Curve(0f, 1f, shrink, 0f));
 		Set(c, "_seedlingTemplate", s);
 		BoxCollider area = Add<BoxCollider>("GridArea", c.gameObject);
-		area.center = new Vector3(0f, -0.5f, 0f); area.size = new Vector3(6f, 6f, 1f);
+		area.center = new Vector3(0f, -0.5f, 0f); area.size = new Vector3(4.5f, 4.5f, 1f);
 		Set(c, "_gridArea", area);
 		return s;
 	}
@@ -180,16 +183,16 @@ public static partial class Scenes
 	static void MinigameMatchtap()
 	{
 		MatchTapController c = Minigame<MatchTapController>();
-		Board<SeedlingMatcher>(c, 0.4f, 0.2f);
+		Board<SeedlingMatcher>(c, 0.4f, 0.2f, 0.9f);
 		c.sfx_clearBoard = Add<AudioSource>("ClearBoard", c.gameObject);
 		SettlePrivate();
 	}
 
-	// ---- M10 swap: drag a bee onto a neighbour; lines of three clear ----
+	// ---- M10 swap: drag a bee onto a neighbour on a 7x7 board; lines of three clear ----
 	static void MinigameSeedlingswap()
 	{
 		SeedlingSwapController c = Minigame<SeedlingSwapController>();
-		SeedlingSwapper s = Board<SeedlingSwapper>(c, 0.4f, 0.2f);
+		SeedlingSwapper s = Board<SeedlingSwapper>(c, 0.4f, 0.2f, 0.75f);
 		Set(c, "_swapAttemptSpeed", 8f);
 		Set(s, "_specialSprite", Add<SpriteRenderer>("Special", s.gameObject));
 		Set(s, "_sfxMakeSpecial", s.GetComponent<AudioSource>());

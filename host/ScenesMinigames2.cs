@@ -117,12 +117,12 @@ public static partial class Scenes
 		return p;
 	}
 
-	// ---- M13 windmill: drag round the hub or flick to spin the sails (a 2D body); a clock flies across now and then ----
+	// ---- M13 windmill: drag round the hub (a 5-unit box across the upright screen) or flick to spin the sails (a 2D body); a clock flies across now and then ----
 	static void MinigameWindmill()
 	{
 		WindmillController c = Mg2<WindmillController>("Windmill");
 		c.transform.position = new Vector3(0, 0.5f, 0);
-		c.gameObject.AddComponent<BoxCollider>().size = new Vector3(7, 7, 1);
+		c.gameObject.AddComponent<BoxCollider>().size = new Vector3(5, 5, 1);
 		GameObject sp = Go("Spinner", null, typeof(Rigidbody2D), typeof(WindmillSpinner));
 		sp.transform.position = c.transform.position;
 		Rigidbody2D rb = sp.GetComponent<Rigidbody2D>(); rb.gravityScale = 0; rb.angularDrag = 0.3f;
@@ -132,7 +132,7 @@ public static partial class Scenes
 		Set2(c, "_spinner", s);
 		GameObject area = Go("ClockSpawnArea", null);
 		area.transform.position = new Vector3(0, 3.5f, 0);
-		BoxCollider ab = area.AddComponent<BoxCollider>(); ab.size = new Vector3(14, 2, 1); ab.isTrigger = true;
+		BoxCollider ab = area.AddComponent<BoxCollider>(); ab.size = new Vector3(5, 2, 1); ab.isTrigger = true;
 		Set2(c, "_clockSpawnArea", ab);
 		c.clock = Box2("Clock", null, "Clock", 1.2f, 1.2f, true, typeof(WindmillClock));
 		Set2(c, "_vfxPop", Vfx2("PopVFX"));
@@ -149,8 +149,9 @@ public static partial class Scenes
 		m.beetleTime = new Vector2(0.6f, 1.2f);
 		m.beetles = new[] { Bug2("Beetle", 1, 1, 1f), Bug2("Ladybug", -2, 0, -5f) };
 		m.beetleWeights = new[] { 3f, 1f };
-		m.topLeft = new Vector2(-8, 4.5f); m.bottomRight = new Vector2(8, -4.5f);
-		m.topLeftInternal = new Vector2(-4, 2.5f); m.bottomRightInternal = new Vector2(4, -2.5f);
+		// they come in from the upright screen's edges and walk to points inside it
+		m.topLeft = new Vector2(-3, 5); m.bottomRight = new Vector2(3, -5);
+		m.topLeftInternal = new Vector2(-2, 3); m.bottomRightInternal = new Vector2(2, -3);
 		m.clearSfx = Sfx2("ClearSfx", m.gameObject);
 		GameObject n = Body2("Ninja", null, 0.8f, 0.8f, false, true, false, typeof(BeetleAttackNinja));
 		m.myNinja = n.GetComponent<BeetleAttackNinja>();
@@ -175,7 +176,7 @@ public static partial class Scenes
 	static GameObject Flyer2(string name, params Type[] comps)
 	{
 		GameObject go = Body2(name, null, 0.6f, 0.6f, false, true, true, comps);
-		go.transform.position = new Vector3(-4, 0, 0);
+		go.transform.position = new Vector3(-1.8f, 0, 0);
 		Go("Seedling", go, typeof(BoneAnimation), typeof(ColorizeSeedling));
 		return go;
 	}
@@ -259,12 +260,12 @@ public static partial class Scenes
 		c.background = Add<SpriteRenderer>("Background", null);
 		c.drops = new[] { Drop2("Drop", 1, 1, 0), Drop2("GoldenDrop", 2, 3, 1), Drop2("Snail", -5, 0, 0) };
 		c.dropWeights = new[] { 3f, 1f, 1f };
-		c.maxDropTime = 1.5f; c.minDropTime = 0.6f; c.dropTimeDecrementPerPickup = 0.05f; c.maxDropX = 6; c.dropY = 5.5f;
+		c.maxDropTime = 1.5f; c.minDropTime = 0.6f; c.dropTimeDecrementPerPickup = 0.05f; c.maxDropX = 2.3f; c.dropY = 5.5f;
 		GameObject ch = Body2("Character", null, 1.6f, 1.6f, false, true, true, typeof(RainDropCharacterController));
 		ch.transform.position = new Vector3(0, -3.5f, 0);
 		Go("Seedling", ch, typeof(BoneAnimation), typeof(ColorizeSeedling));
 		c.character = ch.GetComponent<RainDropCharacterController>();
-		c.character.maxX = 7; c.character.splashAnim = Add<ParticleSystem>("Splash", ch);
+		c.character.maxX = 2.2f; c.character.splashAnim = Add<ParticleSystem>("Splash", ch);
 		c.rainDrops = new[] { Sfx2("DropSfx", c.gameObject) }; c.specialDrop = Sfx2("SpecialSfx", c.gameObject); c.hitSound = Sfx2("HitSfx", c.gameObject);
 	}
 
@@ -320,7 +321,7 @@ public static partial class Scenes
 		if (m.GetComponent<UIPanel>() == null) m.gameObject.AddComponent<UIPanel>();
 	}
 
-	// ---- M12 thirsty seed: hold to move the rain cloud (its rain falls straight down) over the queue of seedlings ----
+	// ---- M12 thirsty seed: hold to move the rain cloud (its rain falls straight down) over the queue of seedlings (x -1.8, 0, 1.8) ----
 	static void MinigameWater()
 	{
 		WaterController c = Mg2<WaterController>("WaterController");
@@ -335,11 +336,12 @@ public static partial class Scenes
 		Set2(cloud.GetComponent<WaterCloud>(), "_rainParticleSystem", ps);
 		Set2(c, "_cloud", cloud.GetComponent<WaterCloud>());
 		GameObject seed = Go("Seedling", null, typeof(BoneAnimation), typeof(BoxCollider), typeof(SeedlingWater));
-		seed.transform.position = new Vector3(-3, -3, 0);
+		seed.transform.position = new Vector3(-1.8f, -3, 0);
 		seed.GetComponent<BoxCollider>().size = new Vector3(1.2f, 1.5f, 1);
 		SeedlingWater sw = seed.GetComponent<SeedlingWater>();
 		Set2(sw, "_vfxPop", Vfx2("PopVFX")); Set2(sw, "_controllerBase", c);
 		Set2(sw, "_dropsNeededMin", 20); Set2(sw, "_dropsNeededMax", 60);
+		Set2(c, "_seedlingSpacing", 1.8f);
 		WaterFillIndicatorUI meter = Add<WaterFillIndicatorUI>("WaterMeter", null);
 		foreach (string n in new[] { "_BGSprite", "_fillSprite", "_checkMark", "_xMark" }) Set2(meter, n, Add<UISprite>(n.Substring(1), meter.gameObject));
 		Set2(sw, "_waterFillUIPrefab", Prefab(meter.gameObject).GetComponent<WaterFillIndicatorUI>());

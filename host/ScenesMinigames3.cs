@@ -76,8 +76,8 @@ public static partial class Scenes
 		Set(c, "_gridArea", area);
 		Set(c, "_tweenOut", Obj3<Transform>("TweenOut", null, new Vector3(-25f, 0f, 0f)));
 		Set(c, "_tweenIn", Obj3<Transform>("TweenIn", null, new Vector3(25f, 0f, 0f)));
-		// landscape screen: two units between trees, the aim a unit above the finger
-		Set(c, "_cellMarginsSquare", 2f);
+		// the upright screen (the tall case): cells 1.7 units wide, a tree 1.3 units wide in each; the aim a unit above the finger
+		Set(c, "_cellMarginsTall", 0.2f);
 		Set(c, "_worldSpaceFingerOffset", new Vector3(0f, 1f, 0f));
 		ParticleSystem rain = Add<ParticleSystem>("EndGameRain", null);
 		rain.gameObject.SetActive(false);
@@ -89,6 +89,8 @@ public static partial class Scenes
 	static void MinigameGoal()
 	{
 		GoalController c = Minigame<GoalController>();
+		// the camera frames the pitch on the upright screen: 10 units wide, so the net and its posts (6.5 units) lie on it
+		made.Find(g => g.name == "Main Camera").GetComponent<Camera>().orthographicSize = 8.9f;
 		Vector3 spot = new Vector3(0f, -3f, 0f);
 		GoalFlinger f = Obj3<GoalFlinger>("Flinger", null, spot);
 		Set(f, "_controller", c);
@@ -143,7 +145,8 @@ public static partial class Scenes
 		SettlePrivate();
 	}
 
-	// ---- M6 hoops: drag the bird up past the fling line; it falls through the hoops (2, 4 and 6 units above the flinger) ----
+	// ---- M6 hoops: drag the bird up past the fling line; it falls through the hoops (2, 4 and 6 units above the flinger), which move
+	// across the upright screen's middle (x -1.4 to 1.4) ----
 	static void MinigameHoops()
 	{
 		HoopsController c = Minigame<HoopsController>();
@@ -167,7 +170,7 @@ public static partial class Scenes
 		UIGrid root = Obj3<UIGrid>("HoopRoot", null, new Vector3(0f, 3.15f, 0f));
 		root.arrangement = UIGrid.Arrangement.Vertical; root.cellHeight = 2f; root.cellWidth = 2f;
 		Set(c, "_hoopMoverRoot", root);
-		Transform left = Obj3<Transform>("HoopsLeft", null, new Vector3(-7f, 0f, 0f)), right = Obj3<Transform>("HoopsRight", null, new Vector3(7f, 0f, 0f));
+		Transform left = Obj3<Transform>("HoopsLeft", null, new Vector3(-1.4f, 0f, 0f)), right = Obj3<Transform>("HoopsRight", null, new Vector3(1.4f, 0f, 0f));
 		HoopsHoopMover m = Add<HoopsHoopMover>("Hoop_0", root.gameObject);
 		Set(m, "_controller", c);
 		Set(m, "_leftX", left); Set(m, "_rightX", right);
@@ -206,7 +209,7 @@ public static partial class Scenes
 			w.size = new Vector2(1f, 20f);
 			Set(c, n == "WallLeft" ? "_wallLeft" : "_wallRight", w);
 		}
-		Set(c, "_clockSpawnArea", Box3<BoxCollider>("ClockSpawnArea", null, new Vector3(0f, 0.5f, 5f), new Vector3(18f, 4f, 1f), true));
+		Set(c, "_clockSpawnArea", Box3<BoxCollider>("ClockSpawnArea", null, new Vector3(0f, 0.5f, 5f), new Vector3(5f, 4f, 1f), true));
 		GameObject clock = Go("Clock", null, typeof(CircleCollider2D), typeof(HoopsClock));
 		clock.GetComponent<CircleCollider2D>().isTrigger = true; clock.GetComponent<CircleCollider2D>().radius = 0.5f;
 		Set(clock.GetComponent<HoopsClock>(), "_speed", 1.5f);
@@ -216,7 +219,7 @@ public static partial class Scenes
 		c.specialVFX = Piece("SpecialVFX", typeof(ParticleSystem));
 		Set(c, "_killFloorTransform", Obj3<Transform>("KillFloor", null, new Vector3(0f, -7f, 0f)));
 		c.scoreFloorTransform = Obj3<Transform>("ScoreFloor", null, new Vector3(0f, -4.5f, 0f));
-		c.streakMeter = Obj3<MinigamesStreakController>("StreakMeter", null, new Vector3(-7f, -3f, 0f));
+		c.streakMeter = Obj3<MinigamesStreakController>("StreakMeter", null, new Vector3(-2.2f, -3f, 0f));
 		c.streakMeter.meterLevels = new List<GameObject>();
 		for (int i = 1; i <= 5; i++) c.streakMeter.meterLevels.Add(Sprite("Level" + i, c.streakMeter.gameObject).gameObject);
 		Set(c, "_shakeParametersClear", new CameraShakeParameters { duration = 0.3f });

@@ -67,7 +67,7 @@ public class Minigames1Tests
 				HashSet<SeedlingConnector> match = (HashSet<SeedlingConnector>)Call(c, "FindMatch");
 				List<SeedlingConnector> chain = new List<SeedlingConnector> { match.First() };
 				while (chain.Count < match.Count)
-					chain.Add(match.First(s => !chain.Contains(s) && Vector3.Distance(s.transform.position, chain.Last().transform.position) < 1.3f));
+					chain.Add(match.First(s => !chain.Contains(s) && Vector3.Distance(s.transform.position, chain.Last().transform.position) < 1f));
 				Drag(p, chain.Take(2).Cast<Component>());
 				score += 2;
 				p.Lines("wait 60");
@@ -173,7 +173,7 @@ public class Minigames1Tests
 		using (Play p = Play.StartMinigame("Connecttwo"))
 		{
 			ConnectTwoController c = Object.FindObjectOfType<ConnectTwoController>();
-			for (int i = 0; i < 6; i++) { HashSet<SeedlingConnector> m = (HashSet<SeedlingConnector>)Call(c, "FindMatch"); Drag(p, m.Take(1).Concat(m.Skip(1).Where(s => Vector3.Distance(s.transform.position, m.First().transform.position) < 1.3f).Take(1)).Cast<Component>()); p.Lines("wait 60"); }
+			for (int i = 0; i < 6; i++) { HashSet<SeedlingConnector> m = (HashSet<SeedlingConnector>)Call(c, "FindMatch"); Drag(p, m.Take(1).Concat(m.Skip(1).Where(s => Vector3.Distance(s.transform.position, m.First().transform.position) < 1f).Take(1)).Cast<Component>()); p.Lines("wait 60"); }
 			p.Lines("wait 3000");
 			int coins = (int)Play.Field(c, "coins");
 			Assert.True(coins > 0);

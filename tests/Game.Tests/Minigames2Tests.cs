@@ -55,7 +55,7 @@ public class Minigames2Tests
 		Transform bunny = GameObject.Find("Bunny").transform;
 		Transform next = Object.FindObjectsOfType<Transform>().Where(t => t.name.StartsWith(grass ? "GrassBlock" : "CloudBlock")
 			&& t.position.y > bunny.position.y + 1 && t.position.y < bunny.position.y + 4 && Mathf.Abs(t.position.x - bunny.position.x) is > 0.5f and < 2f).First();
-		return next.position.x < bunny.position.x ? 300 : 900;
+		return next.position.x < bunny.position.x ? 180 : 540;
 	}
 
 	[Fact]
@@ -109,9 +109,9 @@ public class Minigames2Tests
 	{
 		using (Play p = Start("Windmill"))
 		{
-			Tap(p, 1200, 80, 60);
+			Tap(p, 700, 100, 60);
 			Assert.Equal(0, Score(p));
-			string[] spin = { "mouse down 784 396", "wait 1", "mouse move 742 498", "wait 1", "mouse move 640 540", "wait 1", "mouse move 538 498", "wait 1", "mouse up 538 498", "wait 200" };
+			string[] spin = { "mouse down 616 704", "wait 1", "mouse move 541 885", "wait 1", "mouse move 360 960", "wait 1", "mouse move 179 885", "wait 1", "mouse up 179 885", "wait 200" };
 			p.Lines(spin).Lines(spin);
 			Assert.True(Score(p) >= 4, p.Show());
 			Assert.True(int.Parse(p.Label("HUD_Coins")) >= 1);
@@ -135,7 +135,7 @@ public class Minigames2Tests
 	static void SwipeBug(Play p, string name)
 	{
 		BeetleHandler b = null;
-		for (int i = 0; i < 100 && b == null; i++) { b = All<BeetleHandler>(name).FirstOrDefault(x => x.IsAlive() && Mathf.Abs(x.transform.position.x) < 7.5f && Mathf.Abs(x.transform.position.y) < 4); if (b == null) p.Lines("wait 10"); }
+		for (int i = 0; i < 100 && b == null; i++) { b = All<BeetleHandler>(name).FirstOrDefault(x => x.IsAlive() && Mathf.Abs(x.transform.position.x) < 2.5f && Mathf.Abs(x.transform.position.y) < 3.5f); if (b == null) p.Lines("wait 10"); }
 		Swipe(p, b.transform.position);
 		Assert.False(b.IsAlive());
 	}
@@ -264,10 +264,10 @@ public class Minigames2Tests
 	static void Water(Play p, float upTo)
 	{
 		SeedlingWater s = null;
-		for (int i = 0; i < 200 && s == null; i++) { s = All<SeedlingWater>("Seedling").FirstOrDefault(x => Mathf.Abs(x.transform.position.x + 3) < 0.1f && !x.IsInterpolatingPosition()); if (s == null) p.Lines("wait 10"); }
-		p.Lines("mouse down 424 600");
+		for (int i = 0; i < 200 && s == null; i++) { s = All<SeedlingWater>("Seedling").FirstOrDefault(x => Mathf.Abs(x.transform.position.x + 1.8f) < 0.1f && !x.IsInterpolatingPosition()); if (s == null) p.Lines("wait 10"); }
+		p.Lines("mouse down 130 600");
 		for (int i = 0; i < 600 && s.GetWateredPct() <= upTo; i++) p.Lines("wait 1");
-		p.Lines("mouse up 424 600", "wait 150");
+		p.Lines("mouse up 130 600", "wait 150");
 	}
 
 	[Fact]

@@ -161,7 +161,7 @@ public class Minigames3Tests
 			Assert.True(c._inARow > 3);
 			int score = c.GetScore();
 			// far right of every hoop: nothing scores and the streak is gone
-			Throw(p, ReadyBird(p, c), 8f);
+			Throw(p, ReadyBird(p, c), 2.4f);
 			Assert.Equal(score, c.GetScore());
 			Assert.Equal(0, c._inARow);
 			Assert.DoesNotContain(c.streakMeter.meterLevels, l => l.activeSelf);
