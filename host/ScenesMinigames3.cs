@@ -146,7 +146,7 @@ public static partial class Scenes
 	}
 
 	// ---- M6 hoops: drag the bird up past the fling line; it falls through the hoops (2, 4 and 6 units above the flinger), which move
-	// across the upright screen's middle (x -1.4 to 1.4) ----
+	// across the upright screen's middle (their backboards between x -2 and 2) ----
 	static void MinigameHoops()
 	{
 		HoopsController c = Minigame<HoopsController>();
@@ -170,7 +170,7 @@ public static partial class Scenes
 		UIGrid root = Obj3<UIGrid>("HoopRoot", null, new Vector3(0f, 3.15f, 0f));
 		root.arrangement = UIGrid.Arrangement.Vertical; root.cellHeight = 2f; root.cellWidth = 2f;
 		Set(c, "_hoopMoverRoot", root);
-		Transform left = Obj3<Transform>("HoopsLeft", null, new Vector3(-1.4f, 0f, 0f)), right = Obj3<Transform>("HoopsRight", null, new Vector3(1.4f, 0f, 0f));
+		Transform left = Obj3<Transform>("HoopsLeft", null, new Vector3(-2f, 0f, 0f)), right = Obj3<Transform>("HoopsRight", null, new Vector3(2f, 0f, 0f));
 		HoopsHoopMover m = Add<HoopsHoopMover>("Hoop_0", root.gameObject);
 		Set(m, "_controller", c);
 		Set(m, "_leftX", left); Set(m, "_rightX", right);

@@ -88,6 +88,10 @@ public class Minigames1Tests
 		{
 			FlowfreeController c = Object.FindObjectOfType<FlowfreeController>();
 			var grid = (Grid<FlowSlot>)Play.Field(c, "_grid");
+			// the board lies wholly on the upright screen
+			Rect screen = new Rect(0f, 0f, Screen.width, Screen.height);
+			Assert.All(grid.GetWhere(s => true), s => Assert.True(screen.Contains(Camera.main.WorldToScreenPoint(s.GetComponent<Collider>().bounds.min))
+				&& screen.Contains(Camera.main.WorldToScreenPoint(s.GetComponent<Collider>().bounds.max))));
 			// a path may not cross a seedling of another colour
 			Drag(p, new Component[] { grid.Get(0, 0), grid.Get(0, 1) });
 			Assert.Equal(0, Score(p));

@@ -6,19 +6,14 @@ using ZKWCryptoPlayerPrefs;
 
 public class Minigames2Tests
 {
-	// From the room: the minigame menu's button, the launcher's play button (a ticket or sun paid), then the click that starts ready-set-go.
-	static Play Start(string game)
-	{
-		Play p = new Play();
-		p.ToRoom();
-		return Launch(p, game);
-	}
+	static Play Start(string game) { return Play.StartMinigame(game); }
 
+	// From the room (after other steps there): the minigame menu's button, the launcher's play button (a ticket or sun paid), then the click that starts ready-set-go.
 	static Play Launch(Play p, string game)
 	{
 		p.Lines("press RoomController.LoadMiniGame " + game + " \"MiniGame Launcher\"", "wait 30", "press RoomController.PlayMiniGame PlayButton", "wait 120");
 		Assert.Equal("Minigame" + game, p.Scene);
-		return p.Lines("mouse down 640 300", "wait 1", "mouse up 640 300", "wait 200");
+		return p.Lines("mouse down 360 640", "wait 1", "mouse up 360 640", "wait 200");
 	}
 
 	// The results panel's quit button (enabled after its delay) back to the room.

@@ -84,10 +84,10 @@ public class Minigames3Tests
 		throw new Xunit.Sdk.XunitException("no ball at the spot");
 	}
 
-	static void Kick(Play p, GoalBall b, float x, float lift)
+	static void Kick(Play p, GoalBall b, float x, float lift, float end = 2f)
 	{
 		Vector3 o = b.transform.position;
-		Drag(p, o, o + new Vector3(x, lift, 0f), o + new Vector3(2f * x + 0.05f, 2f * lift, 0f));
+		Drag(p, o, o + new Vector3(x, lift, 0f), o + new Vector3(end * x + 0.05f, end * lift, 0f));
 		p.Lines("wait 150");
 	}
 
@@ -103,14 +103,14 @@ public class Minigames3Tests
 				GoalBall b = ReadyBall(p, c);
 				// the goalie's place when the ball gets there (about 1.7 s): shoot at the other post
 				float gx = g.transform.position.x + (float)Play.Field(g, "_direction") * g.Speed * 1.7f;
-				Kick(p, b, gx > 0f ? -2.2f : 2.2f, 0.35f);
+				Kick(p, b, gx > 0f ? -1.3f : 1.3f, 0.35f);
 				Assert.True(b.GoneThroughGoal, p.Show());
 				Assert.Equal(i, c.GetScore());
 				Assert.Equal(i, (int)Play.Field(c, "_streak"));
 			}
 			Assert.True(int.Parse(p.Label("HUD_Coins")) >= 2);
 			GoalBall wide = ReadyBall(p, c);
-			Kick(p, wide, 4.5f, 0.35f);
+			Kick(p, wide, 3.6f, 0.35f, 1.3f);
 			Assert.True(wide == null || wide.IsDead);
 			Assert.False(wide != null && wide.GoneThroughGoal);
 			Assert.Equal(2, c.GetScore());
@@ -153,10 +153,12 @@ public class Minigames3Tests
 			Assert.Equal(18, c.GetScore());
 			Assert.Equal(3, c._inARow);
 			Assert.Equal("3", p.Label("HUD_Coins"));
-			// the lowest hoop, where it will be when the bird comes down (about 1.6 s)
+			// the lowest hoop, where it will be when the bird comes down (about 1.6 s), turned back at x -1.2 or 1.2 (its backboard at the ends)
 			HoopsHoopMover low = Object.FindObjectsOfType<HoopsHoopMover>().OrderBy(m => m.transform.position.y).First();
 			SeedlingHoops bird = ReadyBird(p, c);
-			Throw(p, bird, low.transform.position.x + (float)Play.Field(low, "_direction") * low.Speed * 1.6f);
+			float x = low.transform.position.x + (float)Play.Field(low, "_direction") * low.Speed * 1.6f;
+			while (Mathf.Abs(x) > 1.2f) x = Mathf.Sign(x) * 2.4f - x;
+			Throw(p, bird, x);
 			Assert.True(c.GetScore() > 18, p.Show());
 			Assert.True(c._inARow > 3);
 			int score = c.GetScore();
