@@ -67,7 +67,7 @@ public class Minigames1Tests
 				HashSet<SeedlingConnector> match = (HashSet<SeedlingConnector>)Call(c, "FindMatch");
 				List<SeedlingConnector> chain = new List<SeedlingConnector> { match.First() };
 				while (chain.Count < match.Count)
-					chain.Add(match.First(s => !chain.Contains(s) && Vector3.Distance(s.transform.position, chain.Last().transform.position) < 1.3f));
+					chain.Add(match.First(s => !chain.Contains(s) && Vector3.Distance(s.transform.position, chain.Last().transform.position) < 1f));
 				Drag(p, chain.Take(2).Cast<Component>());
 				score += 2;
 				p.Lines("wait 60");
@@ -88,6 +88,10 @@ public class Minigames1Tests
 		{
 			FlowfreeController c = Object.FindObjectOfType<FlowfreeController>();
 			var grid = (Grid<FlowSlot>)Play.Field(c, "_grid");
+			// the board lies wholly on the upright screen
+			Rect screen = new Rect(0f, 0f, Screen.width, Screen.height);
+			Assert.All(grid.GetWhere(s => true), s => Assert.True(screen.Contains(Camera.main.WorldToScreenPoint(s.GetComponent<Collider>().bounds.min))
+				&& screen.Contains(Camera.main.WorldToScreenPoint(s.GetComponent<Collider>().bounds.max))));
 			// a path may not cross a seedling of another colour
 			Drag(p, new Component[] { grid.Get(0, 0), grid.Get(0, 1) });
 			Assert.Equal(0, Score(p));
@@ -173,7 +177,7 @@ public class Minigames1Tests
 		using (Play p = Play.StartMinigame("Connecttwo"))
 		{
 			ConnectTwoController c = Object.FindObjectOfType<ConnectTwoController>();
-			for (int i = 0; i < 6; i++) { HashSet<SeedlingConnector> m = (HashSet<SeedlingConnector>)Call(c, "FindMatch"); Drag(p, m.Take(1).Concat(m.Skip(1).Where(s => Vector3.Distance(s.transform.position, m.First().transform.position) < 1.3f).Take(1)).Cast<Component>()); p.Lines("wait 60"); }
+			for (int i = 0; i < 6; i++) { HashSet<SeedlingConnector> m = (HashSet<SeedlingConnector>)Call(c, "FindMatch"); Drag(p, m.Take(1).Concat(m.Skip(1).Where(s => Vector3.Distance(s.transform.position, m.First().transform.position) < 1f).Take(1)).Cast<Component>()); p.Lines("wait 60"); }
 			p.Lines("wait 3000");
 			int coins = (int)Play.Field(c, "coins");
 			Assert.True(coins > 0);
