@@ -185,7 +185,7 @@ public static class HostSession
 		return f;
 	}
 
-	// press Type.Method [ARG ...]; Type may be Type@Object to pick the component on a named object.
+	// press Type.Method [ARG ...]: public methods only; Type may be Type@Object to pick the component on a named object.
 	static void Press(List<string> t)
 	{
 		string spec = Arg(t, 1) ?? "";
@@ -200,8 +200,7 @@ public static class HostSession
 			.OfType<MonoBehaviour>().FirstOrDefault(c => c != null && c.enabled && c.gameObject.activeInHierarchy);
 		if (target == null) throw new HostError("no active " + typeName);
 		List<string> args = t.Skip(2).ToList();
-		foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-			.Where(m => m.Name == method && m.GetParameters().Length == args.Count).OrderBy(m => m.IsPublic ? 0 : 1))
+		foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == method && m.GetParameters().Length == args.Count))
 		{
 			object[] vals = Convert(m.GetParameters(), args);
 			if (vals == null) continue;

@@ -1,4 +1,4 @@
-// Stand-ins for the project's ad wrappers (AdColony, Unity Ads): an ad is always ready, and showing it reports it finished.
+// Stand-ins for the project's ad wrappers (AdColony, Unity Ads): an ad is always ready, and a shown ad reports it finished on the next frame, as a played video does.
 using System;
 using UnityEngine;
 
@@ -8,7 +8,7 @@ public static class Z3AdColonyManager
     public static void PlayAVideo(Action<bool> onFinished)
     {
         Debug.Log("AdColony: video played");
-        onFinished?.Invoke(true);
+        AdVideo.Play(() => onFinished?.Invoke(true));
     }
 }
 
@@ -18,6 +18,19 @@ public static class Z3UnityAdsManager
     public static void ShowAd(Action onFinished)
     {
         Debug.Log("UnityAds: ad shown");
-        onFinished?.Invoke();
+        AdVideo.Play(onFinished);
     }
+}
+
+// The video on screen: it ends on the frame after it starts and then calls the game back.
+class AdVideo : MonoBehaviour
+{
+    Action done;
+    internal static void Play(Action done)
+    {
+        GameObject go = new GameObject("AdVideo");
+        DontDestroyOnLoad(go);
+        go.AddComponent<AdVideo>().done = done;
+    }
+    void Update() { Destroy(gameObject); done?.Invoke(); }
 }

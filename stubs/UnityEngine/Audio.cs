@@ -1,4 +1,4 @@
-// Stand-in for the engine's audio (UnityEngine): clips keep their samples, sources keep their values and play for the clip's length, the microphone records silence.
+// Stand-in for the engine's audio (UnityEngine): clips keep their samples, sources keep their values and play for the clip's length, the microphone records a plain tone.
 using System;
 
 namespace UnityEngine
@@ -89,11 +89,18 @@ namespace UnityEngine
             s_Start = Time.time; s_Loop = loop; s_On = true;
             return s_Clip;
         }
-        public static void End(string deviceName) { s_On = false; }
+        public static void End(string deviceName) { if (IsRecording(deviceName)) Record((Time.time - s_Start) * s_Clip.frequency); s_On = false; }
         public static bool IsRecording(string deviceName)
         {
-            if (s_On && !s_Loop && s_Clip != null && Time.time - s_Start >= s_Clip.length) s_On = false;
+            if (s_On && !s_Loop && s_Clip != null && Time.time - s_Start >= s_Clip.length) { s_On = false; Record(s_Clip.samples); }
             return s_On;
+        }
+        // What was said: a 440 Hz tone over the samples recorded so far.
+        static void Record(double samples)
+        {
+            var d = new float[(int)Math.Min(samples, s_Clip.samples)];
+            for (int i = 0; i < d.Length; i++) d[i] = 0.5f * (float)Math.Sin(2 * Math.PI * 440 * i / s_Clip.frequency);
+            s_Clip.SetData(d, 0);
         }
         public static int GetPosition(string deviceName)
         {

@@ -1,4 +1,4 @@
-// Stand-in for the engine's Input (UnityEngine): mouse, one touch and keys, set by the host between frames.
+// Stand-in for the engine's Input (UnityEngine): mouse, one touch and keys, set by the host between frames; the touch is also the mouse (position and button 0), as on a phone.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -51,6 +51,9 @@ namespace UnityEngine
             var prev = s_HasPendingTouch ? s_PendingTouch.position : s_HasTouch ? s_Touch.position : pos;
             s_PendingTouch = new Touch { fingerId = 0, phase = phase, position = pos, rawPosition = pos, deltaPosition = phase == TouchPhase.Began ? Vector2.zero : pos - prev, tapCount = 1, deltaTime = 1f / 60f };
             s_HasPendingTouch = true;
+            s_Mouse = pos;
+            if (phase == TouchPhase.Began) SetButton(0, true);
+            else if (phase == TouchPhase.Ended || phase == TouchPhase.Canceled) SetButton(0, false);
         }
 
         internal static void BeginFrame()

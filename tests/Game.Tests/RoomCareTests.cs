@@ -300,16 +300,22 @@ public class RoomCareTests
 	}
 
 	[Fact]
-	public void C17_TheMicrophoneRecordsAndTheSilenceIsTrimmedAway()
+	public void C17_ARecordedVoicePlaysBackHighTheTreeTalksAndTheMicChallengeCounts()
 	{
 		using (Play p = Room())
 		{
-			p.Lines(Go("Hall")).Lines("press MicController.Record Mic Mic", "wait 120");
-			Assert.True(Microphone.IsRecording(null));
-			p.Lines("press MicController.StopRecording", "wait 60");
-			Assert.False(Microphone.IsRecording(null));
-			Assert.Null(PlayerDataController.recordedClip);
-			Assert.False(GameObject.Find("MicManager").GetComponent<MicController>().playBtn.gameObject.activeSelf);
+			p.Lines(Go("Hall"));
+			// the mic challenge (7) is one of the three of the period
+			typeof(ChallengeController).GetField("challenge1", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(UnityEngine.Object.FindObjectOfType<ChallengeController>(), 7);
+			p.Lines("press ChallengeController.RefreshChallengeMenu", "press MicController.Record Mic Mic", "wait 120", "press MicController.StopRecording", "wait 30");
+			MicController mic = GameObject.Find("MicManager").GetComponent<MicController>();
+			Assert.True(mic._asource.isPlaying);
+			Assert.Equal(1.7f, mic._asource.pitch);
+			Assert.True(GameObject.Find("Tree").GetComponent<TreeAnimationController>()._animation.IsPlaying("talking"));
+			p.Lines("wait 90");
+			Assert.False(mic._asource.isPlaying);
+			Assert.Equal("CHALLENGE COMPLETE:\nchallenge7", HostSession.Find("ChallengePopout").GetComponent<PopoutController>().description.text);
+			Assert.True(mic.playBtn.gameObject.activeSelf);
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
