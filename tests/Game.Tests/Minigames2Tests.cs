@@ -11,7 +11,7 @@ public class Minigames2Tests
 	// From the room (after other steps there): the minigame menu's button, the launcher's play button (a ticket or sun paid), then the click that starts ready-set-go.
 	static Play Launch(Play p, string game)
 	{
-		p.Lines("press RoomController.LoadMiniGame " + game + " \"MiniGame Launcher\"", "wait 30", "press RoomController.PlayMiniGame PlayButton", "wait 120");
+		p.Lines("tap new_Joystick", "wait 30", "tap " + game, "wait 30", "tap PlayButton", "wait 120");
 		Assert.Equal("Minigame" + game, p.Scene);
 		return p.Lines("mouse down 360 640", "wait 1", "mouse up 360 640", "wait 200");
 	}
@@ -290,12 +290,12 @@ public class Minigames2Tests
 		using (Play p = new Play())
 		{
 			p.ToRoom();
-			p.Lines("press SettingsController.SetupNextLanguage");
+			p.Lines("tap NextLanguage");
 			Launch(p, "Quiz");
 			Assert.Contains(p.Label("QuestionPanelQuestion"), File.ReadAllText(Path.Combine(p.DataPath, "quizDataSpanish.csv")));
 			p.Lines("tap Option" + Option(p, true, "quizDataSpanish.csv"), "wait 60");
 			Assert.Equal(10, Score(p));
-			p.Lines("tap HUD_PauseButton", "wait 5", "tap Pause_QuitButton", "wait 300", "press SettingsController.SetupNextLanguage");
+			p.Lines("tap HUD_PauseButton", "wait 5", "tap Pause_QuitButton", "wait 300", "tap NextLanguage");
 			Launch(p, "Quiz");
 			Assert.Contains(p.Label("QuestionPanelQuestion"), File.ReadAllText(Path.Combine(p.DataPath, "quizDataPortuguese.csv")));
 			p.Lines("tap Option" + Option(p, true, "quizDataPortuguese.csv"), "wait 60");
@@ -327,7 +327,7 @@ public class Minigames2Tests
 		{
 			p.ToRoom();
 			int tickets = CryptoPlayerPrefs.GetInt("MiniGameTickets");
-			p.Lines("press RoomController.LoadMiniGame Twenty48 \"MiniGame Launcher\"", "wait 30", "press RoomController.PlayMiniGame PlayButton", "wait 120");
+			p.Lines("tap new_Joystick", "wait 30", "tap Twenty48", "wait 30", "tap PlayButton", "wait 120");
 			Assert.Equal("CoreGame", p.Scene);
 			Assert.Contains(p.Log, l => l.Contains("'MinigameTwenty48'") && l.Contains("couldn't be loaded"));
 			Assert.Equal(1, CryptoPlayerPrefs.GetInt("MinigameTwenty48Played"));

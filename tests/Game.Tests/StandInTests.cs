@@ -16,7 +16,7 @@ public class StandInTests
 		using (Play p = new Play())
 		{
 			p.ToRoom();
-			p.Lines("press RoomController.LoadMiniGame Raindrop \"MiniGame Launcher\"", "wait 30", "press RoomController.PlayMiniGame PlayButton", "wait 120",
+			p.Lines("tap new_Joystick", "wait 30", "tap Raindrop", "wait 30", "tap PlayButton", "wait 120",
 				"touch began 360 640", "wait 1", "touch ended 360 640", "wait 200");
 			Transform ch = GameObject.Find("Character").transform;
 			for (int i = 0; i < 400 && p.Label("HUD_Score") == "0"; i++)
