@@ -293,7 +293,14 @@ public static partial class Scenes
 		c.trail = Add<TrailRenderer>("Trail", ball);
 		c.rFlipper = Go("RightFlipper", table, typeof(Rigidbody), typeof(HingeJoint), typeof(BoxCollider));
 		c.lFlipper = Go("LeftFlipper", table, typeof(Rigidbody), typeof(HingeJoint), typeof(BoxCollider));
-		foreach (GameObject f in new[] { c.rFlipper, c.lFlipper }) { f.GetComponent<Rigidbody>().isKinematic = true; f.GetComponent<BoxCollider>().size = new Vector3(120, 20, 20); }
+		// Each flipper swings on its spring hinge about its outer end, tip up for a positive angle; the hinge holds it against gravity.
+		foreach (GameObject f in new[] { c.rFlipper, c.lFlipper })
+		{
+			Rigidbody rb = f.GetComponent<Rigidbody>(); rb.useGravity = false; rb.constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationY;
+			f.GetComponent<BoxCollider>().size = new Vector3(120, 20, 20);
+			HingeJoint h = f.GetComponent<HingeJoint>(); h.useSpring = true;
+			h.anchor = new Vector3(f == c.rFlipper ? 60 : -60, 0, 0); h.axis = new Vector3(0, 0, f == c.rFlipper ? -1 : 1);
+		}
 		c.rFlipper.transform.localPosition = new Vector3(90, -420, 0); c.lFlipper.transform.localPosition = new Vector3(-90, -420, 0);
 		GameObject bumper = Go("Bumper", null, typeof(PinballBumperController));
 		bumper.AddComponent<SphereCollider>().radius = 40;

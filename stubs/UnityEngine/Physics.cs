@@ -164,6 +164,7 @@ namespace UnityEngine
             if (movePos.HasValue) { tr.position = movePos.Value; movePos = null; }
             if (moveRot.HasValue) { tr.rotation = moveRot.Value; moveRot = null; }
             if (isKinematic || sleeping) { accel = torque = Vector3.zero; return; }
+            GetComponent<HingeJoint>()?.Turn(this, dt);
             var c = constraints;
             Vector3 v = m_Velocity + (accel + (useGravity ? Physics.gravity : Vector3.zero)) * dt;
             v *= Mathf.Clamp01(1f - drag * dt);
@@ -244,7 +245,27 @@ namespace UnityEngine
         public bool useSpring { get; set; }
         public bool useMotor { get; set; }
         public bool useLimits { get; set; }
-        public float angle => 0f;
+        float m_Angle;
+        public float angle => m_Angle;
+
+        // The spring turns the body about the anchor toward targetPosition (degrees about axis, from its start) at the body's
+        // top angular speed (a strong spring reaches it at once); a rigidbody it swings into takes the surface's speed.
+        internal void Turn(Rigidbody body, float dt)
+        {
+            float most = body.maxAngularVelocity * Mathf.Rad2Deg * dt, step = Mathf.Clamp(spring.targetPosition - m_Angle, -most, most);
+            if (!useSpring || step == 0) return;
+            Transform t = transform; Vector3 pivot = t.TransformPoint(anchor), ax = t.TransformDirection(axis);
+            Quaternion q = Quaternion.AngleAxis(step, ax);
+            t.position = pivot + q * (t.position - pivot); t.rotation = q * t.rotation; m_Angle += step;
+            Collider mine = GetComponent<Collider>();
+            foreach (var c in PhysicsWorld.Live3D(-1))
+            {
+                Rigidbody rb = c.attachedRigidbody;
+                if (mine == null || rb == null || rb == body || rb.isKinematic || c.isTrigger || !PhysicsWorld.Overlap(mine.Shape(), c.Shape(), false)) continue;
+                Vector3 v = Vector3.Cross(ax * (step * Mathf.Deg2Rad / dt), rb.position - pivot);
+                if (Vector3.Dot(v, rb.position - t.position) > 0) rb.velocity = v;
+            }
+        }
     }
 
     public struct RaycastHit

@@ -70,4 +70,18 @@ public class StandInTests
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
+
+	[Fact]
+	public void ATouchOnTheLeftHalfSwingsTheLeftFlipperUpAndItPushesTheBallOnItUp()
+	{
+		using (Play p = Play.StartMinigame("Pineball"))
+		{
+			Rigidbody ball = GameObject.Find("Seedling").GetComponent<Rigidbody>();
+			ball.position = GameObject.Find("LeftFlipper").transform.position + new Vector3(0.3f, 0.15f, 0); ball.velocity = Vector3.zero;
+			p.Lines("touch began 200 900", "wait 3");
+			Assert.True(GameObject.Find("LeftFlipper").GetComponent<HingeJoint>().angle > 5 && GameObject.Find("RightFlipper").GetComponent<HingeJoint>().angle == 0);
+			Assert.True(ball.velocity.y > 2, "ball velocity " + ball.velocity);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
 }
