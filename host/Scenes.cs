@@ -195,10 +195,6 @@ public static partial class Scenes
 
 	static void Shops(RoomController r)
 	{
-		KitchenShopController k = r.shopKitchen.GetComponent<KitchenShopController>();
-		Func<int, string, SubCat, List<InventoryItemBase>> food = (id, n, c) => new List<InventoryItemBase> { Item(id, n, ItemTypes.Foods, c, 50) };
-		k.breakfast = food(0, "Pancakes", SubCat.Breakfast); k.meals = food(1, "Soup", SubCat.Meals); k.fruits = food(2, "Apple", SubCat.Fruits);
-		k.vegetables = food(3, "Carrot", SubCat.Vegetables); k.drinks = food(4, "Juice", SubCat.Drinks); k.desserts = food(5, "Cookie", SubCat.Desserts);
 		BathShopController b = r.shopBathroom.GetComponent<BathShopController>();
 		b.waterSpouts = Items(ItemTypes.WaterSpouts, "Watering Can", "Golden Can");
 		b.clippers = Items(ItemTypes.Clippers, "Shears", "Golden Shears");
@@ -214,7 +210,9 @@ public static partial class Scenes
 		GameObject z3 = Go("Z3Connector", null, typeof(Z3Manager), typeof(AssetBundleManager), typeof(AdExtras), typeof(TickerData), typeof(Z3PromoManager));
 		UnityEngine.Object.DontDestroyOnLoad(z3);
 		GameObject music = Go("CoreGameMusic", null, typeof(CoreGameMusic), typeof(AudioSource));
-		music.GetComponent<CoreGameMusic>().coreGameAudio = music.GetComponent<AudioSource>();
+		CoreGameMusic cm = music.GetComponent<CoreGameMusic>();
+		cm.coreGameAudio = music.GetComponent<AudioSource>();
+		cm.defaultMusic = AudioClip.Create("DefaultMusic", 44100, 1, 44100, false); cm.sunMusic = AudioClip.Create("SunMusic", 44100, 1, 44100, false);
 		SwrveSDK.CustomButtonListener = new Z3SwrveButtonListener();
 		SwrveSDK.PushNotificationListener = new Z3SwrvePushManager();
 
@@ -328,10 +326,12 @@ public static partial class Scenes
 	static void CoreGame()
 	{
 		GameObject root = Go("UI Root", null, typeof(RoomController), typeof(UIPanel));
+		// scaled as NGUI's UIRoot under a camera of orthographic size 1: a widget at UI pixel (x, y) is at screen point (width / 2 + x, height / 2 + y)
+		root.transform.localScale = Vector3.one * 2f / Screen.height;
 		RoomController r = root.GetComponent<RoomController>();
 		r.playerDataManager = PlayerDataPrefab();
 		Tree();
-		Cam("Main Camera", root);
+		Cam("Main Camera", root).orthographicSize = 1f;
 		string[] rooms = { "Bedroom", "Bathroom", "Kitchen", "GameRoom", "Lab", "Hall" };
 		r.roomList = Array.ConvertAll(rooms, n => new RoomsObj { name = n, roomObj = W(n == "GameRoom" ? "GameRoom" : n, root), roomTitle = Label(n + "Title", root, n) });
 		foreach (RoomsObj o in r.roomList) o.roomObj.SetActive(false);

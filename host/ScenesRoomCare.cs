@@ -18,19 +18,38 @@ public static partial class Scenes
 			o.roomObj.GetComponent<TweenPosition>().onFinished.Add(done);
 		}
 		Func<string, GameObject> room = n => Array.Find(r.roomList, o => o.name == n).roomObj;
-		// the watering can and the shears: their tilt tweens, the hit areas over the tree, the shears' blades
+		// the watering can and the shears below the tree: their tilt tweens, the water and prune areas over the tree (each tool turns its own on, the other's off), the shears' blades
+		GameObject water = Go("WaterHitbox", root, typeof(BoxCollider)), prune = Go("PruneHitbox", root, typeof(BoxCollider));
+		water.transform.localPosition = new Vector3(0, 150, 0);
+		water.GetComponent<BoxCollider>().size = new Vector3(400, 400, 1);
+		prune.SetActive(false);
+		r.WaterSpout.transform.localPosition = new Vector3(-250, -450, 0); r.Pruner.transform.localPosition = new Vector3(250, -450, 0);
 		foreach (GameObject t in new[] { r.WaterSpout, r.Pruner })
 		{
 			t.AddComponent<TweenRotation>();
+			t.GetComponent<BoxCollider>().size = new Vector3(150, 150, 1);
+			t.GetComponent<TweenPosition>().enabled = false;
 			ToolController tc = t.GetComponent<ToolController>();
-			tc.hitbox = Go(t.name + "Hitbox", root, typeof(BoxCollider));
-			tc.hitbox2 = Go(t.name + "Hitbox2", root, typeof(BoxCollider));
+			tc.hitbox = water; tc.hitbox2 = prune;
 		}
-		ToolController pr = r.Pruner.GetComponent<ToolController>();
+		ToolController can = r.WaterSpout.GetComponent<ToolController>(), pr = r.Pruner.GetComponent<ToolController>();
 		pr.PruneControl = Go("PruneControl", root, typeof(TweenRotation));
 		Go("PruneVFX", root);
 		pr.love = 2f;
+		// the tools' event triggers: the can is held on press and pours over the tree; the shears (locked for a seedling) prune over it
+		UIEventTrigger et = r.WaterSpout.AddComponent<UIEventTrigger>();
+		et.onPress.Add(CareCall(can, "Attach", r.WaterSpout)); et.onRelease.Add(CareCall(can, "Detach"));
+		et = water.AddComponent<UIEventTrigger>();
+		et.onDragOver.Add(CareCall(can, "Pour")); et.onDragOver.Add(CareCall(can, "ShowWater", Go("Rain", root, typeof(ParticleSystem)))); et.onDragOut.Add(CareCall(can, "unPour"));
+		et = r.Pruner.AddComponent<UIEventTrigger>();
+		et.onPress.Add(CareCall(pr, "CheckClipperAction", r.Pruner, root.transform.Find("Popup").gameObject)); et.onRelease.Add(CareCall(pr, "DetachPruner"));
+		et = prune.AddComponent<UIEventTrigger>();
+		et.onDragOver.Add(CareCall(pr, "Prune")); et.onDragOut.Add(CareCall(pr, "UnPrune"));
+		// the arrows and the sun button (their On Click lists)
+		r.next.AddComponent<UIButton>().onClick.Add(CareCall(r, "NextRoom", r.next));
+		r.prev.AddComponent<UIButton>().onClick.Add(CareCall(r, "PrevRoom", r.prev));
 		r.sun = Button("Sun", root, null, null);
+		r.sun.GetComponent<UIButton>().onClick.Add(CareCall(r, "Charge", r.sun));
 		W("FX_SunPress", r.sun).SetActive(false);
 		foreach (GameObject g in new[] { r.shadowMatte, r.popupShadow })
 		{
@@ -39,12 +58,12 @@ public static partial class Scenes
 			ta.from = 0f; ta.to = 0.6f; ta.enabled = false;
 		}
 
-		// the catalogues (inspector lists): meter values, prices; ids as the code's gifts use them
+		// the catalogues (inspector lists): meter values, prices; the kitchen's ids as the challenges count them (a hundred a category, a deluxe item +10)
 		KitchenShopController k = r.shopKitchen.GetComponent<KitchenShopController>();
 		Func<int, string, SubCat, List<InventoryItemBase>> food = (id, n, c) => new List<InventoryItemBase> {
 			Meters(Item(id, n, ItemTypes.Foods, c, 50), 0.25f, 0f, 0f, 0.05f), Meters(Item(id + 10, n + " Deluxe", ItemTypes.Foods, c, 120), 0.5f, 0.1f, 0f, 0.1f) };
-		k.breakfast = food(0, "Pancakes", SubCat.Breakfast); k.meals = food(1, "Soup", SubCat.Meals); k.fruits = food(2, "Apple", SubCat.Fruits);
-		k.vegetables = food(3, "Carrot", SubCat.Vegetables); k.drinks = food(4, "Juice", SubCat.Drinks); k.desserts = food(5, "Cookie", SubCat.Desserts);
+		k.breakfast = food(0, "Pancakes", SubCat.Breakfast); k.meals = food(100, "Soup", SubCat.Meals); k.fruits = food(200, "Apple", SubCat.Fruits);
+		k.vegetables = food(300, "Carrot", SubCat.Vegetables); k.drinks = food(400, "Juice", SubCat.Drinks); k.desserts = food(500, "Cookie", SubCat.Desserts);
 		PotionShopController lab = r.shopLab.GetComponent<PotionShopController>();
 		lab.potions = new List<InventoryItemBase> {
 			Meters(Item(0, "aquapotion", ItemTypes.Potions, SubCat.Breakfast, 100), 0f, 0.5f, 0f, 0f), Meters(Item(1, "nutrientpotion", ItemTypes.Potions, SubCat.Breakfast, 100), 0.5f, 0f, 0f, 0f),
@@ -58,20 +77,29 @@ public static partial class Scenes
 		foreach (InventoryItemBase w in bath.waterSpouts) w.water = 0.1f;
 		foreach (InventoryItemBase c in bath.clippers) c.love = 2f;
 
-		// the shops' rows, grids and tabs
+		// the shops' rows, grids and tabs; a row's buy button clicks the row in its shop
 		foreach (MonoBehaviour s in new MonoBehaviour[] { k, lab, balls, bath })
 		{
 			GameObject grid = Go("Grid", s.gameObject, typeof(UIGrid));
 			UIScrollView sv = Add<UIScrollView>("Scroll", s.gameObject, typeof(UIPanel));
 			GameObject row = ShopRow();
+			row.GetComponent<ShopItemController>().button.onClick.Add(CareCall(s, "ItemClicked", row));
 			if (s is KitchenShopController) { k.grid = grid; k.scroll = sv; k.item = row; }
 			else if (s is PotionShopController) { lab.grid = grid; lab.scroll = sv; lab.item = row; }
 			else if (s is BallShopController) { balls.grid = grid; balls.scroll = sv; balls.item = row; }
 			else { bath.grid = grid; bath.scroll = sv; bath.item = row; }
 		}
-		foreach (string n in new[] { "Breakfast", "Meals", "Fruits", "Vegetables", "Drinks", "Desserts" }) W(n, r.shopKitchen, typeof(UIButton), typeof(BoxCollider));
+		foreach (string n in new[] { "Breakfast", "Meals", "Fruits", "Vegetables", "Drinks", "Desserts" })
+		{
+			GameObject tab = W(n, r.shopKitchen, typeof(UIButton), typeof(BoxCollider));
+			tab.GetComponent<UIButton>().onClick.Add(CareCall(k, "MoveIndicator", tab));
+		}
 		k.selectionIndicator.transform.SetParent(r.shopKitchen.transform.Find("Breakfast"), false);
-		foreach (string n in new[] { "Watercans", "Clippers" }) W(n, r.shopBathroom, typeof(UIButton), typeof(BoxCollider));
+		foreach (string n in new[] { "Watercans", "Clippers" })
+		{
+			GameObject tab = W(n, r.shopBathroom, typeof(UIButton), typeof(BoxCollider));
+			tab.GetComponent<UIButton>().onClick.Add(CareCall(bath, "MoveIndicator", tab));
+		}
 
 		// the lists in the rooms: food in the kitchen, potions in the lab, toys in the game room
 		ItemScroller fl = Scroller("FoodList", room("Kitchen"), ItemTypes.Foods, "AttachFood", r.FoodItem);
@@ -89,8 +117,20 @@ public static partial class Scenes
 		fi.scroller = fl; fi.shop = k; fi.consumeBox = r.consumeBoxFood; fi.foodItemGhost = fl.foodItemGhost;
 		PotionItemController pi = r.PotionItem.AddComponent<PotionItemController>();
 		pi.scroller = pl; pi.shop = lab; pi.consumeBox = r.consumeBoxPotion; pi.potionItemGhost = pl.potionItemGhost;
+		// the tree's mouth boxes: a dragged food or potion gets ready over one, cancels out of it, is eaten when dropped on it
+		foreach ((GameObject box, MonoBehaviour item) in new (GameObject, MonoBehaviour)[] { (r.consumeBoxFood, fi), (r.consumeBoxPotion, pi) })
+		{
+			box.AddComponent<BoxCollider>().size = new Vector3(200, 200, 1);
+			box.GetComponent<TweenPosition>().enabled = false;
+			et = box.AddComponent<UIEventTrigger>();
+			et.onDragOver.Add(CareCall(item, "ConsumeReady")); et.onDragOut.Add(CareCall(item, "ConsumeReadyCancel")); et.onDrop.Add(CareCall(item, "Consume"));
+		}
+		// the toy ball: tapped in the air it is kicked; it lands on "UI Root"'s collider under the screen's bottom edge; its return slide waits for the game
 		PlayBallController ball = r.ballController.AddComponent<PlayBallController>();
-		r.ballController.AddComponent<Rigidbody>(); r.ballController.AddComponent<BoxCollider>();
+		r.ballController.AddComponent<Rigidbody>(); r.ballController.AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
+		r.ballController.GetComponent<TweenPosition>().enabled = false;
+		BoxCollider floor = root.AddComponent<BoxCollider>();
+		floor.center = new Vector3(0, -Screen.height / 2f - 50, 0); floor.size = new Vector3(Screen.width, 100, 100);
 		ball.scroller = bl;
 		// a dragged copy goes back to its list when its return (or eating) slide ends
 		r.FoodItem.GetComponent<TweenPosition>().onFinished.Add(new EventDelegate(fi, "HideShow"));
@@ -109,7 +149,15 @@ public static partial class Scenes
 		Func<int, Transform> at = i => { GameObject m = Go("BugPoint" + i, paths); m.transform.localPosition = new Vector3(60 * (i % 5) - 120, 150 + 40 * (i / 5), 0); return m.transform; };
 		bug.start1 = at(0); bug.start2 = at(1); bug.start3 = at(2); bug.start4 = at(3); bug.start5 = at(4);
 		bug.end1 = at(5); bug.end2 = at(6); bug.end3 = at(7); bug.end4 = at(8); bug.end5 = at(9);
-		if (tree.bug.GetComponent<Rigidbody>() == null) tree.bug.AddComponent<Rigidbody>().useGravity = false;
+		// the tree (kept across loads) is tickled by a stroke; a bug is flicked off by a swipe from it and is 50 UI pixels wide (scaled 32 on the tree, which has no UI scale)
+		if (tree.GetComponent<UIEventTrigger>() == null)
+		{
+			et = tree.gameObject.AddComponent<UIEventTrigger>();
+			et.onPress.Add(CareCall(tree, "TickleReady")); et.onDrag.Add(CareCall(tree, "Tickle"));
+			tree.bug.AddComponent<Rigidbody>().useGravity = false;
+			tree.bug.AddComponent<UIEventTrigger>().onDrag.Add(CareCall(bug, "FlickBug"));
+			tree.bug.GetComponent<BoxCollider>().size = Vector3.one * 50f * root.transform.localScale.x / 32f;
+		}
 
 		// the photo: its own camera, the flash, the props drawn over the picture, the share popup's pictures
 		r.screenShotCam = Cam("ScreenShotCam", root, false);
@@ -148,6 +196,14 @@ public static partial class Scenes
 		a.SetClip("transitionfromsap", 2f, (1.9f, "done"));
 	}
 
+	// An On Click or event-trigger entry: the method on its target, given these objects.
+	static EventDelegate CareCall(MonoBehaviour target, string method, params GameObject[] args)
+	{
+		EventDelegate d = new EventDelegate(target, method);
+		for (int i = 0; i < args.Length; i++) d.parameters[i].obj = args[i];
+		return d;
+	}
+
 	static InventoryItemBase Meters(InventoryItemBase i, float food, float water, float sun, float love)
 	{
 		i.food = food; i.water = water; i.sun = sun; i.love = love;
@@ -175,10 +231,12 @@ public static partial class Scenes
 		GameObject e = W(name + "Entry", null, typeof(ToolController), typeof(TweenRotation), typeof(UIButton), typeof(BoxCollider));
 		ToolController tc = e.GetComponent<ToolController>();
 		tc.itemInfoTxt = s.itemLabel;
-		EventDelegate d = new EventDelegate(tc, attach);
-		d.parameters[0].obj = dragged;
-		e.GetComponent<UIButton>().onClick.Add(d);
+		// a toy is picked up by a tap; food and potions are held from the press on and dragged to the mouth
+		e.GetComponent<BoxCollider>().size = new Vector3(100, 100, 1);
+		if (type == ItemTypes.Balls) e.GetComponent<UIButton>().onClick.Add(CareCall(tc, attach, dragged));
+		else e.AddComponent<UIEventTrigger>().onPress.Add(CareCall(tc, attach, dragged));
 		e.GetComponent<TweenPosition>().onFinished.Add(new EventDelegate(s, "TweenComplete"));
+		e.GetComponent<TweenPosition>().enabled = false;
 		s.itemObj = Prefab(e);
 		return s;
 	}

@@ -8,6 +8,7 @@ using Xunit;
 public class RoomCareTests
 {
 	static PlayerDataController P { get { return UnityEngine.Object.FindObjectOfType<PlayerDataController>(); } }
+	static RoomController R { get { return UnityEngine.Object.FindObjectOfType<RoomController>(); } }
 	static int Step { get { return CryptoPlayerPrefs.GetInt("FirstTimeStep"); } }
 
 	// A new player in the room, the welcome popup closed.
@@ -21,27 +22,31 @@ public class RoomCareTests
 
 	static string[] Go(string room) { return new[] { "press RoomController.LoadRoomByName " + room, "wait 90", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90" }; }
 
-	static string[] Buy(string menu, string shop, params string[] rows)
+	// A shop opened, a row's buy button tapped for each item, the shop closed.
+	static string[] Buy(string menu, params string[] rows)
 	{
 		return new[] { "press RoomController.LoadMenuScreen \"" + menu + "\"", "wait 30" }
-			.Concat(rows.Select(r => "press " + shop + ".ItemClicked \"Grid/" + r + "\"")).Concat(new[] { "wait 10", "press RoomController.unLoadMenuScreen", "wait 60" }).ToArray();
+			.Concat(rows.Select(r => "tap \"Grid/" + r + "/BuyMe\"")).Concat(new[] { "wait 10", "press RoomController.unLoadMenuScreen", "wait 60" }).ToArray();
 	}
 
-	static readonly string[] Water = { "press ToolController@WaterSpout.Attach WaterSpout", "press ToolController@WaterSpout.Pour", "wait 300",
-		"press ToolController@WaterSpout.unPour", "press ToolController@WaterSpout.Detach", "wait 60" };
+	// The watering can dragged from its place below the tree (UI pixel -250, -450) over the tree and held there for one pour (2.5 s).
+	static readonly string[] Water = { "mouse down 110 190", "wait 1", "mouse move 360 790", "wait 160", "mouse up 360 790", "wait 60" };
 
 	// The first feed and the first potion each earn an achievement, whose popup waits in the queue until closed.
 	static readonly string[] Achieved = { "press AchievementPopupController.Hide", "wait 90" };
 
+	// A food or potion pressed in its room's list, dragged to the tree's mouth and dropped there.
 	static string[] Give(string kind, string item)
 	{
-		return new[] { "tap \"" + kind + "ListScroll/" + item + "\"", "wait 2", "press " + kind + "ItemController.ConsumeReady", "press " + kind + "ItemController.Consume", "wait 60" };
+		string from = Play.Px(HostSession.Find(kind + "ListScroll/" + item).transform.position);
+		string to = Play.Px((kind == "Food" ? R.consumeBoxFood : R.consumeBoxPotion).transform.position);
+		return new[] { "mouse down " + from, "wait 2", "mouse move " + to, "wait 2", "mouse up " + to, "wait 60" };
 	}
 
 	// The wondergrow potion from the lab: the tree grows to level 3, the level popup pays its reward, the seedling turns sapling.
 	static void ToSapling(Play p)
 	{
-		p.Lines(Go("Lab")).Lines(Buy("Shop Lab", "PotionShopController", "wondergrow")).Lines(Give("Potion", "wondergrow"))
+		p.Lines(Go("Lab")).Lines(Buy("Shop Lab", "wondergrow")).Lines(Give("Potion", "wondergrow"))
 			.Lines("press HowToPlayPopupController@UpgradePopup.Hide", "wait 90", "press LevelPopupController.Hide", "wait 300");
 	}
 
@@ -55,19 +60,19 @@ public class RoomCareTests
 			Assert.Equal(0, Step);
 			p.Lines("press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90").Lines(Water).Lines("press LevelPopupController.Hide", "wait 90");
 			Assert.Equal(1, Step);
-			p.Lines("press RoomController.NextRoom next", "wait 120", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90")
-				.Lines(Buy("Shop Kitchen", "KitchenShopController", "Pancakes")).Lines(Give("Food", "Pancakes")).Lines(Achieved);
+			p.Lines("tap next", "wait 120", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90")
+				.Lines(Buy("Shop Kitchen", "Pancakes")).Lines(Give("Food", "Pancakes")).Lines(Achieved);
 			Assert.Equal(4, Step);
-			p.Lines("press RoomController.NextRoom next", "wait 120", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90",
-				"press RoomController.Charge Sun", "wait 60", "press RoomController.Charge Sun", "wait 30");
+			p.Lines("tap next", "wait 120", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90",
+				"tap Sun", "wait 60", "tap Sun", "wait 30");
 			Assert.Equal(5, Step);
-			p.Lines("press RoomController.NextRoom next", "wait 120", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90",
+			p.Lines("tap next", "wait 120", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90",
 				"press RoomController.LoadMenuScreen \"MiniGame Menu\"", "wait 60", "press RoomController.unLoadMenuScreen", "wait 60");
 			Assert.Equal(6, Step);
-			p.Lines("press RoomController.NextRoom next", "wait 120", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90")
-				.Lines(Buy("Shop Lab", "PotionShopController", "nutrientpotion")).Lines(Give("Potion", "nutrientpotion")).Lines(Achieved);
+			p.Lines("tap next", "wait 120", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90")
+				.Lines(Buy("Shop Lab", "nutrientpotion")).Lines(Give("Potion", "nutrientpotion")).Lines(Achieved);
 			Assert.Equal(8, Step);
-			p.Lines("press RoomController.NextRoom next", "wait 120", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90",
+			p.Lines("tap next", "wait 120", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90",
 				"press RoomController.CapturePhoto", "wait 200", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90");
 			Assert.Equal(9, Step);
 			Assert.True(PlayerDataController.swipeEnabled);
@@ -82,12 +87,12 @@ public class RoomCareTests
 		{
 			CryptoPlayerPrefs.SetString("FirstPlay", "False");
 			CryptoPlayerPrefs.SetInt("FirstTimeStep", 9);
-			p.ToRoom().Lines("press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90", "press RoomController.NextRoom next", "wait 90");
+			p.ToRoom().Lines("press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90", "tap next", "wait 90");
 			Assert.Equal(1, P.GetCurrentRoom());
-			p.Lines("press RoomController.PrevRoom prev", "wait 90", "press RoomController.PrevRoom prev", "wait 90");
+			p.Lines("tap prev", "wait 90", "tap prev", "wait 90");
 			Assert.Equal(5, P.GetCurrentRoom());
 			Assert.True(GameObject.Find("Hall").activeSelf);
-			p.Lines("press RoomController.LoadRoomByName Lab", "wait 90", "mouse down 900 300", "wait 10", "mouse move 600 300", "wait 5", "mouse up 600 300", "wait 90");
+			p.Lines("press RoomController.LoadRoomByName Lab", "wait 90", "mouse down 600 300", "wait 10", "mouse move 300 300", "wait 5", "mouse up 300 300", "wait 90");
 			Assert.Equal(5, P.GetCurrentRoom());
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
@@ -99,10 +104,10 @@ public class RoomCareTests
 		using (Play p = Room())
 		{
 			float sun = P.GetSunLevel();
-			p.Lines(Go("Bedroom")).Lines("press RoomController.Charge Sun", "wait 730");
+			p.Lines(Go("Bedroom")).Lines("tap Sun", "wait 730");
 			Assert.Equal("True", CryptoPlayerPrefs.GetString("Charging"));
 			Assert.Equal(sun + 2 * P.sunChargeRate / 10f, P.GetSunLevel(), 3);
-			p.Lines("press RoomController.Charge Sun", "wait 30");
+			p.Lines("tap Sun", "wait 30");
 			Assert.Equal("False", CryptoPlayerPrefs.GetString("Charging"));
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
@@ -113,10 +118,10 @@ public class RoomCareTests
 	{
 		using (Play p = Room())
 		{
-			float water = P.GetWaterLevel();
+			P.SetWaterLevel(0.5f);
 			int xp = P.GetExp(), level = P.GetLevel();
 			p.Lines(Water);
-			Assert.True(P.GetWaterLevel() > water + 0.2f);
+			Assert.Equal(0.75f, P.GetWaterLevel(), 2);
 			Assert.True(P.GetExp() > xp || P.GetLevel() > level);
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
@@ -127,28 +132,37 @@ public class RoomCareTests
 	{
 		using (Play p = Room())
 		{
-			p.Lines("press ToolController@Pruner.CheckClipperAction Pruner Popup");
+			p.Lines("mouse down 610 190", "wait 1", "mouse up 610 190", "wait 30");
 			Assert.False(GameObject.Find("Pruner").GetComponent<ToolController>().IsAttached());
+			Assert.Equal("popUp_locked_shears", p.Label("descriptionNoIcon"));
 			p.Lines("press PopupController@Popup.Hide", "wait 90");
 			ToSapling(p);
 			int coins = P.GetCoins();
-			p.Lines(Go("Bathroom")).Lines("press ToolController@Pruner.CheckClipperAction Pruner Popup", "press ToolController@Pruner.Prune", "wait 1200",
-				"press ToolController@Pruner.DetachPruner", "wait 30");
-			Assert.Equal(coins + 3, P.GetCoins());
+			p.Lines(Go("Bathroom")).Lines("mouse down 610 190", "wait 1", "mouse move 360 600", "wait 190", "mouse up 360 600", "wait 30");
+			Assert.Equal(coins + 1, P.GetCoins());
 			Assert.Equal(1, CryptoPlayerPrefs.GetInt("PruneCount"));
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
 
 	[Fact]
-	public void C6_C11_FoodBoughtInTheKitchenFeedsTheTreeAndTheSameFoodIsRefusedTheFourthTime()
+	public void C6_C11_C21_FoodBoughtInTheKitchenFeedsTheTree_AMealCompletesItsChallenge_TheSameFoodIsRefusedTheFourthTime()
 	{
-		using (Play p = Room())
+		using (Play p = new Play())
 		{
+			CryptoPlayerPrefs.SetString("ChallengeTime", DateTime.Now.ToString());
+			for (int i = 1; i <= 3; i++) CryptoPlayerPrefs.SetInt("Challenge" + i, 31 + i);
+			p.ToRoom().Lines("press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90");
 			int coins = P.GetCoins();
-			p.Lines(Go("Kitchen")).Lines(Buy("Shop Kitchen", "KitchenShopController", "Pancakes", "Pancakes", "Pancakes", "Pancakes", "Pancakes"));
+			p.Lines(Go("Kitchen")).Lines(Buy("Shop Kitchen", "Pancakes", "Pancakes", "Pancakes", "Pancakes", "Pancakes"));
 			Assert.Equal(coins - 250, P.GetCoins());
 			Assert.Equal(5, P.GetQuantity(0, ItemTypes.Foods));
+			// the soup (meal 100) counts for challenge 32 (the shop closed again after the tutorial's 4 s food hint)
+			p.Lines("wait 240", "press RoomController.LoadMenuScreen \"Shop Kitchen\"", "wait 30", "tap Meals", "wait 10", "tap \"Grid/Soup/BuyMe\"", "wait 10", "press RoomController.unLoadMenuScreen", "wait 60")
+				.Lines(Give("Food", "Soup")).Lines("wait 60");
+			Assert.Equal(0, P.GetQuantity(100, ItemTypes.Foods));
+			Assert.NotEqual(32, CryptoPlayerPrefs.GetInt("Challenge1"));
+			Assert.Equal(34, CryptoPlayerPrefs.GetInt("Challenge3"));
 			P.SetHungerLevel(0.1f);
 			for (int i = 0; i < 4; i++) p.Lines(Give("Food", "Pancakes"));
 			Assert.Equal(2, P.GetQuantity(0, ItemTypes.Foods));
@@ -163,7 +177,7 @@ public class RoomCareTests
 	{
 		using (Play p = Room())
 		{
-			p.Lines(Go("Lab")).Lines(Buy("Shop Lab", "PotionShopController", "aquapotion", "aquapotion")).Lines(Give("Potion", "aquapotion"));
+			p.Lines(Go("Lab")).Lines(Buy("Shop Lab", "aquapotion", "aquapotion")).Lines(Give("Potion", "aquapotion"));
 			Assert.Equal(1f, P.GetWaterLevel(), 2);
 			Assert.Equal(1, P.GetQuantity(0, ItemTypes.Potions));
 			Assert.True(p.Exceptions == 0, p.Errors);
@@ -171,20 +185,32 @@ public class RoomCareTests
 	}
 
 	[Fact]
-	public void C8_C13_AToyBoughtAndPickedPaysItsCoinsEveryFifthTap()
+	public void C8_C13_AToyBoughtAndPickedPaysItsCoinsEveryFifthTap_TheArrowsWaitTillItIsDown()
 	{
-		using (Play p = Room())
+		using (Play p = new Play())
 		{
+			CryptoPlayerPrefs.SetString("FirstPlay", "False");
+			CryptoPlayerPrefs.SetInt("FirstTimeStep", 9);
+			p.ToRoom().Lines("press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90");
+			P.SetCoins(500);
 			int coins = P.GetCoins();
-			p.Lines(Go("GameRoom")).Lines(Buy("Shop Gameroom", "BallShopController", "Plush", "Ball"));
+			p.Lines(Go("GameRoom")).Lines(Buy("Shop Gameroom", "Plush", "Ball"));
 			Assert.Equal(coins - 100, P.GetCoins());
 			Assert.Equal(0, P.currentBall);
+			// picked from the list, the ball is tapped and thrown up, then tapped in the air each time it is back down
 			p.Lines("tap \"BallListScroll/BallListEntry(Clone)\"", "wait 2");
 			coins = P.GetCoins();
-			for (int i = 0; i < 4; i++) p.Lines("press PlayBallController.Boost");
+			p.Lines("mouse down 150 300", "wait 1", "mouse move 150 360", "wait 1", "mouse up 150 360", "wait 70");
+			GameObject ball = GameObject.Find("PlayBall");
+			for (int i = 0; i < 3; i++) p.Lines("mouse down " + Play.Px(ball.transform.position), "wait 1", "mouse up " + Play.Px(ball.transform.position), "wait 70");
 			Assert.Equal(coins, P.GetCoins());
-			p.Lines("press PlayBallController.Boost", "press PlayBallController.Detach", "wait 60");
+			p.Lines("mouse down " + Play.Px(ball.transform.position), "wait 1", "mouse up " + Play.Px(ball.transform.position), "wait 1");
 			Assert.Equal(coins + 5, P.GetCoins());
+			// once the ball is down on the floor the arrows work again
+			p.Lines("tap next", "wait 30");
+			Assert.Equal(3, P.GetCurrentRoom());
+			p.Lines("wait 150", "tap next", "wait 90");
+			Assert.Equal(4, P.GetCurrentRoom());
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
@@ -195,14 +221,14 @@ public class RoomCareTests
 		using (Play p = Room())
 		{
 			P.SetLoveLevel(0.5f);
-			p.Lines("press TreeAnimationController.TickleReady", "press TreeAnimationController.Tickle", "wait 10");
+			p.Lines("mouse down 360 700", "wait 1", "mouse move 420 700", "wait 10", "mouse up 420 700", "wait 10");
 			Assert.Equal(0.52f, P.GetLoveLevel(), 2);
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
 
 	[Fact]
-	public void C10_BugsComeWhenEveryMeterIsEmptyAndWaterWashesThemAway()
+	public void C10_BugsComeWhenEveryMeterIsEmpty_ASwipeFlicksOneOff_WaterWashesTheRestAway()
 	{
 		using (Play p = Room())
 		{
@@ -210,6 +236,11 @@ public class RoomCareTests
 			p.Lines("press RoomController.ResetMeters", "pause", "resume", "wait 30");
 			Assert.Equal(5, CryptoPlayerPrefs.GetInt("bugCount"));
 			Assert.NotNull(GameObject.Find("bug5"));
+			Vector3 bug = GameObject.Find("bug1").transform.position;
+			p.Lines("mouse down " + Play.Px(bug), "wait 1", "mouse move " + Play.Px(bug + Vector3.left * 0.1f), "wait 1", "mouse move " + Play.Px(bug + Vector3.left * 0.2f), "wait 1",
+				"mouse up " + Play.Px(bug + Vector3.left * 0.2f), "wait 10");
+			Assert.Equal(4, CryptoPlayerPrefs.GetInt("bugCount"));
+			Assert.Equal(0, CryptoPlayerPrefs.GetInt("bug1"));
 			p.Lines(Go("Bathroom")).Lines(Water).Lines(Water).Lines(Water).Lines(Water).Lines("wait 120");
 			Assert.Equal(0, CryptoPlayerPrefs.GetInt("bugCount"));
 			Assert.Equal(1, CryptoPlayerPrefs.GetInt("RemoveBugCount"));
@@ -223,7 +254,7 @@ public class RoomCareTests
 		using (Play p = Room())
 		{
 			P.SetCoins(40);
-			p.Lines(Go("Kitchen")).Lines(Buy("Shop Kitchen", "KitchenShopController", "Pancakes"));
+			p.Lines(Go("Kitchen")).Lines(Buy("Shop Kitchen", "Pancakes"));
 			Assert.Equal(40, P.GetCoins());
 			Assert.Equal(0, P.GetQuantity(0, ItemTypes.Foods));
 			Assert.Equal("popUp_notEnoughCoins_description", p.Label("descriptionNoIcon"));
@@ -242,9 +273,9 @@ public class RoomCareTests
 			using (Play p = Room())
 			{
 				int coins = P.GetCoins();
-				p.Lines(Go("Kitchen")).Lines(Buy("Shop Kitchen", "KitchenShopController", "Pancakes Deluxe"));
+				p.Lines(Go("Kitchen")).Lines(Buy("Shop Kitchen", "Pancakes Deluxe"));
 				Assert.Equal(coins - 60, P.GetCoins());
-				p.Lines(Go("GameRoom")).Lines(Buy("Shop Gameroom", "BallShopController", "Soccer Ball"));
+				p.Lines(Go("GameRoom")).Lines(Buy("Shop Gameroom", "Soccer Ball"));
 				Assert.Equal(coins - 60 - 150, P.GetCoins());
 				Assert.True(p.Exceptions == 0, p.Errors);
 			}
@@ -272,8 +303,8 @@ public class RoomCareTests
 		using (Play p = Room())
 		{
 			int coins = P.GetCoins();
-			p.Lines(Go("Bathroom")).Lines("press RoomController.LoadMenuScreen \"Shop Bathroom\"", "wait 30", "press BathShopController.ItemClicked \"Grid/Golden Can\"",
-				"press BathShopController.MoveIndicator Clippers", "wait 10", "press BathShopController.ItemClicked \"Grid/Golden Shears\"", "wait 30");
+			p.Lines(Go("Bathroom")).Lines("press RoomController.LoadMenuScreen \"Shop Bathroom\"", "wait 30", "tap \"Grid/Golden Can/BuyMe\"",
+				"tap Clippers", "wait 10", "tap \"Grid/Golden Shears/BuyMe\"", "wait 30");
 			Assert.Equal(1, P.waterSpout);
 			Assert.Equal(1, P.clipper);
 			Assert.Equal(coins - 200, P.GetCoins());
@@ -322,8 +353,8 @@ public class RoomCareTests
 			p.Lines(Go("Hall")).Lines("press RoomController.CapturePhoto", "wait 200", "press SharePhotoPopupController.ScreenToShare", "wait 10");
 			string png = Directory.GetFiles(Path.Combine(p.DataPath, "Tree Story"), "Sprout_*.png").Single();
 			byte[] b = File.ReadAllBytes(png);
-			Assert.Equal(1280, (b[16] << 24) | (b[17] << 16) | (b[18] << 8) | b[19]);
-			Assert.Equal(720, (b[20] << 24) | (b[21] << 16) | (b[22] << 8) | b[23]);
+			Assert.Equal(720, (b[16] << 24) | (b[17] << 16) | (b[18] << 8) | b[19]);
+			Assert.Equal(1280, (b[20] << 24) | (b[21] << 16) | (b[22] << 8) | b[23]);
 			Assert.Contains(p.Log, l => l.Contains("ts_ShareImage(" + png));
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
@@ -334,7 +365,7 @@ public class RoomCareTests
 	{
 		using (Play p = Room())
 		{
-			p.Lines(Go("Lab")).Lines(Buy("Shop Lab", "PotionShopController", "wondergrow")).Lines(Give("Potion", "wondergrow"))
+			p.Lines(Go("Lab")).Lines(Buy("Shop Lab", "wondergrow")).Lines(Give("Potion", "wondergrow"))
 				.Lines("press HowToPlayPopupController@UpgradePopup.Hide", "wait 90");
 			int coins = P.GetCoins();
 			p.Lines("press LevelPopupController.Hide");
