@@ -64,9 +64,8 @@ public class RoomExtraTests
 			p.Lines("press RoomController.CheckVanityShopAction \"Shop Bedroom\" Popup", "wait 60");
 			Assert.Equal("popUp_locked_clothes", HostSession.Find("Popup/descriptionNoIcon").GetComponent<UILabel>().text);
 			p.Lines("press PopupController@Popup.Hide", "wait 60", "press RoomController.LoadRoomByName Lab", "wait 90", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90",
-				"press RoomController.LoadMenuScreen \"Shop Lab\"", "wait 30", "press PotionShopController.ItemClicked \"Grid/wondergrow\"", "wait 10",
-				"press RoomController.unLoadMenuScreen", "wait 60", "tap \"PotionListScroll/wondergrow\"", "wait 2", "press PotionItemController.ConsumeReady",
-				"press PotionItemController.Consume", "wait 60", "press HowToPlayPopupController@UpgradePopup.Hide", "wait 90", "press LevelPopupController.Hide", "wait 300",
+				"press RoomController.LoadMenuScreen \"Shop Lab\"", "wait 30", "tap \"Grid/wondergrow/BuyMe\"", "wait 10", "press RoomController.unLoadMenuScreen", "wait 60",
+				"mouse down 505 725", "wait 2", "mouse move 360 790", "wait 2", "mouse up 360 790", "wait 60", "press HowToPlayPopupController@UpgradePopup.Hide", "wait 90", "press LevelPopupController.Hide", "wait 300",
 				"press RoomController.CheckVanityShopAction \"Shop Bedroom\" Popup", "wait 60", "press ShopMenuController.MoveIndicator Bodywear", "wait 5");
 			Assert.Equal("vanityCatShirts", p.Label("ShopTitle"));
 			int coins = Pd.GetCoins();
