@@ -201,10 +201,9 @@ public class RoomCareTests
 			p.Lines("tap \"BallListScroll/BallListEntry(Clone)\"", "wait 2");
 			coins = P.GetCoins();
 			p.Lines("mouse down 150 300", "wait 1", "mouse move 150 360", "wait 1", "mouse up 150 360", "wait 70");
-			GameObject ball = GameObject.Find("PlayBall");
-			for (int i = 0; i < 3; i++) p.Lines("mouse down " + Play.Px(ball.transform.position), "wait 1", "mouse up " + Play.Px(ball.transform.position), "wait 70");
+			for (int i = 0; i < 3; i++) p.Lines("mouse down 150 330", "wait 1", "mouse up 150 330", "wait 70");
 			Assert.Equal(coins, P.GetCoins());
-			p.Lines("mouse down " + Play.Px(ball.transform.position), "wait 1", "mouse up " + Play.Px(ball.transform.position), "wait 1");
+			p.Lines("mouse down 150 330", "wait 1", "mouse up 150 330", "wait 1");
 			Assert.Equal(coins + 5, P.GetCoins());
 			// once the ball is down on the floor the arrows work again
 			p.Lines("tap next", "wait 30");
