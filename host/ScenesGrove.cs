@@ -72,8 +72,8 @@ public static partial class Scenes
 	{
 		KitchenShopController k = Add<KitchenShopController>("KitchenStock", parent);
 		Func<int, string, SubCat, List<InventoryItemBase>> food = (id, n, c) => new List<InventoryItemBase> { Item(id, n, ItemTypes.Foods, c, 50) };
-		k.breakfast = food(0, "Pancakes", SubCat.Breakfast); k.meals = food(1, "Soup", SubCat.Meals); k.fruits = food(2, "Apple", SubCat.Fruits);
-		k.vegetables = food(3, "Carrot", SubCat.Vegetables); k.drinks = food(4, "Juice", SubCat.Drinks); k.desserts = food(5, "Cookie", SubCat.Desserts);
+		k.breakfast = food(0, "Pancakes", SubCat.Breakfast); k.meals = food(100, "Soup", SubCat.Meals); k.fruits = food(200, "Apple", SubCat.Fruits);
+		k.vegetables = food(300, "Carrot", SubCat.Vegetables); k.drinks = food(400, "Juice", SubCat.Drinks); k.desserts = food(500, "Cookie", SubCat.Desserts);
 		return k;
 	}
 

@@ -26,9 +26,9 @@ public class ServiceTests
 		{
 			p.ToRoom();
 			int coins = Coins(p);
-			p.Lines("remote action {\"coins\":\"250\",\"title\":\"Gift!\"}", "remote action {\"food\":\"3\"}", "remote action hello there");
+			p.Lines("remote action {\"coins\":\"250\",\"title\":\"Gift!\"}", "remote action {\"food\":\"300\"}", "remote action hello there");
 			Assert.Equal(coins + 250, Coins(p));
-			Assert.True(Has(Data.foods, Named(Kitchen.vegetables, 3)));
+			Assert.True(Has(Data.foods, Named(Kitchen.vegetables, 300)));
 			p.Lines("tap HowToPlayPopup/CloseButton", "wait 90");
 			Assert.Equal("250 coinShop_coins", p.Label("shortdesc"));
 			Assert.Equal("Gift!", GameObject.Find("IAMRewardPopup").GetComponent<IAMRewardPopupController>().title.text);
@@ -50,11 +50,11 @@ public class ServiceTests
 			Assert.True(Has(Data.sproutlings, Named(Data.shopSproutlings.sproutlings, 1)));
 			Assert.Contains("Application.OpenURL: http://promo.example/p", p.Log);
 			OnToRoom(p);
-			foreach (string a in new[] { "food\":\"3", "potion\":\"1", "wateringcan\":\"1", "shears\":\"1", "plush\":\"1", "timeboosts\":\"2", "vanityitem\":\"501" })
+			foreach (string a in new[] { "food\":\"300", "potion\":\"1", "wateringcan\":\"1", "shears\":\"1", "plush\":\"1", "timeboosts\":\"2", "vanityitem\":\"501" })
 				p.Lines("remote action {\"" + a + "\"}");
 			PlayerDataController d = Data;
 			BathShopController bath = Room.shopBathroom.GetComponent<BathShopController>();
-			Assert.True(Has(d.foods, Named(Kitchen.vegetables, 3)) && Has(d.potions, Named(Room.shopLab.GetComponent<PotionShopController>().potions, 1)));
+			Assert.True(Has(d.foods, Named(Kitchen.vegetables, 300)) && Has(d.potions, Named(Room.shopLab.GetComponent<PotionShopController>().potions, 1)));
 			Assert.True(Has(d.waterSpouts, Named(bath.waterSpouts, 1)) && Has(d.clippers, Named(bath.clippers, 1)));
 			Assert.True(Has(d.balls, Named(Room.shopGameRoom.GetComponent<BallShopController>().balls, 1)));
 			Assert.Equal("2", p.Label("timeBoostsCountLabel"));
@@ -83,13 +83,13 @@ public class ServiceTests
 	{
 		using (Play p = new Play())
 		{
-			p.Lines("remote open {\"coins\":\"100\",\"timeboosts\":\"3\",\"food\":\"2\",\"sproutling\":\"2\"}").ToGrove();
+			p.Lines("remote open {\"coins\":\"100\",\"timeboosts\":\"3\",\"food\":\"200\",\"sproutling\":\"2\"}").ToGrove();
 			Assert.Equal("130", p.Label("coins"));
 			Assert.Equal("100 coinShop_coins", p.Label("shortdesc"));
 			Assert.True(Has(Data.sproutlings, Named(Data.shopSproutlings.sproutlings, 2)));
 			OnToRoom(p);
 			Assert.Equal("3", p.Label("timeBoostsCountLabel"));
-			Assert.True(Has(Data.foods, Named(Kitchen.fruits, 2)));
+			Assert.True(Has(Data.foods, Named(Kitchen.fruits, 200)));
 			int coins = Coins(p);
 			p.Lines("remote push {\"debug_coins\":\"40\",\"coins\":\"500\"}");
 			Assert.Equal(coins + 40, Coins(p));
