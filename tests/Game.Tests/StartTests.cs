@@ -36,8 +36,8 @@ public class StartTests
 			Assert.Equal("CoreGame", p.Scene);
 			Assert.True(int.Parse(p.Label("CoinLabel")) >= int.Parse(coins));
 			Assert.Equal("LV.1", p.Label("level"));
-			p.Lines("press RoomController.LoadMenuScreen TreeInfo", "wait 60");
-			Assert.Equal("Sprout", UnityEngine.GameObject.Find("treeName").GetComponent<UILabel>().text);
+			p.Lines("tap TreeInfoButton", "wait 60");
+			Assert.Equal("Sprout", p.Label("treeName"));
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
