@@ -100,6 +100,16 @@ public static partial class Scenes
 			GameObject tab = W(n, r.shopBathroom, typeof(UIButton), typeof(BoxCollider));
 			tab.GetComponent<UIButton>().onClick.Add(CareCall(bath, "MoveIndicator", tab));
 		}
+		// each room's shop button opens its shop (the bedroom's closet opens from a sapling on, else the locked popup); the lab shop's ad row plays an ad
+		foreach ((string n, GameObject b, GameObject shop) in new[] { ("Kitchen", r.new_FoodShop, r.shopKitchen), ("Lab", r.new_PotionsShop, r.shopLab),
+			("Bathroom", W("new_BathShop", root), r.shopBathroom), ("GameRoom", W("new_BallShop", root), r.shopGameRoom) })
+		{
+			b.transform.SetParent(room(n).transform, false);
+			RmClick(b, r, "LoadMenuScreen", shop);
+		}
+		r.new_ClothesShop.transform.SetParent(room("Bedroom").transform, false);
+		RmClick(r.new_ClothesShop.gameObject, r, "CheckVanityShopAction", r.shopBedroom, root.transform.Find("Popup").gameObject);
+		RmClick(lab.ad_itemGO, lab, "ShowAd");
 
 		// the lists in the rooms: food in the kitchen, potions in the lab, toys in the game room
 		ItemScroller fl = Scroller("FoodList", room("Kitchen"), ItemTypes.Foods, "AttachFood", r.FoodItem);
@@ -167,6 +177,14 @@ public static partial class Scenes
 		SharePhotoPopupController sp = r.cameraSPController;
 		sp.mainWidth = 640; sp.mainHeight = 360; sp.secondWidth = 320; sp.secondHeight = 180;
 		sp.secondPhotoMenu.SetActive(false);
+		// the Hall's camera button; the share popup's buttons: share, edit (caption, random caption, save the edited photo, back)
+		r.new_GroveCamera.transform.SetParent(room("Hall").transform, false);
+		RmClick(r.new_GroveCamera, r, "CapturePhoto");
+		r.new_btnShare = new[] { RmClick(W("ShareButton", sp.gameObject), sp, "ScreenToShare") };
+		RmClick(W("EditButton", sp.gameObject), sp, "ShowSecondPhotoMenu");
+		RmClick(W("RandomCaption", sp.secondPhotoMenu), sp, "RandomizeCustomText");
+		RmClick(W("SaveEdit", sp.secondPhotoMenu), sp, "SaveEditedPhoto");
+		RmClick(W("EditBack", sp.secondPhotoMenu), sp, "HideSecondPhotoMenu");
 		// the level-up popup's close-up camera; the microphone's play button
 		GameObject.Find("LevelPopup").GetComponent<LevelPopupController>().levelUpCam = Cam("LevelUpCam", root, false);
 		GameObject.Find("PlantingPopup1").GetComponent<PlantingPopupController>().levelUpCam = Cam("PlantingCam", root, false);
@@ -174,7 +192,14 @@ public static partial class Scenes
 		mic._asource = mic.GetComponent<AudioSource>();
 		mic.playBtn = Add<UISprite>("PlayRecording", room("Hall"), Widget[0], typeof(UIButton), typeof(BoxCollider));
 		mic.spritePlay = "btnPlay"; mic.spriteStop = "btnStop";
-		Go("Mic", room("Hall"), typeof(BoxCollider));
+		mic.playBtn.GetComponent<UIButton>().onClick.Add(CareCall(mic, "TogglePlayStop"));
+		mic.playBtn.transform.localPosition = new Vector3(280, 450, 0);
+		// the mic button records while held, keeps the recording when let go, drops it when the finger slides off
+		GameObject micBtn = Go("Mic", room("Hall"), typeof(BoxCollider));
+		micBtn.transform.localPosition = new Vector3(-280, 450, 0);
+		micBtn.GetComponent<BoxCollider>().size = new Vector3(120, 120, 1);
+		et = micBtn.AddComponent<UIEventTrigger>();
+		et.onPress.Add(CareCall(mic, "Record", micBtn, micBtn)); et.onClick.Add(CareCall(mic, "StopRecording")); et.onDragStart.Add(CareCall(mic, "CancelRecording"));
 
 		// the effects whose particles the code tints keep their particle list (the effect art itself is missing)
 		foreach (string fx in new[] { "FX/FX_PotionMagic", "FX/FX_PhaseUp_Generic" })

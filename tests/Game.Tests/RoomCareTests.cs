@@ -16,24 +16,24 @@ public class RoomCareTests
 	{
 		Play p = new Play();
 		p.ToRoom();
-		p.Lines("press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90");
+		p.Lines("tap HowToPlayPopup/CloseButton", "wait 90");
 		return p;
 	}
 
-	static string[] Go(string room) { return new[] { "press RoomController.LoadRoomByName " + room, "wait 90", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90" }; }
+	static string[] Go(string room) { return new[] { "press RoomController.LoadRoomByName " + room, "wait 90", "tap HowToPlayPopup/CloseButton", "wait 90" }; }
 
-	// A shop opened, a row's buy button tapped for each item, the shop closed.
-	static string[] Buy(string menu, params string[] rows)
+	// A shop opened by its room's shop button, a row's buy button tapped for each item, the shop closed.
+	static string[] Buy(string button, params string[] rows)
 	{
-		return new[] { "press RoomController.LoadMenuScreen \"" + menu + "\"", "wait 30" }
-			.Concat(rows.Select(r => "tap \"Grid/" + r + "/BuyMe\"")).Concat(new[] { "wait 10", "press RoomController.unLoadMenuScreen", "wait 60" }).ToArray();
+		return new[] { "tap " + button, "wait 30" }
+			.Concat(rows.Select(r => "tap \"Grid/" + r + "/BuyMe\"")).Concat(new[] { "wait 10", "tap CloseMenuButton", "wait 60" }).ToArray();
 	}
 
 	// The watering can dragged from its place below the tree (UI pixel -250, -450) over the tree and held there for one pour (2.5 s).
 	static readonly string[] Water = { "mouse down 110 190", "wait 1", "mouse move 360 790", "wait 160", "mouse up 360 790", "wait 60" };
 
 	// The first feed and the first potion each earn an achievement, whose popup waits in the queue until closed.
-	static readonly string[] Achieved = { "press AchievementPopupController.Hide", "wait 90" };
+	static readonly string[] Achieved = { "tap AchievementPopup/CloseButton", "wait 90" };
 
 	// A food or potion pressed in its room's list, dragged to the tree's mouth and dropped there.
 	static string[] Give(string kind, string item)
@@ -46,8 +46,8 @@ public class RoomCareTests
 	// The wondergrow potion from the lab: the tree grows to level 3, the level popup pays its reward, the seedling turns sapling.
 	static void ToSapling(Play p)
 	{
-		p.Lines(Go("Lab")).Lines(Buy("Shop Lab", "wondergrow")).Lines(Give("Potion", "wondergrow"))
-			.Lines("press HowToPlayPopupController@UpgradePopup.Hide", "wait 90", "press LevelPopupController.Hide", "wait 300");
+		p.Lines(Go("Lab")).Lines(Buy("new_PotionsShop", "wondergrow")).Lines(Give("Potion", "wondergrow"))
+			.Lines("tap UpgradePopup/CloseButton", "wait 90", "tap LevelPopup/CloseButton", "wait 300");
 	}
 
 	[Fact]
@@ -58,22 +58,23 @@ public class RoomCareTests
 			p.ToRoom();
 			Assert.True(P.GetCoins() >= 500);
 			Assert.Equal(0, Step);
-			p.Lines("press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90").Lines(Water).Lines("press LevelPopupController.Hide", "wait 90");
+			p.Lines("tap HowToPlayPopup/CloseButton", "wait 90").Lines(Water).Lines("tap LevelPopup/CloseButton", "wait 90");
 			Assert.Equal(1, Step);
-			p.Lines("tap next", "wait 120", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90")
-				.Lines(Buy("Shop Kitchen", "Pancakes")).Lines(Give("Food", "Pancakes")).Lines(Achieved);
+			p.Lines("tap next", "wait 120", "tap HowToPlayPopup/CloseButton", "wait 90")
+				.Lines(Buy("new_FoodShop", "Pancakes")).Lines(Give("Food", "Pancakes")).Lines(Achieved);
 			Assert.Equal(4, Step);
-			p.Lines("tap next", "wait 120", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90",
+			p.Lines("tap next", "wait 120", "tap HowToPlayPopup/CloseButton", "wait 90",
 				"tap Sun", "wait 60", "tap Sun", "wait 30");
 			Assert.Equal(5, Step);
-			p.Lines("tap next", "wait 120", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90",
-				"press RoomController.LoadMenuScreen \"MiniGame Menu\"", "wait 60", "press RoomController.unLoadMenuScreen", "wait 60");
+			p.Lines("tap next", "wait 120", "tap HowToPlayPopup/CloseButton", "wait 90",
+				"tap new_Joystick", "wait 60", "tap CloseMenuButton", "wait 60");
 			Assert.Equal(6, Step);
-			p.Lines("tap next", "wait 120", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90")
-				.Lines(Buy("Shop Lab", "nutrientpotion")).Lines(Give("Potion", "nutrientpotion")).Lines(Achieved);
+			p.Lines("tap next", "wait 120", "tap HowToPlayPopup/CloseButton", "wait 90")
+				.Lines(Buy("new_PotionsShop", "nutrientpotion")).Lines(Give("Potion", "nutrientpotion")).Lines(Achieved)
+				.Lines("tap UpgradePopup/CloseButton", "wait 90", "tap LevelPopup/CloseButton", "wait 300");
 			Assert.Equal(8, Step);
-			p.Lines("tap next", "wait 120", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90",
-				"press RoomController.CapturePhoto", "wait 200", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90");
+			p.Lines("tap next", "wait 120", "tap HowToPlayPopup/CloseButton", "wait 90",
+				"tap new_GroveCamera", "wait 200", "tap HowToPlayPopup/CloseButton", "wait 90");
 			Assert.Equal(9, Step);
 			Assert.True(PlayerDataController.swipeEnabled);
 			Assert.True(p.Exceptions == 0, p.Errors);
@@ -87,7 +88,7 @@ public class RoomCareTests
 		{
 			CryptoPlayerPrefs.SetString("FirstPlay", "False");
 			CryptoPlayerPrefs.SetInt("FirstTimeStep", 9);
-			p.ToRoom().Lines("press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90", "tap next", "wait 90");
+			p.ToRoom().Lines("tap HowToPlayPopup/CloseButton", "wait 90", "tap next", "wait 90");
 			Assert.Equal(1, P.GetCurrentRoom());
 			p.Lines("tap prev", "wait 90", "tap prev", "wait 90");
 			Assert.Equal(5, P.GetCurrentRoom());
@@ -135,7 +136,7 @@ public class RoomCareTests
 			p.Lines("mouse down 610 190", "wait 1", "mouse up 610 190", "wait 30");
 			Assert.False(GameObject.Find("Pruner").GetComponent<ToolController>().IsAttached());
 			Assert.Equal("popUp_locked_shears", p.Label("descriptionNoIcon"));
-			p.Lines("press PopupController@Popup.Hide", "wait 90");
+			p.Lines("tap Popup/CloseButton", "wait 90");
 			ToSapling(p);
 			int coins = P.GetCoins();
 			p.Lines(Go("Bathroom")).Lines("mouse down 610 190", "wait 1", "mouse move 360 600", "wait 190", "mouse up 360 600", "wait 30");
@@ -152,13 +153,13 @@ public class RoomCareTests
 		{
 			CryptoPlayerPrefs.SetString("ChallengeTime", DateTime.Now.ToString());
 			for (int i = 1; i <= 3; i++) CryptoPlayerPrefs.SetInt("Challenge" + i, 31 + i);
-			p.ToRoom().Lines("press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90");
+			p.ToRoom().Lines("tap HowToPlayPopup/CloseButton", "wait 90");
 			int coins = P.GetCoins();
-			p.Lines(Go("Kitchen")).Lines(Buy("Shop Kitchen", "Pancakes", "Pancakes", "Pancakes", "Pancakes", "Pancakes"));
+			p.Lines(Go("Kitchen")).Lines(Buy("new_FoodShop", "Pancakes", "Pancakes", "Pancakes", "Pancakes", "Pancakes"));
 			Assert.Equal(coins - 250, P.GetCoins());
 			Assert.Equal(5, P.GetQuantity(0, ItemTypes.Foods));
 			// the soup (meal 100) counts for challenge 32 (the shop closed again after the tutorial's 4 s food hint)
-			p.Lines("wait 240", "press RoomController.LoadMenuScreen \"Shop Kitchen\"", "wait 30", "tap Meals", "wait 10", "tap \"Grid/Soup/BuyMe\"", "wait 10", "press RoomController.unLoadMenuScreen", "wait 60")
+			p.Lines("wait 240", "tap new_FoodShop", "wait 30", "tap Meals", "wait 10", "tap \"Grid/Soup/BuyMe\"", "wait 10", "tap CloseMenuButton", "wait 60")
 				.Lines(Give("Food", "Soup")).Lines("wait 60");
 			Assert.Equal(0, P.GetQuantity(100, ItemTypes.Foods));
 			Assert.NotEqual(32, CryptoPlayerPrefs.GetInt("Challenge1"));
@@ -177,7 +178,7 @@ public class RoomCareTests
 	{
 		using (Play p = Room())
 		{
-			p.Lines(Go("Lab")).Lines(Buy("Shop Lab", "aquapotion", "aquapotion")).Lines(Give("Potion", "aquapotion"));
+			p.Lines(Go("Lab")).Lines(Buy("new_PotionsShop", "aquapotion", "aquapotion")).Lines(Give("Potion", "aquapotion"));
 			Assert.Equal(1f, P.GetWaterLevel(), 2);
 			Assert.Equal(1, P.GetQuantity(0, ItemTypes.Potions));
 			Assert.True(p.Exceptions == 0, p.Errors);
@@ -191,10 +192,10 @@ public class RoomCareTests
 		{
 			CryptoPlayerPrefs.SetString("FirstPlay", "False");
 			CryptoPlayerPrefs.SetInt("FirstTimeStep", 9);
-			p.ToRoom().Lines("press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90");
+			p.ToRoom().Lines("tap HowToPlayPopup/CloseButton", "wait 90");
 			P.SetCoins(500);
 			int coins = P.GetCoins();
-			p.Lines(Go("GameRoom")).Lines(Buy("Shop Gameroom", "Plush", "Ball"));
+			p.Lines(Go("GameRoom")).Lines(Buy("new_BallShop", "Plush", "Ball"));
 			Assert.Equal(coins - 100, P.GetCoins());
 			Assert.Equal(0, P.currentBall);
 			// picked from the list, the ball is tapped and thrown up, then tapped in the air each time it is back down
@@ -253,7 +254,7 @@ public class RoomCareTests
 		using (Play p = Room())
 		{
 			P.SetCoins(40);
-			p.Lines(Go("Kitchen")).Lines(Buy("Shop Kitchen", "Pancakes"));
+			p.Lines(Go("Kitchen")).Lines(Buy("new_FoodShop", "Pancakes"));
 			Assert.Equal(40, P.GetCoins());
 			Assert.Equal(0, P.GetQuantity(0, ItemTypes.Foods));
 			Assert.Equal("popUp_notEnoughCoins_description", p.Label("descriptionNoIcon"));
@@ -272,9 +273,9 @@ public class RoomCareTests
 			using (Play p = Room())
 			{
 				int coins = P.GetCoins();
-				p.Lines(Go("Kitchen")).Lines(Buy("Shop Kitchen", "Pancakes Deluxe"));
+				p.Lines(Go("Kitchen")).Lines(Buy("new_FoodShop", "Pancakes Deluxe"));
 				Assert.Equal(coins - 60, P.GetCoins());
-				p.Lines(Go("GameRoom")).Lines(Buy("Shop Gameroom", "Soccer Ball"));
+				p.Lines(Go("GameRoom")).Lines(Buy("new_BallShop", "Soccer Ball"));
 				Assert.Equal(coins - 60 - 150, P.GetCoins());
 				Assert.True(p.Exceptions == 0, p.Errors);
 			}
@@ -288,7 +289,7 @@ public class RoomCareTests
 		using (Play p = Room())
 		{
 			int coins = P.GetCoins();
-			p.Lines(Go("Lab")).Lines("press RoomController.LoadMenuScreen \"Shop Lab\"", "wait 30", "press PotionShopController.ShowAd", "wait 30");
+			p.Lines(Go("Lab")).Lines("tap new_PotionsShop", "wait 30", "tap ad_itemGO", "wait 30");
 			Assert.Equal(1, CryptoPlayerPrefs.GetInt("adswatched_potion"));
 			Assert.Equal(1, P.potions.Sum(i => i.quantity));
 			Assert.Equal(coins, P.GetCoins());
@@ -302,7 +303,7 @@ public class RoomCareTests
 		using (Play p = Room())
 		{
 			int coins = P.GetCoins();
-			p.Lines(Go("Bathroom")).Lines("press RoomController.LoadMenuScreen \"Shop Bathroom\"", "wait 30", "tap \"Grid/Golden Can/BuyMe\"",
+			p.Lines(Go("Bathroom")).Lines("tap new_BathShop", "wait 30", "tap \"Grid/Golden Can/BuyMe\"",
 				"tap Clippers", "wait 10", "tap \"Grid/Golden Shears/BuyMe\"", "wait 30");
 			Assert.Equal(1, P.waterSpout);
 			Assert.Equal(1, P.clipper);
@@ -317,12 +318,12 @@ public class RoomCareTests
 	{
 		using (Play p = Room())
 		{
-			p.Lines("press RoomController.LoadMenuScreen \"MiniGame Menu\"", "wait 30");
+			p.Lines("tap new_Joystick", "wait 30");
 			int coins = P.GetCoins(), lockLevel = CryptoPlayerPrefs.GetInt("GoalLevelLock");
-			p.Lines("press MiniGameLockController@Goal.UnlockMiniGame", "press PopupController@Popup.OnClick2", "wait 30");
+			p.Lines("tap Goal/LockCover", "tap Popup/button2", "wait 30");
 			Assert.Equal(0, CryptoPlayerPrefs.GetInt("GoalLevelLock"));
 			Assert.Equal(coins - 500 * lockLevel, P.GetCoins());
-			p.Lines("press MiniGameLockController@Pipes.UnlockMiniGame", "press PopupController@Popup.OnClick2", "wait 30");
+			p.Lines("tap Pipes/LockCover", "tap Popup/button2", "wait 30");
 			Assert.NotEqual(0, CryptoPlayerPrefs.GetInt("PipesLevelLock"));
 			Assert.Equal("popUp_notEnoughCoins_description", p.Label("descriptionNoIcon"));
 			Assert.True(p.Exceptions == 0, p.Errors);
@@ -337,7 +338,7 @@ public class RoomCareTests
 			p.Lines(Go("Hall"));
 			// the mic challenge (7) is one of the three of the period
 			typeof(ChallengeController).GetField("challenge1", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(UnityEngine.Object.FindObjectOfType<ChallengeController>(), 7);
-			p.Lines("press ChallengeController.RefreshChallengeMenu", "press MicController.Record Mic Mic", "wait 120", "press MicController.StopRecording", "wait 30");
+			p.Lines("press ChallengeController.RefreshChallengeMenu", "mouse down 80 1090", "wait 120", "mouse up 80 1090", "wait 30");
 			MicController mic = GameObject.Find("MicManager").GetComponent<MicController>();
 			Assert.True(mic._asource.isPlaying);
 			Assert.Equal(1.7f, mic._asource.pitch);
@@ -346,6 +347,8 @@ public class RoomCareTests
 			Assert.False(mic._asource.isPlaying);
 			Assert.Equal("CHALLENGE COMPLETE:\nchallenge7", HostSession.Find("ChallengePopout").GetComponent<PopoutController>().description.text);
 			Assert.True(mic.playBtn.gameObject.activeSelf);
+			p.Lines("tap PlayRecording", "wait 1");
+			Assert.True(mic._asource.isPlaying);
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
@@ -355,7 +358,7 @@ public class RoomCareTests
 	{
 		using (Play p = Room())
 		{
-			p.Lines(Go("Hall")).Lines("press RoomController.CapturePhoto", "wait 200", "press SharePhotoPopupController.ScreenToShare", "wait 10");
+			p.Lines(Go("Hall")).Lines("tap new_GroveCamera", "wait 200", "tap SharePhotoPopup/ShareButton", "wait 10");
 			string png = Directory.GetFiles(Path.Combine(p.DataPath, "Tree Story"), "Sprout_*.png").Single();
 			byte[] b = File.ReadAllBytes(png);
 			Assert.Equal(720, (b[16] << 24) | (b[17] << 16) | (b[18] << 8) | b[19]);
@@ -370,10 +373,10 @@ public class RoomCareTests
 	{
 		using (Play p = Room())
 		{
-			p.Lines(Go("Lab")).Lines(Buy("Shop Lab", "wondergrow")).Lines(Give("Potion", "wondergrow"))
-				.Lines("press HowToPlayPopupController@UpgradePopup.Hide", "wait 90");
+			p.Lines(Go("Lab")).Lines(Buy("new_PotionsShop", "wondergrow")).Lines(Give("Potion", "wondergrow"))
+				.Lines("tap UpgradePopup/CloseButton", "wait 90");
 			int coins = P.GetCoins();
-			p.Lines("press LevelPopupController.Hide");
+			p.Lines("tap LevelPopup/CloseButton");
 			Assert.Equal(coins + 80, P.GetCoins());
 			p.Lines("wait 300");
 			Assert.Equal(3, P.GetLevel());

@@ -13,16 +13,15 @@ public class RoomExtraTests
 	{
 		Play p = new Play();
 		p.ToRoom();
-		p.Lines("press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90");
+		p.Lines("tap HowToPlayPopup/CloseButton", "wait 90");
 		return p;
 	}
 
 	// The current tree saved into the forest from the room, a new seed named in the grove, back in the room.
 	static void PlantAndReplant(Play p, string name)
 	{
-		p.Lines("press PlantingPopupController.SaveTree", "wait 300", "tap SelectPlot", "wait 120", "press CarouselController.NextSeed", "wait 30",
-			"press CarouselController.SelectSeed", "wait 60", "type NameInput " + name, "press GroveController.ShowForestCampaigns NameLabel PlantButtonLabel",
-			"wait 120", "press SeedPlantingController.MakeSeedling", "wait 300");
+		p.Lines("tap SaveTreeButton", "wait 300", "tap SelectPlot", "wait 120", "tap NextSeed", "wait 30",
+			"tap SelectSeed", "wait 60", "type NameInput " + name, "tap PlantButton", "wait 120", "tap BirthCertificateNext", "wait 300");
 	}
 
 	static float Shown(string popup) { return GameObject.Find(popup).GetComponent<UIPanel>().alpha; }
@@ -32,8 +31,8 @@ public class RoomExtraTests
 	{
 		using (Play p = Room())
 		{
-			p.Lines("press PlayerDataController.SetLoveLevel 0.5", "press RoomController.LoadMiniGame Colortap \"MiniGame Launcher\"",
-				"press RoomController.PlayMiniGame PlayButton", "wait 120", "mouse down 640 360", "wait 1", "mouse up 640 360", "wait 200");
+			p.Lines("press PlayerDataController.SetLoveLevel 0.5", "tap new_Joystick", "wait 30", "tap Colortap", "wait 30",
+				"tap PlayButton", "wait 120", "mouse down 640 360", "wait 1", "mouse up 640 360", "wait 200");
 			ColorTapController c = Object.FindObjectOfType<ColorTapController>();
 			FieldInfo colour = typeof(TapColorChange).GetField("_currentColor", BindingFlags.Instance | BindingFlags.NonPublic);
 			for (int i = 0; i < 4; i++)
@@ -61,30 +60,30 @@ public class RoomExtraTests
 	{
 		using (Play p = Room())
 		{
-			p.Lines("press RoomController.CheckVanityShopAction \"Shop Bedroom\" Popup", "wait 60");
+			p.Lines("press RoomController.LoadRoomByName Bedroom", "wait 90", "tap HowToPlayPopup/CloseButton", "wait 90", "tap new_ClothesShop", "wait 60");
 			Assert.Equal("popUp_locked_clothes", HostSession.Find("Popup/descriptionNoIcon").GetComponent<UILabel>().text);
-			p.Lines("press PopupController@Popup.Hide", "wait 60", "press RoomController.LoadRoomByName Lab", "wait 90", "press HowToPlayPopupController@HowToPlayPopup.Hide", "wait 90",
-				"press RoomController.LoadMenuScreen \"Shop Lab\"", "wait 30", "tap \"Grid/wondergrow/BuyMe\"", "wait 10", "press RoomController.unLoadMenuScreen", "wait 60",
-				"mouse down 505 725", "wait 2", "mouse move 360 790", "wait 2", "mouse up 360 790", "wait 60", "press HowToPlayPopupController@UpgradePopup.Hide", "wait 90", "press LevelPopupController.Hide", "wait 300",
-				"press RoomController.CheckVanityShopAction \"Shop Bedroom\" Popup", "wait 60", "press ShopMenuController.MoveIndicator Bodywear", "wait 5");
+			p.Lines("tap Popup/CloseButton", "wait 60", "press RoomController.LoadRoomByName Lab", "wait 90", "tap HowToPlayPopup/CloseButton", "wait 90",
+				"tap new_PotionsShop", "wait 30", "tap \"Grid/wondergrow/BuyMe\"", "wait 10", "tap CloseMenuButton", "wait 60",
+				"mouse down 505 725", "wait 2", "mouse move 360 790", "wait 2", "mouse up 360 790", "wait 60", "tap UpgradePopup/CloseButton", "wait 90", "tap LevelPopup/CloseButton", "wait 300",
+				"press RoomController.LoadRoomByName Bedroom", "wait 90", "tap new_ClothesShop", "wait 60", "tap Bodywear", "wait 5");
 			Assert.Equal("vanityCatShirts", p.Label("ShopTitle"));
 			int coins = Pd.GetCoins();
-			p.Lines("press ShopMenuController.ItemClicked 102Sweater", "press ShopMenuController.ItemPurchased", "wait 5");
+			p.Lines("tap 102Sweater/BuyButton", "tap selectedItem", "wait 5");
 			Assert.Equal(coins - 300, Pd.GetCoins());
 			Assert.Equal(102, Pd.bodyWearID);
 			Assert.Contains(Pd.clothes, c => c.itemID == 102 && c.owned);
 			Assert.Equal("buttonRemove", p.Label("UnequipperLabel"));
-			p.Lines("press ShopMenuController.ItemClicked 101Tshirt", "press ShopMenuController.ItemPurchased", "wait 60");
+			p.Lines("tap 101Tshirt/BuyButton", "tap selectedItem", "wait 60");
 			Assert.Equal(coins - 300, Pd.GetCoins());
 			Assert.Equal("popUp_notEnoughCoins_title", HostSession.Find("Popup/title").GetComponent<UILabel>().text);
-			p.Lines("press PopupController@Popup.Hide", "wait 60", "press ShopMenuController.ItemClicked 102Sweater", "press ShopMenuController.EquipOrUnequip");
+			p.Lines("tap Popup/CloseButton", "wait 60", "tap 102Sweater/BuyButton", "tap unequipper");
 			Assert.Equal(-1, Pd.bodyWearID);
 			Assert.Equal(1, Pd.GetQuantity(102, ItemTypes.Clothes));
 			Assert.Equal("buttonWear", p.Label("UnequipperLabel"));
-			p.Lines("press ShopMenuController.EquipOrUnequip");
+			p.Lines("tap unequipper");
 			Assert.Equal(102, Pd.bodyWearID);
 			Assert.Equal(0, Pd.GetQuantity(102, ItemTypes.Clothes));
-			p.Lines("press ShopMenuController.ReturnItemsToInventory", "quit");
+			p.Lines("tap ReturnItems", "quit");
 			XmlDocument x = Pd.GetSaveXml();
 			Pd.RemoveTempSaveData();
 			Assert.Equal("102", x.SelectSingleNode("player/profile/bodywearID").InnerText);
@@ -104,10 +103,10 @@ public class RoomExtraTests
 				PlantAndReplant(p, "Tree" + n);
 				Assert.Equal(1f, Shown("TreePlantedMessage" + n));
 				Assert.Equal(0f, Shown("TreePlantedMessage" + (n % 3 + 1)));
-				p.Lines("press TreePlantedMsgPopupController@TreePlantedMessage" + n + ".Hide", "wait 90");
+				p.Lines("tap TreePlantedMessage" + n + "/CloseButton", "wait 90");
 				Assert.Equal(0f, Shown("TreePlantedMessage" + n));
 				Assert.Equal(n < 3 ? 1 : 0, Pd.queuedPopups.Count);
-				if (n < 3) p.Lines("press AchievementPopupController.Hide", "wait 90");
+				if (n < 3) p.Lines("tap AchievementPopup/CloseButton", "wait 90");
 			}
 			Assert.Equal(1, CryptoPlayerPrefs.GetInt("ThreeTreeMsg"));
 			Assert.True(p.Exceptions == 0, p.Errors);
@@ -122,17 +121,17 @@ public class RoomExtraTests
 		{
 			PlantAndReplant(p, "Ash");
 			PlantAndReplant(p, "Birch");
-			p.Lines("press \"RoomController@UI Root.LoadMenuScreen\" \"Forest Menu\"", "wait 30");
+			p.Lines("tap forestButton1", "wait 30");
 			MyForestController f = HostSession.Find("Forest Menu").GetComponent<MyForestController>();
 			Assert.Equal("Sprout", f.treeName.text);
-			p.Lines("press MyForestController.NextTree ForestSlot1", "wait 30");
+			p.Lines("tap rightArrow", "wait 30");
 			Assert.Equal("Ash", f.treeName.text);
-			p.Lines("press MyForestController.NextTree ForestSlot1", "wait 30");
+			p.Lines("tap rightArrow", "wait 30");
 			Assert.Equal("Sprout", f.treeName.text);
-			p.Lines("press MyForestController.PrevTree ForestSlot1", "wait 30");
+			p.Lines("tap leftArrow", "wait 30");
 			Assert.Equal("Ash", f.treeName.text);
 			// a second press within the slide's 0.25 s is ignored
-			p.Lines("press MyForestController.PrevTree ForestSlot1", "press MyForestController.PrevTree ForestSlot1", "wait 30");
+			p.Lines("tap leftArrow", "tap leftArrow", "wait 30");
 			Assert.Equal("Sprout", f.treeName.text);
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}

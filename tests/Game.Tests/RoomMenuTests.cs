@@ -164,8 +164,8 @@ public class RoomMenuTests
 		using (Play p = Room())
 		{
 			PlantTree(p);
-			p.Lines("tap SelectPlot", "wait 120", "press CarouselController.SelectSeed", "wait 60", "type NameInput Oakley",
-				"press GroveController.ShowForestCampaigns NameLabel PlantButtonLabel", "wait 120", "press SeedPlantingController.MakeSeedling", "wait 300");
+			p.Lines("tap SelectPlot", "wait 120", "tap SelectSeed", "wait 60", "type NameInput Oakley",
+				"tap PlantButton", "wait 120", "tap BirthCertificateNext", "wait 300");
 			Assert.Equal("CoreGame", p.Scene);
 			Assert.Equal(1, CryptoPlayerPrefs.GetInt("OneTreeMsg"));
 			Menu(p, "forestButton1");
@@ -200,7 +200,7 @@ public class RoomMenuTests
 			p.Lines("tap GroveButton", "wait 120");
 			Assert.Equal("MyGrove", p.Scene);
 			Assert.Equal("False", CryptoPlayerPrefs.GetString("Charging"));
-			p.Lines("press GroveController.ReturnToGame", "wait 300", "tap ForestButton", "wait 120");
+			p.Lines("tap playBtn", "wait 300", "tap ForestButton", "wait 120");
 			Assert.Equal("MyGrove", p.Scene);
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
