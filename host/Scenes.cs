@@ -77,6 +77,23 @@ public static partial class Scenes
 		return go;
 	}
 
+	// An On Click or event-trigger entry: the method on its target, given these objects.
+	static EventDelegate Call(MonoBehaviour target, string method, params GameObject[] args)
+	{
+		EventDelegate d = new EventDelegate(target, method);
+		for (int i = 0; i < args.Length; i++) d.parameters[i].obj = args[i];
+		return d;
+	}
+
+	// A button's On Click: a tap on the object calls the target's method with these objects (a button and a collider added where missing).
+	static GameObject Click(GameObject go, MonoBehaviour target, string method, params GameObject[] args)
+	{
+		UIButton b = go.GetComponent<UIButton>() ?? go.AddComponent<UIButton>();
+		if (go.GetComponent<Collider>() == null) go.AddComponent<BoxCollider>();
+		b.onClick.Add(Call(target, method, args));
+		return go;
+	}
+
 	static GameObject Prefab(GameObject go) { EngineHost.MakePrefab(go); return go; }
 
 	// Every still-unset UI reference of a script (a GameObject or a widget field) gets its own widget object under the script's object.
@@ -184,8 +201,8 @@ public static partial class Scenes
 			typeof(AchievementMenuController).GetField(n).SetValue(a, Go("Grid", Go(n, go, typeof(UIScrollView)), typeof(UIGrid)).transform.parent.GetComponent<UIScrollView>());
 		Ui(a);
 		// the tabs, and a tap on the challenge popout collects its reward
-		RmClick(a.unlockedBtn.gameObject, a, "ShowUnlocked"); RmClick(a.lockedBtn.gameObject, a, "ShowLocked"); RmClick(a.completeBtn.gameObject, a, "ShowComplete");
-		RmClick(popout.gameObject, popout, "GiveReward");
+		Click(a.unlockedBtn.gameObject, a, "ShowUnlocked"); Click(a.lockedBtn.gameObject, a, "ShowLocked"); Click(a.completeBtn.gameObject, a, "ShowComplete");
+		Click(popout.gameObject, popout, "GiveReward");
 		return go;
 	}
 
@@ -277,7 +294,7 @@ public static partial class Scenes
 		g.vanityShop = Add<ShopMenuController>("VanityShop", ui, Widget); g.vanityShop.gameObject.SetActive(false);
 		g.groveTreeBanner = Add<ForestBannerController>("GroveTreeBanner", ui, Widget);
 		g.selectBtn = Prefab(Button("SelectBtn", null, "VISIT", null));
-		GroveClick(g.selectBtn, g, "ShowMessageWith", g.selectBtn);
+		Click(g.selectBtn, g, "ShowMessageWith", g.selectBtn);
 		g.treelingPrefab = TreePrefab("TreeAnim"); g.saplingPrefab = TreePrefab("SapAnim"); g.seedlingPrefab = TreePrefab("SeedAnim");
 
 		// the seed carousel: the four base species, then the released ones
@@ -297,7 +314,7 @@ public static partial class Scenes
 		g.seedName = Label("NameLabel", g.seedInput.gameObject);
 		g.seedInput.label = g.seedName;
 		GameObject plant = Button("PlantButton", g.nameSeedMenu, "Plant!", null);
-		GroveClick(plant, g, "ShowForestCampaigns", g.seedName.gameObject, plant.transform.Find("PlantButtonLabel").gameObject);
+		Click(plant, g, "ShowForestCampaigns", g.seedName.gameObject, plant.transform.Find("PlantButtonLabel").gameObject);
 		g.selectPlot = Button("SelectPlot", ui, null, g.ShowSeedSelect);
 		Ui(g); Ui(car);
 		g.groveTreeInfoMenu.SetActive(false); g.messageObj.SetActive(false);

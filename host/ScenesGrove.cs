@@ -12,18 +12,6 @@ public static partial class Scenes
 		foreach (string f in fields) c.GetType().GetField(f).SetValue(c, Label(f, parent).gameObject);
 	}
 
-	// A tap on go runs the handler, as the scene's On Click list does (the object gets a button and a collider where it has none);
-	// args are the handler's GameObject arguments.
-	static GameObject GroveClick(GameObject go, MonoBehaviour target, string method, params GameObject[] args)
-	{
-		EventDelegate d = new EventDelegate(target, method);
-		for (int i = 0; i < args.Length; i++) d.parameters[i].obj = args[i];
-		if (go.GetComponent<UIButton>() == null) go.AddComponent<UIButton>();
-		if (go.GetComponent<Collider>() == null) go.AddComponent<BoxCollider>();
-		go.GetComponent<UIButton>().onClick.Add(d);
-		return go;
-	}
-
 	static void Under(GameObject parent, params Component[] cs) { foreach (Component c in cs) c.transform.SetParent(parent.transform, false); }
 
 	// A shop row (ShopItemController) with the widgets the shops fill in.
@@ -103,46 +91,46 @@ public static partial class Scenes
 		set.languageName = Label("LanguageName", g.SettingMenu);
 		set.notificationToggle = Add<UIToggle>("NotificationToggle", g.SettingMenu, typeof(UIToggle));
 		set.vibrateToggle = Add<UIToggle>("SettingsVibrateToggle", g.SettingMenu, typeof(UIToggle));
-		GroveClick(W("SettingsButton", g.HUD), g, "ToggleSettingDropdown");
-		GroveClick(W("SettingsMenuButton", g.SettingDropdown), g, "ShowSettingMenu");
-		GroveClick(W("NetworkButton", g.SettingDropdown), g, "ShowZ3Menu");
-		GroveClick(W("LanguageNext", g.SettingMenu), set, "SetupNextLanguage");
-		GroveClick(W("LanguagePrev", g.SettingMenu), set, "SetupPrevLanguage");
-		GroveClick(W("SettingsClose", g.SettingMenu), set, "CloseMenu");
+		Click(W("SettingsButton", g.HUD), g, "ToggleSettingDropdown");
+		Click(W("SettingsMenuButton", g.SettingDropdown), g, "ShowSettingMenu");
+		Click(W("NetworkButton", g.SettingDropdown), g, "ShowZ3Menu");
+		Click(W("LanguageNext", g.SettingMenu), set, "SetupNextLanguage");
+		Click(W("LanguagePrev", g.SettingMenu), set, "SetupPrevLanguage");
+		Click(W("SettingsClose", g.SettingMenu), set, "CloseMenu");
 
 		// the grove's buttons: play, the seed carousel and naming, a grove tree's menu and its prompts
 		CarouselController car = g.GetComponent<CarouselController>();
-		GroveClick(g.playBtn, g, "ReturnToGame");
-		GroveClick(W("PrevSeed", g.seedSelectMenu), car, "PrevSeed");
-		GroveClick(W("NextSeed", g.seedSelectMenu), car, "NextSeed");
-		GroveClick(W("SelectSeed", g.seedSelectMenu), car, "SelectSeed");
+		Click(g.playBtn, g, "ReturnToGame");
+		Click(W("PrevSeed", g.seedSelectMenu), car, "PrevSeed");
+		Click(W("NextSeed", g.seedSelectMenu), car, "NextSeed");
+		Click(W("SelectSeed", g.seedSelectMenu), car, "SelectSeed");
 		foreach (GameObject seed in car.Trees.Concat(new[] { car.cherry, car.jacaranda, car.balsam, car.japaneseMaple, car.dogwood, car.tulip }))
-			GroveClick(seed, g, "SeedSelector", seed);
-		GroveClick(W("NameSeedBack", g.nameSeedMenu), g, "HideNameSeedMenu");
-		GroveClick(W("RenameButton", g.groveTreeInfoMenu), g, "ShowRenamePrompt");
-		GroveClick(W("RedressButton", g.groveTreeInfoMenu), g, "ShowReclothePrompt");
-		GroveClick(W("BringBackButton", g.groveTreeInfoMenu), g, "ReturnToGameWith");
-		GroveClick(W("PhotoButton", g.groveTreeInfoMenu), g, "CapturePhotoInGrove");
-		GroveClick(W("CloseTreeMenu", g.groveTreeInfoMenu), g, "CloseGroveTreeMenu");
-		GroveClick(W("CloseMessage", g.messageObj), g, "CloseMessage");
-		GroveClick(W("RenameYes", g.renameMessagePopup), g, "ProcessRenaming");
-		GroveClick(W("RenameNo", g.renameMessagePopup), g, "HideRenamePrompt");
-		GroveClick(W("RedressYes", g.reclotheMessagePopup), g, "ProcessReclothing");
-		GroveClick(W("RedressNo", g.reclotheMessagePopup), g, "HideReclothePrompt");
-		GameObject yes = GroveClick(W("ConfirmYes", g.confirmClotheMessagePopup), g, "SaveVanityItems");
+			Click(seed, g, "SeedSelector", seed);
+		Click(W("NameSeedBack", g.nameSeedMenu), g, "HideNameSeedMenu");
+		Click(W("RenameButton", g.groveTreeInfoMenu), g, "ShowRenamePrompt");
+		Click(W("RedressButton", g.groveTreeInfoMenu), g, "ShowReclothePrompt");
+		Click(W("BringBackButton", g.groveTreeInfoMenu), g, "ReturnToGameWith");
+		Click(W("PhotoButton", g.groveTreeInfoMenu), g, "CapturePhotoInGrove");
+		Click(W("CloseTreeMenu", g.groveTreeInfoMenu), g, "CloseGroveTreeMenu");
+		Click(W("CloseMessage", g.messageObj), g, "CloseMessage");
+		Click(W("RenameYes", g.renameMessagePopup), g, "ProcessRenaming");
+		Click(W("RenameNo", g.renameMessagePopup), g, "HideRenamePrompt");
+		Click(W("RedressYes", g.reclotheMessagePopup), g, "ProcessReclothing");
+		Click(W("RedressNo", g.reclotheMessagePopup), g, "HideReclothePrompt");
+		GameObject yes = Click(W("ConfirmYes", g.confirmClotheMessagePopup), g, "SaveVanityItems");
 		yes.GetComponent<UIButton>().onClick.Add(new EventDelegate(g, "HideConfirmClothePrompt"));
 		yes.GetComponent<UIButton>().onClick.Add(new EventDelegate(g, "HideVanityShop"));
-		GroveClick(W("ConfirmNo", g.confirmClotheMessagePopup), g, "HideConfirmClothePromptCheckingShopState");
+		Click(W("ConfirmNo", g.confirmClotheMessagePopup), g, "HideConfirmClothePromptCheckingShopState");
 
 		// the closet on the planted tree, and the stock the gifts draw from
 		Closet(g.vanityShop);
 		ShopMenuController v = g.vanityShop;
-		GroveClick(v.item.transform.Find("BuyButton").gameObject, v, "ItemClicked", v.item);
-		foreach (Transform c in v.categoryMenu.transform) GroveClick(c.gameObject, v, "MoveIndicator", c.gameObject);
-		GroveClick(v.selectedItem, v, "ItemPurchased");
-		GroveClick(v.unequipper, v, "EquipOrUnequip");
-		GroveClick(v.lockedItemBtn, v, "UnlockItem");
-		GroveClick(W("VanityDone", v.gameObject), g, "ShowConfirmClothePrompt");
+		Click(v.item.transform.Find("BuyButton").gameObject, v, "ItemClicked", v.item);
+		foreach (Transform c in v.categoryMenu.transform) Click(c.gameObject, v, "MoveIndicator", c.gameObject);
+		Click(v.selectedItem, v, "ItemPurchased");
+		Click(v.unequipper, v, "EquipOrUnequip");
+		Click(v.lockedItemBtn, v, "UnlockItem");
+		Click(W("VanityDone", v.gameObject), g, "ShowConfirmClothePrompt");
 		GameObject stock = Go("GiftStock", ui); stock.SetActive(false);
 		KitchenShopController kitchen = Kitchen(stock);
 		PotionShopController potions = Add<PotionShopController>("PotionStock", stock);
@@ -170,10 +158,10 @@ public static partial class Scenes
 		shop.saleTag = W("SproutSale", shop.gameObject);
 		GroveSproutlingController sprout = g.sproutling.GetComponent<GroveSproutlingController>();
 		shop.sproutling = sprout; sprout.sproutShop = shop;
-		GroveClick(shop.item.transform.Find("BuyButton").gameObject, shop, "ItemClicked", shop.item);
-		GroveClick(g.sproutShopBtn, g, "ShowSproutShop");
-		GroveClick(W("SproutShopClose", g.sproutShopMenu), g, "HideSproutShop");
-		GroveClick(g.sproutling, sprout, "ClaimPrize");
+		Click(shop.item.transform.Find("BuyButton").gameObject, shop, "ItemClicked", shop.item);
+		Click(g.sproutShopBtn, g, "ShowSproutShop");
+		Click(W("SproutShopClose", g.sproutShopMenu), g, "HideSproutShop");
+		Click(g.sproutling, sprout, "ClaimPrize");
 		sprout.fShopController = kitchen; sprout.pShopController = potions;
 		sprout.rewardObject = W("SproutReward", ui); sprout.rewardObject.SetActive(false);
 		sprout.rewardParticles = Add<ParticleSystem>("SproutParticles", ui, typeof(ParticleSystem));
@@ -181,12 +169,12 @@ public static partial class Scenes
 		// the achievements menu, the grove photo and its share popup
 		g.achievementMenu = GameObject.Find("Achievements Menu");
 		g.achievementMenu.GetComponent<UIPanel>().alpha = 1f; // it slides in here
-		GroveClick(g.achievementBtn, g, "ShowAchievementsMenu");
-		GroveClick(W("AchievementsClose", g.achievementMenu), g, "HideAchievementsMenu");
+		Click(g.achievementBtn, g, "ShowAchievementsMenu");
+		Click(W("AchievementsClose", g.achievementMenu), g, "HideAchievementsMenu");
 		Ui(g.achievementMenu.GetComponent<AchievementMenuController>().item.GetComponent<AchievementItemController>());
 		SharePhotoPopupController share = Popup<SharePhotoPopupController>("SharePhotoPopup", ui).GetComponent<SharePhotoPopupController>();
 		share.secondPhotoMenu.SetActive(false);
-		GroveClick(W("ShareButton", share.gameObject), share, "ScreenToShare");
+		Click(W("ShareButton", share.gameObject), share, "ScreenToShare");
 		Ui(g.photoProps.AddComponent<SharePhotoPropsController>());
 		g.photoProps.SetActive(false); g.BGPanel.SetActive(false); g.flashSprite.gameObject.SetActive(false);
 
@@ -195,30 +183,30 @@ public static partial class Scenes
 		LabelFields(coins, g.IAPMenu, "title99", "title199", "title499", "title1999");
 		Ui(coins);
 		IAPProcessor iap = Go("IAP", ui, typeof(IAPProcessor)).GetComponent<IAPProcessor>();
-		GroveClick(W("CoinsButton", g.HUD), g, "ShowCoinPurchase");
+		Click(W("CoinsButton", g.HUD), g, "ShowCoinPurchase");
 		foreach (string pack in new[] { "2500", "8000", "30000", "200000", "GamePass" })
 		{
 			GameObject b = W("Buy" + pack, g.IAPMenu);
-			GroveClick(b, iap, "RequestIAPBundle" + pack, b);
+			Click(b, iap, "RequestIAPBundle" + pack, b);
 		}
-		GroveClick(W("RestorePurchases", g.IAPMenu), iap, "RestorePurchases");
-		GroveClick(W("CoinsClose", g.IAPMenu), g, "HideCoinPurchase");
+		Click(W("RestorePurchases", g.IAPMenu), iap, "RestorePurchases");
+		Click(W("CoinsClose", g.IAPMenu), g, "HideCoinPurchase");
 		SeedShopController seeds = g.seedShop.GetComponent<SeedShopController>();
 		seeds.Grid = Add<UIGrid>("SeedGrid", g.seedShop, typeof(UIGrid));
 		Ui(seeds);
 		foreach (string buy in new[] { "UnlockEucalyptus", "UnlockJacaranda", "UnlockBalsam", "UnlockJapaneseMaple", "UnlockDogwood", "UnlockTulip", "2SeedPacket", "3SeedPacket", "6SeedPacket" })
 		{
 			GameObject b = W("Buy" + buy, g.seedShop);
-			GroveClick(b, iap, "RequestIAPBundle" + buy, b);
+			Click(b, iap, "RequestIAPBundle" + buy, b);
 		}
-		GroveClick(W("SeedShopClose", g.seedShop), g, "HideEucalyptusUnlock");
-		GroveClick(W("CherryClose", g.socialPopup), g, "HideCherryUnlock");
+		Click(W("SeedShopClose", g.seedShop), g, "HideEucalyptusUnlock");
+		Click(W("CherryClose", g.socialPopup), g, "HideCherryUnlock");
 		g.MOTD.transform.SetParent(W("NewsButtons", g.HUD).transform, false);
 		MOTDController news = g.MOTD.AddComponent<MOTDController>();
 		MOTD page = g.MOTD.AddComponent<MOTD>();
 		Ui(news); Ui(page);
-		GroveClick(g.MOTD, news, "ShowMOTD");
-		GroveClick(W("NewsClose", page.m_motdBorder), page, "CloseMOTD");
+		Click(g.MOTD, news, "ShowMOTD");
+		Click(W("NewsClose", page.m_motdBorder), page, "CloseMOTD");
 		news.rewardVisuals.SetActive(false); page.m_motdBorder.SetActive(false); page.m_collisionBlocker.SetActive(false);
 	}
 
@@ -233,16 +221,16 @@ public static partial class Scenes
 		f.forestBanner = Add<UISprite>("ForestBanner", item, typeof(UISprite), typeof(UIButton));
 		f.completedObj = W("Completed", item); f.featuredObj = W("Featured", item); f.commEventObj = W("CommunityEvent", item);
 		foreach (GameObject go in new[] { f.completedObj, f.featuredObj, f.commEventObj }) go.SetActive(false);
-		GroveClick(item, list, "LoadForestInfo", item);
-		GroveClick(item, s, "ShowForestInfo", item);
+		Click(item, list, "LoadForestInfo", item);
+		Click(item, s, "ShowForestInfo", item);
 		list.forestItem = Prefab(item);
-		GroveClick(list.map_BarArrow, list, "ToggleMap");
-		GroveClick(W("ForestInfoClose", s.forestInfo), s, "CloseForestInfo");
+		Click(list.map_BarArrow, list, "ToggleMap");
+		Click(W("ForestInfoClose", s.forestInfo), s, "CloseForestInfo");
 		list.map_BackBlocker.SetActive(false);
 		CampaignPinController pin = Add<CampaignPinController>("CampaignPin", root);
 		pin.labelBG = W("PinLabelBG", pin.gameObject);
 		pin.label = Label("PinLabel", pin.labelBG, "Campaign");
-		GroveClick(pin.gameObject, pin, "ToggleLabel");
+		Click(pin.gameObject, pin, "ToggleLabel");
 		s.birdMessage.SetActive(false); s.forestInfoWebPanel.SetActive(false);
 	}
 }

@@ -38,18 +38,18 @@ public static partial class Scenes
 		pr.love = 2f;
 		// the tools' event triggers: the can is held on press and pours over the tree; the shears (locked for a seedling) prune over it
 		UIEventTrigger et = r.WaterSpout.AddComponent<UIEventTrigger>();
-		et.onPress.Add(CareCall(can, "Attach", r.WaterSpout)); et.onRelease.Add(CareCall(can, "Detach"));
+		et.onPress.Add(Call(can, "Attach", r.WaterSpout)); et.onRelease.Add(Call(can, "Detach"));
 		et = water.AddComponent<UIEventTrigger>();
-		et.onDragOver.Add(CareCall(can, "Pour")); et.onDragOver.Add(CareCall(can, "ShowWater", Go("Rain", root, typeof(ParticleSystem)))); et.onDragOut.Add(CareCall(can, "unPour"));
+		et.onDragOver.Add(Call(can, "Pour")); et.onDragOver.Add(Call(can, "ShowWater", Go("Rain", root, typeof(ParticleSystem)))); et.onDragOut.Add(Call(can, "unPour"));
 		et = r.Pruner.AddComponent<UIEventTrigger>();
-		et.onPress.Add(CareCall(pr, "CheckClipperAction", r.Pruner, root.transform.Find("Popup").gameObject)); et.onRelease.Add(CareCall(pr, "DetachPruner"));
+		et.onPress.Add(Call(pr, "CheckClipperAction", r.Pruner, root.transform.Find("Popup").gameObject)); et.onRelease.Add(Call(pr, "DetachPruner"));
 		et = prune.AddComponent<UIEventTrigger>();
-		et.onDragOver.Add(CareCall(pr, "Prune")); et.onDragOut.Add(CareCall(pr, "UnPrune"));
+		et.onDragOver.Add(Call(pr, "Prune")); et.onDragOut.Add(Call(pr, "UnPrune"));
 		// the arrows and the sun button (their On Click lists)
-		r.next.AddComponent<UIButton>().onClick.Add(CareCall(r, "NextRoom", r.next));
-		r.prev.AddComponent<UIButton>().onClick.Add(CareCall(r, "PrevRoom", r.prev));
+		r.next.AddComponent<UIButton>().onClick.Add(Call(r, "NextRoom", r.next));
+		r.prev.AddComponent<UIButton>().onClick.Add(Call(r, "PrevRoom", r.prev));
 		r.sun = Button("Sun", root, null, null);
-		r.sun.GetComponent<UIButton>().onClick.Add(CareCall(r, "Charge", r.sun));
+		r.sun.GetComponent<UIButton>().onClick.Add(Call(r, "Charge", r.sun));
 		W("FX_SunPress", r.sun).SetActive(false);
 		foreach (GameObject g in new[] { r.shadowMatte, r.popupShadow })
 		{
@@ -83,7 +83,7 @@ public static partial class Scenes
 			GameObject grid = Go("Grid", s.gameObject, typeof(UIGrid));
 			UIScrollView sv = Add<UIScrollView>("Scroll", s.gameObject, typeof(UIPanel));
 			GameObject row = ShopRow();
-			row.GetComponent<ShopItemController>().button.onClick.Add(CareCall(s, "ItemClicked", row));
+			row.GetComponent<ShopItemController>().button.onClick.Add(Call(s, "ItemClicked", row));
 			if (s is KitchenShopController) { k.grid = grid; k.scroll = sv; k.item = row; }
 			else if (s is PotionShopController) { lab.grid = grid; lab.scroll = sv; lab.item = row; }
 			else if (s is BallShopController) { balls.grid = grid; balls.scroll = sv; balls.item = row; }
@@ -92,24 +92,24 @@ public static partial class Scenes
 		foreach (string n in new[] { "Breakfast", "Meals", "Fruits", "Vegetables", "Drinks", "Desserts" })
 		{
 			GameObject tab = W(n, r.shopKitchen, typeof(UIButton), typeof(BoxCollider));
-			tab.GetComponent<UIButton>().onClick.Add(CareCall(k, "MoveIndicator", tab));
+			tab.GetComponent<UIButton>().onClick.Add(Call(k, "MoveIndicator", tab));
 		}
 		k.selectionIndicator.transform.SetParent(r.shopKitchen.transform.Find("Breakfast"), false);
 		foreach (string n in new[] { "Watercans", "Clippers" })
 		{
 			GameObject tab = W(n, r.shopBathroom, typeof(UIButton), typeof(BoxCollider));
-			tab.GetComponent<UIButton>().onClick.Add(CareCall(bath, "MoveIndicator", tab));
+			tab.GetComponent<UIButton>().onClick.Add(Call(bath, "MoveIndicator", tab));
 		}
 		// each room's shop button opens its shop (the bedroom's closet opens from a sapling on, else the locked popup); the lab shop's ad row plays an ad
 		foreach ((string n, GameObject b, GameObject shop) in new[] { ("Kitchen", r.new_FoodShop, r.shopKitchen), ("Lab", r.new_PotionsShop, r.shopLab),
 			("Bathroom", W("new_BathShop", root), r.shopBathroom), ("GameRoom", W("new_BallShop", root), r.shopGameRoom) })
 		{
 			b.transform.SetParent(room(n).transform, false);
-			RmClick(b, r, "LoadMenuScreen", shop);
+			Click(b, r, "LoadMenuScreen", shop);
 		}
 		r.new_ClothesShop.transform.SetParent(room("Bedroom").transform, false);
-		RmClick(r.new_ClothesShop.gameObject, r, "CheckVanityShopAction", r.shopBedroom, root.transform.Find("Popup").gameObject);
-		RmClick(lab.ad_itemGO, lab, "ShowAd");
+		Click(r.new_ClothesShop.gameObject, r, "CheckVanityShopAction", r.shopBedroom, root.transform.Find("Popup").gameObject);
+		Click(lab.ad_itemGO, lab, "ShowAd");
 
 		// the lists in the rooms: food in the kitchen, potions in the lab, toys in the game room
 		ItemScroller fl = Scroller("FoodList", room("Kitchen"), ItemTypes.Foods, "AttachFood", r.FoodItem);
@@ -133,7 +133,7 @@ public static partial class Scenes
 			box.AddComponent<BoxCollider>().size = new Vector3(200, 200, 1);
 			box.GetComponent<TweenPosition>().enabled = false;
 			et = box.AddComponent<UIEventTrigger>();
-			et.onDragOver.Add(CareCall(item, "ConsumeReady")); et.onDragOut.Add(CareCall(item, "ConsumeReadyCancel")); et.onDrop.Add(CareCall(item, "Consume"));
+			et.onDragOver.Add(Call(item, "ConsumeReady")); et.onDragOut.Add(Call(item, "ConsumeReadyCancel")); et.onDrop.Add(Call(item, "Consume"));
 		}
 		// the toy ball: tapped in the air it is kicked; it lands on "UI Root"'s collider under the screen's bottom edge; its return slide waits for the game
 		PlayBallController ball = r.ballController.AddComponent<PlayBallController>();
@@ -163,9 +163,9 @@ public static partial class Scenes
 		if (tree.GetComponent<UIEventTrigger>() == null)
 		{
 			et = tree.gameObject.AddComponent<UIEventTrigger>();
-			et.onPress.Add(CareCall(tree, "TickleReady")); et.onDrag.Add(CareCall(tree, "Tickle"));
+			et.onPress.Add(Call(tree, "TickleReady")); et.onDrag.Add(Call(tree, "Tickle"));
 			tree.bug.AddComponent<Rigidbody>().useGravity = false;
-			tree.bug.AddComponent<UIEventTrigger>().onDrag.Add(CareCall(bug, "FlickBug"));
+			tree.bug.AddComponent<UIEventTrigger>().onDrag.Add(Call(bug, "FlickBug"));
 			tree.bug.GetComponent<BoxCollider>().size = Vector3.one * 50f * root.transform.localScale.x / 32f;
 		}
 
@@ -179,12 +179,12 @@ public static partial class Scenes
 		sp.secondPhotoMenu.SetActive(false);
 		// the Hall's camera button; the share popup's buttons: share, edit (caption, random caption, save the edited photo, back)
 		r.new_GroveCamera.transform.SetParent(room("Hall").transform, false);
-		RmClick(r.new_GroveCamera, r, "CapturePhoto");
-		r.new_btnShare = new[] { RmClick(W("ShareButton", sp.gameObject), sp, "ScreenToShare") };
-		RmClick(W("EditButton", sp.gameObject), sp, "ShowSecondPhotoMenu");
-		RmClick(W("RandomCaption", sp.secondPhotoMenu), sp, "RandomizeCustomText");
-		RmClick(W("SaveEdit", sp.secondPhotoMenu), sp, "SaveEditedPhoto");
-		RmClick(W("EditBack", sp.secondPhotoMenu), sp, "HideSecondPhotoMenu");
+		Click(r.new_GroveCamera, r, "CapturePhoto");
+		r.new_btnShare = new[] { Click(W("ShareButton", sp.gameObject), sp, "ScreenToShare") };
+		Click(W("EditButton", sp.gameObject), sp, "ShowSecondPhotoMenu");
+		Click(W("RandomCaption", sp.secondPhotoMenu), sp, "RandomizeCustomText");
+		Click(W("SaveEdit", sp.secondPhotoMenu), sp, "SaveEditedPhoto");
+		Click(W("EditBack", sp.secondPhotoMenu), sp, "HideSecondPhotoMenu");
 		// the level-up popup's close-up camera; the microphone's play button
 		GameObject.Find("LevelPopup").GetComponent<LevelPopupController>().levelUpCam = Cam("LevelUpCam", root, false);
 		GameObject.Find("PlantingPopup1").GetComponent<PlantingPopupController>().levelUpCam = Cam("PlantingCam", root, false);
@@ -192,14 +192,14 @@ public static partial class Scenes
 		mic._asource = mic.GetComponent<AudioSource>();
 		mic.playBtn = Add<UISprite>("PlayRecording", room("Hall"), Widget[0], typeof(UIButton), typeof(BoxCollider));
 		mic.spritePlay = "btnPlay"; mic.spriteStop = "btnStop";
-		mic.playBtn.GetComponent<UIButton>().onClick.Add(CareCall(mic, "TogglePlayStop"));
+		mic.playBtn.GetComponent<UIButton>().onClick.Add(Call(mic, "TogglePlayStop"));
 		mic.playBtn.transform.localPosition = new Vector3(280, 450, 0);
 		// the mic button records while held, keeps the recording when let go, drops it when the finger slides off
 		GameObject micBtn = Go("Mic", room("Hall"), typeof(BoxCollider));
 		micBtn.transform.localPosition = new Vector3(-280, 450, 0);
 		micBtn.GetComponent<BoxCollider>().size = new Vector3(120, 120, 1);
 		et = micBtn.AddComponent<UIEventTrigger>();
-		et.onPress.Add(CareCall(mic, "Record", micBtn, micBtn)); et.onClick.Add(CareCall(mic, "StopRecording")); et.onDragStart.Add(CareCall(mic, "CancelRecording"));
+		et.onPress.Add(Call(mic, "Record", micBtn, micBtn)); et.onClick.Add(Call(mic, "StopRecording")); et.onDragStart.Add(Call(mic, "CancelRecording"));
 
 		// the effects whose particles the code tints keep their particle list (the effect art itself is missing)
 		foreach (string fx in new[] { "FX/FX_PotionMagic", "FX/FX_PhaseUp_Generic" })
@@ -219,14 +219,6 @@ public static partial class Scenes
 		a.SetClip("transitiontotree", 2f, (1f, "totree"));
 		a.SetClip("transitionfromseed", 2f, (1.9f, "done"));
 		a.SetClip("transitionfromsap", 2f, (1.9f, "done"));
-	}
-
-	// An On Click or event-trigger entry: the method on its target, given these objects.
-	static EventDelegate CareCall(MonoBehaviour target, string method, params GameObject[] args)
-	{
-		EventDelegate d = new EventDelegate(target, method);
-		for (int i = 0; i < args.Length; i++) d.parameters[i].obj = args[i];
-		return d;
 	}
 
 	static InventoryItemBase Meters(InventoryItemBase i, float food, float water, float sun, float love)
@@ -258,8 +250,8 @@ public static partial class Scenes
 		tc.itemInfoTxt = s.itemLabel;
 		// a toy is picked up by a tap; food and potions are held from the press on and dragged to the mouth
 		e.GetComponent<BoxCollider>().size = new Vector3(100, 100, 1);
-		if (type == ItemTypes.Balls) e.GetComponent<UIButton>().onClick.Add(CareCall(tc, attach, dragged));
-		else e.AddComponent<UIEventTrigger>().onPress.Add(CareCall(tc, attach, dragged));
+		if (type == ItemTypes.Balls) e.GetComponent<UIButton>().onClick.Add(Call(tc, attach, dragged));
+		else e.AddComponent<UIEventTrigger>().onPress.Add(Call(tc, attach, dragged));
 		e.GetComponent<TweenPosition>().onFinished.Add(new EventDelegate(s, "TweenComplete"));
 		e.GetComponent<TweenPosition>().enabled = false;
 		s.itemObj = Prefab(e);

@@ -12,12 +12,12 @@ public static partial class Scenes
 		Under(v.selectedItem, v.selectedItemPrice.transform);
 		Under(v.lockedItemBtn, v.lockedItemBtnLabel.transform);
 		// its On Click lists, as the grove's copy: a row's buy button picks the row, the tabs, buy, wear or remove, unlock early; the return button puts what the tree wears back in the inventory
-		RmClick(v.item.transform.Find("BuyButton").gameObject, v, "ItemClicked", v.item);
-		foreach (Transform c in v.categoryMenu.transform) RmClick(c.gameObject, v, "MoveIndicator", c.gameObject);
-		RmClick(v.selectedItem, v, "ItemPurchased");
-		RmClick(v.unequipper, v, "EquipOrUnequip");
-		RmClick(v.lockedItemBtn, v, "UnlockItem");
-		RmClick(W("ReturnItems", v.gameObject), v, "ReturnItemsToInventory");
+		Click(v.item.transform.Find("BuyButton").gameObject, v, "ItemClicked", v.item);
+		foreach (Transform c in v.categoryMenu.transform) Click(c.gameObject, v, "MoveIndicator", c.gameObject);
+		Click(v.selectedItem, v, "ItemPurchased");
+		Click(v.unequipper, v, "EquipOrUnequip");
+		Click(v.lockedItemBtn, v, "UnlockItem");
+		Click(W("ReturnItems", v.gameObject), v, "ReturnItemsToInventory");
 		// the tree-planted messages fade their own panel in when shown (their Show checks that panel)
 		for (int i = 1; i <= 3; i++)
 		{

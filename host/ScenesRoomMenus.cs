@@ -29,17 +29,6 @@ public static partial class Scenes
 		return go;
 	}
 
-	// A button's On Click: a tap on the object calls the target's method with the given objects as its parameters.
-	static GameObject RmClick(GameObject go, MonoBehaviour target, string method, params GameObject[] args)
-	{
-		UIButton b = go.GetComponent<UIButton>() ?? go.AddComponent<UIButton>();
-		if (go.GetComponent<Collider>() == null) go.AddComponent<BoxCollider>();
-		EventDelegate d = new EventDelegate(target, method);
-		for (int i = 0; i < args.Length; i++) d.parameters[i].obj = args[i];
-		b.onClick.Add(d);
-		return go;
-	}
-
 	static partial void CoreGameMenus(RoomController r, GameObject root)
 	{
 		// achievements and the daily challenges
@@ -54,10 +43,10 @@ public static partial class Scenes
 		{
 			GameObject sub = W(n, a.subcatScrollview.gameObject);
 			W("Sprite", sub, typeof(UISprite));
-			RmClick(sub, a, "MoveIndicator", sub);
+			Click(sub, a, "MoveIndicator", sub);
 		}
 		GameObject item = a.item.GetComponent<AchievementItemController>().button.gameObject;
-		RmClick(item, a, "AwardAndRemove", a.item);
+		Click(item, a, "AwardAndRemove", a.item);
 		GameObject popup = root.transform.Find("AchievementPopup").gameObject;
 		a.popup = popup;
 		AchievementPopupController ap = popup.GetComponent<AchievementPopupController>();
@@ -65,7 +54,7 @@ public static partial class Scenes
 		ap.grid = ap.scrollview.GetComponentInChildren<UIGrid>();
 		ap.item = Prefab(W("AchievementPopupItem", null, typeof(AchievementItemController)));
 		Ui(ap.item.GetComponent<AchievementItemController>());
-		RmClick(ap.item.GetComponent<AchievementItemController>().button.gameObject, ap, "AwardAndRemove", ap.item);
+		Click(ap.item.GetComponent<AchievementItemController>().button.gameObject, ap, "AwardAndRemove", ap.item);
 		// the end of the popup's fade sets whether level-ups may show
 		TweenAlpha fade = popup.GetComponent<TweenAlpha>();
 		EventDelegate check = new EventDelegate(ap, "SetCheckLevelUp");
@@ -87,15 +76,15 @@ public static partial class Scenes
 		f.campaignBanner = RmBanner("ForestBanner", r.myForestScroller);
 		TreeInfoController ti = RmFind<TreeInfoController>(root, "TreeInfo");
 		ti.campaignBanner = RmBanner("TreeInfoBanner", ti.gameObject);
-		RmClick(f.rightArrow, f, "NextTree", f.rightArrow); RmClick(f.leftArrow, f, "PrevTree", f.leftArrow);
+		Click(f.rightArrow, f, "NextTree", f.rightArrow); Click(f.leftArrow, f, "PrevTree", f.leftArrow);
 		// the HUD's menu buttons, and the one that closes the open menu
-		RmClick(W("AchievementsButton", root), r, "LoadMenuScreen", r.achievementMenu);
-		RmClick(W("TreeInfoButton", root), r, "LoadMenuScreen", ti.gameObject);
-		RmClick(r.forestButton1.gameObject, r, "LoadMenuScreen", r.myForestScroller);
-		RmClick(W("GroveButton", root), r, "LoadMyGrove"); RmClick(W("ForestButton", root), r, "CheckForestAction");
-		RmClick(RmClick(W("CoinButton", root), r, "CoinMenuFromHud"), r, "LoadMenuScreen", r.iapMenu);
-		RmClick(r.new_Joystick, r, "LoadMenuScreen", r.miniGameMenu);
-		RmClick(W("CloseMenuButton", root), r, "unLoadMenuScreen");
+		Click(W("AchievementsButton", root), r, "LoadMenuScreen", r.achievementMenu);
+		Click(W("TreeInfoButton", root), r, "LoadMenuScreen", ti.gameObject);
+		Click(r.forestButton1.gameObject, r, "LoadMenuScreen", r.myForestScroller);
+		Click(W("GroveButton", root), r, "LoadMyGrove"); Click(W("ForestButton", root), r, "CheckForestAction");
+		Click(Click(W("CoinButton", root), r, "CoinMenuFromHud"), r, "LoadMenuScreen", r.iapMenu);
+		Click(r.new_Joystick, r, "LoadMenuScreen", r.miniGameMenu);
+		Click(W("CloseMenuButton", root), r, "unLoadMenuScreen");
 
 		// minigame menu: one button per game with its lock cover; the launcher shows the chosen one
 		foreach (string n in RmMinigames)
@@ -103,16 +92,16 @@ public static partial class Scenes
 			GameObject b = W(n, r.miniGameMenu, typeof(MiniGameLockController), typeof(UIButton), typeof(BoxCollider));
 			MiniGameLockController l = b.GetComponent<MiniGameLockController>();
 			l.LockCover = W("LockCover", b); l.newTag = W("NewTag", b); l.LockLabel = Label("LockLabel", l.LockCover);
-			RmClick(b, r, "LoadMiniGame", b, r.miniGameLauncher);
-			RmClick(l.LockCover, l, "UnlockMiniGame");
+			Click(b, r, "LoadMiniGame", b, r.miniGameLauncher);
+			Click(l.LockCover, l, "UnlockMiniGame");
 		}
 		GameObject launcher = r.miniGameLauncher;
 		W("Thumb", launcher);
 		foreach (string n in new[] { "Title", "HighScore", "Description" }) Label(n, launcher);
 		r.playBtnLabel = Label("PlayLabel", Button("PlayButton", launcher, null, null), "Play");
-		RmClick(r.playBtnLabel.transform.parent.gameObject, r, "PlayMiniGame", r.playBtnLabel.transform.parent.gameObject);
-		RmClick(W("TimeBoostButton", launcher), r, "ToggleTimeBoostTokenEquip");
-		RmClick(r.timeBoostsVideoBtn, r, "ShowAdForTimeBoost");
+		Click(r.playBtnLabel.transform.parent.gameObject, r, "PlayMiniGame", r.playBtnLabel.transform.parent.gameObject);
+		Click(W("TimeBoostButton", launcher), r, "ToggleTimeBoostTokenEquip");
+		Click(r.timeBoostsVideoBtn, r, "ShowAdForTimeBoost");
 		r.minigameInstructionImg = RmMinigames.Select(n => W("Img_" + n, launcher)).ToArray();
 
 		// coins, game pass, out of energy
@@ -124,53 +113,53 @@ public static partial class Scenes
 		energy.coinMenu = r.iapMenu;
 		foreach (PopupController p in root.GetComponentsInChildren<PopupController>(true)) p.purchaseGoldMenu = r.iapMenu;
 		CoinPurchaseController cp = r.iapMenu.GetComponent<CoinPurchaseController>();
-		RmClick(cp.button99, iap, "RequestIAPBundle2500", cp.button99); RmClick(cp.button199, iap, "RequestIAPBundle8000", cp.button199);
-		RmClick(cp.button499, iap, "RequestIAPBundle30000", cp.button499); RmClick(cp.button1999, iap, "RequestIAPBundle200000", cp.button1999);
-		RmClick(pass.GetComponent<GamePassInfoController>().gamePass, iap, "RequestIAPBundleGamePass", pass.GetComponent<GamePassInfoController>().gamePass);
-		RmClick(W("EnergyButton", energy.gameObject), energy, "PurchaseOnlyEnergy");
-		RmClick(W("AllMetersButton", energy.gameObject), energy, "PurchaseAllMeters");
+		Click(cp.button99, iap, "RequestIAPBundle2500", cp.button99); Click(cp.button199, iap, "RequestIAPBundle8000", cp.button199);
+		Click(cp.button499, iap, "RequestIAPBundle30000", cp.button499); Click(cp.button1999, iap, "RequestIAPBundle200000", cp.button1999);
+		Click(pass.GetComponent<GamePassInfoController>().gamePass, iap, "RequestIAPBundleGamePass", pass.GetComponent<GamePassInfoController>().gamePass);
+		Click(W("EnergyButton", energy.gameObject), energy, "PurchaseOnlyEnergy");
+		Click(W("AllMetersButton", energy.gameObject), energy, "PurchaseAllMeters");
 		GameObject featured = W("GamePassButton", energy.gameObject);
-		RmClick(featured, energy, "PurchaseFeaturedGamePass", featured);
-		RmClick(W("CoinShopButton", energy.gameObject), energy, "OpenCoinShop");
+		Click(featured, energy, "PurchaseFeaturedGamePass", featured);
+		Click(W("CoinShopButton", energy.gameObject), energy, "OpenCoinShop");
 
 		// settings, the how-to-play pages
 		W("Settings Menu", root, typeof(SettingsController));
 		SettingsController st = RmFind<SettingsController>(root, "Settings Menu");
 		Ui(st);
-		RmClick(r.new_SettingsButton.gameObject, r, "ToggleSettingDropdown");
-		RmClick(W("SettingsButton", r.SettingDropdown), r, "LoadMenuScreen", st.gameObject);
-		RmClick(W("HowToPlayButton", r.SettingDropdown), r, "LoadTutorial");
-		RmClick(W("NetworkButton", r.SettingDropdown), r, "LoadMenuScreen", r.z3Menu);
+		Click(r.new_SettingsButton.gameObject, r, "ToggleSettingDropdown");
+		Click(W("SettingsButton", r.SettingDropdown), r, "LoadMenuScreen", st.gameObject);
+		Click(W("HowToPlayButton", r.SettingDropdown), r, "LoadTutorial");
+		Click(W("NetworkButton", r.SettingDropdown), r, "LoadMenuScreen", r.z3Menu);
 		r.SettingDropdown.SetActive(false);
-		RmClick(W("NextLanguage", st.gameObject), st, "SetupNextLanguage"); RmClick(W("PrevLanguage", st.gameObject), st, "SetupPrevLanguage");
-		RmClick(W("ResetButton", st.gameObject), r, "ResetAll");
+		Click(W("NextLanguage", st.gameObject), st, "SetupNextLanguage"); Click(W("PrevLanguage", st.gameObject), st, "SetupPrevLanguage");
+		Click(W("ResetButton", st.gameObject), r, "ResetAll");
 		EventDelegate vibrate = new EventDelegate(r, "ToggleVibrationSetting"), notify = new EventDelegate(r, "ToggleNotificationSetting");
 		vibrate.parameters[0].obj = st.vibrateToggle.gameObject; notify.parameters[0].obj = st.notificationToggle.gameObject;
 		st.vibrateToggle.onChange.Add(vibrate); st.notificationToggle.onChange.Add(notify);
 		r.muteUIToggle.onChange.Add(new EventDelegate(r, "ToggleAudio"));
 		QuitPopupController quit = RmFind<QuitPopupController>(root, "QuitPopup");
-		RmClick(W("QuitButton", quit.gameObject), quit, "QuitGame");
+		Click(W("QuitButton", quit.gameObject), quit, "QuitGame");
 		r.tutorialMenu = W("HowToPlay Menu", root, typeof(HowToPlayMenuController));
 		HowToPlayMenuController h = r.tutorialMenu.GetComponent<HowToPlayMenuController>();
 		h.screens = Enumerable.Range(1, 4).Select(i => W("HowToPlayScreen" + i, r.tutorialMenu)).ToArray();
 		GameObject dots = Go("Dots", r.tutorialMenu, typeof(UIGrid));
 		h.grid = dots.GetComponent<UIGrid>();
 		h.indicatorDot = W("indicator", dots);
-		RmClick(h.indicatorDot, h, "GotoScreen", h.indicatorDot);
+		Click(h.indicatorDot, h, "GotoScreen", h.indicatorDot);
 		Ui(h);
-		RmClick(h.nextArrow, h, "NextScreen"); RmClick(h.prevArrow, h, "PrevScreen");
+		Click(h.nextArrow, h, "NextScreen"); Click(h.prevArrow, h, "PrevScreen");
 
 		// the level and planting popups: their share buttons (switched on by tag), the planting letter and its steps
 		GameObject share = W("ShareButton", root.transform.Find("LevelPopup").gameObject);
 		share.tag = "Share_PhaseUp";
-		RmClick(share, r, "Room_ShareLevelupOrPlanting", share);
+		Click(share, r, "Room_ShareLevelupOrPlanting", share);
 		PlantingPopupController pp = RmFind<PlantingPopupController>(root, "PlantingPopup1");
 		share = W("ShareButton", pp.gameObject);
 		share.tag = "Share_Planting";
-		RmClick(share, r, "Room_ShareLevelupOrPlanting", share);
+		Click(share, r, "Room_ShareLevelupOrPlanting", share);
 		Add<UIInput>("LetterInput", pp.gameObject, typeof(BoxCollider)).label = pp.message;
-		RmClick(pp.firstTimer, pp, "HideFirstTimer");
-		RmClick(W("WriteLetterButton", pp.gameObject), pp, "WriteLetter");
-		RmClick(W("SaveTreeButton", r.cameraSPController.gameObject), pp, "SaveTree");
+		Click(pp.firstTimer, pp, "HideFirstTimer");
+		Click(W("WriteLetterButton", pp.gameObject), pp, "WriteLetter");
+		Click(W("SaveTreeButton", r.cameraSPController.gameObject), pp, "SaveTree");
 	}
 }
