@@ -388,7 +388,7 @@ public static partial class Scenes
 		r.iapMenu = Popup<CoinPurchaseController>("CoinPurchaseInfo", root);
 		Popup<TreeInfoController>("TreeInfo", root);
 		// the menus LoadMenuScreen slides in are not faded out
-		foreach (string n in new[] { "Shop Bedroom", "Shop Bathroom", "Shop Lab", "Shop Kitchen", "Shop Gameroom", "CoinPurchaseInfo", "TreeInfo", "Achievements Menu" })
+		foreach (string n in new[] { "Shop Bedroom", "Shop Bathroom", "Shop Lab", "Shop Kitchen", "Shop Gameroom", "CoinPurchaseInfo", "TreeInfo" })
 			root.transform.Find(n).GetComponent<UIPanel>().alpha = 1f;
 		r.myForestScroller = W("Forest Menu", root, typeof(MyForestController), typeof(SetLayer));
 		r.new_WateringCan = r.WaterSpout;

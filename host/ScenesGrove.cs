@@ -54,6 +54,12 @@ public static partial class Scenes
 		v.setwear = new List<ClothingItem>();
 		Ui(v);
 		v.selectedItem.SetActive(false); v.lockedItemBtn.SetActive(false);
+		// its On Click lists: a row's buy button picks the row, the tabs, buy, wear or remove, unlock early
+		Click(v.item.transform.Find("BuyButton").gameObject, v, "ItemClicked", v.item);
+		foreach (Transform c in v.categoryMenu.transform) Click(c.gameObject, v, "MoveIndicator", c.gameObject);
+		Click(v.selectedItem, v, "ItemPurchased");
+		Click(v.unequipper, v, "EquipOrUnequip");
+		Click(v.lockedItemBtn, v, "UnlockItem");
 	}
 
 	static KitchenShopController Kitchen(GameObject parent)
@@ -124,13 +130,7 @@ public static partial class Scenes
 
 		// the closet on the planted tree, and the stock the gifts draw from
 		Closet(g.vanityShop);
-		ShopMenuController v = g.vanityShop;
-		Click(v.item.transform.Find("BuyButton").gameObject, v, "ItemClicked", v.item);
-		foreach (Transform c in v.categoryMenu.transform) Click(c.gameObject, v, "MoveIndicator", c.gameObject);
-		Click(v.selectedItem, v, "ItemPurchased");
-		Click(v.unequipper, v, "EquipOrUnequip");
-		Click(v.lockedItemBtn, v, "UnlockItem");
-		Click(W("VanityDone", v.gameObject), g, "ShowConfirmClothePrompt");
+		Click(W("VanityDone", g.vanityShop.gameObject), g, "ShowConfirmClothePrompt");
 		GameObject stock = Go("GiftStock", ui); stock.SetActive(false);
 		KitchenShopController kitchen = Kitchen(stock);
 		PotionShopController potions = Add<PotionShopController>("PotionStock", stock);
@@ -168,7 +168,6 @@ public static partial class Scenes
 
 		// the achievements menu, the grove photo and its share popup
 		g.achievementMenu = GameObject.Find("Achievements Menu");
-		g.achievementMenu.GetComponent<UIPanel>().alpha = 1f; // it slides in here
 		Click(g.achievementBtn, g, "ShowAchievementsMenu");
 		Click(W("AchievementsClose", g.achievementMenu), g, "HideAchievementsMenu");
 		Ui(g.achievementMenu.GetComponent<AchievementMenuController>().item.GetComponent<AchievementItemController>());

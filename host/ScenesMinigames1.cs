@@ -32,7 +32,6 @@ public static partial class Scenes
 		{
 			foreach (UIWidget w in mw.GetComponents<UIWidget>()) { w.width = 1280 * Screen.width / Screen.height; w.height = 128; }
 			mw.transform.localScale = Vector3.one / 128f;
-			mw.GetComponent<TweenPosition>().enabled = false; mw.GetComponent<TweenScale>().enabled = false;
 		}
 		m.Results_CoinsLabel.GetComponent<CoinsCounter>().thisLabel = m.Results_CoinsLabel;
 		m.Results_CoinsLabel.GetComponent<CoinsCounter>().countRate = 60f;

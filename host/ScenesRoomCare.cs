@@ -28,7 +28,6 @@ public static partial class Scenes
 		{
 			t.AddComponent<TweenRotation>();
 			t.GetComponent<BoxCollider>().size = new Vector3(150, 150, 1);
-			t.GetComponent<TweenPosition>().enabled = false;
 			ToolController tc = t.GetComponent<ToolController>();
 			tc.hitbox = water; tc.hitbox2 = prune;
 		}
@@ -55,7 +54,7 @@ public static partial class Scenes
 		{
 			g.GetComponent<UISprite>().alpha = 0f;
 			TweenAlpha ta = g.GetComponent<TweenAlpha>();
-			ta.from = 0f; ta.to = 0.6f; ta.enabled = false;
+			ta.from = 0f; ta.to = 0.6f;
 		}
 
 		// the catalogues (inspector lists): meter values, prices; the kitchen's ids as the challenges count them (a hundred a category, a deluxe item +10)
@@ -131,14 +130,12 @@ public static partial class Scenes
 		foreach ((GameObject box, MonoBehaviour item) in new (GameObject, MonoBehaviour)[] { (r.consumeBoxFood, fi), (r.consumeBoxPotion, pi) })
 		{
 			box.AddComponent<BoxCollider>().size = new Vector3(200, 200, 1);
-			box.GetComponent<TweenPosition>().enabled = false;
 			et = box.AddComponent<UIEventTrigger>();
 			et.onDragOver.Add(Call(item, "ConsumeReady")); et.onDragOut.Add(Call(item, "ConsumeReadyCancel")); et.onDrop.Add(Call(item, "Consume"));
 		}
-		// the toy ball: tapped in the air it is kicked; it lands on "UI Root"'s collider under the screen's bottom edge; its return slide waits for the game
+		// the toy ball: tapped in the air it is kicked; it lands on "UI Root"'s collider under the screen's bottom edge
 		PlayBallController ball = r.ballController.AddComponent<PlayBallController>();
 		r.ballController.AddComponent<Rigidbody>(); r.ballController.AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
-		r.ballController.GetComponent<TweenPosition>().enabled = false;
 		BoxCollider floor = root.AddComponent<BoxCollider>();
 		floor.center = new Vector3(0, -Screen.height / 2f - 50, 0); floor.size = new Vector3(Screen.width, 100, 100);
 		ball.scroller = bl;
@@ -253,7 +250,6 @@ public static partial class Scenes
 		if (type == ItemTypes.Balls) e.GetComponent<UIButton>().onClick.Add(Call(tc, attach, dragged));
 		else e.AddComponent<UIEventTrigger>().onPress.Add(Call(tc, attach, dragged));
 		e.GetComponent<TweenPosition>().onFinished.Add(new EventDelegate(s, "TweenComplete"));
-		e.GetComponent<TweenPosition>().enabled = false;
 		s.itemObj = Prefab(e);
 		return s;
 	}
