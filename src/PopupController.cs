@@ -42,6 +42,9 @@ public class PopupController : MonoBehaviour {
 	public void Hide(){
 		pManager.PlayAudio(pManager.sfx_button_close);
 		panel.alpha = 0;
+		// The reward popup turns both buttons off; they come back for the next opener.
+		button1.gameObject.SetActive(true);
+		button2.gameObject.SetActive(true);
 		if(Application.loadedLevelName == "CoreGame"){
 			shadow.GetComponent<TweenAlpha>().PlayReverse();
 			shopCam.SetActive(true);
@@ -120,8 +123,8 @@ public class PopupController : MonoBehaviour {
 		trigger = "RATEMEPLEASE";
 	}
 	public void ShowRewardPotion(ShopItemController rewardedPotion){
-		// Both buttons are turned off, so this popup can only be closed with Android back. Later
-		// openers do not turn them back on.
+		// Both buttons are turned off, so this popup can only be closed with Android back; Hide
+		// turns them back on.
 		button1.gameObject.SetActive(false);
 		button2.gameObject.SetActive(false);
 		action2Icon.gameObject.SetActive(false);

@@ -1,4 +1,4 @@
-// Room jobs: back from a minigame (C1), the closet (C15), the tree-planted messages (C22), browsing the forest (C24), from the program's start.
+// Room jobs: back from a minigame (C1), the popup's buttons after the ad potion (C12), the closet (C15), the tree-planted messages (C22), browsing the forest (C24), from the program's start.
 using System.Linq;
 using System.Reflection;
 using System.Xml;
@@ -50,6 +50,23 @@ public class RoomExtraTests
 			Assert.Equal(coins + carried, Pd.GetCoins());
 			Assert.Equal(0, CryptoPlayerPrefs.GetInt("Coins"));
 			Assert.Equal(love + Pd.miniGameReward, Pd.GetLoveLevel(), 2);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	// The ad potion's popup turns the popup's buttons off; once it is closed a locked minigame's pay button is back.
+	[Fact]
+	public void C12_AfterTheAdPotionPopupALockedMinigameCanStillBePaidFor()
+	{
+		using (Play p = Room())
+		{
+			p.Lines("press RoomController.LoadRoomByName Lab", "wait 90", "tap HowToPlayPopup/CloseButton", "wait 90",
+				"tap new_PotionsShop", "wait 30", "tap ad_itemGO", "wait 30", "tap Popup/CloseButton", "wait 30", "tap CloseMenuButton", "wait 60",
+				"press RoomController.LoadRoomByName GameRoom", "wait 90", "tap HowToPlayPopup/CloseButton", "wait 90");
+			int coins = Pd.GetCoins();
+			p.Lines("tap new_Joystick", "wait 30", "tap Pipes/LockCover", "tap Popup/button2", "wait 30");
+			Assert.Equal(0, CryptoPlayerPrefs.GetInt("PipesLevelLock"));
+			Assert.Equal(coins - 500, Pd.GetCoins());
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
