@@ -60,9 +60,12 @@ public class UICamera : MonoBehaviour
 		else go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
 	}
 
+	// A tap as a player's finger gives it: an object whose collider the game disabled gets none (a raycast skips it).
 	public static void Tap(GameObject go)
 	{
 		if (go == null) return;
+		Collider c = go.GetComponent<Collider>(); Collider2D c2 = go.GetComponent<Collider2D>();
+		if (c != null && !c.enabled || c2 != null && !c2.enabled) return;
 		currentTouchID = -1;
 		Notify(go, "OnPress", true);
 		selectedObject = go;

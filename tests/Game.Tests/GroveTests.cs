@@ -222,8 +222,12 @@ public class GroveTests
 		{
 			p.Lines("tap sproutShopBtn", "wait 5", "tap SproutCoins/BuyButton", "tap SproutShopClose", "wait 60");
 			int coins = Pd.GetCoins();
+			// a tap before the gift is due reaches no disabled collider, so the timer's stored start stays
+			string start = DateTime.Now.AddHours(-1).ToString();
+			CryptoPlayerPrefs.SetString("SproutlingTime", start);
 			p.Lines("tap Sproutling", "wait 5");
 			Assert.Equal(coins, Pd.GetCoins());
+			Assert.Equal(start, CryptoPlayerPrefs.GetString("SproutlingTime"));
 			// its 10 hours have passed: the start time as the game stores it, then the grove again
 			CryptoPlayerPrefs.SetString("SproutlingTime", DateTime.Now.AddHours(-10).AddMinutes(-1).ToString());
 			p.Lines("tap playBtn", "wait 200", "tap GroveButton", "wait 400");
