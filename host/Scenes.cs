@@ -400,12 +400,14 @@ public static partial class Scenes
 
 		foreach (string n in new[] { "Popup", "PopupMessage", "BugPopup" }) Popup<PopupController>(n, root);
 		Popup<QuitPopupController>("QuitPopup", root);
-		Popup<HowToPlayPopupController>("HowToPlayPopup", root);
+		HowToPlayPopupController hp = Popup<HowToPlayPopupController>("HowToPlayPopup", root).GetComponent<HowToPlayPopupController>();
+		Click(W("OkButton", hp.image_Startup), hp, "HideAndShowBathroom");
 		Popup<HowToPlayPopupController>("UpgradePopup", root);
-		Popup<LevelPopupController>("LevelPopup", root).GetComponent<LevelPopupController>().campaignBanner.AddComponent<ForestBannerController>();
+		LevelPopupController lp = Popup<LevelPopupController>("LevelPopup", root).GetComponent<LevelPopupController>();
+		lp.campaignBanner.AddComponent<ForestBannerController>(); Click(lp.okButton, lp, "Hide");
 		Popup<PlantingPopupController>("PlantingPopup1", root);
 		r.cameraSPController = Popup<SharePhotoPopupController>("SharePhotoPopup", root).GetComponent<SharePhotoPopupController>();
-		r.plantingSPController = r.cameraSPController;
+		r.plantingSPController = Popup<SharePhotoPopupController>("PlantingSharePopup", root).GetComponent<SharePhotoPopupController>();
 		Popup<EnergyPopupController>("EnergyPopup", root);
 		Go("IAP", root, typeof(IAPProcessor));
 		Popup<AchievementPopupController>("AchievementPopup", root);

@@ -171,15 +171,16 @@ public static partial class Scenes
 		r.photoProps.AddComponent<SharePhotoPropsController>();
 		Ui(r.photoProps.GetComponent<SharePhotoPropsController>());
 		r.photoProps.SetActive(false); r.flashSprite.gameObject.SetActive(false);
+		foreach (SharePhotoPopupController s in new[] { r.cameraSPController, r.plantingSPController })
+		{ s.mainWidth = 640; s.mainHeight = 360; s.secondWidth = 320; s.secondHeight = 180; s.secondPhotoMenu.SetActive(false); }
 		SharePhotoPopupController sp = r.cameraSPController;
-		sp.mainWidth = 640; sp.mainHeight = 360; sp.secondWidth = 320; sp.secondHeight = 180;
-		sp.secondPhotoMenu.SetActive(false);
 		// the Hall's camera button; the share popup's buttons: share, edit (caption, random caption, save the edited photo, back)
 		r.new_GroveCamera.transform.SetParent(room("Hall").transform, false);
 		Click(r.new_GroveCamera, r, "CapturePhoto");
 		r.new_btnShare = new[] { Click(W("ShareButton", sp.gameObject), sp, "ScreenToShare") };
 		Click(W("EditButton", sp.gameObject), sp, "ShowSecondPhotoMenu");
 		Click(W("RandomCaption", sp.secondPhotoMenu), sp, "RandomizeCustomText");
+		Add<UIInput>("CaptionInput", sp.secondPhotoMenu, typeof(BoxCollider)).label = sp.customCaption;
 		Click(W("SaveEdit", sp.secondPhotoMenu), sp, "SaveEditedPhoto");
 		Click(W("EditBack", sp.secondPhotoMenu), sp, "HideSecondPhotoMenu");
 		// the level-up popup's close-up camera; the microphone's play button

@@ -160,6 +160,9 @@ public static partial class Scenes
 		Add<UIInput>("LetterInput", pp.gameObject, typeof(BoxCollider)).label = pp.message;
 		Click(pp.firstTimer, pp, "HideFirstTimer");
 		Click(W("WriteLetterButton", pp.gameObject), pp, "WriteLetter");
-		Click(W("SaveTreeButton", r.cameraSPController.gameObject), pp, "SaveTree");
+		Click(W("ToggleCamButton", pp.gameObject), pp, "ToggleCam");
+		pp.finalSharePopup = r.plantingSPController;
+		Click(W("ShareButton", pp.finalSharePopup.gameObject), pp.finalSharePopup, "ScreenToShare");
+		Click(W("SaveTreeButton", pp.finalSharePopup.gameObject), pp, "SaveTree");
 	}
 }

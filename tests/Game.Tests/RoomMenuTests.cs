@@ -70,8 +70,9 @@ public class RoomMenuTests
 			p.Lines("tap AchievementPopup/CloseButton", "wait 120");
 			Assert.Equal(level + 1, Pd.GetLevel());
 			Assert.Equal((level + 1).ToString(), On<LevelPopupController>("LevelPopup").numberTxt.text);
-			p.Lines("tap LevelPopup/ShareButton", "tap LevelPopup/CloseButton", "wait 60");
+			p.Lines("tap LevelPopup/ShareButton", "tap LevelPopup/okButton", "wait 60");
 			Assert.Contains(p.Log, l => l.StartsWith("Swrve event: share.levelup"));
+			Assert.False(Shown("LevelPopup"));
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
@@ -154,6 +155,28 @@ public class RoomMenuTests
 			Assert.Equal("1", p.Label("numTreesTxt"));
 			Assert.Equal("Grow tall", Pd.treeForestLetter);
 			Assert.Contains("ts_ShareImage", p.Log);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void APhotoGetsATypedCaptionAndPlantingHasItsOwnSharePopupAndCamButton()
+	{
+		using (Play p = Room())
+		{
+			p.Lines("press RoomController.LoadRoomByName Hall", "wait 90", "tap HowToPlayPopup/CloseButton", "wait 90", "tap new_GroveCamera", "wait 200");
+			Assert.True(Shown("SharePhotoPopup"));
+			Assert.Null(HostSession.Find("SharePhotoPopup/SaveTreeButton"));
+			p.Lines("tap EditButton", "type CaptionInput Happy day", "tap SaveEdit", "wait 200");
+			Assert.Equal("Happy day", On<SharePhotoPopupController>("SharePhotoPopup").customCaption.text);
+			Assert.Equal("Happy day", UnityEngine.Object.FindObjectOfType<RoomController>().photoProps.GetComponent<SharePhotoPropsController>().customTitle.text);
+			p.Lines("tap SharePhotoPopup/CloseButton", "press PlayerDataController.SetLevel 10", "press PlayerDataController.StartupCheck", "wait 300",
+				"tap PlantingPopup1/firstTimer", "tap ToggleCamButton");
+			Assert.Equal(-92f, On<PlantingPopupController>("PlantingPopup1").levelUpCam.transform.localPosition.y);
+			p.Lines("tap WriteLetterButton", "wait 30");
+			Assert.True(Shown("PlantingSharePopup") && !Shown("SharePhotoPopup"));
+			p.Lines("tap PlantingSharePopup/ShareButton");
+			Assert.Contains(p.Log, l => l.StartsWith("Swrve event: share.treeplanted"));
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
@@ -332,6 +355,9 @@ public class RoomMenuTests
 			p.ToRoom();
 			Assert.Equal(0, CryptoPlayerPrefs.GetInt("FirstTimeStep"));
 			Assert.Equal("nue_howtoPlay_title", On<HowToPlayPopupController>("HowToPlayPopup").title.text);
+			p.Lines("tap image_Startup/OkButton", "wait 150");
+			Assert.Equal("nue_howtoPlay_water", On<HowToPlayPopupController>("HowToPlayPopup").description.text);
+			Assert.True(Shown("HowToPlayPopup") && HostSession.Find("image_Bathroom").activeSelf);
 			p.Lines("tap HowToPlayPopup/CloseButton", "wait 30", "press RoomController.AllInstructionsFinished", "wait 60");
 			Assert.Equal(9, CryptoPlayerPrefs.GetInt("FirstTimeStep"));
 			Assert.Equal("nue_howtoPlay_finish", On<HowToPlayPopupController>("HowToPlayPopup").description.text);
