@@ -127,7 +127,8 @@ public static partial class Scenes
 						if (all.Length == 1 && !EngineHost.IsPrefab(go)) { f.SetValue(c, all[0]); continue; }
 						GameObject d = new GameObject(f.Name);
 						d.SetActive(false);
-						d.transform.SetParent(go.transform, false);
+						// a prefab can't hold the scene's room: the player data's stand-in is gone after the scene's first frame, until RoomController.Awake sets it
+						if (c is PlayerDataController && f.Name == "rController") UnityEngine.Object.Destroy(d); else d.transform.SetParent(go.transform, false);
 						f.SetValue(c, d.AddComponent(t));
 					}
 		made.Clear();
@@ -270,11 +271,12 @@ public static partial class Scenes
 	static void MyGrove()
 	{
 		GameObject grove = Go("TheGrove", null, typeof(GroveController), typeof(CarouselController));
+		grove.transform.localScale = Vector3.one * 2f / Screen.height; // as the room's root, seen by the main camera below
 		GroveController g = grove.GetComponent<GroveController>();
 		CarouselController car = grove.GetComponent<CarouselController>();
 		g.playerDataManager = PlayerDataPrefab();
 		Tree();
-		Cam("Main Camera");
+		Cam("Main Camera", grove).orthographicSize = 1f;
 		GameObject ui = Go("UI", null);
 
 		g.treeCam = Cam("TreeCam", null, false); g.fgCam = Cam("FgCam", null, false); g.mgCam = Cam("MgCam", null, false);
@@ -294,6 +296,7 @@ public static partial class Scenes
 		g.vanityShop = Add<ShopMenuController>("VanityShop", ui, Widget); g.vanityShop.gameObject.SetActive(false);
 		g.groveTreeBanner = Add<ForestBannerController>("GroveTreeBanner", ui, Widget);
 		g.selectBtn = Prefab(Button("SelectBtn", null, "VISIT", null));
+		g.selectBtn.GetComponent<BoxCollider>().size = new Vector3(100, 40, 1);
 		Click(g.selectBtn, g, "ShowMessageWith", g.selectBtn);
 		g.treelingPrefab = TreePrefab("TreeAnim"); g.saplingPrefab = TreePrefab("SapAnim"); g.seedlingPrefab = TreePrefab("SeedAnim");
 

@@ -45,7 +45,10 @@ public static partial class Scenes
 		v.item = ShopRow("ClosetItem"); v.itemColor = ShopRow("ClosetColor");
 		v.categoryMenu = W("Categories", go);
 		foreach (string c in new[] { "Bodywear", "Eyewear", "Headwear", "Neckwear", "Frontwear", "Backwear", "VanitySets" }) W(c, v.categoryMenu, typeof(UIButton), typeof(BoxCollider));
-		v.shirts = new List<ClothingItem> { Cloth(101, "Tshirt", SubCat.Bodywear, "shirt1", 100), Cloth(102, "Sweater", SubCat.Bodywear, "shirt2", 300), Cloth(103, "Tuxedo", SubCat.Bodywear, "shirt3", 900, 3) };
+		v.shirts = new List<ClothingItem> { Cloth(101, "Tshirt", SubCat.Bodywear, "shirt1", 100), Cloth(102, "Sweater", SubCat.Bodywear, "shirt2", 300), Cloth(103, "Tuxedo", SubCat.Bodywear, "shirt3", 900, 3),
+			Cloth(104, "Hoodie", SubCat.Bodywear, "shirt4", 200), Cloth(105, "Hoodie", SubCat.Bodywear, "shirt4", 200) };
+		// the hoodie comes in gray and brown: the gray one's tile opens the colour table
+		v.shirts[3].colorName = ColorChoice.Gray; v.shirts[4].colorName = ColorChoice.Brown; v.shirts[4].defaultColorID = 104;
 		v.eyewear = new List<ClothingItem> { Cloth(201, "Glasses", SubCat.Facewear, "glasses1", 150) };
 		v.neckwear = new List<ClothingItem> { Cloth(401, "Scarf", SubCat.Neckwear, "scarf2", 120) };
 		v.backwear = new List<ClothingItem> { Cloth(501, "Cape", SubCat.Backwear, "cape1", 200) };
@@ -60,6 +63,10 @@ public static partial class Scenes
 		Click(v.selectedItem, v, "ItemPurchased");
 		Click(v.unequipper, v, "EquipOrUnequip");
 		Click(v.lockedItemBtn, v, "UnlockItem");
+		// back to the categories (shown in a category's list), back from the colour table
+		v.itemsToHideInCategories = new List<GameObject> { v.backButtonMain };
+		Click(v.backButtonMain, v, "OpenMainMenu");
+		Click(v.backButtonColors, v, "ReturnToMainShirts");
 	}
 
 	static KitchenShopController Kitchen(GameObject parent)
@@ -130,6 +137,7 @@ public static partial class Scenes
 
 		// the closet on the planted tree, and the stock the gifts draw from
 		Closet(g.vanityShop);
+		Under(g.vanityShop.lockedItemBtn, g.vanityShop.lockedItemBtnLabel.transform);
 		Click(W("VanityDone", g.vanityShop.gameObject), g, "ShowConfirmClothePrompt");
 		GameObject stock = Go("GiftStock", ui); stock.SetActive(false);
 		KitchenShopController kitchen = Kitchen(stock);
@@ -170,10 +178,26 @@ public static partial class Scenes
 		g.achievementMenu = GameObject.Find("Achievements Menu");
 		Click(g.achievementBtn, g, "ShowAchievementsMenu");
 		Click(W("AchievementsClose", g.achievementMenu), g, "HideAchievementsMenu");
-		Ui(g.achievementMenu.GetComponent<AchievementMenuController>().item.GetComponent<AchievementItemController>());
+		// as the room's: the collect button, the tiers' list items, the subcategory tabs, the three challenges
+		AchievementMenuController a = g.achievementMenu.GetComponent<AchievementMenuController>();
+		a.grid = a.completeScrollview.GetComponentInChildren<UIGrid>();
+		Ui(a.item.GetComponent<AchievementItemController>());
+		Click(a.item.GetComponent<AchievementItemController>().button.gameObject, a, "AwardAndRemove", a.item);
+		a.lockedItem = a.completeItem = Prefab(W("AchievementProgressItem", null, typeof(AchievementCompleteController)));
+		Ui(a.lockedItem.GetComponent<AchievementCompleteController>());
+		a.lockedItem.GetComponent<AchievementCompleteController>().progressBar = Add<UIProgressBar>("progressBar", a.lockedItem);
+		foreach (string n in new[] { "Tree", "Food", "Pruning", "Bugs", "Potions", "Games" })
+		{ GameObject sub = W(n, a.subcatScrollview.gameObject); W("Sprite", sub, typeof(UISprite)); Click(sub, a, "MoveIndicator", sub); }
+		ChallengeController ch = g.achievementMenu.GetComponent<ChallengeController>();
+		Func<int, AchievementItemController> challenge = i => { AchievementItemController it = Add<AchievementItemController>("Challenge" + i, a.challengeScrollview.gameObject, Widget); Ui(it); return it; };
+		ch.challengeItem1 = challenge(1); ch.challengeItem2 = challenge(2); ch.challengeItem3 = challenge(3);
 		SharePhotoPopupController share = Popup<SharePhotoPopupController>("SharePhotoPopup", ui).GetComponent<SharePhotoPopupController>();
 		share.secondPhotoMenu.SetActive(false);
 		Click(W("ShareButton", share.gameObject), share, "ScreenToShare");
+		Click(W("EditButton", share.gameObject), share, "ShowSecondPhotoMenu");
+		Click(W("RandomCaption", share.secondPhotoMenu), share, "RandomizeCustomText");
+		Click(W("SaveEdit", share.secondPhotoMenu), share, "SaveEditedPhoto");
+		Click(W("EditBack", share.secondPhotoMenu), share, "HideSecondPhotoMenu");
 		Ui(g.photoProps.AddComponent<SharePhotoPropsController>());
 		g.photoProps.SetActive(false); g.BGPanel.SetActive(false); g.flashSprite.gameObject.SetActive(false);
 
@@ -193,10 +217,14 @@ public static partial class Scenes
 		SeedShopController seeds = g.seedShop.GetComponent<SeedShopController>();
 		seeds.Grid = Add<UIGrid>("SeedGrid", g.seedShop, typeof(UIGrid));
 		Ui(seeds);
-		foreach (string buy in new[] { "UnlockEucalyptus", "UnlockJacaranda", "UnlockBalsam", "UnlockJapaneseMaple", "UnlockDogwood", "UnlockTulip", "2SeedPacket", "3SeedPacket", "6SeedPacket" })
+		// each row's buy button, its price label on the button
+		string[] rows = { "Eucalyptus", "Jacaranda", "Balsam", "JapaneseMaple", "Dogwood", "Tulip", "TwoSeed", "ThreeSeed", "SixSeed" };
+		for (int i = 0; i < rows.Length; i++)
 		{
-			GameObject b = W("Buy" + buy, g.seedShop);
+			string buy = i < 6 ? "Unlock" + rows[i] : "2SeedPacket 3SeedPacket 6SeedPacket".Split(' ')[i - 6];
+			GameObject b = W("Buy" + buy, (GameObject)typeof(SeedShopController).GetField(rows[i] + (i < 6 ? "Item" : "Packet")).GetValue(seeds));
 			Click(b, iap, "RequestIAPBundle" + buy, b);
+			Under(b, (UILabel)typeof(SeedShopController).GetField(rows[i] + "Price").GetValue(seeds));
 		}
 		Click(W("SeedShopClose", g.seedShop), g, "HideEucalyptusUnlock");
 		Click(W("CherryClose", g.socialPopup), g, "HideCherryUnlock");
@@ -230,6 +258,11 @@ public static partial class Scenes
 		pin.labelBG = W("PinLabelBG", pin.gameObject);
 		pin.label = Label("PinLabel", pin.labelBG, "Campaign");
 		Click(pin.gameObject, pin, "ToggleLabel");
+		// labels under the widgets that hide them; the buttons that list the forests and show the bird's message
+		Under(s.birdMessage, s.birdMessageNextBtn.transform);
+		Under(s.forestInfo, list.forestInfoName, list.infoLocation, list.infoDescription, list.infoMeter);
+		Click(W("ForestListButton", list.map_BottomBar), list, "LoadForestList");
+		Click(W("BirdButton", root), s, "ShowBirdMessage");
 		s.birdMessage.SetActive(false); s.forestInfoWebPanel.SetActive(false);
 	}
 }

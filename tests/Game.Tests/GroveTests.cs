@@ -387,7 +387,7 @@ public class GroveTests
 	{
 		using (Play p = new Play())
 		{
-			p.Lines(Play.NewPlayerToRoom.Take(9).ToArray()).Lines("wait 120");
+			p.Lines(Play.NewPlayerToRoom.Take(10).ToArray()).Lines("wait 120");
 			Assert.Equal("Sprout", p.Label("BirthCertificateName"));
 			p.Lines("tap BirthCertificateNext", "wait 300");
 			Assert.Equal("CoreGame", p.Scene);
@@ -409,7 +409,7 @@ public class GroveTests
 			Environment.SetEnvironmentVariable("GAME_REMOTE_CONFIG", cfg);
 			using (Play p = new Play())
 			{
-				p.Lines(Play.NewPlayerToRoom.Take(9).ToArray()).Lines("wait 120", "press ForestListController.LoadForestList", "wait 30");
+				p.Lines(Play.NewPlayerToRoom.Take(10).ToArray()).Lines("wait 120", "press ForestListController.LoadForestList", "wait 30");
 				Assert.NotNull(GameObject.Find("51Amazon Regrowth"));
 				Assert.True(GameObject.Find("50City Park").GetComponent<ForestItemObj>().commEventObj.activeSelf);
 				Assert.Null(GameObject.Find("52Closed"));
