@@ -41,7 +41,9 @@ public static partial class Scenes
 		v.shopTitle = Label("ShopTitle", go); v.currentItemLabel = Label("CurrentItem", go); v.unequipperLabel = Label("UnequipperLabel", go);
 		v.lockedItemIcon = Label("LockedIcon", go); v.lockedItemDescription = Label("LockedDescription", go);
 		LabelFields(v, go, "selectedItemPrice", "lockedItemBtnLabel");
-		v.table = W("Table", go, typeof(UITable)); v.tableColors = W("TableColors", go, typeof(UITable));
+		// the lists inside the scroll views that show and hide them
+		v.scroll = Add<UIScrollView>("Scroll", go); v.scrollColors = Add<UIScrollView>("ScrollColors", go);
+		v.table = W("Table", v.scroll.gameObject, typeof(UITable)); v.tableColors = W("TableColors", v.scrollColors.gameObject, typeof(UITable));
 		v.item = ShopRow("ClosetItem"); v.itemColor = ShopRow("ClosetColor");
 		v.categoryMenu = W("Categories", go);
 		foreach (string c in new[] { "Bodywear", "Eyewear", "Headwear", "Neckwear", "Frontwear", "Backwear", "VanitySets" }) W(c, v.categoryMenu, typeof(UIButton), typeof(BoxCollider));
@@ -250,6 +252,9 @@ public static partial class Scenes
 		foreach (GameObject go in new[] { f.completedObj, f.featuredObj, f.commEventObj }) go.SetActive(false);
 		Click(item, list, "LoadForestInfo", item);
 		Click(item, s, "ShowForestInfo", item);
+		// the forest info fades in on an item's tap, out on its close
+		s.forestInfo.GetComponent<UIPanel>().alpha = s.forestInfo.GetComponent<TweenAlpha>().from = 0f;
+		Click(item, s.forestInfo.GetComponent<TweenAlpha>(), "PlayForward");
 		list.forestItem = Prefab(item);
 		Click(list.map_BarArrow, list, "ToggleMap");
 		Click(W("ForestInfoClose", s.forestInfo), s, "CloseForestInfo");

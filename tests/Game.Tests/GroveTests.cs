@@ -102,6 +102,7 @@ public class GroveTests
 		{
 			p.ToGrove().Lines("tap SelectPlot", "wait 120", "tap EucalyptusAnim", "wait 5");
 			Assert.True(GameObject.Find("SeedShop") != null);
+			Assert.Null(GameObject.Find("BuyUnlockJacaranda")); // its row is hidden
 			p.Lines("tap BuyUnlockEucalyptus", "wait 5");
 			Assert.Contains(p.Log, l => l.Contains("OnPurchaseFailed") && l.Contains("PaymentDeclined"));
 			Assert.False(CryptoPlayerPrefs.HasKey("EucalyptusUnlocked"));
@@ -110,7 +111,10 @@ public class GroveTests
 			Assert.Equal(PurchaseProcessingResult.Complete, UnityPurchasing.TestPay("unlockeucalyptus"));
 			Assert.Equal(1, CryptoPlayerPrefs.GetInt("EucalyptusUnlocked"));
 			Assert.Null(GameObject.Find("SeedShop"));
-			p.Lines("tap EucalyptusAnim", "wait 5");
+			p.Lines("tap JacarandaAnim", "wait 5");
+			Assert.Equal("buttonOwned", p.Label("EucalyptusPrice"));
+			Assert.False(GameObject.Find("BuyUnlockEucalyptus").GetComponent<BoxCollider>().enabled);
+			p.Lines("tap SeedShopClose", "tap EucalyptusAnim", "wait 5");
 			Assert.Equal(TreeType.Eucalyptus, Pd.GetTreeType());
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
@@ -122,7 +126,7 @@ public class GroveTests
 		using (Play p = Grove(1, true))
 		{
 			int coins = Pd.GetCoins();
-			p.Lines("tap TREE0/0", "wait 5");
+			p.Lines("mouse down 160 485", "wait 2", "mouse up 160 485", "wait 5"); // the first tree's VISIT, UI pixel (-200, -155)
 			Assert.Equal("Sprout", p.Label("groveTreeName"));
 			Assert.StartsWith("Birthdate: " + DateTime.Now.Year + "-", p.Label("groveTreeDob"));
 			p.Lines("tap RenameButton", "tap RenameYes", "type groveTreeName Oakley", "tap CloseTreeMenu");
@@ -160,6 +164,15 @@ public class GroveTests
 			int coins = Pd.GetCoins();
 			p.Lines("tap TREE0/0", "tap RedressButton", "tap RedressYes", "wait 10", "tap Bodywear", "wait 5");
 			Assert.Equal("vanityCatShirts", p.Label("ShopTitle"));
+			p.Lines("tap backButtonMain", "wait 5");
+			Assert.Equal("room_sycamoreSunroom_shop", p.Label("ShopTitle"));
+			p.Lines("tap Bodywear", "wait 5", "tap 103Tuxedo/BuyButton");
+			Assert.Equal(":C 1500", p.Label("lockedItemBtnLabel"));
+			p.Lines("tap 104Hoodie/BuyButton", "wait 5");
+			Assert.Null(p.Label("lockedItemBtnLabel"));
+			Assert.True(GameObject.Find("105Hoodie") != null); // the colour table
+			p.Lines("tap backButtonColors", "wait 5");
+			Assert.Null(GameObject.Find("105Hoodie"));
 			p.Lines("tap 102Sweater/BuyButton", "tap selectedItem", "wait 5", "tap VanityDone", "tap ConfirmYes");
 			Assert.Equal(coins - 500 - 300, Pd.GetCoins());
 			Assert.Equal("102", SavedTree(1).Attributes["bodywearID"].Value);
@@ -329,18 +342,29 @@ public class GroveTests
 		{
 			p.Lines("tap achievementBtn", "wait 30");
 			Assert.Contains("grove_plant1stTree", p.Show());
-			p.Lines("tap AchievementsClose", "wait 30");
+			int coins = Pd.GetCoins();
+			p.Lines("tap unlockedScrollview/Grid/AchievementItem(Clone)/button", "wait 10");
+			Assert.Equal(coins + 20, Pd.GetCoins());
+			p.Lines("tap lockedBtn", "tap subcatScrollview/Food", "wait 10");
+			Assert.Equal("0/1", p.Label("progressLabel"));
+			p.Lines("tap completeBtn", "wait 10", "tap AchievementsClose", "wait 30");
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
 
 	[Fact]
-	public void G16_AGroveTreePhotoIsWrittenAndOfferedForSharing()
+	public void G16_AGroveTreePhotoIsWrittenCaptionedAndOfferedForSharing()
 	{
-		using (Play p = Grove())
+		using (Play p = Relaunch(Grove(), 0)) // the grove straight from the splash
 		{
 			p.Lines("tap TREE0/0", "tap PhotoButton", "wait 600");
 			Assert.Equal(1f, GameObject.Find("SharePhotoPopup").GetComponent<UIPanel>().alpha);
+			p.Lines("tap EditButton", "tap RandomCaption", "tap SaveEdit", "wait 600");
+			string caption = p.Label("customCaption");
+			Assert.StartsWith("popUp_planting_dedicatePreset", caption);
+			Assert.Equal(caption, GameObject.Find("TheGrove").GetComponent<GroveController>().photoProps.GetComponent<SharePhotoPropsController>().customTitle.text);
+			p.Lines("tap EditButton", "tap EditBack");
+			Assert.Null(GameObject.Find("secondPhotoMenu"));
 			p.Lines("tap ShareButton");
 			string png = Directory.GetFiles(Path.Combine(p.DataPath, "Tree Story"), "*.png").Single();
 			Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(png).Take(4).ToArray());
@@ -409,16 +433,23 @@ public class GroveTests
 			Environment.SetEnvironmentVariable("GAME_REMOTE_CONFIG", cfg);
 			using (Play p = new Play())
 			{
-				p.Lines(Play.NewPlayerToRoom.Take(10).ToArray()).Lines("wait 120", "press ForestListController.LoadForestList", "wait 30");
+				p.Lines(Play.NewPlayerToRoom.Take(10).ToArray()).Lines("wait 120", "tap ForestListButton", "wait 30");
 				Assert.NotNull(GameObject.Find("51Amazon Regrowth"));
 				Assert.True(GameObject.Find("50City Park").GetComponent<ForestItemObj>().commEventObj.activeSelf);
 				Assert.Null(GameObject.Find("52Closed"));
 				p.Lines("tap \"51Amazon Regrowth\"");
 				Assert.Equal("Brazil", p.Label("infoLocation"));
 				Assert.Equal(0.45f, GameObject.Find("infoMeter").GetComponent<UISlider>().value, 3);
-				p.Lines("tap ForestInfoClose", "tap map_BarArrow", "tap CampaignPin", "tap \"50City Park\"");
+				p.Lines("tap ForestInfoClose", "wait 60");
+				Assert.Null(p.Label("infoLocation"));
+				p.Lines("tap map_BarArrow", "tap CampaignPin", "tap \"50City Park\"");
 				Assert.Equal("Lisbon", p.Label("infoLocation"));
 				Assert.True(GameObject.Find("map_BackBlocker") != null);
+				Assert.Null(GameObject.Find("BirdMessageNext"));
+				p.Lines("tap BirdButton");
+				Assert.True(GameObject.Find("birdMessage") != null);
+				p.Lines("tap BirdMessageNext");
+				Assert.Null(GameObject.Find("BirdMessageNext"));
 				Assert.True(p.Exceptions == 0, p.Errors);
 			}
 		}
