@@ -220,13 +220,14 @@ public static partial class Scenes
 		seeds.Grid = Add<UIGrid>("SeedGrid", g.seedShop, typeof(UIGrid));
 		Ui(seeds);
 		// each row's buy button, its price label on the button
-		string[] rows = { "Eucalyptus", "Jacaranda", "Balsam", "JapaneseMaple", "Dogwood", "Tulip", "TwoSeed", "ThreeSeed", "SixSeed" };
-		for (int i = 0; i < rows.Length; i++)
+		string[] buys = { "UnlockEucalyptus", "UnlockJacaranda", "UnlockBalsam", "UnlockJapaneseMaple", "UnlockDogwood", "UnlockTulip", "2SeedPacket", "3SeedPacket", "6SeedPacket" };
+		GameObject[] rows = { seeds.EucalyptusItem, seeds.JacarandaItem, seeds.BalsamItem, seeds.JapaneseMapleItem, seeds.DogwoodItem, seeds.TulipItem, seeds.TwoSeedPacket, seeds.ThreeSeedPacket, seeds.SixSeedPacket };
+		UILabel[] prices = { seeds.EucalyptusPrice, seeds.JacarandaPrice, seeds.BalsamPrice, seeds.JapaneseMaplePrice, seeds.DogwoodPrice, seeds.TulipPrice, seeds.TwoSeedPrice, seeds.ThreeSeedPrice, seeds.SixSeedPrice };
+		for (int i = 0; i < buys.Length; i++)
 		{
-			string buy = i < 6 ? "Unlock" + rows[i] : "2SeedPacket 3SeedPacket 6SeedPacket".Split(' ')[i - 6];
-			GameObject b = W("Buy" + buy, (GameObject)typeof(SeedShopController).GetField(rows[i] + (i < 6 ? "Item" : "Packet")).GetValue(seeds));
-			Click(b, iap, "RequestIAPBundle" + buy, b);
-			Under(b, (UILabel)typeof(SeedShopController).GetField(rows[i] + "Price").GetValue(seeds));
+			GameObject b = W("Buy" + buys[i], rows[i]);
+			Click(b, iap, "RequestIAPBundle" + buys[i], b);
+			Under(b, prices[i]);
 		}
 		Click(W("SeedShopClose", g.seedShop), g, "HideEucalyptusUnlock");
 		Click(W("CherryClose", g.socialPopup), g, "HideCherryUnlock");
