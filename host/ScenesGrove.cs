@@ -41,11 +41,16 @@ public static partial class Scenes
 		v.shopTitle = Label("ShopTitle", go); v.currentItemLabel = Label("CurrentItem", go); v.unequipperLabel = Label("UnequipperLabel", go);
 		v.lockedItemIcon = Label("LockedIcon", go); v.lockedItemDescription = Label("LockedDescription", go);
 		LabelFields(v, go, "selectedItemPrice", "lockedItemBtnLabel");
-		v.table = W("Table", go, typeof(UITable)); v.tableColors = W("TableColors", go, typeof(UITable));
+		// the lists inside the scroll views that show and hide them
+		v.scroll = Add<UIScrollView>("Scroll", go); v.scrollColors = Add<UIScrollView>("ScrollColors", go);
+		v.table = W("Table", v.scroll.gameObject, typeof(UITable)); v.tableColors = W("TableColors", v.scrollColors.gameObject, typeof(UITable));
 		v.item = ShopRow("ClosetItem"); v.itemColor = ShopRow("ClosetColor");
 		v.categoryMenu = W("Categories", go);
 		foreach (string c in new[] { "Bodywear", "Eyewear", "Headwear", "Neckwear", "Frontwear", "Backwear", "VanitySets" }) W(c, v.categoryMenu, typeof(UIButton), typeof(BoxCollider));
-		v.shirts = new List<ClothingItem> { Cloth(101, "Tshirt", SubCat.Bodywear, "shirt1", 100), Cloth(102, "Sweater", SubCat.Bodywear, "shirt2", 300), Cloth(103, "Tuxedo", SubCat.Bodywear, "shirt3", 900, 3) };
+		v.shirts = new List<ClothingItem> { Cloth(101, "Tshirt", SubCat.Bodywear, "shirt1", 100), Cloth(102, "Sweater", SubCat.Bodywear, "shirt2", 300), Cloth(103, "Tuxedo", SubCat.Bodywear, "shirt3", 900, 3),
+			Cloth(104, "Hoodie", SubCat.Bodywear, "shirt4", 200), Cloth(105, "Hoodie", SubCat.Bodywear, "shirt4", 200) };
+		// the hoodie comes in gray and brown: the gray one's tile opens the colour table
+		v.shirts[3].colorName = ColorChoice.Gray; v.shirts[4].colorName = ColorChoice.Brown; v.shirts[4].defaultColorID = 104;
 		v.eyewear = new List<ClothingItem> { Cloth(201, "Glasses", SubCat.Facewear, "glasses1", 150) };
 		v.neckwear = new List<ClothingItem> { Cloth(401, "Scarf", SubCat.Neckwear, "scarf2", 120) };
 		v.backwear = new List<ClothingItem> { Cloth(501, "Cape", SubCat.Backwear, "cape1", 200) };
@@ -60,6 +65,10 @@ public static partial class Scenes
 		Click(v.selectedItem, v, "ItemPurchased");
 		Click(v.unequipper, v, "EquipOrUnequip");
 		Click(v.lockedItemBtn, v, "UnlockItem");
+		// back to the categories (shown in a category's list), back from the colour table
+		v.itemsToHideInCategories = new List<GameObject> { v.backButtonMain };
+		Click(v.backButtonMain, v, "OpenMainMenu");
+		Click(v.backButtonColors, v, "ReturnToMainShirts");
 	}
 
 	static KitchenShopController Kitchen(GameObject parent)
@@ -130,6 +139,7 @@ public static partial class Scenes
 
 		// the closet on the planted tree, and the stock the gifts draw from
 		Closet(g.vanityShop);
+		Under(g.vanityShop.lockedItemBtn, g.vanityShop.lockedItemBtnLabel.transform);
 		Click(W("VanityDone", g.vanityShop.gameObject), g, "ShowConfirmClothePrompt");
 		GameObject stock = Go("GiftStock", ui); stock.SetActive(false);
 		KitchenShopController kitchen = Kitchen(stock);
@@ -170,10 +180,26 @@ public static partial class Scenes
 		g.achievementMenu = GameObject.Find("Achievements Menu");
 		Click(g.achievementBtn, g, "ShowAchievementsMenu");
 		Click(W("AchievementsClose", g.achievementMenu), g, "HideAchievementsMenu");
-		Ui(g.achievementMenu.GetComponent<AchievementMenuController>().item.GetComponent<AchievementItemController>());
+		// as the room's: the collect button, the tiers' list items, the subcategory tabs, the three challenges
+		AchievementMenuController a = g.achievementMenu.GetComponent<AchievementMenuController>();
+		a.grid = a.completeScrollview.GetComponentInChildren<UIGrid>();
+		Ui(a.item.GetComponent<AchievementItemController>());
+		Click(a.item.GetComponent<AchievementItemController>().button.gameObject, a, "AwardAndRemove", a.item);
+		a.lockedItem = a.completeItem = Prefab(W("AchievementProgressItem", null, typeof(AchievementCompleteController)));
+		Ui(a.lockedItem.GetComponent<AchievementCompleteController>());
+		a.lockedItem.GetComponent<AchievementCompleteController>().progressBar = Add<UIProgressBar>("progressBar", a.lockedItem);
+		foreach (string n in new[] { "Tree", "Food", "Pruning", "Bugs", "Potions", "Games" })
+		{ GameObject sub = W(n, a.subcatScrollview.gameObject); W("Sprite", sub, typeof(UISprite)); Click(sub, a, "MoveIndicator", sub); }
+		ChallengeController ch = g.achievementMenu.GetComponent<ChallengeController>();
+		Func<int, AchievementItemController> challenge = i => { AchievementItemController it = Add<AchievementItemController>("Challenge" + i, a.challengeScrollview.gameObject, Widget); Ui(it); return it; };
+		ch.challengeItem1 = challenge(1); ch.challengeItem2 = challenge(2); ch.challengeItem3 = challenge(3);
 		SharePhotoPopupController share = Popup<SharePhotoPopupController>("SharePhotoPopup", ui).GetComponent<SharePhotoPopupController>();
 		share.secondPhotoMenu.SetActive(false);
 		Click(W("ShareButton", share.gameObject), share, "ScreenToShare");
+		Click(W("EditButton", share.gameObject), share, "ShowSecondPhotoMenu");
+		Click(W("RandomCaption", share.secondPhotoMenu), share, "RandomizeCustomText");
+		Click(W("SaveEdit", share.secondPhotoMenu), share, "SaveEditedPhoto");
+		Click(W("EditBack", share.secondPhotoMenu), share, "HideSecondPhotoMenu");
 		Ui(g.photoProps.AddComponent<SharePhotoPropsController>());
 		g.photoProps.SetActive(false); g.BGPanel.SetActive(false); g.flashSprite.gameObject.SetActive(false);
 
@@ -193,10 +219,15 @@ public static partial class Scenes
 		SeedShopController seeds = g.seedShop.GetComponent<SeedShopController>();
 		seeds.Grid = Add<UIGrid>("SeedGrid", g.seedShop, typeof(UIGrid));
 		Ui(seeds);
-		foreach (string buy in new[] { "UnlockEucalyptus", "UnlockJacaranda", "UnlockBalsam", "UnlockJapaneseMaple", "UnlockDogwood", "UnlockTulip", "2SeedPacket", "3SeedPacket", "6SeedPacket" })
+		// each row's buy button, its price label on the button
+		string[] buys = { "UnlockEucalyptus", "UnlockJacaranda", "UnlockBalsam", "UnlockJapaneseMaple", "UnlockDogwood", "UnlockTulip", "2SeedPacket", "3SeedPacket", "6SeedPacket" };
+		GameObject[] rows = { seeds.EucalyptusItem, seeds.JacarandaItem, seeds.BalsamItem, seeds.JapaneseMapleItem, seeds.DogwoodItem, seeds.TulipItem, seeds.TwoSeedPacket, seeds.ThreeSeedPacket, seeds.SixSeedPacket };
+		UILabel[] prices = { seeds.EucalyptusPrice, seeds.JacarandaPrice, seeds.BalsamPrice, seeds.JapaneseMaplePrice, seeds.DogwoodPrice, seeds.TulipPrice, seeds.TwoSeedPrice, seeds.ThreeSeedPrice, seeds.SixSeedPrice };
+		for (int i = 0; i < buys.Length; i++)
 		{
-			GameObject b = W("Buy" + buy, g.seedShop);
-			Click(b, iap, "RequestIAPBundle" + buy, b);
+			GameObject b = W("Buy" + buys[i], rows[i]);
+			Click(b, iap, "RequestIAPBundle" + buys[i], b);
+			Under(b, prices[i]);
 		}
 		Click(W("SeedShopClose", g.seedShop), g, "HideEucalyptusUnlock");
 		Click(W("CherryClose", g.socialPopup), g, "HideCherryUnlock");
@@ -222,6 +253,9 @@ public static partial class Scenes
 		foreach (GameObject go in new[] { f.completedObj, f.featuredObj, f.commEventObj }) go.SetActive(false);
 		Click(item, list, "LoadForestInfo", item);
 		Click(item, s, "ShowForestInfo", item);
+		// the forest info fades in on an item's tap, out on its close
+		s.forestInfo.GetComponent<UIPanel>().alpha = s.forestInfo.GetComponent<TweenAlpha>().from = 0f;
+		Click(item, s.forestInfo.GetComponent<TweenAlpha>(), "PlayForward");
 		list.forestItem = Prefab(item);
 		Click(list.map_BarArrow, list, "ToggleMap");
 		Click(W("ForestInfoClose", s.forestInfo), s, "CloseForestInfo");
@@ -230,6 +264,11 @@ public static partial class Scenes
 		pin.labelBG = W("PinLabelBG", pin.gameObject);
 		pin.label = Label("PinLabel", pin.labelBG, "Campaign");
 		Click(pin.gameObject, pin, "ToggleLabel");
+		// labels under the widgets that hide them; the buttons that list the forests and show the bird's message
+		Under(s.birdMessage, s.birdMessageNextBtn.transform);
+		Under(s.forestInfo, list.forestInfoName, list.infoLocation, list.infoDescription, list.infoMeter);
+		Click(W("ForestListButton", list.map_BottomBar), list, "LoadForestList");
+		Click(W("BirdButton", root), s, "ShowBirdMessage");
 		s.birdMessage.SetActive(false); s.forestInfoWebPanel.SetActive(false);
 	}
 }
