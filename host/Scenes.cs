@@ -224,7 +224,7 @@ public static partial class Scenes
 	{
 		BathShopController b = r.shopBathroom.GetComponent<BathShopController>();
 		b.waterSpouts = Items(ItemTypes.WaterSpouts, "Watering Can", "Golden Can");
-		b.clippers = Items(ItemTypes.Clippers, "Shears", "Golden Shears");
+		b.clippers = Items(ItemTypes.Clippers, "Shears", "Golden Shears", "Silver Shears");
 		b.waterSpoutObj = r.WaterSpout; b.clipperObj = r.Pruner;
 		b.clipperBackObj = W("PrunerBack", r.Pruner.transform.parent.gameObject, typeof(UIButton), typeof(BoxCollider));
 		r.shopLab.GetComponent<PotionShopController>().potions = Items(ItemTypes.Potions, "Sun Potion", "Water Potion", "Food Potion", "Love Potion");
@@ -372,8 +372,8 @@ public static partial class Scenes
 		h.coins = r.coinVisLabel;
 		Ui(h);
 		r.achievementMenu = Achievements(root);
-		r.WaterSpout = W("WaterSpout", root, typeof(ToolController), typeof(UIButton), typeof(BoxCollider));
-		r.Pruner = W("Pruner", root, typeof(ToolController), typeof(UIButton), typeof(BoxCollider));
+		r.WaterSpout = W("WaterSpout", r.roomList[1].roomObj, typeof(ToolController), typeof(UIButton), typeof(BoxCollider));
+		r.Pruner = W("Pruner", r.roomList[1].roomObj, typeof(ToolController), typeof(UIButton), typeof(BoxCollider));
 		r.shopBedroom = Popup<ShopMenuController>("Shop Bedroom", root);
 		r.vanityShop = r.shopBedroom.GetComponent<ShopMenuController>();
 		r.vanityShop.table = W("table", r.shopBedroom, typeof(UITable));

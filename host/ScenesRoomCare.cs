@@ -47,7 +47,7 @@ public static partial class Scenes
 		// the arrows and the sun button (their On Click lists)
 		r.next.AddComponent<UIButton>().onClick.Add(Call(r, "NextRoom", r.next));
 		r.prev.AddComponent<UIButton>().onClick.Add(Call(r, "PrevRoom", r.prev));
-		r.sun = Button("Sun", root, null, null);
+		r.sun = Button("Sun", room("Bedroom"), null, null);
 		r.sun.GetComponent<UIButton>().onClick.Add(Call(r, "Charge", r.sun));
 		W("FX_SunPress", r.sun).SetActive(false);
 		foreach (GameObject g in new[] { r.shadowMatte, r.popupShadow })
@@ -70,11 +70,13 @@ public static partial class Scenes
 			Meters(Item(4, "masterpill", ItemTypes.Potions, SubCat.Breakfast, 400), 1f, 1f, 1f, 1f), Meters(Item(5, "wondergrow", ItemTypes.Potions, SubCat.Breakfast, 250), 1f, 1f, 1f, 1f) };
 		lab.potions[5].phaseUp = true;
 		BallShopController balls = r.shopGameRoom.GetComponent<BallShopController>();
-		balls.balls = Items(ItemTypes.Balls, "Ball", "Plush", "Soccer Ball");
+		balls.balls = Items(ItemTypes.Balls, "Ball", "Plush", "Soccer Ball", "Beach Ball");
 		foreach (InventoryItemBase b in balls.balls) { b.love = 5f; b.coins = 5; }
 		BathShopController bath = r.shopBathroom.GetComponent<BathShopController>();
 		foreach (InventoryItemBase w in bath.waterSpouts) w.water = 0.1f;
 		foreach (InventoryItemBase c in bath.clippers) c.love = 2f;
+		// one item of each catalogue waits for a second planted tree (the lab's shop has no lock)
+		k.desserts[1].levelLock = lab.potions[4].levelLock = balls.balls[3].levelLock = bath.clippers[2].levelLock = 2;
 
 		// the shops' rows, grids and tabs; a row's buy button clicks the row in its shop
 		foreach (MonoBehaviour s in new MonoBehaviour[] { k, lab, balls, bath })
@@ -94,11 +96,9 @@ public static partial class Scenes
 			tab.GetComponent<UIButton>().onClick.Add(Call(k, "MoveIndicator", tab));
 		}
 		k.selectionIndicator.transform.SetParent(r.shopKitchen.transform.Find("Breakfast"), false);
-		foreach (string n in new[] { "Watercans", "Clippers" })
-		{
-			GameObject tab = W(n, r.shopBathroom, typeof(UIButton), typeof(BoxCollider));
-			tab.GetComponent<UIButton>().onClick.Add(Call(bath, "MoveIndicator", tab));
-		}
+		// the bath shop's tabs: the shears' tab is the room's sheerCatIcon (off for a seedling)
+		r.sheerCatIcon.name = "Clippers"; r.sheerCatIcon.transform.SetParent(r.shopBathroom.transform, false);
+		foreach (GameObject tab in new[] { W("Watercans", r.shopBathroom), r.sheerCatIcon.gameObject }) Click(tab, bath, "MoveIndicator", tab);
 		// each room's shop button opens its shop (the bedroom's closet opens from a sapling on, else the locked popup); the lab shop's ad row plays an ad
 		foreach ((string n, GameObject b, GameObject shop) in new[] { ("Kitchen", r.new_FoodShop, r.shopKitchen), ("Lab", r.new_PotionsShop, r.shopLab),
 			("Bathroom", W("new_BathShop", root), r.shopBathroom), ("GameRoom", W("new_BallShop", root), r.shopGameRoom) })
@@ -241,14 +241,15 @@ public static partial class Scenes
 		s.type = type;
 		s.scroll = Add<UIScrollView>(name + "Scroll", s.gameObject, typeof(UIPanel));
 		s.itemLabel = Label(name + "Label", s.gameObject);
-		s.leftArrow = W(name + "Left", s.gameObject); s.rightArrow = W(name + "Right", s.gameObject);
+		s.leftArrow = Click(W(name + "Left", s.gameObject), s, "PrevItem"); s.rightArrow = Click(W(name + "Right", s.gameObject), s, "NextItem");
+		// an arrow slides the next entry to the slot its list shows the current one at (the food and potion drags start there)
+		s.GetComponent<UIPanel>().clipOffset = type == ItemTypes.Balls ? new Vector2(0, 60) : new Vector2(145, 85);
 		GameObject e = W(name + "Entry", null, typeof(ToolController), typeof(TweenRotation), typeof(UIButton), typeof(BoxCollider));
 		ToolController tc = e.GetComponent<ToolController>();
 		tc.itemInfoTxt = s.itemLabel;
-		// a toy is picked up by a tap; food and potions are held from the press on and dragged to the mouth
+		// an entry is picked up on the press: food and potions are dragged to the mouth, a toy is thrown
 		e.GetComponent<BoxCollider>().size = new Vector3(100, 100, 1);
-		if (type == ItemTypes.Balls) e.GetComponent<UIButton>().onClick.Add(Call(tc, attach, dragged));
-		else e.AddComponent<UIEventTrigger>().onPress.Add(Call(tc, attach, dragged));
+		e.AddComponent<UIEventTrigger>().onPress.Add(Call(tc, attach, dragged));
 		e.GetComponent<TweenPosition>().onFinished.Add(new EventDelegate(s, "TweenComplete"));
 		s.itemObj = Prefab(e);
 		return s;

@@ -83,7 +83,7 @@ public static partial class Scenes
 		Click(r.forestButton1.gameObject, r, "LoadMenuScreen", r.myForestScroller);
 		Click(W("GroveButton", root), r, "LoadMyGrove"); Click(W("ForestButton", root), r, "CheckForestAction");
 		Click(Click(W("CoinButton", root), r, "CoinMenuFromHud"), r, "LoadMenuScreen", r.iapMenu);
-		Click(r.new_Joystick, r, "LoadMenuScreen", r.miniGameMenu);
+		Click(r.new_Joystick, r, "LoadMenuScreen", r.miniGameMenu).transform.SetParent(r.roomList[3].roomObj.transform, false);
 		Click(W("CloseMenuButton", root), r, "unLoadMenuScreen");
 
 		// minigame menu: one button per game with its lock cover; the launcher shows the chosen one

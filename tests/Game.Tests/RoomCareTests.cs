@@ -158,9 +158,9 @@ public class RoomCareTests
 			p.Lines(Go("Kitchen")).Lines(Buy("new_FoodShop", "Pancakes", "Pancakes", "Pancakes", "Pancakes", "Pancakes"));
 			Assert.Equal(coins - 250, P.GetCoins());
 			Assert.Equal(5, P.GetQuantity(0, ItemTypes.Foods));
-			// the soup (meal 100) counts for challenge 32 (the shop closed again after the tutorial's 4 s food hint)
+			// the soup (meal 100), scrolled to by the list's arrow and dragged from its slot, counts for challenge 32 (the shop closed again after the tutorial's 4 s food hint)
 			p.Lines("wait 240", "tap new_FoodShop", "wait 30", "tap Meals", "wait 10", "tap \"Grid/Soup/BuyMe\"", "wait 10", "tap CloseMenuButton", "wait 60")
-				.Lines(Give("Food", "Soup")).Lines("wait 60");
+				.Lines("tap FoodListRight", "wait 70", "mouse down 505 725", "wait 2", "mouse move 360 790", "wait 2", "mouse up 360 790", "wait 120");
 			Assert.Equal(0, P.GetQuantity(100, ItemTypes.Foods));
 			Assert.NotEqual(32, CryptoPlayerPrefs.GetInt("Challenge1"));
 			Assert.Equal(34, CryptoPlayerPrefs.GetInt("Challenge3"));
@@ -186,7 +186,7 @@ public class RoomCareTests
 	}
 
 	[Fact]
-	public void C8_C13_AToyBoughtAndPickedPaysItsCoinsEveryFifthTap_TheArrowsWaitTillItIsDown()
+	public void C8_C13_AToyBoughtAndPickedPaysItsCoinsEveryFifthTap_TheArrowsWaitTillItIsDown_ItIsPickedAgainFromItsList()
 	{
 		using (Play p = new Play())
 		{
@@ -209,6 +209,11 @@ public class RoomCareTests
 			// once the ball is down on the floor the arrows work again
 			p.Lines("tap next", "wait 30");
 			Assert.Equal(3, P.GetCurrentRoom());
+			// down, it goes back to its list by the list's arrow, is pressed there and thrown again, and pays again on the 5th tap
+			p.Lines("wait 150", "tap BallListRight", "wait 60", "mouse down 360 700", "wait 1", "mouse move 360 760", "wait 1", "mouse up 360 760", "wait 70");
+			coins = P.GetCoins();
+			for (int i = 0; i < 4; i++) p.Lines("mouse down " + Play.Px(R.ballController.transform.position), "wait 1", "mouse up " + Play.Px(R.ballController.transform.position), "wait 70");
+			Assert.Equal(coins + 5, P.GetCoins());
 			p.Lines("wait 150", "tap next", "wait 90");
 			Assert.Equal(4, P.GetCurrentRoom());
 			Assert.True(p.Exceptions == 0, p.Errors);
