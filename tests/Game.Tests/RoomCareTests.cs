@@ -100,12 +100,16 @@ public class RoomCareTests
 	}
 
 	[Fact]
-	public void C3_SunshineRisesWhileChargingAndGivesXpOnStop()
+	public void C3_SunshineRisesWhileChargingAndGivesXpOnStop_InTheBedroomOnly()
 	{
 		using (Play p = Room())
 		{
+			// the sun is in the Bedroom only, the can, the shears and the minigame button are not there
+			Assert.Null(HostSession.Find("Sun"));
 			float sun = P.GetSunLevel();
-			p.Lines(Go("Bedroom")).Lines("tap Sun", "wait 730");
+			p.Lines(Go("Bedroom"));
+			Assert.True(new[] { "WaterSpout", "Pruner", "new_Joystick" }.All(n => HostSession.Find(n) == null));
+			p.Lines("tap Sun", "wait 730");
 			Assert.Equal("True", CryptoPlayerPrefs.GetString("Charging"));
 			Assert.Equal(sun + 2 * P.sunChargeRate / 10f, P.GetSunLevel(), 3);
 			p.Lines("tap Sun", "wait 30");
@@ -303,10 +307,14 @@ public class RoomCareTests
 	}
 
 	[Fact]
-	public void C14_AWateringCanAndShearsBoughtInTheBathroomAreEquipped()
+	public void C14_AWateringCanAndShearsBoughtInTheBathroomAreEquipped_TheShearsTabOpensFromASapling()
 	{
 		using (Play p = Room())
 		{
+			p.Lines("tap new_BathShop", "wait 30", "tap Clippers", "wait 10");
+			Assert.Null(HostSession.Find("Grid/Golden Shears"));
+			p.Lines("tap CloseMenuButton", "wait 60");
+			ToSapling(p);
 			int coins = P.GetCoins();
 			p.Lines(Go("Bathroom")).Lines("tap new_BathShop", "wait 30", "tap \"Grid/Golden Can/BuyMe\"",
 				"tap Clippers", "wait 10", "tap \"Grid/Golden Shears/BuyMe\"", "wait 30");
@@ -319,11 +327,11 @@ public class RoomCareTests
 	}
 
 	[Fact]
-	public void C16_AMinigameUnlocksFor500CoinsALevel_WithTooFewTheNoCoinsPopupShows()
+	public void C16_AMinigameUnlocksFor500CoinsALevel_WithTooFewTheNoCoinsPopupShows_ALockedToyToo()
 	{
 		using (Play p = Room())
 		{
-			p.Lines("tap new_Joystick", "wait 30");
+			p.Lines(Go("GameRoom")).Lines("tap new_Joystick", "wait 30");
 			int coins = P.GetCoins(), lockLevel = CryptoPlayerPrefs.GetInt("GoalLevelLock");
 			p.Lines("tap Goal/LockCover", "tap Popup/button2", "wait 30");
 			Assert.Equal(0, CryptoPlayerPrefs.GetInt("GoalLevelLock"));
@@ -331,6 +339,13 @@ public class RoomCareTests
 			p.Lines("tap Pipes/LockCover", "tap Popup/button2", "wait 30");
 			Assert.NotEqual(0, CryptoPlayerPrefs.GetInt("PipesLevelLock"));
 			Assert.Equal("popUp_notEnoughCoins_description", p.Label("descriptionNoIcon"));
+			// the toy shop's Beach Ball waits for a second tree: its row shows the locked popup, whose buy button unlocks it
+			p.Lines("tap Popup/button1", "tap CloseMenuButton", "wait 60", "press RoomController.GetMoney", "tap new_BallShop", "wait 30", "tap \"Grid/Beach Ball/BuyMe\"", "wait 10");
+			Assert.StartsWith("popUp_itemLocked_toyDescription2", p.Label("descriptionNoIcon"));
+			coins = P.GetCoins();
+			p.Lines("tap Popup/button2", "wait 10");
+			Assert.Equal(coins - 1000, P.GetCoins());
+			Assert.True(P.IsUnlocked(3, ItemTypes.Balls));
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
