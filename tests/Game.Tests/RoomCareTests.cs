@@ -214,9 +214,9 @@ public class RoomCareTests
 			p.Lines("tap next", "wait 30");
 			Assert.Equal(3, P.GetCurrentRoom());
 			// down, it goes back to its list by the list's arrow, is pressed there and thrown again, and pays again on the 5th tap
-			p.Lines("wait 150", "tap BallListRight", "wait 60", "mouse down 360 700", "wait 1", "mouse move 360 760", "wait 1", "mouse up 360 760", "wait 70");
+			p.Lines("wait 150", "tap BallListRight", "wait 60", "mouse down 360 700", "wait 1", "mouse move 150 360", "wait 1", "mouse up 150 360", "wait 70");
 			coins = P.GetCoins();
-			for (int i = 0; i < 4; i++) p.Lines("mouse down " + Play.Px(R.ballController.transform.position), "wait 1", "mouse up " + Play.Px(R.ballController.transform.position), "wait 70");
+			for (int i = 0; i < 4; i++) p.Lines("mouse down 150 330", "wait 1", "mouse up 150 330", "wait 70");
 			Assert.Equal(coins + 5, P.GetCoins());
 			p.Lines("wait 150", "tap next", "wait 90");
 			Assert.Equal(4, P.GetCurrentRoom());
