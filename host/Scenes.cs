@@ -372,6 +372,7 @@ public static partial class Scenes
 		h.coins = r.coinVisLabel;
 		Ui(h);
 		r.achievementMenu = Achievements(root);
+		// the can and the shears are the Bathroom's
 		r.WaterSpout = W("WaterSpout", r.roomList[1].roomObj, typeof(ToolController), typeof(UIButton), typeof(BoxCollider));
 		r.Pruner = W("Pruner", r.roomList[1].roomObj, typeof(ToolController), typeof(UIButton), typeof(BoxCollider));
 		r.shopBedroom = Popup<ShopMenuController>("Shop Bedroom", root);

@@ -44,7 +44,7 @@ public static partial class Scenes
 		et.onPress.Add(Call(pr, "CheckClipperAction", r.Pruner, root.transform.Find("Popup").gameObject)); et.onRelease.Add(Call(pr, "DetachPruner"));
 		et = prune.AddComponent<UIEventTrigger>();
 		et.onDragOver.Add(Call(pr, "Prune")); et.onDragOut.Add(Call(pr, "UnPrune"));
-		// the arrows and the sun button (their On Click lists)
+		// the arrows and the Bedroom's sun button (their On Click lists)
 		r.next.AddComponent<UIButton>().onClick.Add(Call(r, "NextRoom", r.next));
 		r.prev.AddComponent<UIButton>().onClick.Add(Call(r, "PrevRoom", r.prev));
 		r.sun = Button("Sun", room("Bedroom"), null, null);
@@ -75,7 +75,7 @@ public static partial class Scenes
 		BathShopController bath = r.shopBathroom.GetComponent<BathShopController>();
 		foreach (InventoryItemBase w in bath.waterSpouts) w.water = 0.1f;
 		foreach (InventoryItemBase c in bath.clippers) c.love = 2f;
-		// one item of each catalogue waits for a second planted tree (the lab's shop has no lock)
+		// one item of each catalogue waits for a second planted tree (the lab's shop never reads its lock)
 		k.desserts[1].levelLock = lab.potions[4].levelLock = balls.balls[3].levelLock = bath.clippers[2].levelLock = 2;
 
 		// the shops' rows, grids and tabs; a row's buy button clicks the row in its shop
@@ -234,7 +234,7 @@ public static partial class Scenes
 		return Prefab(row);
 	}
 
-	// An inventory carousel: each entry (a tool) picks up the room's dragged copy when tapped.
+	// An inventory carousel: each entry (a tool) picks up the room's dragged copy when pressed; its arrows scroll it.
 	static ItemScroller Scroller(string name, GameObject parent, ItemTypes type, string attach, GameObject dragged)
 	{
 		ItemScroller s = Add<ItemScroller>(name, parent, typeof(UIPanel));
