@@ -100,12 +100,16 @@ public class RoomCareTests
 	}
 
 	[Fact]
-	public void C3_SunshineRisesWhileChargingAndGivesXpOnStop()
+	public void C3_SunshineRisesWhileChargingAndGivesXpOnStop_InTheBedroomOnly()
 	{
 		using (Play p = Room())
 		{
+			// the sun is in the Bedroom only, the can, the shears and the minigame button are not there
+			Assert.Null(HostSession.Find("Sun"));
 			float sun = P.GetSunLevel();
-			p.Lines(Go("Bedroom")).Lines("tap Sun", "wait 730");
+			p.Lines(Go("Bedroom"));
+			Assert.True(new[] { "WaterSpout", "Pruner", "new_Joystick" }.All(n => HostSession.Find(n) == null));
+			p.Lines("tap Sun", "wait 730");
 			Assert.Equal("True", CryptoPlayerPrefs.GetString("Charging"));
 			Assert.Equal(sun + 2 * P.sunChargeRate / 10f, P.GetSunLevel(), 3);
 			p.Lines("tap Sun", "wait 30");
@@ -158,9 +162,9 @@ public class RoomCareTests
 			p.Lines(Go("Kitchen")).Lines(Buy("new_FoodShop", "Pancakes", "Pancakes", "Pancakes", "Pancakes", "Pancakes"));
 			Assert.Equal(coins - 250, P.GetCoins());
 			Assert.Equal(5, P.GetQuantity(0, ItemTypes.Foods));
-			// the soup (meal 100) counts for challenge 32 (the shop closed again after the tutorial's 4 s food hint)
+			// the soup (meal 100), scrolled to by the list's arrow and dragged from its slot, counts for challenge 32 (the shop closed again after the tutorial's 4 s food hint)
 			p.Lines("wait 240", "tap new_FoodShop", "wait 30", "tap Meals", "wait 10", "tap \"Grid/Soup/BuyMe\"", "wait 10", "tap CloseMenuButton", "wait 60")
-				.Lines(Give("Food", "Soup")).Lines("wait 60");
+				.Lines("tap FoodListRight", "wait 70", "mouse down 505 725", "wait 2", "mouse move 360 790", "wait 2", "mouse up 360 790", "wait 120");
 			Assert.Equal(0, P.GetQuantity(100, ItemTypes.Foods));
 			Assert.NotEqual(32, CryptoPlayerPrefs.GetInt("Challenge1"));
 			Assert.Equal(34, CryptoPlayerPrefs.GetInt("Challenge3"));
@@ -186,7 +190,7 @@ public class RoomCareTests
 	}
 
 	[Fact]
-	public void C8_C13_AToyBoughtAndPickedPaysItsCoinsEveryFifthTap_TheArrowsWaitTillItIsDown()
+	public void C8_C13_AToyBoughtAndPickedPaysItsCoinsEveryFifthTap_TheArrowsWaitTillItIsDown_ItIsPickedAgainFromItsList()
 	{
 		using (Play p = new Play())
 		{
@@ -209,6 +213,11 @@ public class RoomCareTests
 			// once the ball is down on the floor the arrows work again
 			p.Lines("tap next", "wait 30");
 			Assert.Equal(3, P.GetCurrentRoom());
+			// down, it goes back to its list by the list's arrow, is pressed there and thrown again, and pays again on the 5th tap
+			p.Lines("wait 150", "tap BallListRight", "wait 60", "mouse down 360 700", "wait 1", "mouse move 150 360", "wait 1", "mouse up 150 360", "wait 70");
+			coins = P.GetCoins();
+			for (int i = 0; i < 4; i++) p.Lines("mouse down 150 330", "wait 1", "mouse up 150 330", "wait 70");
+			Assert.Equal(coins + 5, P.GetCoins());
 			p.Lines("wait 150", "tap next", "wait 90");
 			Assert.Equal(4, P.GetCurrentRoom());
 			Assert.True(p.Exceptions == 0, p.Errors);
@@ -298,10 +307,14 @@ public class RoomCareTests
 	}
 
 	[Fact]
-	public void C14_AWateringCanAndShearsBoughtInTheBathroomAreEquipped()
+	public void C14_AWateringCanAndShearsBoughtInTheBathroomAreEquipped_TheShearsTabOpensFromASapling()
 	{
 		using (Play p = Room())
 		{
+			p.Lines("tap new_BathShop", "wait 30", "tap Clippers", "wait 10");
+			Assert.Null(HostSession.Find("Grid/Golden Shears"));
+			p.Lines("tap CloseMenuButton", "wait 60");
+			ToSapling(p);
 			int coins = P.GetCoins();
 			p.Lines(Go("Bathroom")).Lines("tap new_BathShop", "wait 30", "tap \"Grid/Golden Can/BuyMe\"",
 				"tap Clippers", "wait 10", "tap \"Grid/Golden Shears/BuyMe\"", "wait 30");
@@ -314,11 +327,11 @@ public class RoomCareTests
 	}
 
 	[Fact]
-	public void C16_AMinigameUnlocksFor500CoinsALevel_WithTooFewTheNoCoinsPopupShows()
+	public void C16_AMinigameUnlocksFor500CoinsALevel_WithTooFewTheNoCoinsPopupShows_ALockedToyToo()
 	{
 		using (Play p = Room())
 		{
-			p.Lines("tap new_Joystick", "wait 30");
+			p.Lines(Go("GameRoom")).Lines("tap new_Joystick", "wait 30");
 			int coins = P.GetCoins(), lockLevel = CryptoPlayerPrefs.GetInt("GoalLevelLock");
 			p.Lines("tap Goal/LockCover", "tap Popup/button2", "wait 30");
 			Assert.Equal(0, CryptoPlayerPrefs.GetInt("GoalLevelLock"));
@@ -326,6 +339,13 @@ public class RoomCareTests
 			p.Lines("tap Pipes/LockCover", "tap Popup/button2", "wait 30");
 			Assert.NotEqual(0, CryptoPlayerPrefs.GetInt("PipesLevelLock"));
 			Assert.Equal("popUp_notEnoughCoins_description", p.Label("descriptionNoIcon"));
+			// the toy shop's Beach Ball waits for a second tree: its row shows the locked popup, whose buy button unlocks it
+			p.Lines("tap Popup/button1", "tap CloseMenuButton", "wait 60", "press RoomController.GetMoney", "tap new_BallShop", "wait 30", "tap \"Grid/Beach Ball/BuyMe\"", "wait 10");
+			Assert.StartsWith("popUp_itemLocked_toyDescription2", p.Label("descriptionNoIcon"));
+			coins = P.GetCoins();
+			p.Lines("tap Popup/button2", "wait 10");
+			Assert.Equal(coins - 1000, P.GetCoins());
+			Assert.True(P.IsUnlocked(3, ItemTypes.Balls));
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
