@@ -276,7 +276,7 @@ public class BackgroundTests
 			Assert.Equal("maingame_loop1", m.coreGameAudio.clip.name);
 			Assert.True(m.coreGameAudio.isPlaying);
 			Assert.Equal(new[] { "minigame_loop1" }, m.miniGameLoops.Select(c => c.name));
-			p.Lines("tap Sun", "wait 240");
+			p.Lines(Play.Go("Bedroom")).Lines("tap Sun", "wait 240");
 			Assert.Equal("maingame_loop1_sun", m.coreGameAudio.clip.name);
 			Assert.True(m.coreGameAudio.isPlaying);
 			Assert.True(p.Exceptions == 0, p.Errors);

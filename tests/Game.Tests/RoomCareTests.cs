@@ -20,7 +20,7 @@ public class RoomCareTests
 		return p;
 	}
 
-	static string[] Go(string room) { return new[] { "press RoomController.LoadRoomByName " + room, "wait 90", "tap HowToPlayPopup/CloseButton", "wait 90" }; }
+	static string[] Go(string room) { return Play.Go(room); }
 
 	// A shop opened by its room's shop button, a row's buy button tapped for each item, the shop closed.
 	static string[] Buy(string button, params string[] rows)

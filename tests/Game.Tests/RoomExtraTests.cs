@@ -31,7 +31,7 @@ public class RoomExtraTests
 	{
 		using (Play p = Room())
 		{
-			p.Lines("press PlayerDataController.SetLoveLevel 0.5", "tap new_Joystick", "wait 30", "tap Colortap", "wait 30",
+			p.Lines(Play.Go("GameRoom")).Lines("press PlayerDataController.SetLoveLevel 0.5", "tap new_Joystick", "wait 30", "tap Colortap", "wait 30",
 				"tap PlayButton", "wait 120", "mouse down 640 360", "wait 1", "mouse up 640 360", "wait 200");
 			ColorTapController c = Object.FindObjectOfType<ColorTapController>();
 			FieldInfo colour = typeof(TapColorChange).GetField("_currentColor", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -60,9 +60,8 @@ public class RoomExtraTests
 	{
 		using (Play p = Room())
 		{
-			p.Lines("press RoomController.LoadRoomByName Lab", "wait 90", "tap HowToPlayPopup/CloseButton", "wait 90",
-				"tap new_PotionsShop", "wait 30", "tap ad_itemGO", "wait 30", "tap Popup/CloseButton", "wait 30", "tap CloseMenuButton", "wait 60",
-				"press RoomController.LoadRoomByName GameRoom", "wait 90", "tap HowToPlayPopup/CloseButton", "wait 90");
+			p.Lines(Play.Go("Lab")).Lines("tap new_PotionsShop", "wait 30", "tap ad_itemGO", "wait 30", "tap Popup/CloseButton", "wait 30",
+				"tap CloseMenuButton", "wait 60").Lines(Play.Go("GameRoom"));
 			int coins = Pd.GetCoins();
 			p.Lines("tap new_Joystick", "wait 30", "tap Pipes/LockCover", "tap Popup/button2", "wait 30");
 			Assert.Equal(0, CryptoPlayerPrefs.GetInt("PipesLevelLock"));

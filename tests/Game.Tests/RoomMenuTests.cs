@@ -234,6 +234,7 @@ public class RoomMenuTests
 	{
 		using (Play p = Room())
 		{
+			p.Lines(Play.Go("GameRoom"));
 			Menu(p, "new_Joystick");
 			p.Lines("tap Skyhop", "wait 30");
 			Assert.Equal("miniGames_bunnyHop", p.Label("Title"));
@@ -255,6 +256,7 @@ public class RoomMenuTests
 	{
 		using (Play p = Room())
 		{
+			p.Lines(Play.Go("GameRoom"));
 			Menu(p, "new_Joystick", "Skyhop");
 			p.Lines("press RoomController.ResetMeters", "tap PlayButton", "wait 120");
 			Assert.Equal("CoreGame", p.Scene);
@@ -269,6 +271,7 @@ public class RoomMenuTests
 	{
 		using (Play p = Room())
 		{
+			p.Lines(Play.Go("GameRoom"));
 			Menu(p, "new_Joystick");
 			Func<string, bool> locked = n => HostSession.Find(n + "/LockCover") != null;
 			Assert.False(locked("Skyhop"));
@@ -292,6 +295,7 @@ public class RoomMenuTests
 	{
 		using (Play p = Room())
 		{
+			p.Lines(Play.Go("GameRoom"));
 			Menu(p, "new_Joystick", "timeBoostsVideoBtn");
 			p.Lines("wait 10");
 			Assert.InRange(Pd.timeBoosts, 1, 10);
@@ -306,7 +310,7 @@ public class RoomMenuTests
 	{
 		using (Play p = Room())
 		{
-			p.Lines("press RoomController.ResetMeters", "tap new_Joystick", "wait 10");
+			p.Lines(Play.Go("GameRoom")).Lines("press RoomController.ResetMeters", "tap new_Joystick", "wait 10");
 			Assert.True(Shown("EnergyPopup"));
 			int coins = Pd.GetCoins();
 			Assert.True(coins < 599);
