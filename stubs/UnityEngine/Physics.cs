@@ -41,6 +41,14 @@ namespace UnityEngine
         public float staticFriction { get; set; } = 0.6f;
     }
 
+    public class PhysicsMaterial2D : Object
+    {
+        public PhysicsMaterial2D() { }
+        public PhysicsMaterial2D(string name) { this.name = name; }
+        public float bounciness { get; set; }
+        public float friction { get; set; } = 0.4f;
+    }
+
     public abstract class Collider : Component
     {
         bool m_Enabled = true; PhysicMaterial m_Material; int m_MatOwner;
@@ -61,6 +69,7 @@ namespace UnityEngine
             set { m_Material = value; m_MatOwner = GetInstanceID(); }
         }
         public PhysicMaterial sharedMaterial { get => m_Material; set { m_Material = value; m_MatOwner = 0; } }
+        internal float Bounce => m_Material != null ? m_Material.bounciness : 0f;
         public Rigidbody attachedRigidbody { get { for (var t = transform; t != null; t = t.parent) { var r = t.GetComponent<Rigidbody>(); if (r != null) return r; } return null; } }
         internal abstract PhysicsWorld.Shape Shape();
         public Bounds bounds { get { var s = Shape(); return new Bounds(s.c, s.e * 2f); } }
@@ -87,6 +96,7 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; } = Vector2.zero;
         public bool usedByEffector { get; set; }
+        public PhysicsMaterial2D sharedMaterial { get; set; }
         public Rigidbody2D attachedRigidbody { get { for (var t = transform; t != null; t = t.parent) { var r = t.GetComponent<Rigidbody2D>(); if (r != null) return r; } return null; } }
         internal abstract PhysicsWorld.Shape Shape();
         public Bounds bounds { get { var s = Shape(); return new Bounds(s.c, s.e * 2f); } }
@@ -196,6 +206,7 @@ namespace UnityEngine
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
         public bool fixedAngle { get; set; }
+        public PhysicsMaterial2D sharedMaterial { get; set; }
         public bool freezeRotation { get => fixedAngle; set => fixedAngle = value; }
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
         public float rotation { get => transform.eulerAngles.z; set => transform.rotation = Quaternion.Euler(0, 0, value); }
@@ -543,6 +554,7 @@ namespace UnityEngine
             var l2 = new List<Body>();
             foreach (var c in Live2D(-1)) { var rb = c.attachedRigidbody; l2.Add(new Body { col = c, rb = rb, trig = c.isTrigger, dyn = rb != null && !rb.isKinematic && rb.simulated, s = c.Shape(), vel = rb != null ? (Vector3)rb.velocity : Vector3.zero }); }
             Pairs(l2, true);
+            Solid(l3, false); Solid(l2, true);
             Particles(dt);
             var gone = new List<(int, int)>();
             foreach (var kv in contacts) if (!kv.Value.seen) gone.Add(kv.Key);
@@ -636,6 +648,76 @@ namespace UnityEngine
                     }
                 }
             }
+        }
+
+        // Solid contacts: a moving body that overlaps a solid collider is pushed out of it along the least-penetration axis and loses
+        // its speed into that surface (bounced back by the materials' bounciness: their mean in 3D, the larger in 2D); what has no
+        // moving rigidbody, or a rigidbody held by a joint, stays put; two moving bodies share the push by their masses.
+        static void Solid(List<Body> l, bool flat)
+        {
+            for (int i = 0; i < l.Count; i++)
+            {
+                if (!l[i].dyn) continue;
+                for (int j = 0; j < l.Count; j++)
+                {
+                    Body a = l[i], b = l[j];
+                    if (i == j || (b.dyn && j < i) || a.trig || b.trig || a.col == null || b.col == null || a.col.gameObject == b.col.gameObject || (b.rb != null && a.rb == b.rb) || Ignored(a.col, b.col)) continue;
+                    if (a.rb is Rigidbody r1 && !r1.detectCollisions || b.rb is Rigidbody r2 && !r2.detectCollisions) continue;
+                    float ia = InvMass(a), ib = InvMass(b);
+                    if (ia + ib == 0 || !Push(ShapeOf(a.col), ShapeOf(b.col), flat, out Vector3 n, out float depth)) continue;
+                    Move(a, n * (depth * ia / (ia + ib))); Move(b, -n * (depth * ib / (ia + ib)));
+                    Vector3 va = Vel(a), vb = Vel(b); float vn = Vector3.Dot(va - vb, n);
+                    if (vn >= 0) continue;
+                    float e = flat ? Math.Max(Bounce(a), Bounce(b)) : (Bounce(a) + Bounce(b)) / 2, jn = -(1 + e) * vn / (ia + ib);
+                    if (ia > 0) SetVel(a, va + n * (jn * ia));
+                    if (ib > 0) SetVel(b, vb - n * (jn * ib));
+                }
+            }
+        }
+        static Shape ShapeOf(Component c) => c is Collider k ? k.Shape() : ((Collider2D)c).Shape();
+        static float InvMass(Body b)
+        {
+            if (!b.dyn) return 0;
+            if (b.rb is Rigidbody r) return r.GetComponent<Joint>() != null ? 0 : 1f / (r.mass > 0 ? r.mass : 1f);
+            var r2 = (Rigidbody2D)b.rb; return 1f / (r2.mass > 0 ? r2.mass : 1f);
+        }
+        static float Bounce(Body b) => b.col is Collider k ? k.Bounce : (((Collider2D)b.col).sharedMaterial ?? ((Rigidbody2D)b.rb)?.sharedMaterial)?.bounciness ?? 0f;
+        static Vector3 Vel(Body b) => b.rb is Rigidbody r ? r.velocity : b.rb is Rigidbody2D r2 ? (Vector3)r2.velocity : Vector3.zero;
+        static void SetVel(Body b, Vector3 v) { if (b.rb is Rigidbody r) r.velocity = Free(r, v); else ((Rigidbody2D)b.rb).velocity = v; }
+        static Vector3 Free(Rigidbody r, Vector3 v)
+        {
+            var c = r.constraints;
+            return new Vector3((c & RigidbodyConstraints.FreezePositionX) != 0 ? 0 : v.x, (c & RigidbodyConstraints.FreezePositionY) != 0 ? 0 : v.y, (c & RigidbodyConstraints.FreezePositionZ) != 0 ? 0 : v.z);
+        }
+        static void Move(Body b, Vector3 d)
+        {
+            if (d.sqrMagnitude == 0) return;
+            if (b.rb is Rigidbody r) r.transform.position = r.transform.position + Free(r, d);
+            else b.rb.transform.position = b.rb.transform.position + new Vector3(d.x, d.y, 0);
+        }
+
+        // Which way (n) and how far a must move to leave b, if they overlap: along the line between circles, else the box's least-penetration axis.
+        internal static bool Push(Shape a, Shape b, bool flat, out Vector3 n, out float depth)
+        {
+            n = Vector3.zero; depth = 0;
+            if (!Overlap(a, b, flat)) return false;
+            Vector3 d = a.c - b.c, ext = a.e + b.e; if (flat) d.z = 0;
+            if (a.sphere && b.sphere) { float m = d.magnitude; n = m > 1e-6f ? d / m : Vector3.up; depth = a.r + b.r - m; return true; }
+            if (a.sphere || b.sphere)
+            {
+                Shape s = a.sphere ? a : b, x = a.sphere ? b : a;
+                Vector3 cp = Vector3.Min(Vector3.Max(s.c, x.c - x.e), x.c + x.e), o = s.c - cp; if (flat) o.z = 0;
+                float m = o.magnitude;
+                if (m > 1e-6f) { n = a.sphere ? o / m : -o / m; depth = s.r - m; return true; }
+                ext = x.e + new Vector3(s.r, s.r, s.r);
+            }
+            depth = float.PositiveInfinity;
+            for (int i = 0; i < (flat ? 2 : 3); i++)
+            {
+                float p = ext[i] - Math.Abs(d[i]);
+                if (p < depth) { depth = p; n = Vector3.zero; n[i] = d[i] < 0 ? -1 : 1; }
+            }
+            return true;
         }
 
         static bool Alive(Contact c) => c.a != null && c.b != null;
