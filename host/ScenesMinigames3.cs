@@ -206,7 +206,7 @@ public static partial class Scenes
 		foreach (string n in new[] { "WallLeft", "WallRight" })
 		{
 			BoxCollider2D w = Add<BoxCollider2D>(n, null);
-			w.size = new Vector2(1f, 20f);
+			w.size = new Vector2(1f, 20f); w.sharedMaterial = new PhysicsMaterial2D("Bouncy") { bounciness = 0.8f };
 			Set(c, n == "WallLeft" ? "_wallLeft" : "_wallRight", w);
 		}
 		Set(c, "_clockSpawnArea", Box3<BoxCollider>("ClockSpawnArea", null, new Vector3(0f, 0.5f, 5f), new Vector3(5f, 4f, 1f), true));

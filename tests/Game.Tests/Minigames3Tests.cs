@@ -142,6 +142,14 @@ public class Minigames3Tests
 		p.Lines("wait 120");
 	}
 
+	// Where a hoop will be when a bird thrown now comes down through it (1.6 s for the lowest), turned back at x -1.2 or 1.2 (its backboard at the ends).
+	static float HoopAt(HoopsHoopMover m)
+	{
+		float x = m.transform.position.x + (float)Play.Field(m, "_direction") * m.Speed * (0.9f + Mathf.Sqrt((6.1f - m.transform.position.y) / 14.7f));
+		while (Mathf.Abs(x) > 1.2f) x = Mathf.Sign(x) * 2.4f - x;
+		return x;
+	}
+
 	[Fact]
 	public void BasketBirdScoresEachHoopFallenThroughTimesTheHoopsAndAMissBreaksTheStreak()
 	{
@@ -153,14 +161,25 @@ public class Minigames3Tests
 			Assert.Equal(18, c.GetScore());
 			Assert.Equal(3, c._inARow);
 			Assert.Equal("3", p.Label("HUD_Coins"));
-			// the lowest hoop, where it will be when the bird comes down (about 1.6 s), turned back at x -1.2 or 1.2 (its backboard at the ends)
-			HoopsHoopMover low = Object.FindObjectsOfType<HoopsHoopMover>().OrderBy(m => m.transform.position.y).First();
+			// the lowest hoop, where it will be when the bird comes down (about 1.6 s), thrown when the hoops above will be out of its way (their rims stop it)
+			HoopsHoopMover[] hoops = Object.FindObjectsOfType<HoopsHoopMover>().OrderBy(m => m.transform.position.y).ToArray();
 			SeedlingHoops bird = ReadyBird(p, c);
-			float x = low.transform.position.x + (float)Play.Field(low, "_direction") * low.Speed * 1.6f;
-			while (Mathf.Abs(x) > 1.2f) x = Mathf.Sign(x) * 2.4f - x;
+			float x = 0f;
+			for (int k = 0; k < 200; k++, p.Lines("wait 2"))
+			{
+				x = HoopAt(hoops[0]);
+				if (hoops.Skip(1).All(h => Mathf.Abs(HoopAt(h) - x) > 1.2f)) break;
+			}
 			Throw(p, bird, x);
 			Assert.True(c.GetScore() > 18, p.Show());
 			Assert.True(c._inARow > 3);
+			// flicked up and right, the bird comes back off the right wall (a bank shot, worth 2 more through a hoop)
+			SeedlingHoops bank = ReadyBird(p, c);
+			Vector3 o = bank.transform.position;
+			Drag(p, Enumerable.Range(0, 7).Select(i => o + new Vector3(0.3f * i, 0.5f * i, 0f)).ToArray());
+			p.Lines("wait 9");
+			Assert.True(bank.HitWall && bank.GetComponent<Rigidbody2D>().velocity.x < 0 && bank.transform.position.x < 2.5f, bank.transform.position + " " + bank.GetComponent<Rigidbody2D>().velocity);
+			p.Lines("wait 120");
 			int score = c.GetScore();
 			// far right of every hoop: nothing scores and the streak is gone
 			Throw(p, ReadyBird(p, c), 2.4f);
