@@ -98,7 +98,8 @@ public static partial class Scenes
 		Set(f, "_maxRight", Obj3<Transform>("MaxRight", null, new Vector3(4f, -3f, 10f)));
 		Set(c, "_flinger", f);
 
-		// (physics here has no resting contact: the ball laid on the spot during ready-set-go drops when play starts, a miss)
+		// the spot's patch of ground, which the ball laid there rests on (out of the flick's aim)
+		Box3<Transform>("SpotGround", null, spot + new Vector3(0f, -0.75f, 0f), new Vector3(1f, 0.5f, 1f), false).gameObject.layer = 2;
 		GameObject ball = Go("Ball", null, typeof(GoalBall), typeof(SphereCollider), typeof(Rigidbody));
 		ball.transform.position = spot;
 		ball.GetComponent<Rigidbody>().mass = 1.55f;

@@ -98,6 +98,10 @@ public class Minigames3Tests
 		{
 			GoalController c = Object.FindObjectOfType<GoalController>();
 			GoalGoalie g = Object.FindObjectOfType<GoalGoalie>();
+			// the ball laid on the spot during ready-set-go stays there on its ground after Go, and after a pause and resume
+			GoalBall first = c.GetActiveFlingTarget();
+			p.Lines("tap HUD_PauseButton", "wait 5", "tap Pause_ResumeButton", "wait 60");
+			Assert.True(first == c.GetActiveFlingTarget() && !first.IsDead && first.transform.position == new Vector3(0f, -3f, 0f), "ball at " + first.transform.position);
 			for (int i = 1; i <= 2; i++)
 			{
 				GoalBall b = ReadyBall(p, c);
@@ -110,7 +114,12 @@ public class Minigames3Tests
 			}
 			Assert.True(int.Parse(p.Label("HUD_Coins")) >= 2);
 			GoalBall wide = ReadyBall(p, c);
-			Kick(p, wide, 3.6f, 0.35f, 1.3f);
+			// shot wide right it comes down on the post, which stops its fall
+			Vector3 o = wide.transform.position;
+			Drag(p, o, o + new Vector3(3.6f, 0.35f, 0f), o + new Vector3(1.3f * 3.6f + 0.05f, 1.3f * 0.35f, 0f));
+			for (int i = 0; i < 150 && wide != null && wide.transform.position.z < 10.4f; i++) p.Lines("wait 1");
+			Assert.True(wide.transform.position.y > 4.2f, "ball at " + wide.transform.position);
+			p.Lines("wait 150");
 			Assert.True(wide == null || wide.IsDead);
 			Assert.False(wide != null && wide.GoneThroughGoal);
 			Assert.Equal(2, c.GetScore());
