@@ -105,7 +105,7 @@ public static partial class Scenes
 		GameObject go = W(name, ui, typeof(QuizPanelController));
 		QuizPanelController p = go.GetComponent<QuizPanelController>();
 		p._tweenPos = go.GetComponent<TweenPosition>(); p._tweenAlpha = go.GetComponent<TweenAlpha>();
-		p._tweenPos.duration = 0.5f; p._tweenAlpha.duration = 0.5f;
+		p._tweenPos.duration = 0.5f; p._tweenAlpha.duration = 0.5f; p._tweenAlpha.to = 0f;
 		p.questionLabel = Label(name + "Question", go);
 		p.AnswerOption = new List<QuizAnswer>();
 		for (int i = 0; i < 4; i++)

@@ -68,6 +68,7 @@ public class Minigames2Tests
 			p.Lines("tap HintButton", "tap SkipButton", "wait 120");
 			for (int i = 0; i < 2; i++) p.Lines("tap Option" + Option(p), "wait 120");
 			Assert.Equal("Which season do you like best for trees?", p.Label("PollPanelQuestion"));
+			Assert.Null(p.Label("QuestionPanelQuestion"));
 			p.Lines("tap PollOption2", "wait 500");
 			Assert.Equal("40", p.Label("Results_ScoreNumeral"));
 			Assert.Equal("71", p.Label("Results_CoinsLabel"));
