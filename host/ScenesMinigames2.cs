@@ -277,17 +277,18 @@ public static partial class Scenes
 		return Prefab(go).GetComponent<RainDropPickup>();
 	}
 
-	// ---- M18 pinball: a table 1/100 of the code's units; the ball drops from its lane onto the bumper below it or into the dead zone ----
+	// ---- M18 pinball: a table 1/125 of the code's units (the screen x -351 to 351, y -625 to 625), GameController at its centre; the ball
+	// is launched up its lane (x -235 or 235) under a round corner that turns it into the field, and falls onto the guides down to the flippers ----
 	static void MinigamePineball()
 	{
 		Cam("Main Camera").transform.position = new Vector3(0, 0, -10);
 		GameObject table = Go("Table", null);
-		table.transform.localScale = Vector3.one * 0.01f;
+		table.transform.localScale = Vector3.one * 0.008f;
 		PineballController c = Add<PineballController>("GameController", table);
-		c.transform.localPosition = new Vector3(-235, 0, 0);
 		c.launchForce = 45; c.bumperForce = 35; c.ballMass = 10;
 		GameObject ball = c.ball = Go("Seedling", c.gameObject, typeof(Rigidbody), typeof(BoneAnimation), typeof(ColorizeSeedling), typeof(TweenScale), typeof(PineballBallController));
 		ball.AddComponent<SphereCollider>().radius = 20;
+		ball.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionZ;
 		TweenScale ts = ball.GetComponent<TweenScale>(); ts.from = Vector3.zero; ts.to = Vector3.one; ts.duration = 0.5f;
 		ts.onFinished.Add(new EventDelegate(c.LaunchBall));
 		c.trail = Add<TrailRenderer>("Trail", ball);
@@ -301,7 +302,17 @@ public static partial class Scenes
 			HingeJoint h = f.GetComponent<HingeJoint>(); h.useSpring = true;
 			h.anchor = new Vector3(f == c.rFlipper ? 60 : -60, 0, 0); h.axis = new Vector3(0, 0, f == c.rFlipper ? -1 : 1);
 		}
-		c.rFlipper.transform.localPosition = new Vector3(90, -420, 0); c.lFlipper.transform.localPosition = new Vector3(-90, -420, 0);
+		c.rFlipper.transform.localPosition = new Vector3(90, -560, 0); c.lFlipper.transform.localPosition = new Vector3(-90, -560, 0);
+		// the walls round the table, the round corner over each lane, and each guide: a wide round bank from the wall down to a flipper's outer end
+		void Wall(string n, Vector3 at, Vector3 size) { BoxCollider b = Add<BoxCollider>(n, table); b.transform.localPosition = at; b.size = size; }
+		void Round(string n, Vector3 at, float r) { SphereCollider b = Add<SphereCollider>(n, table); b.transform.localPosition = at; b.radius = r; }
+		Wall("Wall", new Vector3(0, 660, 0), new Vector3(700, 70, 100));
+		foreach (float x in new[] { -1f, 1f })
+		{
+			Wall("Wall", new Vector3(300 * x, 0, 0), new Vector3(70, 1400, 100));
+			Round("LaneCorner", new Vector3(265 * x, 0, 0), 80);
+			Round("Guide", new Vector3(330 * x, -720, 0), 248);
+		}
 		GameObject bumper = Go("Bumper", null, typeof(PinballBumperController));
 		bumper.AddComponent<SphereCollider>().radius = 40;
 		PinballBumperController bc = bumper.GetComponent<PinballBumperController>();
@@ -309,7 +320,7 @@ public static partial class Scenes
 		c.bumper = Prefab(bumper);
 		c.coinPrefab = Pickup3("Coin"); c.timerPrefab = Pickup3("Timer");
 		GameObject dz = Go("DeadZone", table, typeof(BoxCollider));
-		dz.transform.localPosition = new Vector3(0, -560, 0);
+		dz.transform.localPosition = new Vector3(0, -720, 0);
 		BoxCollider db = dz.GetComponent<BoxCollider>(); db.size = new Vector3(1200, 40, 100); db.isTrigger = true;
 	}
 

@@ -260,7 +260,7 @@ namespace UnityEngine
         public float angle => m_Angle;
 
         // The spring turns the body about the anchor toward targetPosition (degrees about axis, from its start) at the body's
-        // top angular speed (a strong spring reaches it at once); a rigidbody it swings into takes the surface's speed.
+        // top angular speed (a strong spring reaches it at once); a rigidbody it swings into takes the surface's speed along their contact's normal.
         internal void Turn(Rigidbody body, float dt)
         {
             float most = body.maxAngularVelocity * Mathf.Rad2Deg * dt, step = Mathf.Clamp(spring.targetPosition - m_Angle, -most, most);
@@ -272,9 +272,9 @@ namespace UnityEngine
             foreach (var c in PhysicsWorld.Live3D(-1))
             {
                 Rigidbody rb = c.attachedRigidbody;
-                if (mine == null || rb == null || rb == body || rb.isKinematic || c.isTrigger || !PhysicsWorld.Overlap(mine.Shape(), c.Shape(), false)) continue;
-                Vector3 v = Vector3.Cross(ax * (step * Mathf.Deg2Rad / dt), rb.position - pivot);
-                if (Vector3.Dot(v, rb.position - t.position) > 0) rb.velocity = v;
+                if (mine == null || rb == null || rb == body || rb.isKinematic || c.isTrigger || !PhysicsWorld.Push(c.Shape(), mine.Shape(), false, out Vector3 n, out _)) continue;
+                float push = Vector3.Dot(Vector3.Cross(ax * (step * Mathf.Deg2Rad / dt), rb.position - pivot) - rb.velocity, n);
+                if (push > 0) rb.velocity += n * push;
             }
         }
     }

@@ -242,13 +242,21 @@ public class Minigames2Tests
 			Assert.Equal(50f, GameObject.Find("LeftFlipper").GetComponent<HingeJoint>().spring.targetPosition);
 			p.Lines("touch ended 200 300", "wait 2");
 			Assert.Equal(-10f, GameObject.Find("LeftFlipper").GetComponent<HingeJoint>().spring.targetPosition);
+			// the ball launched up the left lane is turned into the field and comes down on the left flipper: a touch on the left half sends it back up
+			Transform ball = GameObject.Find("Seedling").transform;
+			System.Func<Vector3> at = () => ball.parent.InverseTransformPoint(ball.position);
+			for (int i = 0; i < 600 && !(at().x > -150 && at().x < -40 && at().y < -515); i++) p.Lines("wait 1");
+			p.Lines("touch began 200 900", "wait 40");
+			Assert.True(at().y > -250, "ball at " + at());
+			p.Lines("touch ended 200 900", "wait 1");
+			// let past the flippers, a ball is lost: 6 s off the clock
 			int lost = 0;
 			float last = Time<PineballController>();
 			for (int i = 0; i < 600 && (lost == 0 || Score(p) < 40); i++)
 			{
 				p.Lines("wait 5");
 				float now = Time<PineballController>();
-				if (now < last - 3) lost++;
+				if (Mathf.Abs(last - now - 6f) < 0.2f) lost++;
 				last = now;
 			}
 			Assert.True(Score(p) >= 40 && lost > 0, p.Show());
