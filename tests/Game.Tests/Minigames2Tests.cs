@@ -243,11 +243,14 @@ public class Minigames2Tests
 			p.Lines("touch ended 200 300", "wait 2");
 			Assert.Equal(-10f, GameObject.Find("LeftFlipper").GetComponent<HingeJoint>().spring.targetPosition);
 			// the ball launched up the left lane is turned into the field and comes down on the left flipper: a touch on the left half sends it back up
-			Transform ball = GameObject.Find("Seedling").transform;
-			System.Func<Vector3> at = () => ball.parent.InverseTransformPoint(ball.position);
-			for (int i = 0; i < 600 && !(at().x > -150 && at().x < -40 && at().y < -515); i++) p.Lines("wait 1");
+			Transform ball = GameObject.Find("Seedling").transform, table = GameObject.Find("Table").transform;
+			Vector3 flipper = GameObject.Find("LeftFlipper").transform.localPosition;
+			System.Func<Vector3> at = () => table.InverseTransformPoint(ball.position) - flipper;
+			for (int i = 0; i < 600 && !(Mathf.Abs(at().x) < 60 && at().y > 0 && at().y < 45); i++) p.Lines("wait 1");
+			Assert.True(Mathf.Abs(at().x) < 60 && at().y > 0 && at().y < 45, "ball at " + at());
+			float time = Time<PineballController>();
 			p.Lines("touch began 200 900", "wait 40");
-			Assert.True(at().y > -250, "ball at " + at());
+			Assert.True(at().y > 250 && Time<PineballController>() > time - 1, "ball at " + at());
 			p.Lines("touch ended 200 900", "wait 1");
 			// let past the flippers, a ball is lost: 6 s off the clock
 			int lost = 0;
