@@ -98,7 +98,8 @@ public static partial class Scenes
 		Set(f, "_maxRight", Obj3<Transform>("MaxRight", null, new Vector3(4f, -3f, 10f)));
 		Set(c, "_flinger", f);
 
-		// (physics here has no resting contact: the ball laid on the spot during ready-set-go drops when play starts, a miss)
+		// the spot's patch of ground, which the ball laid there rests on (out of the flick's aim)
+		Box3<Transform>("SpotGround", null, spot + new Vector3(0f, -0.75f, 0f), new Vector3(1f, 0.5f, 1f), false).gameObject.layer = 2;
 		GameObject ball = Go("Ball", null, typeof(GoalBall), typeof(SphereCollider), typeof(Rigidbody));
 		ball.transform.position = spot;
 		ball.GetComponent<Rigidbody>().mass = 1.55f;
@@ -206,7 +207,7 @@ public static partial class Scenes
 		foreach (string n in new[] { "WallLeft", "WallRight" })
 		{
 			BoxCollider2D w = Add<BoxCollider2D>(n, null);
-			w.size = new Vector2(1f, 20f);
+			w.size = new Vector2(1f, 20f); w.sharedMaterial = new PhysicsMaterial2D("Bouncy") { bounciness = 0.8f };
 			Set(c, n == "WallLeft" ? "_wallLeft" : "_wallRight", w);
 		}
 		Set(c, "_clockSpawnArea", Box3<BoxCollider>("ClockSpawnArea", null, new Vector3(0f, 0.5f, 5f), new Vector3(5f, 4f, 1f), true));

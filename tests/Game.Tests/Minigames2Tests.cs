@@ -68,6 +68,7 @@ public class Minigames2Tests
 			p.Lines("tap HintButton", "tap SkipButton", "wait 120");
 			for (int i = 0; i < 2; i++) p.Lines("tap Option" + Option(p), "wait 120");
 			Assert.Equal("Which season do you like best for trees?", p.Label("PollPanelQuestion"));
+			Assert.Null(p.Label("QuestionPanelQuestion"));
 			p.Lines("tap PollOption2", "wait 500");
 			Assert.Equal("40", p.Label("Results_ScoreNumeral"));
 			Assert.Equal("71", p.Label("Results_CoinsLabel"));
@@ -241,13 +242,24 @@ public class Minigames2Tests
 			Assert.Equal(50f, GameObject.Find("LeftFlipper").GetComponent<HingeJoint>().spring.targetPosition);
 			p.Lines("touch ended 200 300", "wait 2");
 			Assert.Equal(-10f, GameObject.Find("LeftFlipper").GetComponent<HingeJoint>().spring.targetPosition);
+			// the ball launched up the left lane is turned into the field and comes down on the left flipper: a touch on the left half sends it back up
+			Transform ball = GameObject.Find("Seedling").transform, table = GameObject.Find("Table").transform;
+			Vector3 flipper = GameObject.Find("LeftFlipper").transform.localPosition;
+			System.Func<Vector3> at = () => table.InverseTransformPoint(ball.position) - flipper;
+			for (int i = 0; i < 600 && !(Mathf.Abs(at().x) < 60 && at().y > 0 && at().y < 45); i++) p.Lines("wait 1");
+			Assert.True(Mathf.Abs(at().x) < 60 && at().y > 0 && at().y < 45, "ball at " + at());
+			float time = Time<PineballController>();
+			p.Lines("touch began 200 900", "wait 40");
+			Assert.True(at().y > 250 && Time<PineballController>() > time - 1, "ball at " + at());
+			p.Lines("touch ended 200 900", "wait 1");
+			// let past the flippers, a ball is lost: 6 s off the clock
 			int lost = 0;
 			float last = Time<PineballController>();
 			for (int i = 0; i < 600 && (lost == 0 || Score(p) < 40); i++)
 			{
 				p.Lines("wait 5");
 				float now = Time<PineballController>();
-				if (now < last - 3) lost++;
+				if (Mathf.Abs(last - now - 6f) < 0.2f) lost++;
 				last = now;
 			}
 			Assert.True(Score(p) >= 40 && lost > 0, p.Show());
