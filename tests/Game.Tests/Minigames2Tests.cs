@@ -11,7 +11,7 @@ public class Minigames2Tests
 	// From the room (after other steps there): the minigame menu's button, the launcher's play button (a ticket or sun paid), then the click that starts ready-set-go.
 	static Play Launch(Play p, string game)
 	{
-		p.Lines("tap new_Joystick", "wait 30", "tap " + game, "wait 30", "tap PlayButton", "wait 120");
+		p.Lines(Play.Go("GameRoom")).Lines("tap new_Joystick", "wait 30", "tap " + game, "wait 30", "tap PlayButton", "wait 120");
 		Assert.Equal("Minigame" + game, p.Scene);
 		return p.Lines("mouse down 360 640", "wait 1", "mouse up 360 640", "wait 200");
 	}
@@ -339,7 +339,7 @@ public class Minigames2Tests
 		{
 			p.ToRoom();
 			int tickets = CryptoPlayerPrefs.GetInt("MiniGameTickets");
-			p.Lines("tap new_Joystick", "wait 30", "tap Twenty48", "wait 30", "tap PlayButton", "wait 120");
+			p.Lines(Play.Go("GameRoom")).Lines("tap new_Joystick", "wait 30", "tap Twenty48", "wait 30", "tap PlayButton", "wait 120");
 			Assert.Equal("CoreGame", p.Scene);
 			Assert.Contains(p.Log, l => l.Contains("'MinigameTwenty48'") && l.Contains("couldn't be loaded"));
 			Assert.Equal(1, CryptoPlayerPrefs.GetInt("MinigameTwenty48Played"));

@@ -32,6 +32,10 @@ public class RoomCareTests
 	// The watering can dragged from its place below the tree (UI pixel -250, -450) over the tree and held there for one pour (2.5 s).
 	static readonly string[] Water = { "mouse down 110 190", "wait 1", "mouse move 360 790", "wait 160", "mouse up 360 790", "wait 60" };
 
+	// The toy ball, landed on the floor: kicked up from there, then tapped three times as it comes back down under the tree.
+	static readonly string[] Rally = { "mouse down 150 50", "wait 1", "mouse up 150 50", "wait 19", "mouse down 150 250", "wait 1", "mouse up 150 250", "wait 9",
+		"mouse down 150 250", "wait 1", "mouse up 150 250", "wait 9", "mouse down 150 250", "wait 1", "mouse up 150 250", "wait 9" };
+
 	// The first feed and the first potion each earn an achievement, whose popup waits in the queue until closed.
 	static readonly string[] Achieved = { "tap AchievementPopup/CloseButton", "wait 90" };
 
@@ -205,18 +209,19 @@ public class RoomCareTests
 			// picked from the list, the ball is tapped and thrown up, then tapped in the air each time it is back down
 			p.Lines("tap \"BallListScroll/BallListEntry(Clone)\"", "wait 2");
 			coins = P.GetCoins();
-			p.Lines("mouse down 150 300", "wait 1", "mouse move 150 360", "wait 1", "mouse up 150 360", "wait 70");
-			for (int i = 0; i < 3; i++) p.Lines("mouse down 150 330", "wait 1", "mouse up 150 330", "wait 70");
+			p.Lines("mouse down 150 300", "wait 1", "mouse move 150 360", "wait 1", "mouse up 150 360", "wait 70").Lines(Rally);
 			Assert.Equal(coins, P.GetCoins());
-			p.Lines("mouse down 150 330", "wait 1", "mouse up 150 330", "wait 1");
+			p.Lines("mouse down 150 250", "wait 1", "mouse up 150 250", "wait 1");
 			Assert.Equal(coins + 5, P.GetCoins());
 			// once the ball is down on the floor the arrows work again
 			p.Lines("tap next", "wait 30");
 			Assert.Equal(3, P.GetCurrentRoom());
-			// down, it goes back to its list by the list's arrow, is pressed there and thrown again, and pays again on the 5th tap
-			p.Lines("wait 150", "tap BallListRight", "wait 60", "mouse down 360 700", "wait 1", "mouse move 150 360", "wait 1", "mouse up 150 360", "wait 70");
+			// it rests on the floor (its centre 50 px up), goes back to its list by the list's arrow, is pressed there and thrown again, and pays again on the 5th tap
+			p.Lines("wait 150");
+			Assert.Equal(50f, Camera.main.WorldToScreenPoint(R.ballController.transform.position).y, 0);
+			p.Lines("tap BallListRight", "wait 60", "mouse down 360 700", "wait 1", "mouse move 150 360", "wait 1", "mouse up 150 360", "wait 70");
 			coins = P.GetCoins();
-			for (int i = 0; i < 4; i++) p.Lines("mouse down 150 330", "wait 1", "mouse up 150 330", "wait 70");
+			p.Lines(Rally).Lines("mouse down 150 250", "wait 1", "mouse up 150 250", "wait 1");
 			Assert.Equal(coins + 5, P.GetCoins());
 			p.Lines("wait 150", "tap next", "wait 90");
 			Assert.Equal(4, P.GetCurrentRoom());

@@ -15,7 +15,7 @@ public class StandInTests
 	{
 		using (Play p = new Play())
 		{
-			p.ToRoom();
+			p.ToRoom().Lines(Play.Go("GameRoom"));
 			p.Lines("tap new_Joystick", "wait 30", "tap Raindrop", "wait 30", "tap PlayButton", "wait 120",
 				"touch began 360 640", "wait 1", "touch ended 360 640", "wait 200");
 			Transform ch = GameObject.Find("Character").transform;
@@ -81,34 +81,6 @@ public class StandInTests
 			p.Lines("touch began 200 900", "wait 3");
 			Assert.True(GameObject.Find("LeftFlipper").GetComponent<HingeJoint>().angle > 5 && GameObject.Find("RightFlipper").GetComponent<HingeJoint>().angle == 0);
 			Assert.True(ball.velocity.y > 2, "ball velocity " + ball.velocity);
-			Assert.True(p.Exceptions == 0, p.Errors);
-		}
-	}
-
-	[Fact]
-	public void AToyBallComesToRestOnTheRoomsFloorAndATapThereKicksItUpAgain()
-	{
-		using (Play p = new Play())
-		{
-			CryptoPlayerPrefs.SetString("FirstPlay", "False");
-			CryptoPlayerPrefs.SetInt("FirstTimeStep", 9);
-			p.ToRoom().Lines("tap HowToPlayPopup/CloseButton", "wait 90", "press RoomController.LoadRoomByName GameRoom", "wait 90", "tap HowToPlayPopup/CloseButton", "wait 90");
-			P.SetCoins(500);
-			p.Lines("tap new_BallShop", "wait 30", "tap \"Grid/Plush Ball/BuyMe\"", "wait 10", "tap CloseMenuButton", "wait 60");
-			p.Lines("tap \"BallListScroll/BallListEntry(Clone)\"", "wait 2", "mouse down 150 300", "wait 1", "mouse move 150 360", "wait 1", "mouse up 150 360");
-			PlayBallController ball = UnityEngine.Object.FindObjectOfType<PlayBallController>();
-			// it lands on the floor at the screen's bottom edge (its centre 50 px up) and stays there, its rally of taps reset
-			for (int i = 0; i < 2; i++)
-			{
-				p.Lines("wait 150");
-				Vector3 s = Camera.main.WorldToScreenPoint(ball.transform.position);
-				Assert.True(Math.Abs(s.y - 50) < 1 && ball.GetComponent<Rigidbody>().velocity == Vector3.zero, "ball at " + s);
-				Assert.Equal(0, (int)Play.Field(ball, "consecutiveTaps"));
-				// a tap on it there kicks it up again
-				p.Lines("mouse down " + Play.Px(ball.transform.position), "wait 1", "mouse up " + Play.Px(ball.transform.position), "wait 20");
-				Assert.True(Camera.main.WorldToScreenPoint(ball.transform.position).y > 150, "ball at " + Play.Px(ball.transform.position));
-				Assert.Equal(1, (int)Play.Field(ball, "consecutiveTaps"));
-			}
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
