@@ -195,11 +195,7 @@ public static partial class Scenes
 		ch.challengeItem1 = challenge(1); ch.challengeItem2 = challenge(2); ch.challengeItem3 = challenge(3);
 		SharePhotoPopupController share = Popup<SharePhotoPopupController>("SharePhotoPopup", ui).GetComponent<SharePhotoPopupController>();
 		share.secondPhotoMenu.SetActive(false);
-		Click(W("ShareButton", share.gameObject), share, "ScreenToShare");
-		Click(W("EditButton", share.gameObject), share, "ShowSecondPhotoMenu");
-		Click(W("RandomCaption", share.secondPhotoMenu), share, "RandomizeCustomText");
-		Click(W("SaveEdit", share.secondPhotoMenu), share, "SaveEditedPhoto");
-		Click(W("EditBack", share.secondPhotoMenu), share, "HideSecondPhotoMenu");
+		SharePhotoButtons(share);
 		Ui(g.photoProps.AddComponent<SharePhotoPropsController>());
 		g.photoProps.SetActive(false); g.BGPanel.SetActive(false); g.flashSprite.gameObject.SetActive(false);
 

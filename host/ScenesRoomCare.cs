@@ -177,12 +177,8 @@ public static partial class Scenes
 		// the Hall's camera button; the share popup's buttons: share, edit (caption, random caption, save the edited photo, back)
 		r.new_GroveCamera.transform.SetParent(room("Hall").transform, false);
 		Click(r.new_GroveCamera, r, "CapturePhoto");
-		r.new_btnShare = new[] { Click(W("ShareButton", sp.gameObject), sp, "ScreenToShare") };
-		Click(W("EditButton", sp.gameObject), sp, "ShowSecondPhotoMenu");
-		Click(W("RandomCaption", sp.secondPhotoMenu), sp, "RandomizeCustomText");
+		r.new_btnShare = new[] { SharePhotoButtons(sp) };
 		Add<UIInput>("CaptionInput", sp.secondPhotoMenu, typeof(BoxCollider)).label = sp.customCaption;
-		Click(W("SaveEdit", sp.secondPhotoMenu), sp, "SaveEditedPhoto");
-		Click(W("EditBack", sp.secondPhotoMenu), sp, "HideSecondPhotoMenu");
 		// the level-up popup's close-up camera; the microphone's play button
 		GameObject.Find("LevelPopup").GetComponent<LevelPopupController>().levelUpCam = Cam("LevelUpCam", root, false);
 		GameObject.Find("PlantingPopup1").GetComponent<PlantingPopupController>().levelUpCam = Cam("PlantingCam", root, false);
@@ -223,6 +219,16 @@ public static partial class Scenes
 	{
 		i.food = food; i.water = water; i.sun = sun; i.love = love;
 		return i;
+	}
+
+	// A share popup's buttons (the room's and the grove's): share, edit (random caption, save the edited photo, back); gives the share button.
+	static GameObject SharePhotoButtons(SharePhotoPopupController sp)
+	{
+		Click(W("EditButton", sp.gameObject), sp, "ShowSecondPhotoMenu");
+		Click(W("RandomCaption", sp.secondPhotoMenu), sp, "RandomizeCustomText");
+		Click(W("SaveEdit", sp.secondPhotoMenu), sp, "SaveEditedPhoto");
+		Click(W("EditBack", sp.secondPhotoMenu), sp, "HideSecondPhotoMenu");
+		return Click(W("ShareButton", sp.gameObject), sp, "ScreenToShare");
 	}
 
 	// A shop's row (prefab): title, description, stock and price labels, its icon and buy button.

@@ -76,10 +76,9 @@ public class RoomExtraTests
 	{
 		using (Play p = Room())
 		{
-			p.Lines("press RoomController.LoadRoomByName Bedroom", "wait 90", "tap HowToPlayPopup/CloseButton", "wait 90", "tap new_ClothesShop", "wait 60");
+			p.Lines(Play.Go("Bedroom")).Lines("tap new_ClothesShop", "wait 60");
 			Assert.Equal("popUp_locked_clothes", HostSession.Find("Popup/descriptionNoIcon").GetComponent<UILabel>().text);
-			p.Lines("tap Popup/CloseButton", "wait 60", "press RoomController.LoadRoomByName Lab", "wait 90", "tap HowToPlayPopup/CloseButton", "wait 90",
-				"tap new_PotionsShop", "wait 30", "tap \"Grid/wondergrow/BuyMe\"", "wait 10", "tap CloseMenuButton", "wait 60",
+			p.Lines("tap Popup/CloseButton", "wait 60").Lines(Play.Go("Lab")).Lines("tap new_PotionsShop", "wait 30", "tap \"Grid/wondergrow/BuyMe\"", "wait 10", "tap CloseMenuButton", "wait 60",
 				"mouse down 505 725", "wait 2", "mouse move 360 790", "wait 2", "mouse up 360 790", "wait 60", "tap UpgradePopup/CloseButton", "wait 90", "tap LevelPopup/CloseButton", "wait 300",
 				"press RoomController.LoadRoomByName Bedroom", "wait 90", "tap new_ClothesShop", "wait 60", "tap Bodywear", "wait 5");
 			Assert.Equal("vanityCatShirts", p.Label("ShopTitle"));

@@ -164,7 +164,7 @@ public class RoomMenuTests
 	{
 		using (Play p = Room())
 		{
-			p.Lines("press RoomController.LoadRoomByName Hall", "wait 90", "tap HowToPlayPopup/CloseButton", "wait 90", "tap new_GroveCamera", "wait 200");
+			p.Lines(Play.Go("Hall")).Lines("tap new_GroveCamera", "wait 200");
 			Assert.True(Shown("SharePhotoPopup"));
 			Assert.Null(HostSession.Find("SharePhotoPopup/SaveTreeButton"));
 			p.Lines("tap EditButton", "type CaptionInput Happy day", "tap SaveEdit", "wait 200");
