@@ -292,6 +292,7 @@ public static partial class Scenes
 		W("SproutShop", g.sproutShopMenu, typeof(SproutShopController));
 		g.sproutShopMenu.SetActive(false);
 		g.sproutling = W("Sproutling", ui, typeof(GroveSproutlingController), typeof(UIButton), typeof(BoxCollider));
+		g.sproutling.GetComponent<BoxCollider>().enabled = false; // on only while its gift is due
 		g.seedShop = W("SeedShop", ui, typeof(SeedShopController)); g.seedShop.SetActive(false);
 		g.vanityShop = Add<ShopMenuController>("VanityShop", ui, Widget); g.vanityShop.gameObject.SetActive(false);
 		g.groveTreeBanner = Add<ForestBannerController>("GroveTreeBanner", ui, Widget);
@@ -400,6 +401,9 @@ public static partial class Scenes
 		foreach (string n in new[] { "GoldVFX", "GoldCount", "LoveMeter", "ForestSlot1", "ForestSlot2" }) W(n, root);
 		W("BlueMeter", W("LevelStarMeter", root));
 		W("LoadingPanel", root);
+		// the food and potion hints are set only at run time, by the tutorial's steps (ItemScroller): the scene holds none, so the loader's placeholder is gone after the first frame
+		UnityEngine.Object.Destroy(r.triggerFoodGhost = new GameObject("triggerFoodGhost"));
+		UnityEngine.Object.Destroy(r.triggerPotionGhost = new GameObject("triggerPotionGhost"));
 		Ui(r);
 
 		foreach (string n in new[] { "Popup", "PopupMessage", "BugPopup" }) Popup<PopupController>(n, root);

@@ -289,7 +289,9 @@ public static partial class Scenes
 		GameObject ball = c.ball = Go("Seedling", c.gameObject, typeof(Rigidbody), typeof(BoneAnimation), typeof(ColorizeSeedling), typeof(TweenScale), typeof(PineballBallController));
 		ball.AddComponent<SphereCollider>().radius = 20;
 		ball.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionZ;
-		TweenScale ts = ball.GetComponent<TweenScale>(); ts.from = Vector3.zero; ts.to = Vector3.one; ts.duration = 0.5f;
+		// the ball waits for the clock: its grow tween still until SetBall plays it, its gravity off until LaunchBall
+		ball.GetComponent<Rigidbody>().useGravity = false;
+		TweenScale ts = ball.GetComponent<TweenScale>(); ts.from = Vector3.zero; ts.to = Vector3.one; ts.duration = 0.5f; ts.enabled = false;
 		ts.onFinished.Add(new EventDelegate(c.LaunchBall));
 		c.trail = Add<TrailRenderer>("Trail", ball);
 		c.rFlipper = Go("RightFlipper", table, typeof(Rigidbody), typeof(HingeJoint), typeof(BoxCollider));

@@ -164,6 +164,8 @@ public static partial class Scenes
 			tree.bug.AddComponent<Rigidbody>().useGravity = false;
 			tree.bug.AddComponent<UIEventTrigger>().onDrag.Add(Call(bug, "FlickBug"));
 			tree.bug.GetComponent<BoxCollider>().size = Vector3.one * 50f * root.transform.localScale.x / 32f;
+			// a trigger: the tree's solid box must not push a walking bug off its path
+			tree.bug.GetComponent<BoxCollider>().isTrigger = true;
 		}
 
 		// the photo: its own camera, the flash, the props drawn over the picture, the share popup's pictures

@@ -231,13 +231,14 @@ public class GroveTests
 	[Fact]
 	public void G11_TheSproutlingGiftPaysOnlyOnceItsTimerHasRunOut()
 	{
-		using (Play p = Grove(1, true))
+		Play p = Grove(1, true);
+		p.Lines("tap sproutShopBtn", "wait 5", "tap SproutCoins/BuyButton", "tap SproutShopClose", "wait 60");
+		// the grove started again 2 h into its 10: a tap before the gift is due does nothing, the timer keeps its start
+		string start = DateTime.Now.AddHours(-2).ToString();
+		CryptoPlayerPrefs.SetString("SproutlingTime", start);
+		using (p = Relaunch(p, 0))
 		{
-			p.Lines("tap sproutShopBtn", "wait 5", "tap SproutCoins/BuyButton", "tap SproutShopClose", "wait 60");
 			int coins = Pd.GetCoins();
-			// a tap before the gift is due reaches no disabled collider, so the timer's stored start stays
-			string start = DateTime.Now.AddHours(-1).ToString();
-			CryptoPlayerPrefs.SetString("SproutlingTime", start);
 			p.Lines("tap Sproutling", "wait 5");
 			Assert.Equal(coins, Pd.GetCoins());
 			Assert.Equal(start, CryptoPlayerPrefs.GetString("SproutlingTime"));

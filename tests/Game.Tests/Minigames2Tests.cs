@@ -238,6 +238,8 @@ public class Minigames2Tests
 	{
 		using (Play p = Start("Pineball"))
 		{
+			// the ball waited for the clock: nothing scored before the launched ball is flipped onto the bumper
+			Assert.Equal(0, Score(p));
 			p.Lines("touch began 200 300", "wait 2");
 			Assert.Equal(50f, GameObject.Find("LeftFlipper").GetComponent<HingeJoint>().spring.targetPosition);
 			p.Lines("touch ended 200 300", "wait 2");

@@ -65,7 +65,10 @@ public class RoomCareTests
 			p.Lines("tap HowToPlayPopup/CloseButton", "wait 90").Lines(Water).Lines("tap LevelPopup/CloseButton", "wait 90");
 			Assert.Equal(1, Step);
 			p.Lines("tap next", "wait 120", "tap HowToPlayPopup/CloseButton", "wait 90")
-				.Lines(Buy("new_FoodShop", "Pancakes")).Lines(Give("Food", "Pancakes")).Lines(Achieved);
+				.Lines(Buy("new_FoodShop", "Pancakes")).Lines("wait 240");
+			// the food hint shows 4 s after the shop closed on the food step
+			Assert.True(GameObject.Find("FoodItemGhost") != null);
+			p.Lines(Give("Food", "Pancakes")).Lines(Achieved);
 			Assert.Equal(4, Step);
 			p.Lines("tap next", "wait 120", "tap HowToPlayPopup/CloseButton", "wait 90",
 				"tap Sun", "wait 60", "tap Sun", "wait 30");
@@ -166,8 +169,8 @@ public class RoomCareTests
 			p.Lines(Go("Kitchen")).Lines(Buy("new_FoodShop", "Pancakes", "Pancakes", "Pancakes", "Pancakes", "Pancakes"));
 			Assert.Equal(coins - 250, P.GetCoins());
 			Assert.Equal(5, P.GetQuantity(0, ItemTypes.Foods));
-			// the soup (meal 100), scrolled to by the list's arrow and dragged from its slot, counts for challenge 32 (the shop closed again after the tutorial's 4 s food hint)
-			p.Lines("wait 240", "tap new_FoodShop", "wait 30", "tap Meals", "wait 10", "tap \"Grid/Soup/BuyMe\"", "wait 10", "tap CloseMenuButton", "wait 60")
+			// the soup (meal 100), scrolled to by the list's arrow and dragged from its slot, counts for challenge 32 (the shop closed again within 4 s)
+			p.Lines("tap new_FoodShop", "wait 30", "tap Meals", "wait 10", "tap \"Grid/Soup/BuyMe\"", "wait 10", "tap CloseMenuButton", "wait 60")
 				.Lines("tap FoodListRight", "wait 70", "mouse down 505 725", "wait 2", "mouse move 360 790", "wait 2", "mouse up 360 790", "wait 120");
 			Assert.Equal(0, P.GetQuantity(100, ItemTypes.Foods));
 			Assert.NotEqual(32, CryptoPlayerPrefs.GetInt("Challenge1"));
@@ -186,7 +189,9 @@ public class RoomCareTests
 	{
 		using (Play p = Room())
 		{
-			p.Lines(Go("Lab")).Lines(Buy("new_PotionsShop", "aquapotion", "aquapotion")).Lines(Give("Potion", "aquapotion"));
+			// the shop opened and closed, then again within 4 s to buy
+			p.Lines(Go("Lab")).Lines("tap new_PotionsShop", "wait 30", "tap CloseMenuButton", "wait 30")
+				.Lines(Buy("new_PotionsShop", "aquapotion", "aquapotion")).Lines(Give("Potion", "aquapotion")).Lines("wait 240");
 			Assert.Equal(1f, P.GetWaterLevel(), 2);
 			Assert.Equal(1, P.GetQuantity(0, ItemTypes.Potions));
 			Assert.True(p.Exceptions == 0, p.Errors);
@@ -241,25 +246,36 @@ public class RoomCareTests
 		}
 	}
 
-	[Fact]
-	public void C10_BugsComeWhenEveryMeterIsEmpty_ASwipeFlicksOneOff_WaterWashesTheRestAway()
+	// An hour away: the app quit, its exit time an hour back, started again (every meter decays to empty) and back in the room.
+	static Play AnHourAway(Play p)
 	{
-		using (Play p = Room())
-		{
-			ToSapling(p);
-			p.Lines("press RoomController.ResetMeters", "pause", "resume", "wait 30");
-			Assert.Equal(5, CryptoPlayerPrefs.GetInt("bugCount"));
-			Assert.NotNull(GameObject.Find("bug5"));
-			Vector3 bug = GameObject.Find("bug1").transform.position;
-			p.Lines("mouse down " + Play.Px(bug), "wait 1", "mouse move " + Play.Px(bug + Vector3.left * 0.1f), "wait 1", "mouse move " + Play.Px(bug + Vector3.left * 0.2f), "wait 1",
-				"mouse up " + Play.Px(bug + Vector3.left * 0.2f), "wait 10");
-			Assert.Equal(4, CryptoPlayerPrefs.GetInt("bugCount"));
-			Assert.Equal(0, CryptoPlayerPrefs.GetInt("bug1"));
-			p.Lines(Go("Bathroom")).Lines(Water).Lines(Water).Lines(Water).Lines(Water).Lines("wait 120");
-			Assert.Equal(0, CryptoPlayerPrefs.GetInt("bugCount"));
-			Assert.Equal(1, CryptoPlayerPrefs.GetInt("RemoveBugCount"));
-			Assert.True(p.Exceptions == 0, p.Errors);
-		}
+		p.Dispose();
+		CryptoPlayerPrefs.SetString("TimeOnExit", DateTime.Now.AddHours(-1).ToString());
+		PlayerPrefs.Save();
+		return new Play(p.DataPath).ToGrove().Lines("tap playBtn", "wait 300");
+	}
+
+	[Fact]
+	public void C10_BugsComeAfterAnHourAway_ASwipeFlicksEachOff_WaterWashesThemAway_TheBugAchievementCountsBoth()
+	{
+		Play p = Room();
+		ToSapling(p);
+		p = AnHourAway(p);
+		Assert.Equal(5, CryptoPlayerPrefs.GetInt("bugCount"));
+		// each bug walks its path on the tree (screen x 240 to 480, y 790 to 830): a swipe over it flicks it off
+		for (int x = 240; x <= 480; x += 60)
+			p.Lines("mouse down " + x + " 810", "wait 1", "mouse move " + (x - 40) + " 810", "wait 1", "mouse move " + (x - 80) + " 810", "wait 1",
+				"mouse up " + (x - 80) + " 810", "wait 30");
+		Assert.Equal(0, CryptoPlayerPrefs.GetInt("bugCount"));
+		Assert.Equal(1, CryptoPlayerPrefs.GetInt("RemoveBugCount"));
+		p = AnHourAway(p);
+		Assert.Equal(5, CryptoPlayerPrefs.GetInt("bugCount"));
+		p.Lines(Go("Bathroom")).Lines(Water).Lines(Water).Lines(Water).Lines(Water).Lines("wait 120");
+		Assert.Equal(0, CryptoPlayerPrefs.GetInt("bugCount"));
+		p.Lines("tap AchievementsButton", "wait 30", "tap lockedBtn", "tap subcatScrollview/Bugs", "wait 10");
+		Assert.Equal("2/100", p.Label("progressLabel"));
+		Assert.True(p.Exceptions == 0, p.Errors);
+		p.Dispose();
 	}
 
 	[Fact]
