@@ -257,9 +257,7 @@ public class GroveTests
 	// A second launch of the app on the same data, the last login stored as the game stores it, daysAgo days back.
 	static Play Relaunch(Play first, int daysAgo)
 	{
-		CryptoPlayerPrefs.SetString("today", DateTime.Today.AddDays(-daysAgo).ToString());
-		first.Dispose();
-		return new Play(first.DataPath).ToGrove();
+		return first.Relaunch(() => CryptoPlayerPrefs.SetString("today", DateTime.Today.AddDays(-daysAgo).ToString()));
 	}
 
 	[Fact]

@@ -67,7 +67,7 @@ public class RoomCareTests
 			p.Lines("tap next", "wait 120", "tap HowToPlayPopup/CloseButton", "wait 90")
 				.Lines(Buy("new_FoodShop", "Pancakes")).Lines("wait 240");
 			// the food hint shows 4 s after the shop closed on the food step
-			Assert.True(GameObject.Find("FoodItemGhost") != null);
+			Assert.NotNull(GameObject.Find("FoodItemGhost"));
 			p.Lines(Give("Food", "Pancakes")).Lines(Achieved);
 			Assert.Equal(4, Step);
 			p.Lines("tap next", "wait 120", "tap HowToPlayPopup/CloseButton", "wait 90",
@@ -249,10 +249,7 @@ public class RoomCareTests
 	// An hour away: the app quit, its exit time an hour back, started again (every meter decays to empty) and back in the room.
 	static Play AnHourAway(Play p)
 	{
-		p.Dispose();
-		CryptoPlayerPrefs.SetString("TimeOnExit", DateTime.Now.AddHours(-1).ToString());
-		PlayerPrefs.Save();
-		return new Play(p.DataPath).ToGrove().Lines("tap playBtn", "wait 300");
+		return p.Relaunch(() => CryptoPlayerPrefs.SetString("TimeOnExit", DateTime.Now.AddHours(-1).ToString())).Lines("tap playBtn", "wait 300");
 	}
 
 	[Fact]
