@@ -803,7 +803,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				// Overall planting progress is the number of trees in the forest.
 				SetData(counter,"Plant","ForestAchievement",Localization.Get("greenskeeper")+"\n"+Localization.Get("grove_plant1stTree"),Localization.Get("greenskeeper")+"\n"+Localization.Get("grove_plantX")+" "+cheveList[counter].value+" "+Localization.Get("grove_trees"),pManager.numTreesInMyForest,cheveList[counter].value);
@@ -828,7 +828,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				SetData(counter,"PlantElm","ForestAchievement",Localization.Get("elmlover")+"\n"+Localization.Get("grove_plantX")+" "+cheveList[counter].value+" "+Localization.Get("grove_plantElm"),Localization.Get("elmlover")+"\n"+Localization.Get("grove_plantX")+" "+cheveList[counter].value+" "+Localization.Get("grove_plantElm"),CryptoPlayerPrefs.GetInt("ElmPlanted"),cheveList[counter].value);
 			}
@@ -850,7 +850,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				SetData(counter,"PlantPine","ForestAchievement",Localization.Get("pinelover")+"\n"+Localization.Get("grove_plantX")+" "+cheveList[counter].value+" "+Localization.Get("grove_plantPine"),Localization.Get("pinelover")+"\n"+Localization.Get("grove_plantX")+" "+cheveList[counter].value+" "+Localization.Get("grove_plantPine"),CryptoPlayerPrefs.GetInt("PinePlanted"),cheveList[counter].value);
 			}
@@ -872,7 +872,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				SetData(counter,"PlantMag","ForestAchievement",Localization.Get("magnolialover")+"\n"+Localization.Get("grove_plantX")+" "+cheveList[counter].value+" "+Localization.Get("grove_plantMagnolia"),Localization.Get("magnolialover")+"\n"+Localization.Get("grove_plantX")+" "+cheveList[counter].value+" "+Localization.Get("grove_plantMagnolia"),CryptoPlayerPrefs.GetInt("MagnoliaPlanted"),cheveList[counter].value);
 			}
@@ -894,7 +894,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				SetData(counter,"PlantEuc","ForestAchievement",Localization.Get("eucalyptuslover")+"\n"+Localization.Get("grove_plantX")+" "+cheveList[counter].value+" "+Localization.Get("grove_plantEucalyptus"),Localization.Get("eucalyptuslover")+"\n"+Localization.Get("grove_plantX")+" "+cheveList[counter].value+" "+Localization.Get("grove_plantEucalyptus"),CryptoPlayerPrefs.GetInt("EucalyptusPlanted"),cheveList[counter].value);
 			}
@@ -916,7 +916,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				// Progress counts only full sets of elm, pine and magnolia. For example, 4 elms, 2
 				// pines and 7 magnolias give 2. Eucalyptus is not counted.
@@ -943,7 +943,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				SetData(counter,"Food","FoodAchievement",Localization.Get("foodie")+"\n"+Localization.Get("eat_1stTime"),Localization.Get("foodie")+"\n"+Localization.Get("eat_xTimes")+" "+cheveList[counter].value+" "+Localization.Get("achievement_times"),pManager.allFoodsTotal,cheveList[counter].value);
 			}
@@ -980,7 +980,7 @@ public class AchievementMenuController : MonoBehaviour {
 			{
 				ctr = pManager.uniqueBreakfastEaten9x;
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				// The goal is the threshold times the number of breakfast items. For example, a
 				// threshold of 3 with 5 items gives 15.
@@ -1017,7 +1017,7 @@ public class AchievementMenuController : MonoBehaviour {
 			{
 				ctr = pManager.uniqueMealsEaten9x;
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				SetData(counter,"Meal","FoodAchievement",Localization.Get("mealtamer")+"\n"+Localization.Get("eat_meal_xTimes")+" 1 "+Localization.Get("achievement_time"),Localization.Get("mealtamer")+"\n"+Localization.Get("eat_meal_xTimes")+" "+cheveList[counter].value+" "+Localization.Get("achievement_times"),ctr,cheveList[counter].value*pManager.mealCount.Count);
 			}
@@ -1052,7 +1052,7 @@ public class AchievementMenuController : MonoBehaviour {
 			{
 				ctr = pManager.uniqueDrinkEaten9x;
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				SetData(counter,"Drink","FoodAchievement",Localization.Get("thirstquencher")+"\n"+Localization.Get("drink_xTimes")+" 1 "+Localization.Get("achievement_time"),Localization.Get("thirstquencher")+"\n"+Localization.Get("drink_xTimes")+" "+cheveList[counter].value+" "+Localization.Get("achievement_times"),ctr,cheveList[counter].value*pManager.drinkCount.Count);
 			}
@@ -1087,7 +1087,7 @@ public class AchievementMenuController : MonoBehaviour {
 			{
 				ctr = pManager.uniqueFruitsEaten9x;
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				SetData(counter,"Fruit","FoodAchievement",Localization.Get("applesandoranges")+"\n"+Localization.Get("eat_fruit_xTimes")+" 1 "+Localization.Get("achievement_time"),Localization.Get("applesandoranges")+"\n"+Localization.Get("eat_fruit_xTimes")+" "+cheveList[counter].value+" "+Localization.Get("achievement_times"),ctr,cheveList[counter].value*pManager.fruitCount.Count);
 			}
@@ -1122,7 +1122,7 @@ public class AchievementMenuController : MonoBehaviour {
 			{
 				ctr = pManager.uniqueVeggiesEaten9x;
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				SetData(counter,"Veggie","FoodAchievement",Localization.Get("coolasacucumber")+"\n"+Localization.Get("eat_veggie_xTimes")+" 1 "+Localization.Get("achievement_time"),Localization.Get("coolasacucumber")+"\n"+Localization.Get("eat_veggie_xTimes")+" "+cheveList[counter].value+" "+Localization.Get("achievement_times"),ctr,cheveList[counter].value*pManager.veggieCount.Count);
 			}
@@ -1157,7 +1157,7 @@ public class AchievementMenuController : MonoBehaviour {
 			{
 				ctr = pManager.uniqueDessertsEaten9x;
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				SetData(counter,"Dessert","FoodAchievement",Localization.Get("sweettooth")+"\n"+Localization.Get("eat_dessert_xTimes")+" 1 "+Localization.Get("achievement_time"),Localization.Get("sweettooth")+"\n"+Localization.Get("eat_dessert_xTimes")+" "+cheveList[counter].value+" "+Localization.Get("achievement_times"),ctr,cheveList[counter].value*pManager.dessertCount.Count);
 			}
@@ -1192,7 +1192,7 @@ public class AchievementMenuController : MonoBehaviour {
 			{
 				ctr = pManager.uniqueFoodsEaten9x;
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				// AllFood's goal covers all six food lists. For example, a threshold of 1 with
 				// list sizes 5, 5, 4, 4, 3 and 3 gives 24.
@@ -1218,7 +1218,7 @@ public class AchievementMenuController : MonoBehaviour {
 				}
 				cheveList.Add(temp);
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				SetData(counter,string.Empty,"PruningAchievement",Localization.Get("leafstylist")+"\n"+Localization.Get("prune_1stTime"),Localization.Get("leafstylist")+"\n"+Localization.Get("prune_xTimes")+" "+cheveList[counter].value+" "+Localization.Get("achievement_times"),pManager.pruneCount,cheveList[counter].value);
 			}
@@ -1240,7 +1240,7 @@ public class AchievementMenuController : MonoBehaviour {
 				}
 				cheveList.Add(temp);
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				SetData(counter,string.Empty,"BugsAchievement",Localization.Get("bugbanisher")+"\n"+Localization.Get("removeBugs_1stTime"),Localization.Get("bugbanisher")+"\n"+Localization.Get("removeBugs_xTimes")+" "+cheveList[counter].value+" "+Localization.Get("achievement_times"),pManager.removeBugCount,cheveList[counter].value);
 			}
@@ -1265,7 +1265,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				SetData(counter,"Love","PotionAchievement",Localization.Get("lovepotion9")+"\n"+Localization.Get("potion_love_1stTime"),Localization.Get("lovepotion9")+"\n"+Localization.Get("achievement_use")+" "+cheveList[counter].value+" "+Localization.Get("potion_love"),pManager.lovePotionCount,cheveList[counter].value);
 			}
@@ -1287,7 +1287,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				SetData(counter,"Food","PotionAchievement",Localization.Get("hungerbegone")+"\n"+Localization.Get("potion_nutrient_1stTime"),Localization.Get("hungerbegone")+"\n"+Localization.Get("achievement_use")+" "+cheveList[counter].value+" "+Localization.Get("potion_nutrient"),pManager.foodPotionCount,cheveList[counter].value);
 			}
@@ -1309,7 +1309,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				SetData(counter,"Sun","PotionAchievement",Localization.Get("purephotosynthesis")+"\n"+Localization.Get("potion_energy_1stTime"),Localization.Get("purephotosynthesis")+"\n"+Localization.Get("achievement_use")+" "+cheveList[counter].value+" "+Localization.Get("potion_energy"),pManager.sunPotionCount,cheveList[counter].value);
 			}
@@ -1331,7 +1331,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				SetData(counter,"Water","PotionAchievement",Localization.Get("aquadoctor")+"\n"+Localization.Get("potion_water_1stTime"),Localization.Get("aquadoctor")+"\n"+Localization.Get("achievement_use")+" "+cheveList[counter].value+" "+Localization.Get("potion_water"),pManager.waterPotionCount,cheveList[counter].value);
 			}
@@ -1360,7 +1360,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				string text = Localization.Get("miniGames_bunnyHop_achievement")+cheveList[counter].value+" "+Localization.Get("achievement_meters");
 				SetData(counter,description2,"GameAchievement",text,text,CryptoPlayerPrefs.GetInt(description2+"HighScore"),cheveList[counter].value);
@@ -1385,7 +1385,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				string text = Localization.Get("miniGames_matchBird_achievement")+cheveList[counter].value+" "+Localization.Get("achievement_points");
 				SetData(counter,description2,"GameAchievement",text,text,CryptoPlayerPrefs.GetInt(description2+"HighScore"),cheveList[counter].value);
@@ -1410,7 +1410,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				string text = Localization.Get("miniGames_seedLink_achievement")+cheveList[counter].value+" "+Localization.Get("achievement_points");
 				SetData(counter,description2,"GameAchievement",text,text,CryptoPlayerPrefs.GetInt(description2+"HighScore"),cheveList[counter].value);
@@ -1435,7 +1435,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				string text = Localization.Get("miniGames_swapBee_achievement")+cheveList[counter].value+" "+Localization.Get("achievement_points");
 				SetData(counter,description2,"GameAchievement",text,text,CryptoPlayerPrefs.GetInt(description2+"HighScore"),cheveList[counter].value);
@@ -1460,7 +1460,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				string text = Localization.Get("miniGames_birdBurst_achievement")+cheveList[counter].value+" "+Localization.Get("achievement_points");
 				SetData(counter,description2,"GameAchievement",text,text,CryptoPlayerPrefs.GetInt(description2+"HighScore"),cheveList[counter].value);
@@ -1485,7 +1485,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				string text = Localization.Get("miniGames_basketbird_achievement")+cheveList[counter].value+" "+Localization.Get("achievement_points");
 				SetData(counter,description2,"GameAchievement",text,text,CryptoPlayerPrefs.GetInt(description2+"HighScore"),cheveList[counter].value);
@@ -1510,7 +1510,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				string text = Localization.Get("miniGames_beetleball_achievement")+cheveList[counter].value+" "+Localization.Get("achievement_goals");
 				SetData(counter,description2,"GameAchievement",text,text,CryptoPlayerPrefs.GetInt(description2+"HighScore"),cheveList[counter].value);
@@ -1535,7 +1535,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				string text = Localization.Get("miniGames_colorBunny_achievement")+cheveList[counter].value+" "+Localization.Get("achievement_points");
 				SetData(counter,description2,"GameAchievement",text,text,CryptoPlayerPrefs.GetInt(description2+"HighScore"),cheveList[counter].value);
@@ -1560,7 +1560,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				string text = Localization.Get("miniGames_beeBooster_achievement")+cheveList[counter].value+" "+Localization.Get("achievement_points");
 				SetData(counter,description2,"GameAchievement",text,text,CryptoPlayerPrefs.GetInt(description2+"HighScore"),cheveList[counter].value);
@@ -1585,7 +1585,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				string text = "Beetle Blitz: Clear "+cheveList[counter].value+" beetles";
 				SetData(counter,description2,"GameAchievement",text,text,CryptoPlayerPrefs.GetInt(description2+"HighScore"),cheveList[counter].value);
@@ -1610,7 +1610,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				string text = Localization.Get("miniGames_bambooBlockade_achievement")+cheveList[counter].value+" "+Localization.Get("achievement_points");
 				SetData(counter,description2,"GameAchievement",text,text,CryptoPlayerPrefs.GetInt(description2+"HighScore"),cheveList[counter].value);
@@ -1635,7 +1635,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				string text = Localization.Get("miniGames_thirstySeed_achievement")+cheveList[counter].value+" "+Localization.Get("achievement_trees");
 				SetData(counter,description2,"GameAchievement",text,text,CryptoPlayerPrefs.GetInt(description2+"HighScore"),cheveList[counter].value);
@@ -1660,7 +1660,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				string text = "Hot Heads: Put out "+cheveList[counter].value+" fires";
 				SetData(counter,description2,"GameAchievement",text,text,CryptoPlayerPrefs.GetInt(description2+"HighScore"),cheveList[counter].value);
@@ -1685,7 +1685,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				string text = Localization.Get("miniGames_windyMill_achievement")+cheveList[counter].value+" "+Localization.Get("achievement_points");
 				SetData(counter,description2,"GameAchievement",text,text,CryptoPlayerPrefs.GetInt(description2+"HighScore"),cheveList[counter].value);
@@ -1710,7 +1710,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				string text = Localization.Get("miniGames_growFree_achievement")+cheveList[counter].value+" "+Localization.Get("achievement_points");
 				SetData(counter,description2,"GameAchievement",text,text,CryptoPlayerPrefs.GetInt(description2+"HighScore"),cheveList[counter].value);
@@ -1735,7 +1735,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				string text = Localization.Get("miniGames_flappySeed_achievement")+cheveList[counter].value+" "+Localization.Get("achievement_points");
 				SetData(counter,description2,"GameAchievement",text,text,CryptoPlayerPrefs.GetInt(description2+"HighScore"),cheveList[counter].value);
@@ -1760,7 +1760,7 @@ public class AchievementMenuController : MonoBehaviour {
 					cheveList.Add(temp);
 				}
 			}
-			if(cheveList.Count>0)
+			if(cheveList.Count>0 && counter>=0)
 			{
 				string text = Localization.Get("miniGames_dripDrop_achievement")+cheveList[counter].value+" "+Localization.Get("achievement_raindrops");
 				SetData(counter,description2,"GameAchievement",text,text,CryptoPlayerPrefs.GetInt(description2+"HighScore"),cheveList[counter].value);
