@@ -587,8 +587,8 @@ public class AchievementPopupController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Pays for the tapped row and marks the matching node collected. Every node in the group with
-	/// the same type and rewardValue is paid and marked, so duplicates pay more than once.
+	/// Pays for the tapped row and marks the matching node collected. Every uncollected node in the
+	/// group with the same type and rewardValue is paid and marked, so such duplicates pay more than once.
 	/// </summary>
 	public void AwardAndRemove (GameObject temp)
 	{
@@ -601,7 +601,8 @@ public class AchievementPopupController : MonoBehaviour {
 		XmlNodeList nodes = xmlDoc.SelectNodes("Achievements/"+item.achievement);
 		foreach (XmlNode node in nodes){
 			if(node.SelectSingleNode("type").InnerText == item.type && 
-			   node.SelectSingleNode("rewardValue").InnerText == item.value){
+			   node.SelectSingleNode("rewardValue").InnerText == item.value &&
+			   node.SelectSingleNode("collected").InnerText == "false"){
 					
 				pManager.PlayAudio(pManager.sfx_button_okay);
 				
