@@ -62,6 +62,7 @@ public class BeetleAttackNinja : MonoBehaviour
 
 			if(found.phase == TouchPhase.Moved)
 			{
+				_stationaryFrames = 0;
 				Vector3 position = cameraToUse.ScreenToWorldPoint((Vector3)found.position + Vector3.back * cameraToUse.transform.position.z);
 				// MovePosition keeps the body moving through physics, so collisions register
 				// during fast swipes.
