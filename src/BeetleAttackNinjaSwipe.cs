@@ -49,9 +49,9 @@ public class BeetleAttackNinjaSwipe : MonoBehaviour
 		if(!_triggered)
 		{
 			_triggered = true;
-			// The ray starts at the left end and spans only scale.x, half the drawn length.
+			// The ray starts at the left end and spans 2 * scale.x, the full drawn length.
 			// Non-beetle colliders are skipped.
-			RaycastHit2D[] found = Physics2D.RaycastAll(transform.position + transform.right * -transform.localScale.x, transform.right, transform.localScale.x);
+			RaycastHit2D[] found = Physics2D.RaycastAll(transform.position + transform.right * -transform.localScale.x, transform.right, 2f * transform.localScale.x);
 			foreach(RaycastHit2D current in found)
 			{
 				var beetleHandler = current.collider.gameObject.GetComponent<BeetleHandler>();
