@@ -119,6 +119,7 @@ public class BeetleHandler : MonoBehaviour {
 				} else {
 					_clearDistance += touch.deltaPosition.magnitude;
 					if(_clearDistance > distanceToClear){
+						GetComponent<Collider2D>().enabled = false;
 						GetComponent<Rigidbody2D>().isKinematic = false;
 						GetComponent<Rigidbody2D>().AddTorque(Random.Range(-30f,30f));
 						_manager.PickupCleared(amtTime, numPoints, numCoins, transform.position);
