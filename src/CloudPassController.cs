@@ -202,9 +202,14 @@ public class CloudPassController : MinigameControllerBase {
 
             Collider2D[] cols = go.GetComponentsInChildren<Collider2D>();
             foreach (GameObject gO in _toScroll) {
-                Debug.Log(gO.name);
+                if (gO != null) {
+                    Debug.Log(gO.name);
+                }
             }
             foreach (GameObject gO in _toScroll) {
+                if (gO == null) {
+                    continue;
+                }
                 foreach (Collider2D col in cols) {
                     foreach (Collider2D col2 in gO.GetComponentsInChildren<Collider2D>()) {
                         if (col.bounds.Intersects(col2.bounds)) {
