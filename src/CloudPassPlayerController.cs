@@ -100,6 +100,9 @@ public class CloudPassPlayerController : MonoBehaviour {
     }
 
     void OnTriggerEnter2D(Collider2D c) {
+        if (_isDead) {
+            return;
+        }
         // Touching anything that is not a JetPickup kills the bee.
         if (c.gameObject.GetComponent<JetPickup>() == null) {
             StartCoroutine(manager.pManager.TakeScreenshot());
