@@ -80,9 +80,15 @@ public class ColorTapController : MinigameControllerBase {
 
         StartRound();
         _timeSinceStarted = 0f;
-        // The hint goes to a tile of whichever of the first two colours is rarer, which needs at
-        // least two colours in the round.
+        // The hint goes to a tile of whichever of the first two colours is rarer, or to a colour on
+        // the board if that one has no tile, which needs at least two colours in the round.
         int chooseColor = _countsByColor[_colorIndices[0]] < _countsByColor[_colorIndices[1]] ? _colorIndices[0] : _colorIndices[1];
+        if (!_tccByColor.ContainsKey(chooseColor)) {
+            foreach (int k in _tccByColor.Keys) {
+                chooseColor = k;
+                break;
+            }
+        }
         _toPulseOnHint = _tccByColor[chooseColor][UnityEngine.Random.Range(0, _tccByColor[chooseColor].Count)];
 	}
 	
