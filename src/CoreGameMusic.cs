@@ -52,6 +52,10 @@ public class CoreGameMusic : MonoBehaviour
 			yield return null;
 
 			
+			while (!dldLoopsAssetWWW.isDone)
+			{
+				yield return null;
+			}
 			if(dldLoopsAssetWWW.error != null)
 			{
 				Debug.Log ("CoreGameMusic error on cached: " + dldLoopsAssetWWW.error);
@@ -81,6 +85,10 @@ public class CoreGameMusic : MonoBehaviour
 			yield return null;
 
 			
+			while (!dldLoopsAssetWWW.isDone)
+			{
+				yield return null;
+			}
 			if(dldLoopsAssetWWW.error != null)
 			{
 				Debug.Log ("CoreGameMusic error on download: " + dldLoopsAssetWWW.error);
