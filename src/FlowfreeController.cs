@@ -547,6 +547,7 @@ public class FlowfreeController : MinigameControllerBase
 		// Draws the final segments before the outro, since Update stops reaching this while the
 		// grid resets.
 		HandleLineRenderers();
+		_resettingGrid = true;
 		StartCoroutine(GridOutro_Coroutine());
 	}
 
@@ -567,6 +568,7 @@ public class FlowfreeController : MinigameControllerBase
 		yield return new WaitForSeconds(4);
 		
 		ResetGrid(GetTemplate(GetGridSize()));
+		_resettingGrid = false;
 	}
 
 	public void ResetGridFromAnimation()
