@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -84,7 +85,7 @@ public class GoalController : MinigameControllerBase
       // A failed parse leaves the out value at 0, and that 0 is still copied over the default.
       Int32.TryParse(ballElements[0]["coinsPerNormalGoal"].InnerText, out coinsPerNormalGood);
       Int32.TryParse(ballElements[0]["coinsPerGoldenGoal"].InnerText, out coinsPerGoldenGood);
-      Single.TryParse(ballElements[0]["goldenBallProbability"].InnerText, out goldenBallProb);
+      Single.TryParse(ballElements[0]["goldenBallProbability"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out goldenBallProb);
 
       _coinsPerNormalGoal = coinsPerNormalGood;
       _coinsPerGoldenGoal = coinsPerGoldenGood;
