@@ -291,8 +291,8 @@ public class GoalFlinger : MonoBehaviour
     Vector3 sum = GetPositionHistorySum();
     Vector3 direction = GetPositionHistoryGroundDirection(true);
 
-    // A backward aim from the bend falls back to the swipe end.
-    if(direction.z < 0)
+    // A backward or missing aim from the bend falls back to the swipe end.
+    if(direction.z <= 0)
     {
       direction = GetPositionHistoryGroundDirection(false);
     }
