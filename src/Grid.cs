@@ -195,8 +195,8 @@ public class Grid<T> where T : class, new() {
 	/// Takes a biased index.
 	/// </summary>
 	public bool IsValidIndex(Index inIndex) {
-		return inIndex.x >= MinX && inIndex.x <= MaxX &&
-		inIndex.y >= MinY && inIndex.y <= MaxY; 
+		return inIndex.x >= MinX && inIndex.x < MaxX &&
+		inIndex.y >= MinY && inIndex.y < MaxY; 
 	}
 
 	public Index GetBiasedIndex(int inX, int inY) {
@@ -395,6 +395,10 @@ public class Grid<T> where T : class, new() {
 			case GridDirection.Down: {
 				index.y--;
 				break;
+			}
+
+			default: {
+				return inItems;
 			}
 			}
 
