@@ -54,9 +54,8 @@ public class GroveSproutlingController : MonoBehaviour
 					if(pManager.currentSproutling != CryptoPlayerPrefs.GetInt("Sproutling")) {		// If reward time not yet set, set it
 						CryptoPlayerPrefs.SetInt("Sproutling", pManager.currentSproutling);
 						originTime = DateTime.Now;
-						// Saved with DateTime.ToString and read back with DateTime.Parse, both
-						// culture-dependent, so the round trip assumes the same culture on save
-						// and load.
+						// Saved with DateTime.ToString and read back with DateTime.TryParse, both
+						// culture-dependent.
 						CryptoPlayerPrefs.SetString("SproutlingTime", DateTime.Now.ToString());
 						duration = item.duration;
 						CryptoPlayerPrefs.SetFloat("SproutlingDuration", item.duration);
@@ -64,7 +63,12 @@ public class GroveSproutlingController : MonoBehaviour
 						this.GetComponent<UIButton>().normalSprite = item.itemSpriteName;
 						hasSetSprite = true;
 					} else {
-						originTime = DateTime.Parse(CryptoPlayerPrefs.GetString("SproutlingTime"));
+						// A start time saved under another culture may not parse; the countdown then
+						// starts again from now.
+						if(!DateTime.TryParse(CryptoPlayerPrefs.GetString("SproutlingTime"), out originTime)) {
+							originTime = DateTime.Now;
+							CryptoPlayerPrefs.SetString("SproutlingTime", DateTime.Now.ToString());
+						}
 						duration = CryptoPlayerPrefs.GetFloat("SproutlingDuration");
 						sprite.spriteName = item.itemSpriteName;	
 						this.GetComponent<UIButton>().normalSprite = item.itemSpriteName;
