@@ -45,6 +45,8 @@ public class HoopsHoopMover : MonoBehaviour
 
 	private float _netDefaultYScale = 1f;
 
+	private Coroutine _jiggleCoroutine;
+
 	private void Awake()
 	{
 		_netDefaultYScale = Utilities.GetLocalScaleY(_netSprite.transform);
@@ -112,10 +114,12 @@ public class HoopsHoopMover : MonoBehaviour
 
 	public void JiggleNet()
 	{
-		// This stops every coroutine on the mover, including the coin spawner, which is not
-		// restarted.
-		StopAllCoroutines();
-		StartCoroutine(JiggleNetCoroutine());
+		// This stops only a running net jiggle, so the coin spawner keeps running.
+		if (_jiggleCoroutine != null)
+		{
+			StopCoroutine(_jiggleCoroutine);
+		}
+		_jiggleCoroutine = StartCoroutine(JiggleNetCoroutine());
 	}
 
 	[ContextMenu("ShakeRim")]
