@@ -22,6 +22,13 @@ public class HoopsHoopTrigger : MonoBehaviour
 
 	public bool _canScore = false;
 
+	bool _startsEnabled;
+
+	void Awake()
+	{
+		_startsEnabled = GetComponent<Collider2D>().enabled;
+	}
+
 	void OnTriggerEnter2D(Collider2D inCollider)
 	{
 		SeedlingHoops ball = inCollider.GetComponent<SeedlingHoops>();
@@ -32,7 +39,7 @@ public class HoopsHoopTrigger : MonoBehaviour
 			} else {
 				_controller.InsideHoop(mover, ball);
 				// Turned off after a score so one ball cannot score twice; OnBallReset turns it
-				// back on only when a second trigger is set.
+				// back on when a second trigger is set or it started enabled.
 				GetComponent<Collider2D>().enabled = false;
 			}
 		}
@@ -44,7 +51,7 @@ public class HoopsHoopTrigger : MonoBehaviour
 
 	public void OnBallReset() {
 		_canScore = false;
-		if (_secondTrigger) {
+		if (_secondTrigger || _startsEnabled) {
 			GetComponent<Collider2D>().enabled = true;
 		}
 	}
