@@ -8,7 +8,7 @@ public class IdleScaleInOut : MonoBehaviour
 	[SerializeField]
 	private AnimationCurve _startCurve = new AnimationCurve( new Keyframe[] { new Keyframe(0f, 0f), new Keyframe(1f, 1f) } ); 
 	[SerializeField]
-	private AnimationCurve _loopCurve = new AnimationCurve( new Keyframe[] { new Keyframe(0f, 0.8f), new Keyframe(1f, 1.2f), new Keyframe(1f, 0.8f) } ); 
+	private AnimationCurve _loopCurve = new AnimationCurve( new Keyframe[] { new Keyframe(0f, 0.8f), new Keyframe(0.5f, 1.2f), new Keyframe(1f, 0.8f) } ); 
 	
 	private IEnumerator Start()
 	{
