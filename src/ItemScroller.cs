@@ -174,8 +174,8 @@ public class ItemScroller : MonoBehaviour {
             }
 
             // counter is raised before the shop lookup, so it can exceed items.Count when an ID is
-            // missing from the shop. Indexing items below then fails if no potion matched at all.
-            if (counter > 0)
+            // missing from the shop. The block below is entered only when items is not empty.
+            if (items.Count > 0)
             {
                 // With a single stack there is nothing to cycle to, so the arrows are hidden.
                 if (counter > 1)
