@@ -34,6 +34,8 @@ public class JetController : MinigameControllerBase {
 
     private float _obstacleTime;
 
+    private bool _timeUp;
+
     protected override void Start()
     {
 		base.Start();
@@ -61,8 +63,12 @@ public class JetController : MinigameControllerBase {
 		// skips spawning and scrolling for this frame.
 		if( GetTime() <= 0.0f)
 		{
-			StartCoroutine( pManager.TakeScreenshot() ); 
-            StartCoroutine(GameOver());
+            if (!_timeUp)
+            {
+                _timeUp = true;
+                StartCoroutine( pManager.TakeScreenshot() ); 
+                StartCoroutine(GameOver());
+            }
 
             return;
 		}
