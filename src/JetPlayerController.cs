@@ -96,6 +96,11 @@ public class JetPlayerController : MonoBehaviour {
 
     void OnTriggerEnter2D(Collider2D c)
     {
+        if(_isDead)
+        {
+            return;
+        }
+
         // Anything without a JetPickup is an obstacle and kills the player.
         if(c.gameObject.GetComponent<JetPickup>() == null)
         {
