@@ -54,7 +54,7 @@ public class LingHopPlayerController : MonoBehaviour
 			
 			UpdateBackgroundPosition();
 			
-			if(gameController.GetTime() <= 0)
+			if(gameController.GetTime() <= 0 && !isDying)
 			{
 				Die();
 			}
