@@ -17,8 +17,8 @@ public class MOTD : MonoBehaviour
 
     public void ShowPage(GameObject listener)
     {
-        // Records the time of day only, with no date.
-        CryptoPlayerPrefs.SetString("TimeOfLastMOTD",DateTime.Now.ToLongTimeString());
+        // Records the date and time of day.
+        CryptoPlayerPrefs.SetString("TimeOfLastMOTD",DateTime.Now.ToString());
         m_pManager = GameObject.Find("PlayerDataManager").GetComponent<PlayerDataController>();
         m_onCloseListener = listener;
 
