@@ -110,7 +110,7 @@ public class MicController : MonoBehaviour
 
     public void CancelRecording()
     {
-        if (Microphone.IsRecording(null))
+        if (Microphone.IsRecording(null) || _vfxGO != null)
         {
             Destroy(_vfxGO);
             print("CANCEL RECORDING");
@@ -124,7 +124,7 @@ public class MicController : MonoBehaviour
     public void StopRecording()
     {
         
-        if (Microphone.IsRecording(null))
+        if (Microphone.IsRecording(null) || _vfxGO != null)
         {
             Microphone.End(null);
             Destroy(_vfxGO);
