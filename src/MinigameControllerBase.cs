@@ -594,6 +594,7 @@ public class MinigameControllerBase : MonoBehaviour
 					pManager.wantsEnergyForMinigame = true;
 					
 					// redirecting all inputs
+					MinigameUIController.Results_PlayAgainButton.onClick.Clear();
 					MinigameUIController.Results_PlayAgainButton.onClick.Add(new EventDelegate(Quit));
                 }
             }
