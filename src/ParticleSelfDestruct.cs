@@ -28,6 +28,11 @@ public class ParticleSelfDestruct : MonoBehaviour
         _aliveTime += Time.deltaTime;
     }
 
+    private void OnEnable()
+    {
+        _aliveTime = 0f;
+    }
+
     private void OnDisable()
     {
 		if(!Application.isLoadingLevel)
