@@ -202,8 +202,8 @@ public class PlantingPopupController : MonoBehaviour {
         {
             playerid = "0";
         }
-        // Values are inserted without escaping, so quotes in the letter or name break the JSON.
-        string pdata = "{\"body_text\":\"" + pManager.treeForestLetter + "\",\"dob\":\"" + pManager.GetDOB() + "\",\"forest_id\":\"" + pManager.forestID + "\",\"player_id\":\"" + playerid + "\",\"tree_id\":\"" + (pManager.numTreesInMyForest + 1) + "\",\"tree_name\":\"" + pManager.GetName() + "\"}\"";
+        // The letter and name are escaped, so quotes in them keep the JSON valid.
+        string pdata = "{\"body_text\":\"" + JsonEscape(pManager.treeForestLetter) + "\",\"dob\":\"" + pManager.GetDOB() + "\",\"forest_id\":\"" + pManager.forestID + "\",\"player_id\":\"" + playerid + "\",\"tree_id\":\"" + (pManager.numTreesInMyForest + 1) + "\",\"tree_name\":\"" + JsonEscape(pManager.GetName()) + "\"}";
         Debug.Log("letter string is: " + pdata);
         WWW www = new WWW(url, StringToBytes(pdata), headerinfo);
         yield return www;
@@ -213,10 +213,21 @@ public class PlantingPopupController : MonoBehaviour {
 
     static byte[] StringToBytes(string str)
     {
-        // Copies the raw UTF-16 code units, two bytes per char, so "ab" becomes four bytes with no
-        // encoding applied.
-        byte[] bytes = new byte[str.Length * sizeof(char)];
-        System.Buffer.BlockCopy(str.ToCharArray(), 0, bytes, 0, bytes.Length);
+        // Encodes the string as UTF-8, so "ab" becomes two bytes.
+        byte[] bytes = System.Text.Encoding.UTF8.GetBytes(str);
         return bytes;
+    }
+
+    private static string JsonEscape(string s)
+    {
+        if (s == null) return "";
+        System.Text.StringBuilder sb = new System.Text.StringBuilder();
+        foreach (char c in s)
+        {
+            if (c == '"' || c == '\\') sb.Append('\\').Append(c);
+            else if (c < ' ') sb.Append("\\u").Append(((int)c).ToString("x4"));
+            else sb.Append(c);
+        }
+        return sb.ToString();
     }
 }
