@@ -931,7 +931,7 @@ public class PlayerDataController : MonoBehaviour {
                 
                 else if(profileItem.Name == "lifetimecoins")
                 {
-                    lifetimeMiniGameCoins = Convert.ToInt16(profileItem.InnerText);
+                    lifetimeMiniGameCoins = Convert.ToInt32(profileItem.InnerText);
                 }
                 
                 else if(profileItem.Name == "sun")
@@ -1585,7 +1585,13 @@ public class PlayerDataController : MonoBehaviour {
 					{
 						node.Attributes["owned"].Value = box.owned.ToString();
 						node.Attributes["unlocked"].Value = box.unlocked.ToString();
-						node.Attributes["quantity"].Value = box.quantity.ToString();
+						if(node.Attributes["quantity"] != null) { // exists in save file already //
+							node.Attributes["quantity"].Value = box.quantity.ToString();
+						} else {
+							XmlAttribute quantityAttribute = xmlDoc.CreateAttribute("quantity");
+							quantityAttribute.Value = box.quantity.ToString();
+							node.Attributes.Append(quantityAttribute);
+						}
 						hasItem = true;
 					}
 				}
