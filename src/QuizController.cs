@@ -33,6 +33,7 @@ public class QuizController : MinigameControllerBase {
 	List<QuizQuestionSet> pollQuestions;
 	bool hasTappedOption = false;
 	bool questionShownOnScreen = false;
+	bool pollShown = false;
 	float curQResponseTime = 0;
 	int numberOfAttempts= 1;
 	
@@ -129,9 +130,8 @@ public class QuizController : MinigameControllerBase {
 			return;
 		}
 		
-		// Runs each frame while time is out and not paused, so ShowPollQuestion is called
-		// repeatedly.
-		if(GetTime() <= 0)
+		// Runs once when time is out and not paused, unless the poll is already shown.
+		if(GetTime() <= 0 && !pollShown)
 		{
 			mainQPanel.gameObject.SetActive(false);
 			StopTimer();
@@ -304,6 +304,7 @@ public class QuizController : MinigameControllerBase {
 		}
 		else
 		{
+			questionShownOnScreen = true;
 			IncrementCoins(50);
 			ShowCoinNotification(_seedling.transform.localPosition, 1);
 			
@@ -324,6 +325,7 @@ public class QuizController : MinigameControllerBase {
 	
 	void ShowPollQuestion()
 	{
+		pollShown = true;
 		// This event is sent however the poll is reached, including when all questions were
 		// answered.
 		SwrveComponent.Instance.SDK.NamedEvent("minigame.quiz",new Dictionary<string, string>{{"attempts","outoftime"}});
