@@ -55,9 +55,19 @@ public class RainDropCharacterController : MonoBehaviour {
 		{
 			// The character follows Input.mousePosition, which Unity maps to the touch on mobile,
 			// not the stored touch's own position.
-			Touch t = Input.GetTouch(_touchId);
+			Touch t = new Touch();
+			bool found = false;
+			foreach (Touch ft in Input.touches)
+			{
+				if (ft.fingerId == _touchId)
+				{
+					t = ft;
+					found = true;
+					break;
+				}
+			}
 			
-			if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
+			if (!found || t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
 			{
 				_touchId = -1;
 			}
