@@ -359,10 +359,10 @@ public class RoomController : MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// Quitting writes the time-only stamp that Awake later parses on the next launch.
+	/// Quitting writes the dated stamp that Awake later parses on the next launch.
 	/// </summary>
 	void OnApplicationQuit(){
-		CryptoPlayerPrefs.SetString("TimeOnExitSun", DateTime.Now.ToLongTimeString());
+		CryptoPlayerPrefs.SetString("TimeOnExitSun", DateTime.Now.ToString());
 		if (IsCharging()){
 			CryptoPlayerPrefs.SetString("Charging", "True");
 		}
