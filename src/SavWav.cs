@@ -60,6 +60,8 @@ public static class SavWav {
  
         // Passing 0 as the threshold trims only exact-zero samples from both ends.
         AudioClip trimmedClip = TrimSilence(clip, 0f);
+        if (trimmedClip == null)
+            trimmedClip = clip;
 
         Directory.CreateDirectory(Path.GetDirectoryName(filepath));
 
@@ -84,7 +86,7 @@ public static class SavWav {
         if (clip.samples < 1)
         return clip;
 
-        var samples = new float[clip.samples];
+        var samples = new float[clip.samples * clip.channels];
  
         clip.GetData(samples, 0);
  
@@ -125,7 +127,7 @@ public static class SavWav {
  
         // Returns null when every sample was removed.
         if (samples.Count > 0) {
-            var clip = AudioClip.Create("TempClip", samples.Count, channels, hz, _3D, stream);
+            var clip = AudioClip.Create("TempClip", (samples.Count + channels - 1) / channels, channels, hz, _3D, stream);
  
             clip.SetData(samples.ToArray(), 0);
  
@@ -153,7 +155,7 @@ public static class SavWav {
     }
  
     private static void ConvertAndWrite(FileStream fileStream, AudioClip clip) {
-        var samples = new float[clip.samples];
+        var samples = new float[clip.samples * clip.channels];
  
         clip.GetData(samples, 0);
  
