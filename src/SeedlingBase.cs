@@ -105,6 +105,8 @@ public class SeedlingBase : AnimatedSeedling {
     _springPushCoroutine = null,
 	_scaleCoroutine = null,
 	_alphaCoroutine = null;
+	private Collider _movingCollider = null;
+	private bool _movingColliderState = false;
 	#endregion
 	
 	#region public methods
@@ -161,6 +163,11 @@ public class SeedlingBase : AnimatedSeedling {
 		{
 			StopCoroutine( _positionCoroutine );
 			_interpolatingPosition = false;
+			if( _movingCollider != null )
+			{
+				_movingCollider.enabled = _movingColliderState;
+				_movingCollider = null;
+			}
 		}
 		
 		Transform inMover = (inTarget == InterpolationTarget.Seedling) ? transform : this.spriteTransform;
@@ -179,6 +186,8 @@ public class SeedlingBase : AnimatedSeedling {
 				if( inMover.GetComponent<Collider>() != null )
 				{
 					startState = inMover.GetComponent<Collider>().enabled;
+					_movingCollider = inMover.GetComponent<Collider>();
+					_movingColliderState = startState;
 					// The collider is off during the move so the moving piece cannot be hit, and
 					// it returns to its earlier state afterwards.
 					inMover.GetComponent<Collider>().enabled = false;
@@ -221,6 +230,7 @@ public class SeedlingBase : AnimatedSeedling {
 				if( inMover.GetComponent<Collider>() != null )
 				{
 					inMover.GetComponent<Collider>().enabled = startState;
+					_movingCollider = null;
 				}
 			}
 			else
@@ -356,7 +366,11 @@ public class SeedlingBase : AnimatedSeedling {
 		PlayPopVFX();
 		Fade( _fadeCurve );
 		// Removal waits for the pop scale curve to finish.
-		yield return StartCoroutine( Scale( InterpolationTarget.Sprite, _popCurve ) );
+		Scale( InterpolationTarget.Sprite, _popCurve );
+		while( _interpolatingScale )
+		{
+			yield return null;
+		}
 		
 		if (recycle) {
 			this.gameObject.Recycle();
