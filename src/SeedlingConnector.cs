@@ -31,7 +31,11 @@ public class SeedlingConnector : SeedlingBase
 
     IEnumerator DropToPosition_Coroutine(Vector2 inPosition)
     {
-        yield return StartCoroutine(InterpolateToPositionWithSpeed(InterpolationTarget.Seedling, inPosition, _dropSpeed));
+        InterpolateToPositionWithSpeed(InterpolationTarget.Seedling, inPosition, _dropSpeed);
+        while (IsInterpolatingPosition())
+        {
+            yield return null;
+        }
         // The bounce comes only after the drop has fully arrived.
         SpringPush(Vector2.up * _bounceScale);
     }
@@ -59,7 +63,11 @@ public class SeedlingConnector : SeedlingBase
     {
         if (inDoShrink)
         {
-            yield return StartCoroutine(Scale(InterpolationTarget.Sprite, inScaleCurve));
+            Scale(InterpolationTarget.Sprite, inScaleCurve);
+            while (IsInterpolatingScale())
+            {
+                yield return null;
+            }
         }
 
         SetColor(inNewColor);
