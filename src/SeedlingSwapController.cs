@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.IO;
 using System.Xml;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -150,7 +151,7 @@ public class SeedlingSwapController : MinigameControllerBase
             // If parsing fails, TryParse leaves value at 0, so the coin chance becomes 0 rather
             // than keeping the default. A missing "coinProbability" child makes the indexer return
             // null and InnerText throw.
-            float.TryParse(seedlingSwapperList[0]["coinProbability"].InnerText, out value);
+            float.TryParse(seedlingSwapperList[0]["coinProbability"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
             _chanceForCoin = value;
         }
     }
@@ -1003,10 +1004,10 @@ public class SeedlingSwapController : MinigameControllerBase
 
         for (int j = grid.MinY; j < grid.MaxY; j++)
         {
-            // Only every second column from MinX is visited, with all four neighbours of each
-            // visited seedling tested.
+            // Every column from MinX is visited, with all four neighbours of each visited
+            // seedling tested.
             int xStart = (j & 1) == 0 ? grid.MinX : grid.MinX; // both are the same currently.
-            for (int i = xStart; i < grid.MaxX; i += 2)
+            for (int i = xStart; i < grid.MaxX; i++)
             {
                 SeedlingSwapper seedling = _seedlingGrid.Get(i, j, false);
 
