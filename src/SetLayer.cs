@@ -25,7 +25,7 @@ public class SetLayer : MonoBehaviour {
 		// new layer.
 		yield return new WaitForSeconds(1.0f);
 
-		// Always uses layer 12; layerToSet is only printed above.
-		Utilities.SetLayerRecursively(transform, 12); 
+		// Uses the configured layerToSet, which is also printed above.
+		Utilities.SetLayerRecursively(transform, layerToSet); 
 	}
 }
