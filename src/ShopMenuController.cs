@@ -401,6 +401,7 @@ public class ShopMenuController : MonoBehaviour {
 		backButtonMain.SetActive(false);
 		backButtonColors.SetActive(false);
 		inColorMenu = false;
+		prevItem = null;
 		
 		toUnequip = true;
 		currentItemLabel.text = string.Empty;
@@ -2037,48 +2038,56 @@ public class ShopMenuController : MonoBehaviour {
 
 	/// <summary>
 	/// Adds one unit back to stock for each slot that holds an item, looking only in that slot's
-	/// own list. It uses pManager's slots even in the grove scene.
+	/// own list. Outside "CoreGame" it reads plantedTree's slots.
 	/// </summary>
 	public void ReturnItemsToInventory(){
 
-		if(pManager.bodyWearID > 0){
+		bool inCoreGame = Application.loadedLevelName == "CoreGame";
+		int bodyID = inCoreGame ? pManager.bodyWearID : plantedTree.bodywearID;
+		int headID = inCoreGame ? pManager.headWearID : plantedTree.headwearID;
+		int faceID = inCoreGame ? pManager.faceWearID : plantedTree.facewearID;
+		int neckID = inCoreGame ? pManager.neckWearID : plantedTree.neckwearID;
+		int frontID = inCoreGame ? pManager.frontWearID : plantedTree.frontwearID;
+		int backID = inCoreGame ? pManager.backWearID : plantedTree.backwearID;
+
+		if(bodyID > 0){
 			foreach(ClothingItem cBody in shirts){
-				if(cBody.itemID == pManager.bodyWearID){
+				if(cBody.itemID == bodyID){
 					pManager.AddItem(cBody);
 				}
 			}
 		}
-		if(pManager.headWearID > 0){
+		if(headID > 0){
 			foreach(ClothingItem cBody in hats){
-				if(cBody.itemID == pManager.headWearID){
+				if(cBody.itemID == headID){
 					pManager.AddItem(cBody);
 				}
 			}
 		}
-		if(pManager.faceWearID > 0){
+		if(faceID > 0){
 			foreach(ClothingItem cBody in eyewear){
-				if(cBody.itemID == pManager.faceWearID){
+				if(cBody.itemID == faceID){
 					pManager.AddItem(cBody);
 				}
 			}
 		}
-		if(pManager.neckWearID > 0){
+		if(neckID > 0){
 			foreach(ClothingItem cBody in neckwear){
-				if(cBody.itemID == pManager.neckWearID){
+				if(cBody.itemID == neckID){
 					pManager.AddItem(cBody);
 				}
 			}
 		}
-		if(pManager.frontWearID > 0){
+		if(frontID > 0){
 			foreach(ClothingItem cBody in frontwear){
-				if(cBody.itemID == pManager.frontWearID){
+				if(cBody.itemID == frontID){
 					pManager.AddItem(cBody);
 				}
 			}
 		}
-		if(pManager.backWearID > 0){
+		if(backID > 0){
 			foreach(ClothingItem cBody in backwear){
-				if(cBody.itemID == pManager.backWearID){
+				if(cBody.itemID == backID){
 					pManager.AddItem(cBody);
 				}
 			}
