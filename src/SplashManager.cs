@@ -156,6 +156,10 @@ public class SplashManager : MonoBehaviour {
 			downloadProgressBar.value = dldAssetBundleWWW.progress;
 			yield return null;
 		}
+		if (dldAssetBundleWWW.error != null || dldAssetBundleWWW.assetBundle == null) {
+			Debug.LogError(dldAssetBundleWWW.error);
+			yield break;
+		}
 
 			myABM.coreAssets = dldAssetBundleWWW.assetBundle;
 			myABM.ExtractNecessaryAssets();
@@ -197,6 +201,10 @@ public class SplashManager : MonoBehaviour {
 				downloadProgressBar.value = dldSpecialAssetBundleWWW.progress;
 				yield return null;
 			}
+			if (dldSpecialAssetBundleWWW.error != null || dldSpecialAssetBundleWWW.assetBundle == null) {
+				Debug.LogError(dldSpecialAssetBundleWWW.error);
+				yield break;
+			}
 			
 					myABM.assets_balsam = dldSpecialAssetBundleWWW.assetBundle;
 					myABM.ExtractAssets_balsam();
@@ -216,6 +224,10 @@ public class SplashManager : MonoBehaviour {
 			while (!dldSpecialAssetBundleWWW.isDone) {
 				downloadProgressBar.value = dldSpecialAssetBundleWWW.progress;
 				yield return null;
+			}
+			if (dldSpecialAssetBundleWWW.error != null || dldSpecialAssetBundleWWW.assetBundle == null) {
+				Debug.LogError(dldSpecialAssetBundleWWW.error);
+				yield break;
 			}
 			
 					myABM.assets_cherry = dldSpecialAssetBundleWWW.assetBundle;
@@ -237,6 +249,10 @@ public class SplashManager : MonoBehaviour {
 				downloadProgressBar.value = dldSpecialAssetBundleWWW.progress;
 				yield return null;
 			}
+			if (dldSpecialAssetBundleWWW.error != null || dldSpecialAssetBundleWWW.assetBundle == null) {
+				Debug.LogError(dldSpecialAssetBundleWWW.error);
+				yield break;
+			}
 			
 					myABM.assets_dogwood = dldSpecialAssetBundleWWW.assetBundle;
 					myABM.ExtractAssets_dogwood();
@@ -256,6 +272,10 @@ public class SplashManager : MonoBehaviour {
 			while (!dldSpecialAssetBundleWWW.isDone) {
 				downloadProgressBar.value = dldSpecialAssetBundleWWW.progress;
 				yield return null;
+			}
+			if (dldSpecialAssetBundleWWW.error != null || dldSpecialAssetBundleWWW.assetBundle == null) {
+				Debug.LogError(dldSpecialAssetBundleWWW.error);
+				yield break;
 			}
 			
 					myABM.assets_jacaranda = dldSpecialAssetBundleWWW.assetBundle;
@@ -277,6 +297,10 @@ public class SplashManager : MonoBehaviour {
 				downloadProgressBar.value = dldSpecialAssetBundleWWW.progress;
 				yield return null;
 			}
+			if (dldSpecialAssetBundleWWW.error != null || dldSpecialAssetBundleWWW.assetBundle == null) {
+				Debug.LogError(dldSpecialAssetBundleWWW.error);
+				yield break;
+			}
 			
 					myABM.assets_japaneseMaple = dldSpecialAssetBundleWWW.assetBundle;
 					myABM.ExtractAssets_japaneseMaple();
@@ -295,6 +319,10 @@ public class SplashManager : MonoBehaviour {
 			while (!dldSpecialAssetBundleWWW.isDone) {
 				downloadProgressBar.value = dldSpecialAssetBundleWWW.progress;
 				yield return null;
+			}
+			if (dldSpecialAssetBundleWWW.error != null || dldSpecialAssetBundleWWW.assetBundle == null) {
+				Debug.LogError(dldSpecialAssetBundleWWW.error);
+				yield break;
 			}
 			
 					myABM.assets_tulip = dldSpecialAssetBundleWWW.assetBundle;
