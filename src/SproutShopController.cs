@@ -62,6 +62,7 @@ public class SproutShopController : MonoBehaviour
 					}
 				}
 			}
+			GenerateShopMenu();
 		}
 	}
 	
@@ -206,9 +207,9 @@ public class SproutShopController : MonoBehaviour
 			{
 				currentItems[i].GetComponent<ShopItemController>().priceTxt.text = ":C " + currentItems[i].GetComponent<ShopItemController>().price.ToString();
 				currentItems[i].GetComponent<ShopItemController>().locked = false;
-				// This writes to the current row as well as the matched one, so currentItem must
-				// be set before this is called.
-				currentItem.locked = false;
+				// This also writes to the passed item itself, which may be a separate reference
+				// from the matched row.
+				item.locked = false;
 			}
 		}
 	}
@@ -219,6 +220,7 @@ public class SproutShopController : MonoBehaviour
 	/// </summary>
 	public void ItemClicked(GameObject shopItem)
 	{
+		ShopItemController selectedItem = currentItem;
 		currentItem = shopItem.GetComponent<ShopItemController>();	
 		// The selected state is told apart by comparing label text, so it depends on the localized
 		// "buttonSelected" string.
@@ -272,6 +274,7 @@ public class SproutShopController : MonoBehaviour
 					{
 						// The popup is queued, not shown at once; the lookup of "Popup" happens
 						// when the queue runs it.
+						currentItem = selectedItem;
 						pManager.AddToPopupsQueue(delegate() {
 							GameObject.Find("Popup").GetComponent<PopupController>().NoCoins();
 						});
@@ -304,9 +307,11 @@ public class SproutShopController : MonoBehaviour
 			}
 			else
 			{
+				ShopItemController lockedItem = currentItem;
+				currentItem = selectedItem;
 				pManager.AddToPopupsQueue(delegate() {
 					// Passes this controller so the popup can later call Unlock on the row.
-					GameObject.Find("Popup").GetComponent<PopupController>().ItemLocked(currentItem, GetComponent<SproutShopController>());
+					GameObject.Find("Popup").GetComponent<PopupController>().ItemLocked(lockedItem, GetComponent<SproutShopController>());
 				});
 			}
 		}
