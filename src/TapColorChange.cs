@@ -139,7 +139,7 @@ public class TapColorChange : MonoBehaviour
         _changed = true;
         if (shouldChangeScale)
             transform.localScale = changeScale;
-        if (_mySquashStretch != null )
+        if (shouldChangeScale && _mySquashStretch != null )
             _mySquashStretch.enabled = false;
     }
 }
