@@ -41,6 +41,7 @@ public class TickerTape : MonoBehaviour {
 		
 		m_speed = m_tickerData.Speed;
 		m_timeBetweenItems = m_tickerData.Delay;
+		m_label = GetComponentInChildren<UILabel>();
 		
 		while(true){
 			
