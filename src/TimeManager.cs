@@ -68,7 +68,7 @@ public static class TimeManager
 	{
 		// A null context means the request already ended or its context Object was destroyed, so
 		// there is nothing to remove.
-		if(trh.context == null)	//Request has already been ended or handle never was assigned
+		if(trh == null || trh.context == null)	//Request has already been ended or handle never was assigned
 			return;
 		
 		if(requestList.Contains(trh))
@@ -100,6 +100,7 @@ public static class TimeManager
 	/// </summary>
 	private static void EvaluateRequests()
 	{
+		requestList.RemoveAll(r => r.context == null);
 		if(requestList.Count > 10)
 		{
 			Debug.LogError("TimeManager.EvaluateRequests: there are more than 10 requests, is something wrong?!");
@@ -165,7 +166,7 @@ public static class TimeManager
 	{
 		List<TimeRequestHandle> unusedHandles = new List<TimeRequestHandle>();
 		
-		bool ramps = false;
+		bool ramps = requestList.RemoveAll(r => r.context == null) > 0;
 		foreach(TimeRequestHandle trh in requestList)
 		{
 			// Skipping when timeScale is zero keeps the division below from dividing by zero.
