@@ -1877,7 +1877,7 @@ public static class Utilities
 		int findIndex = str.IndexOf( token );
 		if ( findIndex != -1 && findIndex < str.Length )
 		{
-			return str.Substring( findIndex + 1 );
+			return str.Substring( findIndex + token.Length );
 		}
 		
 		return str;
@@ -3023,7 +3023,7 @@ public static class Utilities
 		
 		foreach ( Transform t in rootObjects )
 		{
-			Transform found = t.FindInChildren( search, true );
+			Transform found = t.FindInChildren( search, fuzzy );
 			if ( found )
 			{
 				return found;
