@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Linq;
+using System.Globalization;
 using System.Collections.Generic;       //List<T> namespace
 
 public static class UtilitiesMath
@@ -55,7 +56,7 @@ public static class UtilitiesMath
 	public static float RoundUpToMultiple( float val, int multiple )
 	{
 		int intVal = (int) val;
-		return  intVal - ( intVal % multiple ) + multiple;
+		return ( val == intVal && ( intVal % multiple ) == 0 ) ? intVal : intVal - ( intVal % multiple ) + multiple;
 	}
 
 	public static float RoundToMultiple( float val, int multiple )
@@ -142,7 +143,7 @@ public static class UtilitiesMath
 	
 	public static float AngleOfSlope( Vector2 v )
 	{
-		return AngleOfSlopeBetween( v, Vector2.zero );
+		return AngleOfSlopeBetween( Vector2.zero, v );
 	}
 	
 	public static int Sign( int number )
@@ -480,8 +481,8 @@ public static class UtilitiesMath
         float parsedFloat;
         foreach( string s in split )
         {
-            // float.TryParse uses the current culture's number format.
-            if( float.TryParse( s, out parsedFloat ) )
+            // Parsed with the invariant culture's number format.
+            if( float.TryParse( s, NumberStyles.Float, CultureInfo.InvariantCulture, out parsedFloat ) )
             {
                 switch( compIndex++ )
                 {
