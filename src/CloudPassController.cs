@@ -59,6 +59,8 @@ public class CloudPassController : MinigameControllerBase {
 
     private float _coinPart;
 
+    private bool _timeUp;
+
 	// Use this for initialization
 	protected override void Start () {
         base.Start();
@@ -90,8 +92,11 @@ public class CloudPassController : MinigameControllerBase {
         _floatPoints += Time.deltaTime * pointsPerSecond;
 
         if (GetTime() <= 0f) {
-            StartCoroutine(pManager.TakeScreenshot());
-            StartCoroutine(GameOver());
+            if (!_timeUp) {
+                _timeUp = true;
+                StartCoroutine(pManager.TakeScreenshot());
+                StartCoroutine(GameOver());
+            }
             return;
         }
 

@@ -27,6 +27,7 @@ public class PineballController : MinigameControllerBase {
 	float pickupTimer = 3.0f, pickupInterval = 3f;
 	
 	bool liveBall = false;
+	bool timeUp = false;
 	
 	SmoothMoves.BoneAnimation ballAnimation;
 	
@@ -61,11 +62,12 @@ public class PineballController : MinigameControllerBase {
 		base.Update();
 		if(IsPaused) return;
 		
-		// This runs every frame while time is zero or below, so GameOver and the screenshot
-		// coroutine can be started more than once.
 		if(GetTime() <= 0.0f){//Ran out of time
-			StartCoroutine(pManager.TakeScreenshot());
-			StartCoroutine(GameOver());
+			if(!timeUp){
+				timeUp = true;
+				StartCoroutine(pManager.TakeScreenshot());
+				StartCoroutine(GameOver());
+			}
 			return;
 		}
 		//If the game's played, look for input
