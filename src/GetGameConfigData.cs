@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System;
 using UnityEngine.Advertisements.MiniJSON;
+using System.Globalization;
 
 /// <summary>
 /// Downloads the game config, or copies the bundled one when offline or the download fails, then
@@ -324,7 +325,7 @@ public class GetGameConfigData : MonoBehaviour
       float tickerDelay = 0.1f;
       // TryParse sets the out value to 0 on failure, so the else branch restores the 0.1 default
       // instead of leaving zero.
-      if (float.TryParse(swrvRsrcMngr.GetResourceAttribute<String>("trees.metas", "ticker.delay", "0.1"), out tickerDelay)) {
+      if (float.TryParse(swrvRsrcMngr.GetResourceAttribute<String>("trees.metas", "ticker.delay", "0.1"), NumberStyles.Float, CultureInfo.InvariantCulture, out tickerDelay)) {
         td.Delay = tickerDelay;
       }
       else {
@@ -333,7 +334,7 @@ public class GetGameConfigData : MonoBehaviour
       Debug.Log("GetGameConfigData td.Delay: " + td.Delay);
 
       float tickerSpeed = 0.2f;
-      if (float.TryParse(swrvRsrcMngr.GetResourceAttribute<String>("trees.metas", "ticker.speed", "0.2"), out tickerSpeed)) {
+      if (float.TryParse(swrvRsrcMngr.GetResourceAttribute<String>("trees.metas", "ticker.speed", "0.2"), NumberStyles.Float, CultureInfo.InvariantCulture, out tickerSpeed)) {
         td.Speed = tickerSpeed;
       }
       else {
@@ -347,27 +348,27 @@ public class GetGameConfigData : MonoBehaviour
       // A weight that fails to parse leaves that potion's existing value untouched, unlike the
       // ticker values which fall back to explicit defaults. The weights are not normalised here.
       // Their defaults add up to 1.0.
-      if (float.TryParse(swrvRsrcMngr.GetResourceAttribute<String>("potion.adweights", "weight.aqua", "0.26"), out fTryParseValue)) {
+      if (float.TryParse(swrvRsrcMngr.GetResourceAttribute<String>("potion.adweights", "weight.aqua", "0.26"), NumberStyles.Float, CultureInfo.InvariantCulture, out fTryParseValue)) {
         pManager.potionShopGiftWeights[(int)PotionsController.Potion.WATER] = fTryParseValue;
         Debug.Log("GetGameConfigData pManager.potionShopGiftWeights[0]: " + pManager.potionShopGiftWeights[(int)PotionsController.Potion.WATER]);
       }
-      if (float.TryParse(swrvRsrcMngr.GetResourceAttribute<String>("potion.adweights", "weight.nutrient", "0.26"), out fTryParseValue)) {
+      if (float.TryParse(swrvRsrcMngr.GetResourceAttribute<String>("potion.adweights", "weight.nutrient", "0.26"), NumberStyles.Float, CultureInfo.InvariantCulture, out fTryParseValue)) {
         pManager.potionShopGiftWeights[(int)PotionsController.Potion.GROW] = fTryParseValue;
         Debug.Log("GetGameConfigData pManager.potionShopGiftWeights[1]: " + pManager.potionShopGiftWeights[(int)PotionsController.Potion.GROW]);
       }
-      if (float.TryParse(swrvRsrcMngr.GetResourceAttribute<String>("potion.adweights", "weight.love", "0.27"), out fTryParseValue)) {
+      if (float.TryParse(swrvRsrcMngr.GetResourceAttribute<String>("potion.adweights", "weight.love", "0.27"), NumberStyles.Float, CultureInfo.InvariantCulture, out fTryParseValue)) {
         pManager.potionShopGiftWeights[(int)PotionsController.Potion.LOVE] = fTryParseValue;
         Debug.Log("GetGameConfigData pManager.potionShopGiftWeights[2]: " + pManager.potionShopGiftWeights[(int)PotionsController.Potion.LOVE]);
       }
-      if (float.TryParse(swrvRsrcMngr.GetResourceAttribute<String>("potion.adweights", "weight.energy", "0.1"), out fTryParseValue)) {
+      if (float.TryParse(swrvRsrcMngr.GetResourceAttribute<String>("potion.adweights", "weight.energy", "0.1"), NumberStyles.Float, CultureInfo.InvariantCulture, out fTryParseValue)) {
         pManager.potionShopGiftWeights[(int)PotionsController.Potion.ENERGY] = fTryParseValue;
         Debug.Log("GetGameConfigData pManager.potionShopGiftWeights[3]: " + pManager.potionShopGiftWeights[(int)PotionsController.Potion.ENERGY]);
       }
-      if (float.TryParse(swrvRsrcMngr.GetResourceAttribute<String>("potion.adweights", "weight.master", "0.08"), out fTryParseValue)) {
+      if (float.TryParse(swrvRsrcMngr.GetResourceAttribute<String>("potion.adweights", "weight.master", "0.08"), NumberStyles.Float, CultureInfo.InvariantCulture, out fTryParseValue)) {
         pManager.potionShopGiftWeights[(int)PotionsController.Potion.MASTER] = fTryParseValue;
         Debug.Log("GetGameConfigData pManager.potionShopGiftWeights[4]: " + pManager.potionShopGiftWeights[(int)PotionsController.Potion.MASTER]);
       }
-      if (float.TryParse(swrvRsrcMngr.GetResourceAttribute<String>("potion.adweights", "weight.wonder", "0.03"), out fTryParseValue)) {
+      if (float.TryParse(swrvRsrcMngr.GetResourceAttribute<String>("potion.adweights", "weight.wonder", "0.03"), NumberStyles.Float, CultureInfo.InvariantCulture, out fTryParseValue)) {
         pManager.potionShopGiftWeights[(int)PotionsController.Potion.WONDER] = fTryParseValue;
         Debug.Log("GetGameConfigData pManager.potionShopGiftWeights[5]: " + pManager.potionShopGiftWeights[(int)PotionsController.Potion.WONDER]);
       }

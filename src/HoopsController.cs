@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 
 /// <summary>
 /// Runs the hoops round: hoop movers, ball scoring and streaks, coins, and clocks that extend the
@@ -200,8 +201,8 @@ public class HoopsController : MinigameControllerBase
 		if (randomCoinTimeXml != null && randomCoinTimeXml.Count > 0 && randomCoinTimeXml[0]["start"] != null && randomCoinTimeXml[0]["end"] != null)
 		{
 			// Either bound that fails to parse becomes zero in the stored range.
-			float.TryParse(randomCoinTimeXml[0]["start"].InnerText, out randomCoinTimes.x);
-			float.TryParse(randomCoinTimeXml[0]["end"].InnerText, out randomCoinTimes.y);
+			float.TryParse(randomCoinTimeXml[0]["start"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out randomCoinTimes.x);
+			float.TryParse(randomCoinTimeXml[0]["end"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out randomCoinTimes.y);
 			randomCoinSpawnTimes = randomCoinTimes;
 		}
 	}

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml;
+using System.Globalization;
 
 
 public partial class MatchTapController : MinigameControllerBase
@@ -67,7 +68,7 @@ public partial class MatchTapController : MinigameControllerBase
 			float chanceForCoin;
 			// If parsing fails, _chanceForCoin becomes 0; a missing matchABird element throws
 			// instead of skipping.
-			float.TryParse( tNodeValues[0]["coinProbability"].InnerText, out chanceForCoin );
+			float.TryParse( tNodeValues[0]["coinProbability"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out chanceForCoin );
 			_chanceForCoin = chanceForCoin;
 		}
 	}

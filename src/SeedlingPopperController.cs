@@ -5,6 +5,7 @@ using System.Linq;
 using UnityEngine;
 using System.IO;
 using System.Xml;
+using System.Globalization;
 
 public class SeedlingPopperController : MinigameControllerBase
 {
@@ -192,7 +193,7 @@ public class SeedlingPopperController : MinigameControllerBase
 			// If parsing fails, TryParse writes 0, so a malformed value turns coins off rather
 			// than keeping the default. A missing coinProbability child makes the indexer return
 			// null and this line throws.
-			Single.TryParse(assets[0]["coinProbability"].InnerText, out coinsProbability);
+			Single.TryParse(assets[0]["coinProbability"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out coinsProbability);
 			_chanceForCoin = coinsProbability;
 		}
 

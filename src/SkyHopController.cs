@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.IO;
 using System.Xml;
+using System.Globalization;
 
 public class SkyHopController : MinigameControllerBase
 {
@@ -48,7 +49,7 @@ public class SkyHopController : MinigameControllerBase
 			float chanceForCoin;
 			// If parsing fails, TryParse writes 0, so no coins spawn; a missing bunnyHop element
 			// makes the index throw.
-			float.TryParse( tNodeValues[0]["coinProbability"].InnerText, out chanceForCoin );
+			float.TryParse( tNodeValues[0]["coinProbability"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out chanceForCoin );
 			_chanceForCoin = chanceForCoin;
 		}
 	}
