@@ -22,7 +22,7 @@ public class HoopsClock : MonoBehaviour
 	AnimationCurve _startCurve = new AnimationCurve(new Keyframe(0, 0f), new Keyframe(1, 1)); 
 
 	[SerializeField]
-	AnimationCurve _loopCurve = new AnimationCurve(new Keyframe(0, 0.8f), new Keyframe(1, 1.2f), new Keyframe(1, 0.8f)); 
+	AnimationCurve _loopCurve = new AnimationCurve(new Keyframe(0, 0.8f), new Keyframe(0.5f, 1.2f), new Keyframe(1, 0.8f)); 
 
 	IEnumerator Start()
 	{

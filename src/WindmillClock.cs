@@ -7,7 +7,7 @@ public class WindmillClock : MonoBehaviour
 {
 	Vector3 _baseScale;
 	[SerializeField] AnimationCurve _startCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
-	[SerializeField] AnimationCurve _loopCurve = new AnimationCurve(new Keyframe(0, .8f), new Keyframe(1, 1.2f), new Keyframe(1, .8f));
+	[SerializeField] AnimationCurve _loopCurve = new AnimationCurve(new Keyframe(0, .8f), new Keyframe(0.5f, 1.2f), new Keyframe(1, .8f));
 	[SerializeField] float _moveDuration = 2;
 
 	/// <summary>
