@@ -192,16 +192,15 @@ public class GroveController : MonoBehaviour
 	void OnApplicationPause(bool paused){
 		if(!paused){
 			if(CryptoPlayerPrefs.HasKey("TimeOnExit")){
-				// TimeOnExit is written with ToLongTimeString, which holds only a time of day, so
-				// DateTime.Parse gives that time on today's date. The absolute value below keeps
-				// the decay positive when the parsed time is later than now.
+				// The absolute value below keeps the decay positive when the stored time is later
+				// than now.
 				TimeSpan passsTime = DateTime.Now.Subtract(DateTime.Parse(CryptoPlayerPrefs.GetString("TimeOnExit")));
 				pManager.Decay(Mathf.Abs((float)passsTime.TotalMinutes * (pManager.decayRate * pManager.decayRateMult)));
 
 				print ("Decay meters by: " + Mathf.Abs((float)passsTime.TotalMinutes * (pManager.decayRate * pManager.decayRateMult)) + " for " + passsTime.TotalMinutes + " minutes.");
 				// The stamp is rewritten only when a stamp already exists, so no decay is applied
 				// on resume until some other code first stores TimeOnExit.
-				CryptoPlayerPrefs.SetString("TimeOnExit", DateTime.Now.ToLongTimeString());
+				CryptoPlayerPrefs.SetString("TimeOnExit", DateTime.Now.ToString());
 			}
 		}
 	}

@@ -294,9 +294,7 @@ public class RoomController : MonoBehaviour {
 			pManager.SetSunLevel(pManager.GetSunLevel() + Mathf.Abs((float)tFixUp.TotalMinutes * pManager.sunChargeRate));
 			print("SUNCHARGE increased sun by " + Mathf.Abs((float)tFixUp.TotalMinutes * pManager.sunChargeRate) + " for " + tFixUp.TotalMinutes + " minutes.");
 			sunChargeTimer = 0f;
-			// The new stamp uses the long time form, which has no date. Any later DateTime.Parse
-			// of it reads it as today, so a gap that spans midnight comes out wrong.
-			CryptoPlayerPrefs.SetString("TimeOnExitSun", DateTime.Now.ToLongTimeString());
+			CryptoPlayerPrefs.SetString("TimeOnExitSun", DateTime.Now.ToString());
 		}
 
 		//trying to check net connection
@@ -355,7 +353,7 @@ public class RoomController : MonoBehaviour {
 			pManager.SetSunLevel(pManager.GetSunLevel() + Mathf.Abs((float)tFixUp.TotalMinutes * pManager.sunChargeRate));
 			print("SUNCHARGE increased sun by " + Mathf.Abs((float)tFixUp.TotalMinutes * pManager.sunChargeRate) + " for " + tFixUp.TotalMinutes + " minutes.");
 			sunChargeTimer = 0f;
-			CryptoPlayerPrefs.SetString("TimeOnExitSun", DateTime.Now.ToLongTimeString());
+			CryptoPlayerPrefs.SetString("TimeOnExitSun", DateTime.Now.ToString());
 		}
 	}
 	/// <summary>
