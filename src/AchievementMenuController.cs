@@ -3090,7 +3090,8 @@ public class AchievementMenuController : MonoBehaviour {
 		foreach(XmlNode node in nodes)
 		{
 			if( node.SelectSingleNode("type").InnerText==temp2.type
-               	&& node.SelectSingleNode("rewardValue").InnerText==temp2.value )
+               	&& node.SelectSingleNode("rewardValue").InnerText==temp2.value
+               	&& node.SelectSingleNode("collected").InnerText=="false" )
 			{
 				node.SelectSingleNode("collected").InnerText = "true";
 				// The reward text must parse as a 16-bit short, or this throws before collected is
