@@ -35,11 +35,10 @@ public class ChallengeController : MonoBehaviour {
 	void Start () {
 		// Restores the saved period start and picks, so restarting the app neither resets the
 		// timer nor rerolls the challenges.
-		if(CryptoPlayerPrefs.HasKey("ChallengeTime"))
+		// The time was saved with DateTime.ToString() in the current culture; one saved under
+		// another culture may not parse, and new challenges are then drawn.
+		if(CryptoPlayerPrefs.HasKey("ChallengeTime") && System.DateTime.TryParse(CryptoPlayerPrefs.GetString("ChallengeTime"), out originTime))
 		{
-			// The time was saved with DateTime.ToString() in the current culture, so parsing
-			// relies on the same culture being in use when it is read back.
-			originTime = System.DateTime.Parse(CryptoPlayerPrefs.GetString("ChallengeTime"));
 			
 			challenge1 = CryptoPlayerPrefs.GetInt("Challenge1");
 			challenge2 = CryptoPlayerPrefs.GetInt("Challenge2");
