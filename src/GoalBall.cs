@@ -176,7 +176,11 @@ public class GoalBall : AnimatedSeedling
   IEnumerator OnDie_Coroutine()
   {
     yield return new WaitForSeconds(_timeBeforeFade);
-    yield return StartCoroutine(Fade(_deathCurve));
+    Fade(_deathCurve);
+    while(_interpolatingAlpha)
+    {
+      yield return null;
+    }
 
     Destroy(gameObject);
 

@@ -263,7 +263,11 @@ public class SeedlingHoops : SeedlingBase
 	private IEnumerator Shrivel_Coroutine()
 	{
 		// The ball is destroyed only once the shrink curve has finished.
-		yield return StartCoroutine(Scale(InterpolationTarget.Sprite, _shrivelCurve));
+		Scale(InterpolationTarget.Sprite, _shrivelCurve);
+		while(IsInterpolatingScale())
+		{
+			yield return null;
+		}
 		Destroy(gameObject);
 	}
 

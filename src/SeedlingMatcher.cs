@@ -39,7 +39,11 @@ public class SeedlingMatcher : SeedlingBase
         if (inWaitForDisappear)
             yield return new WaitForSeconds (_disappearScale.GetDuration());
 
-        yield return StartCoroutine(InterpolateToPositionWithSpeed (InterpolationTarget.Seedling, inPosition, _dropSpeed));
+        InterpolateToPositionWithSpeed (InterpolationTarget.Seedling, inPosition, _dropSpeed);
+        while (IsInterpolatingPosition())
+        {
+            yield return null;
+        }
         // This gives a small downward kick of 0.05 with a random sideways offset, scaled by 0.02,
         // for the bounce on landing.
         SpringPush(Vector2.up * -0.05f + Vector2.right * UtilitiesMath.randomValueIncludeNegation * 0.02f);
@@ -67,7 +71,11 @@ public class SeedlingMatcher : SeedlingBase
             // This is true only while the shrink runs; when no shrink is requested it stays
             // unchanged.
             disappearing = true;
-            yield return StartCoroutine(Scale (InterpolationTarget.Sprite, inScaleCurve));
+            Scale (InterpolationTarget.Sprite, inScaleCurve);
+            while (IsInterpolatingScale())
+            {
+                yield return null;
+            }
             disappearing = false;
         }
 

@@ -288,7 +288,11 @@ public class SeedlingPopper : SeedlingBase
 
 	IEnumerator Shrivel_Coroutine()
 	{
-		yield return StartCoroutine (Scale(InterpolationTarget.Sprite, _shrivelCurve));
+		Scale(InterpolationTarget.Sprite, _shrivelCurve);
+		while(IsInterpolatingScale())
+		{
+			yield return null;
+		}
 		Destroy(gameObject);
 	}
 

@@ -190,7 +190,11 @@ public class SeedlingSwapper : SeedlingBase
     private IEnumerator DropToPosition_Coroutine(Vector2 inPosition)
     {
         // The spring bounce happens only once the drop reaches its target.
-        yield return InterpolateToPositionWithSpeed(InterpolationTarget.Seedling, inPosition, _dropSpeed);
+        InterpolateToPositionWithSpeed(InterpolationTarget.Seedling, inPosition, _dropSpeed);
+        while (IsInterpolatingPosition())
+        {
+            yield return null;
+        }
         
         // bounce, baby
         SpringPush(Vector2.up * _bounceScale);
@@ -213,13 +217,17 @@ public class SeedlingSwapper : SeedlingBase
 		float scaleDuration = Utilities.GetDuration(_absorbedScaleCurve);
 
         // start moving toward the other
-		StartCoroutine(InterpolateToPositionWithTime(InterpolationTarget.Seedling, inOther.transform.position.ToVector2(), scaleDuration));
+		InterpolateToPositionWithTime(InterpolationTarget.Seedling, inOther.transform.position.ToVector2(), scaleDuration);
 
 		// start hiding
-		StartCoroutine(Fade(_absorbedScaleCurve));
+		Fade(_absorbedScaleCurve);
 
 		// wait for scale
-		yield return StartCoroutine(Scale(InterpolationTarget.Sprite, _absorbedScaleCurve));
+		Scale(InterpolationTarget.Sprite, _absorbedScaleCurve);
+		while(IsInterpolatingScale())
+		{
+			yield return null;
+		}
 
 		// return
 		OnReturnToPool();
@@ -261,7 +269,11 @@ public class SeedlingSwapper : SeedlingBase
 		if(inDoShrinkFirst)
 		{
 			// scale....
-			yield return StartCoroutine(Scale(InterpolationTarget.Sprite, _disappearScale));
+			Scale(InterpolationTarget.Sprite, _disappearScale);
+			while(IsInterpolatingScale())
+			{
+				yield return null;
+			}
 		}
 
 		// move to position
@@ -273,7 +285,11 @@ public class SeedlingSwapper : SeedlingBase
 		RandomizeCoins(controller._chanceForCoin);
 
 		// pop back in
-		yield return StartCoroutine(InterpolateToPositionWithSpeed(InterpolationTarget.Seedling, inFallToPosition, _dropSpeed));
+		InterpolateToPositionWithSpeed(InterpolationTarget.Seedling, inFallToPosition, _dropSpeed);
+		while(IsInterpolatingPosition())
+		{
+			yield return null;
+		}
 	}
 
 	[Serializable]

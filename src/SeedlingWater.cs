@@ -143,7 +143,7 @@ public class SeedlingWater : SeedlingBase
         Vector3 newPos = transform.position;
         newPos.x = _targetXPos;
 
-        StartCoroutine(InterpolateToPositionWithSpeed(InterpolationTarget.Seedling, newPos, baseSpeed));
+        InterpolateToPositionWithSpeed(InterpolationTarget.Seedling, newPos, baseSpeed);
 
         // Only one bounce may drive the sprite's local Y at a time.
         if (_bounceCoroutine != null)
@@ -187,7 +187,11 @@ public class SeedlingWater : SeedlingBase
     IEnumerator Fall_Coroutine()
     {
         Debug.Log("Fall_Coroutine");
-        yield return StartCoroutine(InterpolateToPositionWithSpeed(InterpolationTarget.Seedling, transform.position - Vector3.up * 10, baseSpeed));
+        InterpolateToPositionWithSpeed(InterpolationTarget.Seedling, transform.position - Vector3.up * 10, baseSpeed);
+        while (IsInterpolatingPosition())
+        {
+            yield return null;
+        }
         // The widget isn't under this object, so it is destroyed separately and NGUI panels are
         // refreshed.
         Destroy(_waterFillUI.gameObject);
@@ -210,7 +214,11 @@ public class SeedlingWater : SeedlingBase
     {
         Debug.Log("Leave_Coroutine");
         // Leaving slides ten units left; shriveling drops ten units down.
-        yield return StartCoroutine(InterpolateToPositionWithSpeed(InterpolationTarget.Seedling, transform.position - Vector3.right * 10, baseSpeed));
+        InterpolateToPositionWithSpeed(InterpolationTarget.Seedling, transform.position - Vector3.right * 10, baseSpeed);
+        while (IsInterpolatingPosition())
+        {
+            yield return null;
+        }
         Destroy(_waterFillUI.gameObject);
         NGUITools.Broadcast("Refresh");
         Destroy(gameObject);
