@@ -83,7 +83,7 @@ public class BackgroundTests
 			data = p.DataPath;
 			PlayerDataController d = P;
 			d.SetName("Oakley"); d.experience = 7; d.SetLevel(4); d.treePhase = TreePhase.Sapling; d.treeType = TreeType.Magnolia; d.SetCoins(1234);
-			d.lifetimeMiniGameCoins = 55; d.SetLoveLevel(0.81f); d.SetHungerLevel(0.62f); d.SetWaterLevel(0.43f); d.SetSunLevel(0.34f);
+			d.lifetimeMiniGameCoins = 40000; d.SetLoveLevel(0.81f); d.SetHungerLevel(0.62f); d.SetWaterLevel(0.43f); d.SetSunLevel(0.34f);
 			d.removeBugCount = 3; d.pruneCount = 4; d.bodyWearID = 5; d.headWearID = 6; d.faceWearID = 7; d.neckWearID = 8; d.frontWearID = 9;
 			d.backWearID = 10; d.currentBall = 1; d.currentSproutling = 2; d.currentPotion = 3; d.currentFood = 4; d.waterSpout = 1; d.clipper = 1;
 			d.forestID = 12; d.forestName = "Amazon"; d.isNotificationOn = false; d.isVibrationOn = false; d.timeBoosts = 6;
@@ -306,13 +306,20 @@ public class BackgroundTests
 	[Fact]
 	public void B11_ServedShopUpdatesSetThePrices()
 	{
-		string xml = "<shopupdates><plushitem id=\"1\" price=\"777\" /><fooditem id=\"0\" price=\"12\" /></shopupdates>";
+		string xml = "<shopupdates><plushitem id=\"1\" price=\"777\" /><fooditem id=\"0\" price=\"12\" /><sproutlingitem id=\"4\" price=\"123\" /></shopupdates>";
 		Run(null, new[] { "content.example/Files/XML/ShopUpdates.xml", xml }, p =>
 		{
 			p.ToRoom();
 			Assert.Equal(xml, File.ReadAllText(Path.Combine(p.DataPath, "ShopUpdates.xml")));
 			Assert.Equal(777, One<BallShopController>().balls[1].price);
 			Assert.Equal(12, One<KitchenShopController>().breakfast[0].price);
+			// the grove's sproutling shop shows and charges its served price the first time it opens
+			p.Lines("tap HowToPlayPopup/CloseButton", "wait 90", "tap GroveButton", "wait 400");
+			int coins = P.GetCoins();
+			p.Lines("tap sproutShopBtn", "wait 5");
+			Assert.Equal(":C 123", HostSession.Find("SproutCoins/Price").GetComponent<UILabel>().text);
+			p.Lines("tap SproutCoins/BuyButton", "wait 5");
+			Assert.Equal(coins - 123, P.GetCoins());
 			Assert.True(p.Exceptions == 0, p.Errors);
 		});
 	}

@@ -1,5 +1,6 @@
 // Grove and forest-select jobs (G1-G18, F1-F3) through the host's boot, and the rules they rest on.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -251,6 +252,25 @@ public class GroveTests
 			Assert.Equal(coins + 50, Pd.GetCoins());
 			Assert.False(GameObject.Find("Sproutling").GetComponent<BoxCollider>().enabled);
 			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	// The sproutling's start time stored under another device culture: the grove starts again and its countdown runs.
+	[Fact]
+	public void G11_ASproutlingTimeSavedUnderAnotherCultureStillCountsDown()
+	{
+		Play p = new Play();
+		p.ToRoom();
+		p.Lines("tap HowToPlayPopup/CloseButton", "wait 90", "tap GroveButton", "wait 400",
+			"tap sproutShopBtn", "wait 5", "tap SproutCoins/BuyButton", "tap SproutShopClose", "wait 60");
+		CultureInfo other = new CultureInfo(CultureInfo.CurrentCulture.Name == "de-DE" ? "en-US" : "de-DE");
+		// the 20th, so day and month can't swap into a valid date
+		string saved = new DateTime(DateTime.Now.Year, 1, 20, 18, 0, 0).ToString(other);
+		using (p = p.Relaunch(() => CryptoPlayerPrefs.SetString("SproutlingTime", saved)))
+		{
+			p.Lines("wait 5");
+			Assert.True(p.Exceptions == 0, p.Errors);
+			Assert.True(GameObject.Find("Sproutling").GetComponent<GroveSproutlingController>().timeRemaining.TotalHours > 9);
 		}
 	}
 

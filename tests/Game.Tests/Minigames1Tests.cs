@@ -61,6 +61,7 @@ public class Minigames1Tests
 		using (Play p = Play.StartMinigame("Connecttwo"))
 		{
 			ConnectTwoController c = Object.FindObjectOfType<ConnectTwoController>();
+			var grid = (Grid<SeedlingConnector>)Play.Field(c, "_seedlingGrid");
 			int score = 0;
 			for (int i = 0; i < 2; i++)
 			{
@@ -70,11 +71,13 @@ public class Minigames1Tests
 					chain.Add(match.First(s => !chain.Contains(s) && Vector3.Distance(s.transform.position, chain.Last().transform.position) < 1f));
 				Drag(p, chain.Take(2).Cast<Component>());
 				score += 2;
-				p.Lines("wait 60");
+				p.Lines("wait 120");
 				Assert.Equal(score, Score(p));
+				// the cleared seedlings come back full size once they have shrunk away
+				foreach (SeedlingConnector s in grid.GetWhere(x => x != null))
+					Assert.True((s.spriteTransform.localScale - s.BaseSpriteScale).magnitude < 0.01f, s.name + " scale " + s.spriteTransform.localScale);
 			}
 			// a neighbour of another colour is not linked: releasing a one-seedling chain clears nothing
-			var grid = (Grid<SeedlingConnector>)Play.Field(c, "_seedlingGrid");
 			SeedlingConnector a = grid.Get(0, 0), b = grid.GetCardinalAdjacent(a).FirstOrDefault(x => x.Color != a.Color);
 			if (b != null) { Drag(p, new Component[] { a, b }); p.Lines("wait 60"); Assert.Equal(score, Score(p)); }
 			p.FinishMinigameAndQuit("Connecttwo", c.GetScore());
@@ -99,6 +102,11 @@ public class Minigames1Tests
 			p.Lines("wait 60");
 			int coins = int.Parse(p.Label("HUD_Coins"));
 			Assert.True(coins > 0);
+			Assert.Equal(2 * coins, Score(p));
+			// during the won board's outro a path closed again pays nothing more
+			Drag(p, new Component[] { grid.Get(2, 0), grid.Get(3, 0), grid.Get(4, 0) });
+			p.Lines("wait 30");
+			Assert.Equal(coins, int.Parse(p.Label("HUD_Coins")));
 			Assert.Equal(2 * coins, Score(p));
 			p.FinishMinigameAndQuit("Flowfree", c.GetScore());
 		}

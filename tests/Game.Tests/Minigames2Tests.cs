@@ -78,6 +78,42 @@ public class Minigames2Tests
 		}
 	}
 
+	// The poll after the last question, answered just before the time runs out: it pays its 5 coins once.
+	[Fact]
+	public void QuizThePollAnsweredAsTheTimeRunsOutPaysOnce()
+	{
+		using (Play p = Start("Quiz"))
+		{
+			for (int i = 0; i < 5; i++) p.Lines("tap Option" + Option(p), "wait 120");
+			Assert.Equal("Which season do you like best for trees?", p.Label("PollPanelQuestion"));
+			for (int i = 0; i < 20000 && Time<QuizController>() > 0.3f; i++) p.Lines("wait 1");
+			int coins = int.Parse(p.Label("HUD_Coins"));
+			p.Lines("tap PollOption2", "wait 45", "tap PollOption1", "wait 500");
+			Assert.Equal((coins + 5).ToString(), p.Label("Results_CoinsLabel"));
+			Assert.Single(p.Log, l => l.Contains("minigame.quiz") && l.Contains("outoftime"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	// Out of tickets and sunshine, the results' Play Again is the out-of-energy button: it goes back to the room and charges nothing.
+	[Fact]
+	public void QuizOutOfEnergyPlayAgainChargesNothing()
+	{
+		using (Play p = Start("Quiz"))
+		{
+			p.Lines("press PlayerDataController.SetSunLevel 0.05");
+			for (int i = 0; i < 5; i++) p.Lines("tap Option" + Option(p), "wait 120");
+			p.Lines("tap PollOption2", "wait 500");
+			Assert.Equal(0, CryptoPlayerPrefs.GetInt("MiniGameTickets"));
+			PlayerDataController d = Object.FindObjectOfType<PlayerDataController>();
+			p.Lines("tap Results_PlayAgainButton");
+			Assert.Equal(0.05f, d.GetSunLevel(), 3);
+			p.Lines("wait 300");
+			Assert.Equal("CoreGame", p.Scene);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
 	// The option showing the question's answer in the game's quiz file (or, with right false, one that does not).
 	static int Option(Play p, bool right = true, string file = "quizData.csv")
 	{
@@ -150,6 +186,31 @@ public class Minigames2Tests
 			Assert.True(Time<BeetleAttackGameManager>() < before - 4);
 			Assert.Equal(1, Finish(p, "Beetleattack"));
 			Assert.Equal(1, CryptoPlayerPrefs.GetInt("BeetleattackPlayCount"));
+		}
+	}
+
+	// A swipe that starts away from the beetles, moves in short steps with a frame's rest between them, then reaches one: it flicks it.
+	[Fact]
+	public void BeetleALongSwipeWithShortRestsStillFlicks()
+	{
+		using (Play p = Start("Beetleattack"))
+		{
+			BeetleHandler b = null;
+			for (int i = 0; i < 100 && b == null; i++)
+			{
+				b = All<BeetleHandler>("Beetle").FirstOrDefault(x => x.IsAlive() && Mathf.Abs(x.transform.position.x) < 2.5f && Mathf.Abs(x.transform.position.y) < 3.5f);
+				if (b == null) p.Lines("wait 10");
+			}
+			// the screen point farthest from every beetle
+			Vector3 start = Enumerable.Range(0, 7).SelectMany(ix => Enumerable.Range(0, 11).Select(iy => new Vector3(60 + ix * 100, 90 + iy * 110, 0)))
+				.OrderByDescending(s => All<BeetleHandler>("").Min(x => Vector2.Distance(s, Screen(x.transform.position)))).First();
+			p.Lines("touch began " + start.x + " " + start.y, "wait 1");
+			for (int i = 0; i < 5; i++) p.Lines("touch moved " + (start.x + 1 + i % 2) + " " + start.y, "wait 2");
+			Assert.True(b.IsAlive());
+			Vector3 s2 = Screen(b.transform.position);
+			p.Lines("touch moved " + s2.x + " " + s2.y, "wait 1", "touch ended " + s2.x + " " + s2.y, "wait 5");
+			Assert.False(b.IsAlive());
+			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
 
@@ -230,6 +291,17 @@ public class Minigames2Tests
 			Catch(p, "Snail");
 			Assert.True(Time<RainDropController>() < before - 4);
 			Assert.True(Finish(p, "Raindrop") >= 3);
+		}
+	}
+
+	// A finger lifted while the game is paused is let go after the resume.
+	[Fact]
+	public void RainDropAFingerLiftedWhilePausedIsLetGo()
+	{
+		using (Play p = Start("Raindrop"))
+		{
+			p.Lines("touch began 360 100", "wait 1", "touch moved 360 100", "wait 5", "tap HUD_PauseButton", "wait 5", "touch ended 360 100", "wait 5", "tap Pause_ResumeButton", "wait 30");
+			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
 

@@ -160,6 +160,35 @@ public class Minigames3Tests
 	}
 
 	[Fact]
+	public void BeetleBallAQuickTwoPointFlickIsShotAtItsEnd()
+	{
+		using (Play p = Play.StartMinigame("Goal"))
+		{
+			GoalController c = Object.FindObjectOfType<GoalController>();
+			GoalBall b = ReadyBall(p, c);
+			Vector3 o = b.transform.position;
+			Drag(p, o, o + new Vector3(0.3f, 2f, 0f));
+			p.Lines("wait 5");
+			Assert.True(b.GetComponent<Rigidbody>().useGravity && c.GetActiveFlingTarget() != b, "not shot");
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
+	public void BasketBirdHoopsKeepSpawningCoinsAfterABasket()
+	{
+		using (Play p = Play.StartMinigame("Hoops"))
+		{
+			HoopsController c = Object.FindObjectOfType<HoopsController>();
+			Throw(p, ReadyBird(p, c), 0f);
+			Assert.Equal(18, c.GetScore());
+			p.Lines("wait 960");
+			Assert.All(Object.FindObjectsOfType<HoopsHoopMover>(), h => Assert.True(h.transform.Cast<Transform>().Any(t => t.name.StartsWith("Coin")), h.name + " has no coin"));
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	[Fact]
 	public void BasketBirdScoresEachHoopFallenThroughTimesTheHoopsAndAMissBreaksTheStreak()
 	{
 		using (Play p = Play.StartMinigame("Hoops"))

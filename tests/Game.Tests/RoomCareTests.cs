@@ -387,6 +387,9 @@ public class RoomCareTests
 			Assert.True(mic.playBtn.gameObject.activeSelf);
 			p.Lines("tap PlayRecording", "wait 1");
 			Assert.True(mic._asource.isPlaying);
+			// held past the 20 s the microphone records, it stops by itself: the release still takes the recording's effect away
+			p.Lines("wait 120", "mouse down 80 1090", "wait 1230", "mouse up 80 1090", "wait 30");
+			Assert.Equal(0, GameObject.Find("Mic").transform.childCount);
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
