@@ -396,6 +396,7 @@ public static partial class Scenes
 		foreach (string n in new[] { "Shop Bedroom", "Shop Bathroom", "Shop Lab", "Shop Kitchen", "Shop Gameroom", "CoinPurchaseInfo", "TreeInfo" })
 			root.transform.Find(n).GetComponent<UIPanel>().alpha = 1f;
 		r.myForestScroller = W("Forest Menu", root, typeof(MyForestController), typeof(SetLayer));
+		r.myForestScroller.GetComponent<SetLayer>().layerToSet = 12; // the layer the forest menu's objects are moved to
 		r.new_WateringCan = r.WaterSpout;
 		foreach (string n in new[] { "Wall", "RightWall", "LeftWall", "TopWall" }) Go(n, r.roomList[3].roomObj, typeof(BoxCollider));
 		foreach (string n in new[] { "GoldVFX", "GoldCount", "LoveMeter", "ForestSlot1", "ForestSlot2" }) W(n, root);
