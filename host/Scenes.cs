@@ -9,26 +9,26 @@ using UnityEngine;
 public static partial class Scenes
 {
 	// More scenes (the minigames) and more objects of the scenes below come from the other Scenes*.cs files.
-	static partial void RegisterMinigames1(List<Action> scenes);
-	static partial void RegisterMinigames2(List<Action> scenes);
-	static partial void RegisterMinigames4(List<Action> scenes);
-	static partial void RegisterMinigames3(List<Action> scenes);
+	static partial void RegisterBoardMinigames(List<Action> scenes);
+	static partial void RegisterArcadeMinigames(List<Action> scenes);
+	static partial void RegisterPopperMinigame(List<Action> scenes);
+	static partial void RegisterFireGoalHoopsMinigames(List<Action> scenes);
 	static partial void LoaderMore(GameObject z3);
 	static partial void MyGroveMore(GroveController g, GameObject ui);
 	static partial void ForestSelectMore(SeedPlantingController s, GameObject root);
 	static partial void CoreGameCare(RoomController r, GameObject root);
 	static partial void CoreGameMenus(RoomController r, GameObject root);
 	static partial void CoreGameCloset(RoomController r, GameObject root);
-	static partial void UISceneMore1(MinigameUIController m, GameObject root);
-	static partial void UISceneMore2(MinigameUIController m, GameObject root);
+	static partial void UISceneLayout(MinigameUIController m, GameObject root);
+	static partial void UISceneWaterMeterPanel(MinigameUIController m, GameObject root);
 
 	public static void Register()
 	{
 		List<Action> scenes = new List<Action> { Loader, MyGrove, ForestSelect, CoreGame, UIScene };
-		RegisterMinigames1(scenes);
-		RegisterMinigames2(scenes);
-		RegisterMinigames4(scenes);
-		RegisterMinigames3(scenes);
+		RegisterBoardMinigames(scenes);
+		RegisterArcadeMinigames(scenes);
+		RegisterPopperMinigame(scenes);
+		RegisterFireGoalHoopsMinigames(scenes);
 		foreach (Action b in scenes)
 			EngineHost.RegisterScene(b.Method.Name, () => { made.Clear(); b(); Settle(); });
 	}
@@ -440,7 +440,7 @@ public static partial class Scenes
 		m.Fade = Add<WidgetFade>("Fade", m.gameObject, Widget);
 		m.Results_CoinsLabel = Add<UILabel>("Results_CoinsLabel", m.gameObject, typeof(CoinsCounter));
 		Ui(m);
-		UISceneMore1(m, root);
-		UISceneMore2(m, root);
+		UISceneLayout(m, root);
+		UISceneWaterMeterPanel(m, root);
 	}
 }

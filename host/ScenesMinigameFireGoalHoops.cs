@@ -6,7 +6,7 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	static partial void RegisterMinigames3(List<Action> scenes)
+	static partial void RegisterFireGoalHoopsMinigames(List<Action> scenes)
 	{
 		scenes.AddRange(new Action[] { MinigameFire, MinigameGoal, MinigameHoops });
 	}

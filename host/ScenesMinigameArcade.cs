@@ -7,7 +7,7 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	static partial void RegisterMinigames2(List<Action> scenes)
+	static partial void RegisterArcadeMinigames(List<Action> scenes)
 	{
 		scenes.AddRange(new Action[] { MinigameSkyhop, MinigameWater, MinigameWindmill, MinigameBeetleattack, MinigameCloudpass, MinigameJet,
 			MinigameRaindrop, MinigamePineball, MinigameQuiz });
@@ -336,7 +336,7 @@ public static partial class Scenes
 	}
 
 	// The water meters are widgets under the minigame UI, which refreshes its panel.
-	static partial void UISceneMore2(MinigameUIController m, GameObject root)
+	static partial void UISceneWaterMeterPanel(MinigameUIController m, GameObject root)
 	{
 		if (m.GetComponent<UIPanel>() == null) m.gameObject.AddComponent<UIPanel>();
 	}

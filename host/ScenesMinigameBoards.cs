@@ -1,4 +1,4 @@
-// The minigame scenes M1-M10 (their controllers, pieces with colliders, prefabs and inspector values) and what UIScene holds for every minigame.
+// The board minigame scenes M1 colour tap, M2 seed link, M4 flow, M7 match tap, M8 pipes and M10 swap (their controllers, pieces with colliders, prefabs and inspector values), the shared minigame helpers, and what UIScene holds for every minigame.
 using System;
 using System.Collections.Generic;
 using SmoothMoves;
@@ -6,12 +6,12 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	static partial void RegisterMinigames1(List<Action> scenes)
+	static partial void RegisterBoardMinigames(List<Action> scenes)
 	{
 		scenes.AddRange(new Action[] { MinigameColortap, MinigameConnecttwo, MinigameMatchtap, MinigameSeedlingswap, MinigamePipes, MinigameFlowfree });
 	}
 
-	static partial void UISceneMore1(MinigameUIController m, GameObject root)
+	static partial void UISceneLayout(MinigameUIController m, GameObject root)
 	{
 		// the HUD, pause and results widgets sit on their panels, so that only the shown panel's labels are on screen
 		foreach (System.Reflection.FieldInfo f in typeof(MinigameUIController).GetFields())

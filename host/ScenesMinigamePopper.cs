@@ -5,7 +5,7 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	static partial void RegisterMinigames4(List<Action> scenes)
+	static partial void RegisterPopperMinigame(List<Action> scenes)
 	{
 		scenes.Add(MinigameSeedlingpopper);
 	}
