@@ -11,14 +11,14 @@ public static partial class Scenes
 		scenes.AddRange(new Action[] { MinigameFire, MinigameGoal, MinigameHoops });
 	}
 
-	static T Obj3<T>(string name, GameObject parent, Vector3 pos, params Type[] more) where T : Component
+	static T AddAt<T>(string name, GameObject parent, Vector3 pos, params Type[] more) where T : Component
 	{
 		T c = Add<T>(name, parent, more);
 		c.transform.position = pos;
 		return c;
 	}
 
-	static T Box3<T>(string name, GameObject parent, Vector3 pos, Vector3 size, bool trigger, params Type[] more) where T : Component
+	static T BoxAt<T>(string name, GameObject parent, Vector3 pos, Vector3 size, bool trigger, params Type[] more) where T : Component
 	{
 		GameObject go = Go(name, parent, more);
 		go.transform.position = pos;
@@ -74,8 +74,8 @@ public static partial class Scenes
 		BoxCollider area = Add<BoxCollider>("GridArea", c.gameObject);
 		area.isTrigger = true;
 		Set(c, "_gridArea", area);
-		Set(c, "_tweenOut", Obj3<Transform>("TweenOut", null, new Vector3(-25f, 0f, 0f)));
-		Set(c, "_tweenIn", Obj3<Transform>("TweenIn", null, new Vector3(25f, 0f, 0f)));
+		Set(c, "_tweenOut", AddAt<Transform>("TweenOut", null, new Vector3(-25f, 0f, 0f)));
+		Set(c, "_tweenIn", AddAt<Transform>("TweenIn", null, new Vector3(25f, 0f, 0f)));
 		// the upright screen (the tall case): cells 1.7 units wide, a tree 1.3 units wide in each; the aim a unit above the finger
 		Set(c, "_cellMarginsTall", 0.2f);
 		Set(c, "_worldSpaceFingerOffset", new Vector3(0f, 1f, 0f));
@@ -92,14 +92,14 @@ public static partial class Scenes
 		// the camera frames the pitch on the upright screen: 10 units wide, so the net and its posts (6.5 units) lie on it
 		made.Find(g => g.name == "Main Camera").GetComponent<Camera>().orthographicSize = 8.9f;
 		Vector3 spot = new Vector3(0f, -3f, 0f);
-		GoalFlinger f = Obj3<GoalFlinger>("Flinger", null, spot);
+		GoalFlinger f = AddAt<GoalFlinger>("Flinger", null, spot);
 		Set(f, "_controller", c);
-		Set(f, "_maxLeft", Obj3<Transform>("MaxLeft", null, new Vector3(-4f, -3f, 10f)));
-		Set(f, "_maxRight", Obj3<Transform>("MaxRight", null, new Vector3(4f, -3f, 10f)));
+		Set(f, "_maxLeft", AddAt<Transform>("MaxLeft", null, new Vector3(-4f, -3f, 10f)));
+		Set(f, "_maxRight", AddAt<Transform>("MaxRight", null, new Vector3(4f, -3f, 10f)));
 		Set(c, "_flinger", f);
 
 		// the spot's patch of ground, which the ball laid there rests on (out of the flick's aim)
-		Box3<Transform>("SpotGround", null, spot + new Vector3(0f, -0.75f, 0f), new Vector3(1f, 0.5f, 1f), false).gameObject.layer = 2;
+		BoxAt<Transform>("SpotGround", null, spot + new Vector3(0f, -0.75f, 0f), new Vector3(1f, 0.5f, 1f), false).gameObject.layer = 2;
 		GameObject ball = Go("Ball", null, typeof(GoalBall), typeof(SphereCollider), typeof(Rigidbody));
 		ball.transform.position = spot;
 		ball.GetComponent<Rigidbody>().mass = 1.55f;
@@ -117,14 +117,14 @@ public static partial class Scenes
 		Set(b, "_timeBeforeFade", 1f);
 		Set(c, "_ballPrefab", Prefab(ball).GetComponent<GoalBall>());
 
-		GoalNet net = Box3<GoalNet>("Net", null, new Vector3(0f, 2f, 10f), new Vector3(6f, 4f, 1f), true, typeof(GoalNet));
+		GoalNet net = BoxAt<GoalNet>("Net", null, new Vector3(0f, 2f, 10f), new Vector3(6f, 4f, 1f), true, typeof(GoalNet));
 		Set(net, "_controller", c);
 		Set(c, "_net", net);
-		foreach (float x in new[] { -3.25f, 3.25f }) Box3<Transform>("Post", null, new Vector3(x, 2f, 10f), new Vector3(0.5f, 4f, 1f), false).gameObject.tag = "Goal_Post";
-		GoalGoalie g = Box3<GoalGoalie>("Goalie", null, new Vector3(0f, 1.25f, 9f), new Vector3(1.2f, 2.5f, 1f), false, typeof(GoalGoalie));
+		foreach (float x in new[] { -3.25f, 3.25f }) BoxAt<Transform>("Post", null, new Vector3(x, 2f, 10f), new Vector3(0.5f, 4f, 1f), false).gameObject.tag = "Goal_Post";
+		GoalGoalie g = BoxAt<GoalGoalie>("Goalie", null, new Vector3(0f, 1.25f, 9f), new Vector3(1.2f, 2.5f, 1f), false, typeof(GoalGoalie));
 		Set(g, "_controller", c);
-		Set(g, "_left", Obj3<Transform>("GoalieLeft", null, new Vector3(-2.5f, 1.25f, 9f)));
-		Set(g, "_right", Obj3<Transform>("GoalieRight", null, new Vector3(2.5f, 1.25f, 9f)));
+		Set(g, "_left", AddAt<Transform>("GoalieLeft", null, new Vector3(-2.5f, 1.25f, 9f)));
+		Set(g, "_right", AddAt<Transform>("GoalieRight", null, new Vector3(2.5f, 1.25f, 9f)));
 		Set(g, "_speedCurve", Curve(0f, 1f, 90f, 4f));
 		Set(g, "_jumpCurve", Curve(0f, 0f, 0.3f, 1f, 0.6f, 0f));
 		Set(g, "_jumpPeriod", new Vector2(2f, 4f)); Set(g, "_changeDirectionsPeriod", new Vector2(1.5f, 3f));
@@ -132,9 +132,9 @@ public static partial class Scenes
 		Set(g, "_jumpFactor", 1f); Set(g, "_changeDirectionsEpsilon", 0.5f);
 		Set(c, "_goalie", g);
 		// the pitch (what a flick's aim is read from), and the misses: over or wide of the net, or short of it
-		Box3<Transform>("Field", null, new Vector3(0f, 0f, 10.5f), new Vector3(60f, 40f, 1f), true);
-		Box3<Transform>("MissBack", null, new Vector3(0f, 0f, 12f), new Vector3(60f, 40f, 1f), true);
-		Box3<Transform>("MissFloor", null, new Vector3(0f, -12f, 6f), new Vector3(60f, 2f, 14f), true);
+		BoxAt<Transform>("Field", null, new Vector3(0f, 0f, 10.5f), new Vector3(60f, 40f, 1f), true);
+		BoxAt<Transform>("MissBack", null, new Vector3(0f, 0f, 12f), new Vector3(60f, 40f, 1f), true);
+		BoxAt<Transform>("MissFloor", null, new Vector3(0f, -12f, 6f), new Vector3(60f, 2f, 14f), true);
 
 		GameObject clock = Go("Clock", null, typeof(SphereCollider));
 		clock.GetComponent<SphereCollider>().isTrigger = true; clock.GetComponent<SphereCollider>().radius = 0.6f;
@@ -151,27 +151,27 @@ public static partial class Scenes
 	static void MinigameHoops()
 	{
 		HoopsController c = Minigame<HoopsController>();
-		HoopsFlinger f = Obj3<HoopsFlinger>("Flinger", null, new Vector3(0f, -3f, 0f));
+		HoopsFlinger f = AddAt<HoopsFlinger>("Flinger", null, new Vector3(0f, -3f, 0f));
 		Set(f, "_controller", c);
-		Box3<Transform>("PickTrigger", f.gameObject, f.transform.position, new Vector3(2.5f, 2.5f, 1f), true);
-		Set(f, "_ballStartLocator", Obj3<Transform>("BallStart", null, new Vector3(0f, -6f, 0f)));
-		Set(f, "_flingLine", Obj3<Transform>("FlingLine", null, new Vector3(0f, -0.5f, 0f)));
+		BoxAt<Transform>("PickTrigger", f.gameObject, f.transform.position, new Vector3(2.5f, 2.5f, 1f), true);
+		Set(f, "_ballStartLocator", AddAt<Transform>("BallStart", null, new Vector3(0f, -6f, 0f)));
+		Set(f, "_flingLine", AddAt<Transform>("FlingLine", null, new Vector3(0f, -0.5f, 0f)));
 		Set(f, "_aimingLine", Add<LineRenderer>("AimingLine", f.gameObject));
 		GameObject aim = Go("VfxAiming", f.gameObject);
 		Go("AimParticles", aim, typeof(ParticleSystem));
 		Set(f, "_vfxAiming", aim);
 		Set(f, "_ballFollowSmoothing", new SmoothingParameters { smoothTime = 0.02f, maxSpeed = 200f });
 		Set(f, "_minSpeed", 4f); Set(f, "_maxSpeed", 24f);
-		Set(f, "_seedlingBallTemplate", HoopsBall3("SeedlingBall", false));
-		Set(f, "_seedlingBallTemplateSPECIAL", HoopsBall3("SeedlingBallSpecial", true));
+		Set(f, "_seedlingBallTemplate", HoopsBall("SeedlingBall", false));
+		Set(f, "_seedlingBallTemplateSPECIAL", HoopsBall("SeedlingBallSpecial", true));
 		Set(c, "_flinger", f);
 		// the area a drag is read over (nearest to the camera)
-		Box3<Transform>("GameInteraction", null, new Vector3(0f, 0f, -5f), new Vector3(40f, 20f, 1f), true);
+		BoxAt<Transform>("GameInteraction", null, new Vector3(0f, 0f, -5f), new Vector3(40f, 20f, 1f), true);
 
-		UIGrid root = Obj3<UIGrid>("HoopRoot", null, new Vector3(0f, 3.15f, 0f));
+		UIGrid root = AddAt<UIGrid>("HoopRoot", null, new Vector3(0f, 3.15f, 0f));
 		root.arrangement = UIGrid.Arrangement.Vertical; root.cellHeight = 2f; root.cellWidth = 2f;
 		Set(c, "_hoopMoverRoot", root);
-		Transform left = Obj3<Transform>("HoopsLeft", null, new Vector3(-2f, 0f, 0f)), right = Obj3<Transform>("HoopsRight", null, new Vector3(2f, 0f, 0f));
+		Transform left = AddAt<Transform>("HoopsLeft", null, new Vector3(-2f, 0f, 0f)), right = AddAt<Transform>("HoopsRight", null, new Vector3(2f, 0f, 0f));
 		HoopsHoopMover m = Add<HoopsHoopMover>("Hoop_0", root.gameObject);
 		Set(m, "_controller", c);
 		Set(m, "_leftX", left); Set(m, "_rightX", right);
@@ -210,7 +210,7 @@ public static partial class Scenes
 			w.size = new Vector2(1f, 20f); w.sharedMaterial = new PhysicsMaterial2D("Bouncy") { bounciness = 0.8f };
 			Set(c, n == "WallLeft" ? "_wallLeft" : "_wallRight", w);
 		}
-		Set(c, "_clockSpawnArea", Box3<BoxCollider>("ClockSpawnArea", null, new Vector3(0f, 0.5f, 5f), new Vector3(5f, 4f, 1f), true));
+		Set(c, "_clockSpawnArea", BoxAt<BoxCollider>("ClockSpawnArea", null, new Vector3(0f, 0.5f, 5f), new Vector3(5f, 4f, 1f), true));
 		GameObject clock = Go("Clock", null, typeof(CircleCollider2D), typeof(HoopsClock));
 		clock.GetComponent<CircleCollider2D>().isTrigger = true; clock.GetComponent<CircleCollider2D>().radius = 0.5f;
 		Set(clock.GetComponent<HoopsClock>(), "_speed", 1.5f);
@@ -218,19 +218,19 @@ public static partial class Scenes
 		c.clock = Prefab(clock);
 		Set(c, "_vfxTimeGrab", Piece("VfxTimeGrab", typeof(ParticleSystem)));
 		c.specialVFX = Piece("SpecialVFX", typeof(ParticleSystem));
-		Set(c, "_killFloorTransform", Obj3<Transform>("KillFloor", null, new Vector3(0f, -7f, 0f)));
-		c.scoreFloorTransform = Obj3<Transform>("ScoreFloor", null, new Vector3(0f, -4.5f, 0f));
-		c.streakMeter = Obj3<MinigamesStreakController>("StreakMeter", null, new Vector3(-2.2f, -3f, 0f));
+		Set(c, "_killFloorTransform", AddAt<Transform>("KillFloor", null, new Vector3(0f, -7f, 0f)));
+		c.scoreFloorTransform = AddAt<Transform>("ScoreFloor", null, new Vector3(0f, -4.5f, 0f));
+		c.streakMeter = AddAt<MinigamesStreakController>("StreakMeter", null, new Vector3(-2.2f, -3f, 0f));
 		c.streakMeter.meterLevels = new List<GameObject>();
 		for (int i = 1; i <= 5; i++) c.streakMeter.meterLevels.Add(Sprite("Level" + i, c.streakMeter.gameObject).gameObject);
 		Set(c, "_shakeParametersClear", new CameraShakeParameters { duration = 0.3f });
 		Set(c, "_shakeParametersResetBoard", new CameraShakeParameters { duration = 0.3f });
 		SettlePrivate();
-		Set(bottom, "_secondTrigger", None3<HoopsHoopTrigger>());
+		Set(bottom, "_secondTrigger", EmptyReference<HoopsHoopTrigger>());
 	}
 
 	// A reference the scene file leaves empty: the loader fills every null one, so it gets an object destroyed at the end of the loading frame.
-	static T None3<T>() where T : Component
+	static T EmptyReference<T>() where T : Component
 	{
 		GameObject go = new GameObject("None");
 		go.SetActive(false);
@@ -239,7 +239,7 @@ public static partial class Scenes
 	}
 
 	// The bird flung in M6: a circle body that gravity leaves alone until it is fired, its look under "Pivot", a trail.
-	static SeedlingHoops HoopsBall3(string name, bool special)
+	static SeedlingHoops HoopsBall(string name, bool special)
 	{
 		GameObject go = Go(name, null, typeof(SeedlingHoops), typeof(CircleCollider2D), typeof(Rigidbody2D));
 		go.GetComponent<CircleCollider2D>().radius = 0.35f;
