@@ -1,4 +1,4 @@
-// Background jobs B1-B14 (issue 4): save and load, meters, levels, popups, remote config, content files, bundles, music, forests, shop prices, share texts, reminders, analytics.
+// Background jobs B1-B14: save and load, meters, levels, popups, remote config, content files, bundles, music, forests, shop prices, share texts, reminders, analytics.
 using System;
 using System.Collections.Generic;
 using System.IO;

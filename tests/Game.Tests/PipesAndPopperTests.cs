@@ -1,11 +1,11 @@
-// Minigames part 1, M8 pipes and M9 popper: played from the room with pointer input; the pipes' path joining.
+// Minigames M8 pipes and M9 popper: played from the room with pointer input; the pipes' path joining.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class Minigames4Tests
+public class PipesAndPopperTests
 {
 	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 

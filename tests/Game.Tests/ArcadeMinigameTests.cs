@@ -1,10 +1,11 @@
+// Minigames M11-M19, the arcade and touch games (sky hop, thirsty seed, windmill, beetle blitz, cloud pass, jet, rain drop, pinball, quiz), and M20's button without a scene: each played from the room with pointer input.
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 using ZKWCryptoPlayerPrefs;
 
-public class Minigames2Tests
+public class ArcadeMinigameTests
 {
 	static Play Start(string game) { return Play.StartMinigame(game); }
 

@@ -1,11 +1,11 @@
-// Minigames part 1, M3 fire, M5 goal and M6 hoops: each played from the room with pointer input, and the rules their scores rest on.
+// Minigames M3 fire, M5 goal and M6 hoops: each played from the room with pointer input, and the rules their scores rest on.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class Minigames3Tests
+public class FireGoalHoopsTests
 {
 	// A press on the first point, a frame at each next one, the release on the last.
 	static void Drag(Play p, params Vector3[] points)

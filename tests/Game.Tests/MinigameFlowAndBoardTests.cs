@@ -1,4 +1,4 @@
-// Minigames part 1: the common flow (ready-set-go, timer, boost, results, ad, quit) and the games M1-M10, from the room.
+// Minigames: the common flow (ready-set-go, timer, boost, results, ad, quit) and the board games M1 colour tap, M2 seed link, M4 flow, M7 match tap and M10 swap, from the room.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,7 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class Minigames1Tests
+public class MinigameFlowAndBoardTests
 {
 	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
