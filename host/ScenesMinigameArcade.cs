@@ -1,7 +1,6 @@
 // What the minigame scenes M11-M19 hold (the engine's scene files): controllers, helpers, prefabs with their colliders and tags, inspector values.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using SmoothMoves;
 using UnityEngine;
 
@@ -43,14 +42,6 @@ public static partial class Scenes
 		Rigidbody2D rb = go.GetComponent<Rigidbody2D>() ?? go.AddComponent<Rigidbody2D>();
 		rb.gravityScale = 0; rb.isKinematic = kinematic;
 		return go;
-	}
-
-	// An inspector value of a private serialized field.
-	static void SetField(object o, string field, object v)
-	{
-		Type t = o.GetType();
-		while (t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) == null) t = t.BaseType;
-		t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, v);
 	}
 
 	static AudioSource Sfx(string name, GameObject parent) { return Add<AudioSource>(name, parent); }
@@ -128,18 +119,18 @@ public static partial class Scenes
 		Rigidbody2D rb = sp.GetComponent<Rigidbody2D>(); rb.gravityScale = 0; rb.angularDrag = 0.3f;
 		WindmillSpinner s = sp.GetComponent<WindmillSpinner>();
 		s.sfx_whoosh = Sfx("Whoosh", sp);
-		SetField(s, "_spriteRenderer", Add<SpriteRenderer>("Sails", sp)); SetField(s, "_fastSpriteRenderer", Add<SpriteRenderer>("SailsBlur", sp));
-		SetField(c, "_spinner", s);
+		Set(s, "_spriteRenderer", Add<SpriteRenderer>("Sails", sp)); Set(s, "_fastSpriteRenderer", Add<SpriteRenderer>("SailsBlur", sp));
+		Set(c, "_spinner", s);
 		GameObject area = Go("ClockSpawnArea", null);
 		area.transform.position = new Vector3(0, 3.5f, 0);
 		BoxCollider ab = area.AddComponent<BoxCollider>(); ab.size = new Vector3(5, 2, 1); ab.isTrigger = true;
-		SetField(c, "_clockSpawnArea", ab);
+		Set(c, "_clockSpawnArea", ab);
 		c.clock = TaggedTrigger("Clock", null, "Clock", 1.2f, 1.2f, true, typeof(WindmillClock));
-		SetField(c, "_vfxPop", VfxPrefab("PopVFX"));
-		SetField(c, "_fingerTrailTemplate", Add<TrailRenderer>("FingerTrail", null));
+		Set(c, "_vfxPop", VfxPrefab("PopVFX"));
+		Set(c, "_fingerTrailTemplate", Add<TrailRenderer>("FingerTrail", null));
 		AnimatedSeedling seed = Add<AnimatedSeedling>("Seedling", null, typeof(BoneAnimation), typeof(BoxCollider));
-		SetField(c, "_seedling", seed);
-		SetField(c, "_spinTorqueFactor", 100f); SetField(c, "_flickTorqueFactor", 2000f); SetField(c, "_flickTorqueMax", 36000f);
+		Set(c, "_seedling", seed);
+		Set(c, "_spinTorqueFactor", 100f); Set(c, "_flickTorqueFactor", 2000f); Set(c, "_flickTorqueMax", 36000f);
 	}
 
 	// ---- M14 beetle blitz: beetles and ladybugs walk in from the edges; the touch (a 2D body) knocks them off ----
@@ -352,19 +343,19 @@ public static partial class Scenes
 		rain.transform.localRotation = Quaternion.Euler(90, 0, 0);
 		ParticleSystem ps = rain.GetComponent<ParticleSystem>();
 		ps.playOnAwake = false; ps.emissionRate = 30; ps.startSpeed = 10; ps.startLifetime = 1;
-		SetField(cloud.GetComponent<WaterCloud>(), "_spriteRenderer", cloud.GetComponent<SpriteRenderer>());
-		SetField(cloud.GetComponent<WaterCloud>(), "_rainParticleSystem", ps);
-		SetField(c, "_cloud", cloud.GetComponent<WaterCloud>());
+		Set(cloud.GetComponent<WaterCloud>(), "_spriteRenderer", cloud.GetComponent<SpriteRenderer>());
+		Set(cloud.GetComponent<WaterCloud>(), "_rainParticleSystem", ps);
+		Set(c, "_cloud", cloud.GetComponent<WaterCloud>());
 		GameObject seed = Go("Seedling", null, typeof(BoneAnimation), typeof(BoxCollider), typeof(SeedlingWater));
 		seed.transform.position = new Vector3(-1.8f, -3, 0);
 		seed.GetComponent<BoxCollider>().size = new Vector3(1.2f, 1.5f, 1);
 		SeedlingWater sw = seed.GetComponent<SeedlingWater>();
-		SetField(sw, "_vfxPop", VfxPrefab("PopVFX")); SetField(sw, "_controllerBase", c);
-		SetField(sw, "_dropsNeededMin", 20); SetField(sw, "_dropsNeededMax", 60);
-		SetField(c, "_seedlingSpacing", 1.8f);
+		Set(sw, "_vfxPop", VfxPrefab("PopVFX")); Set(sw, "_controllerBase", c);
+		Set(sw, "_dropsNeededMin", 20); Set(sw, "_dropsNeededMax", 60);
+		Set(c, "_seedlingSpacing", 1.8f);
 		WaterFillIndicatorUI meter = Add<WaterFillIndicatorUI>("WaterMeter", null);
-		foreach (string n in new[] { "_BGSprite", "_fillSprite", "_checkMark", "_xMark" }) SetField(meter, n, Add<UISprite>(n.Substring(1), meter.gameObject));
-		SetField(sw, "_waterFillUIPrefab", Prefab(meter.gameObject).GetComponent<WaterFillIndicatorUI>());
-		SetField(c, "_seedlingTemplate", Prefab(seed).GetComponent<SeedlingWater>());
+		foreach (string n in new[] { "_BGSprite", "_fillSprite", "_checkMark", "_xMark" }) Set(meter, n, Add<UISprite>(n.Substring(1), meter.gameObject));
+		Set(sw, "_waterFillUIPrefab", Prefab(meter.gameObject).GetComponent<WaterFillIndicatorUI>());
+		Set(c, "_seedlingTemplate", Prefab(seed).GetComponent<SeedlingWater>());
 	}
 }
