@@ -259,10 +259,8 @@ public class GroveTests
 	[Fact]
 	public void G11_ASproutlingTimeSavedUnderAnotherCultureStillCountsDown()
 	{
-		Play p = new Play();
-		p.ToRoom();
-		p.Lines("tap HowToPlayPopup/CloseButton", "wait 90", "tap GroveButton", "wait 400",
-			"tap sproutShopBtn", "wait 5", "tap SproutCoins/BuyButton", "tap SproutShopClose", "wait 60");
+		Play p = Grove(0);
+		p.Lines("tap sproutShopBtn", "wait 5", "tap SproutCoins/BuyButton", "tap SproutShopClose", "wait 60");
 		CultureInfo other = new CultureInfo(CultureInfo.CurrentCulture.Name == "de-DE" ? "en-US" : "de-DE");
 		// the 20th, so day and month can't swap into a valid date
 		string saved = new DateTime(DateTime.Now.Year, 1, 20, 18, 0, 0).ToString(other);
