@@ -14,7 +14,8 @@ public class PopupController : MonoBehaviour {
 	public UISprite icon, buttonIcon;
 	/// <summary>
 	/// Holds one of NOENERGY, RATEMEPLEASE, POTIONREWARDFROMAD, ITEMLOCKED, MINIGAMELOCKED or
-	/// NOCOINS. It is kept after Hide, so the last value stays until another opener runs.
+	/// NOCOINS, or null after a plain message. It is kept after Hide, so the last value stays until
+	/// another opener runs.
 	/// </summary>
 	private string trigger;
 	private ShopMenuController clothesShop;
@@ -91,7 +92,13 @@ public class PopupController : MonoBehaviour {
 	/// </summary>
 	public void Show(string message){
 		pManager.PlayAudio(pManager.sfx_menuDrop);
+		// The plain description may have been turned off by an icon layout.
+		descriptionIcon.gameObject.SetActive(false);
+		icon.gameObject.SetActive(false);
+		descriptionNoIcon.gameObject.SetActive(true);
 		descriptionNoIcon.text = message;
+		// A plain message has no action, so neither button repeats the last opener's.
+		trigger = null;
 		panel.alpha = 1;
 		shadow.GetComponent<TweenAlpha>().PlayForward();
 		shopCam.SetActive(false);

@@ -1,4 +1,4 @@
-// Room jobs: back from a minigame (C1), the popup's buttons after the ad potion (C12), the closet (C15), the tree-planted messages (C22), browsing the forest (C24), from the program's start.
+// Room jobs: back from a minigame (C1), the popup's buttons after the ad potion and the message after other popups (C12), the closet (C15), the tree-planted messages (C22), browsing the forest (C24), from the program's start.
 using System.Linq;
 using System.Reflection;
 using System.Xml;
@@ -66,6 +66,25 @@ public class RoomExtraTests
 			p.Lines("tap new_Joystick", "wait 30", "tap Pipes/LockCover", "tap Popup/button2", "wait 30");
 			Assert.Equal(0, CryptoPlayerPrefs.GetInt("PipesLevelLock"));
 			Assert.Equal(coins - 500, Pd.GetCoins());
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
+	// The closet's locked message after the ad potion's popup shows its text; after a locked minigame's popup its second button buys nothing.
+	[Fact]
+	public void C12_TheLockedClosetMessageAfterOtherPopupsShowsItsTextAndRepeatsNoOldAction()
+	{
+		using (Play p = Room())
+		{
+			p.Lines(Play.Go("Lab")).Lines("tap new_PotionsShop", "wait 30", "tap ad_itemGO", "wait 30", "tap Popup/CloseButton", "wait 30",
+				"tap CloseMenuButton", "wait 60").Lines(Play.Go("Bedroom")).Lines("tap new_ClothesShop", "wait 60");
+			Assert.Equal("popUp_locked_clothes", p.Label("descriptionNoIcon"));
+			p.Lines("tap Popup/CloseButton", "wait 60").Lines(Play.Go("GameRoom")).Lines("tap new_Joystick", "wait 30", "tap Pipes/LockCover",
+				"tap Popup/CloseButton", "wait 30", "tap CloseMenuButton", "wait 60").Lines(Play.Go("Bedroom")).Lines("tap new_ClothesShop", "wait 60");
+			int coins = Pd.GetCoins();
+			p.Lines("tap Popup/button2", "wait 30");
+			Assert.Equal(coins, Pd.GetCoins());
+			Assert.NotEqual(0, CryptoPlayerPrefs.GetInt("PipesLevelLock"));
 			Assert.True(p.Exceptions == 0, p.Errors);
 		}
 	}
