@@ -738,6 +738,10 @@ public class MinigameControllerBase : MonoBehaviour
         {
             Z3AdColonyManager.PlayAVideo(OnAdFinished);
         }
+        else if (Z3UnityAdsManager.IsReady())
+        {
+            Z3UnityAdsManager.ShowAd(OnUnityAdsFinished);
+        }
         _minigameUIController.Results_QuitButton.enabled = false;
         StopCoroutine("SlightButtonDelay");
         _minigameUIController.Results_AdButton.gameObject.SetActive(false);

@@ -1,10 +1,11 @@
-// Stand-ins for the project's ad wrappers (AdColony, Unity Ads): an ad is always ready, and a shown ad reports it finished on the next frame, as a played video does.
+// Stand-ins for the project's ad wrappers (AdColony, Unity Ads): an ad is ready (a test may say AdColony has none), and a shown ad reports it finished on the next frame, as a played video does.
 using System;
 using UnityEngine;
 
 public static class Z3AdColonyManager
 {
-    public static bool IsAdAvailable() { Debug.Log("AdColony: ad available"); return true; }
+    public static bool available = true;
+    public static bool IsAdAvailable() { Debug.Log("AdColony: ad available " + available); return available; }
     public static void PlayAVideo(Action<bool> onFinished)
     {
         Debug.Log("AdColony: video played");

@@ -197,6 +197,25 @@ public class MinigameFlowAndBoardTests
 		}
 	}
 
+	// With only Unity Ads ready the results ad still plays, pays and gives the quit button back.
+	[Fact]
+	public void TheResultsAdPlaysFromUnityAdsWhenAdColonyHasNone()
+	{
+		using (Play p = Play.StartMinigame("Connecttwo"))
+		{
+			p.Lines("wait 3000");
+			try
+			{
+				Z3AdColonyManager.available = false;
+				p.Lines("tap Results_AdButton", "wait 200");
+			}
+			finally { Z3AdColonyManager.available = true; }
+			Assert.NotNull(p.Label("Reward_Label"));
+			Assert.True(Object.FindObjectOfType<MinigameUIController>().Results_QuitButton.enabled);
+			Assert.True(p.Exceptions == 0, p.Errors);
+		}
+	}
+
 	[Fact]
 	public void TheGridSwapsNeighboursAndFindsCardinalAdjacency()
 	{
