@@ -209,14 +209,14 @@ public class DailyRewardController : MonoBehaviour {
 				CryptoPlayerPrefs.SetString("isclothing", "True");
 				myColor = shopItem.color;
 				isClothing = true;
-				// The item is worn at once only when a tree is set; the grove check runs for every
-				// phase but baby.
+				// The item is worn at once only when a tree is set, and the grove check then runs for
+				// every phase but baby.
 				if(currentTree != null)
 				{
 					pManager.frontWearID = shopItem.uniqueID;
 					currentTree.GetComponent<TreeMaker>().frontwearID = shopItem.uniqueID;
 				}
-				if(pManager.GetTreePhase() != TreePhase.Seedling)
+				if(currentTree != null && pManager.GetTreePhase() != TreePhase.Seedling)
 				StartCoroutine(currentTree.GetComponent<TreeMaker>().CheckVanityGrove(pManager.bodyWearID, pManager.faceWearID, pManager.headWearID, pManager.neckWearID, pManager.frontWearID, pManager.backWearID));
 				break;
 			case 2:
@@ -231,7 +231,7 @@ public class DailyRewardController : MonoBehaviour {
 					pManager.backWearID = shopItem.uniqueID;
 					currentTree.GetComponent<TreeMaker>().backwearID = shopItem.uniqueID;
 				}
-				if(pManager.GetTreePhase() != TreePhase.Seedling)
+				if(currentTree != null && pManager.GetTreePhase() != TreePhase.Seedling)
 				StartCoroutine(currentTree.GetComponent<TreeMaker>().CheckVanityGrove(pManager.bodyWearID, pManager.faceWearID, pManager.headWearID, pManager.neckWearID, pManager.frontWearID, pManager.backWearID));
 				break;
 			case 3:
@@ -246,7 +246,7 @@ public class DailyRewardController : MonoBehaviour {
 					pManager.neckWearID = shopItem.uniqueID;
 					currentTree.GetComponent<TreeMaker>().neckwearID = shopItem.uniqueID;
 				}
-				if(pManager.GetTreePhase() != TreePhase.Seedling)
+				if(currentTree != null && pManager.GetTreePhase() != TreePhase.Seedling)
 				StartCoroutine(currentTree.GetComponent<TreeMaker>().CheckVanityGrove(pManager.bodyWearID, pManager.faceWearID, pManager.headWearID, pManager.neckWearID, pManager.frontWearID, pManager.backWearID));
 				break;
 			case 4:
@@ -325,7 +325,7 @@ public class DailyRewardController : MonoBehaviour {
 					pManager.bodyWearID = shopItem.uniqueID;
 					currentTree.GetComponent<TreeMaker>().bodywearID = shopItem.uniqueID;
 				}
-				if(pManager.GetTreePhase() != TreePhase.Seedling)
+				if(currentTree != null && pManager.GetTreePhase() != TreePhase.Seedling)
 				StartCoroutine(currentTree.GetComponent<TreeMaker>().CheckVanityGrove(pManager.bodyWearID, pManager.faceWearID, pManager.headWearID, pManager.neckWearID, pManager.frontWearID, pManager.backWearID));
 				break;
 			case 4:
@@ -340,7 +340,7 @@ public class DailyRewardController : MonoBehaviour {
 					pManager.faceWearID = shopItem.uniqueID;
 					currentTree.GetComponent<TreeMaker>().facewearID = shopItem.uniqueID;
 				}
-				if(pManager.GetTreePhase() != TreePhase.Seedling)
+				if(currentTree != null && pManager.GetTreePhase() != TreePhase.Seedling)
 				StartCoroutine(currentTree.GetComponent<TreeMaker>().CheckVanityGrove(pManager.bodyWearID, pManager.faceWearID, pManager.headWearID, pManager.neckWearID, pManager.frontWearID, pManager.backWearID));
 				break;
 			case 5:
@@ -355,7 +355,7 @@ public class DailyRewardController : MonoBehaviour {
 					pManager.headWearID = shopItem.uniqueID;
 					currentTree.GetComponent<TreeMaker>().headwearID = shopItem.uniqueID;
 				}
-				if(pManager.GetTreePhase() != TreePhase.Seedling)
+				if(currentTree != null && pManager.GetTreePhase() != TreePhase.Seedling)
 				StartCoroutine(currentTree.GetComponent<TreeMaker>().CheckVanityGrove(pManager.bodyWearID, pManager.faceWearID, pManager.headWearID, pManager.neckWearID, pManager.frontWearID, pManager.backWearID));
 				break;
 			case 6:
