@@ -1,14 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// Always shows the Android object and hides the iOS one, whatever platform the app runs on.
+/// Shows the iOS object on iOS and the Android object on any other platform, hiding the other.
 /// </summary>
 public class AndroidIOSChooser : MonoBehaviour {
     public GameObject objectAndroid;
     public GameObject objectIOS;
     void Start()
     {
-        objectAndroid.SetActive(true);
-        objectIOS.SetActive(false);
+        objectAndroid.SetActive(Application.platform != RuntimePlatform.IPhonePlayer);
+        objectIOS.SetActive(Application.platform == RuntimePlatform.IPhonePlayer);
     }
 }
